@@ -1,0 +1,26 @@
+using Breeze2.Controller;
+using Breeze2.Utils;
+using Serilog;
+using CyviVex.ECAPI;
+using CyviVex.ECAPI.Delegates;
+using CyviVex.ECAPI.Enums;
+using Breeze2.Controller.Actions;
+using CyviVex.ECAPI.Models;
+
+namespace Breeze2.Controller {
+    /// <summary>
+    /// Unknown is listed first so it is the default value of an unset view.
+    /// </summary>
+    public enum ControllerView {
+        Unknown,
+        Recents,
+        Favorites,
+        RecentCalls,
+        Meetings,
+        Account,
+        Call,
+        Home,
+        ArchivedChats,
+        BlockedChats
+    }
+}

@@ -1,0 +1,14 @@
+using CyviVex.ECAPI;
+using CyviVex.ECAPI.Delegates;
+using System.Threading.Tasks;
+
+namespace Breeze2.Controller {
+    /// <summary>
+    /// Disposing the guard unsubscribes. Subscribed completes with whether the subscription took
+    /// effect.
+    /// </summary>
+    public interface ISubscriptionGuard : System.IDisposable {
+        string Id { get; }
+        Task<bool> Subscribed { get; }
+    }
+}

@@ -1,0 +1,18 @@
+using CyviVex.ECAPI.Enums;
+using CyviVex.Common;
+using Breeze2.Controller.ECAPI;
+
+namespace Breeze2.ViewModels.UITesting
+{
+    /// <summary>
+    /// Shared base giving each test view model access to the settings and debug interfaces.
+    /// </summary>
+    public class TestingViewModel : ViewModel
+    {
+        private IEcapiSettingsInterface _settings;
+        private IEcapiDebugInterface _debug;
+
+        protected IEcapiSettingsInterface Settings { get => _settings; }
+        protected IEcapiDebugInterface Debug { get => _debug; }
+    }
+}
