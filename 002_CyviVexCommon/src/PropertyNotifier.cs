@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace CyviVex.Common
 {
@@ -19,7 +20,7 @@ namespace CyviVex.Common
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
-		protected virtual void Changed( string property )
+		protected virtual void Changed( [CallerMemberName] string property = null )
 		{
 			PropertyChanged?.Invoke( this, new PropertyChangedEventArgs( property ) );
 		}

@@ -7,14 +7,12 @@ using System.Linq;
 using Serilog;
 using CyviVex.ECAPI.Enums;
 
-namespace CyviVex.ECAPI
+namespace CyviVex.ECAPI.Converters
 {
     /// <summary>
     /// Groups the Json.NET converters that map the service's JSON onto typed models; each converter
     /// returns false from CanConvert, so it applies only where it is attached explicitly.
     /// </summary>
-    class Converters
-    {
         // Converter to parse the result of contact.search
         public class SearchItemConverter : JsonConverter
         {
@@ -110,8 +108,10 @@ namespace CyviVex.ECAPI
         }
 
 
+    internal static class Timestamps
+    {
         // seconds since unix epoch -> [object DateTime]
-        private static DateTime FromTimestamp(long ts)
+        internal static DateTime FromTimestamp(long ts)
         {
             DateTime epoch = new DateTime(1970, 1, 1);
             DateTime r;
@@ -130,6 +130,7 @@ namespace CyviVex.ECAPI
             }
             return r;
         }
+    }
 
         public class TimestampConverter : JsonConverter
         {
@@ -142,7 +143,7 @@ namespace CyviVex.ECAPI
             }
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
-                return FromTimestamp(serializer.Deserialize<long>(reader));
+                return Timestamps.FromTimestamp(serializer.Deserialize<long>(reader));
             }
             public override bool CanConvert(Type objectType)
             {
@@ -306,7 +307,7 @@ namespace CyviVex.ECAPI
                 // they keep their defaults.
                 if (ret.Outcome == ImCallOutcome.Answered)
                 {
-                    ret.StartTime = FromTimestamp(payload.Value<long>("start_time"));
+                    ret.StartTime = Timestamps.FromTimestamp(payload.Value<long>("start_time"));
                     ret.Duration = new TimeSpan(0, 0, payload.Value<int>("duration"));
                 }
 
@@ -570,5 +571,4 @@ namespace CyviVex.ECAPI
                 return false;
             }
         }
-    }
 }

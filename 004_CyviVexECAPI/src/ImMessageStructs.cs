@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using CyviVex.ECAPI.Enums;
-using CyviVex.ECAPI.Utils;
 using CyviVex.ECAPI.Converters;
 
 namespace CyviVex.ECAPI

@@ -15,14 +15,6 @@ namespace CyviVex.ECAPI
         Task ConsumeState(T state);
     }
 
-    /// <summary>
-    /// Implementers supply LogString to use in logs in place of the object's default text.
-    /// </summary>
-    public interface ILogDifferently
-    {
-        string LogString { get; }
-    }
-
     public enum ECAPILayout
     {
         Off,

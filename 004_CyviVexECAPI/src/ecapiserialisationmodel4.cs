@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using CyviVex.ECAPI.Enums;
-using CyviVex.ECAPI.Event;
 using CyviVex.ECAPI.Converters;
 
 namespace CyviVex.ECAPI

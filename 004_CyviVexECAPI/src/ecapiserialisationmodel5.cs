@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System;
 using CyviVex.ECAPI.Enums;
-using CyviVex.ECAPI.Event;
 using CyviVex.ECAPI.Converters;
 
 namespace CyviVex.ECAPI

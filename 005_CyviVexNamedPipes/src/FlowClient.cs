@@ -49,7 +49,7 @@ namespace CyviVex.NamedPipes
             var pipe = new PipeWrapper(_pipe);
             await pipe.WriteJson(new InitialFlowMessage
             {
-                Type = FlowMessageType.Negotiate
+                Type = FlowMessageType.Report
             });
 
             // The server replies to Negotiate with the list of flows it supports, so this read
@@ -63,7 +63,7 @@ namespace CyviVex.NamedPipes
             // envelope and once for the flow start.
             await pipe.WriteJson(new InitialFlowMessage
             {
-                Type = FlowMessageType.StartFlow,
+                Type = FlowMessageType.Start,
                 Message = JsonConvert.SerializeObject(new FlowStartMessage
                 {
                     Flow = type,
