@@ -11,7 +11,6 @@ using Breeze2.Controller.Actions;
 using Breeze2.Support;
 using Breeze2.Utils;
 using CyviVex.Common;
-using CyviVex.Controls.Extensions;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

@@ -16,9 +16,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Resources;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Effects;
-using Breeze2.Quack;
 using Serilog;
-using NBug;
 
 namespace Breeze2 {
     namespace Support {

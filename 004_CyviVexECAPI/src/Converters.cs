@@ -108,10 +108,10 @@ namespace CyviVex.ECAPI.Converters
         }
 
 
-    internal static class Timestamps
+    public static class Timestamps
     {
         // seconds since unix epoch -> [object DateTime]
-        internal static DateTime FromTimestamp(long ts)
+        public static DateTime FromTimestamp(long ts)
         {
             DateTime epoch = new DateTime(1970, 1, 1);
             DateTime r;

@@ -100,6 +100,69 @@ namespace Breeze2.Support
                 return value;
             }
 
+            /// <summary>
+            /// Reads the colour of rgb into hsl: hue in degrees (0-359), saturation and luminance
+            /// from 0 to 1.
+            /// </summary>
+            public static void FromRGB(RGB rgb, HSL hsl)
+            {
+                float r = rgb.Red / 255f, g = rgb.Green / 255f, b = rgb.Blue / 255f;
+                float max = System.Math.Max(r, System.Math.Max(g, b));
+                float min = System.Math.Min(r, System.Math.Min(g, b));
+                float delta = max - min;
+
+                hsl.Luminance = (max + min) / 2;
+                if (delta == 0)
+                {
+                    // A grey has no hue.
+                    hsl.Hue = 0;
+                    hsl.Saturation = 0;
+                    return;
+                }
+
+                hsl.Saturation = hsl.Luminance < 0.5f ? delta / (max + min) : delta / (2 - max - min);
+                float hue;
+                if (max == r)
+                {
+                    hue = (g - b) / delta;
+                }
+                else if (max == g)
+                {
+                    hue = 2 + (b - r) / delta;
+                }
+                else
+                {
+                    hue = 4 + (r - g) / delta;
+                }
+                hsl.Hue = ((int)System.Math.Round(hue * 60) + 360) % 360;
+            }
+
+            /// <summary>
+            /// Writes the colour of hsl into rgb; rgb's alpha is left as it is.
+            /// </summary>
+            public static void ToRGB(HSL hsl, RGB rgb)
+            {
+                float r, g, b;
+                if (hsl.Saturation == 0)
+                {
+                    r = g = b = hsl.Luminance;
+                }
+                else
+                {
+                    float v2 = hsl.Luminance < 0.5f
+                        ? hsl.Luminance * (1 + hsl.Saturation)
+                        : hsl.Luminance + hsl.Saturation - hsl.Saturation * hsl.Luminance;
+                    float v1 = 2 * hsl.Luminance - v2;
+                    float hue = hsl.Hue / 360f;
+                    r = HueToRGB(v1, v2, hue + 1f / 3);
+                    g = HueToRGB(v1, v2, hue);
+                    b = HueToRGB(v1, v2, hue - 1f / 3);
+                }
+                rgb.Red = (byte)System.Math.Round(r * 255);
+                rgb.Green = (byte)System.Math.Round(g * 255);
+                rgb.Blue = (byte)System.Math.Round(b * 255);
+            }
+
             private static float HueToRGB(float v1, float v2, float hue)
             {
                 hue = EnsureBounds(hue, 0, 1);

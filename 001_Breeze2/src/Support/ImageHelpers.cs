@@ -5,9 +5,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using MetadataExtractor;
 using Breeze2.Utils;
-using Breeze2.ViewModels.Dialogs;
 using CyviVex.Controls;
-using CyviVex.Controls.ImageZoomAndPan;
 using Exceptions = Breeze2.Utils.Exceptions;
 
 namespace Breeze2.Support
@@ -19,7 +17,7 @@ namespace Breeze2.Support
     public static class ImageHelpers
     {
         /// <summary>
-        /// If the metadata can't be read, the error is logged and None is returned, so the image is
+        /// If the metadata can't be read, the error is logged and Default is returned, so the image is
         /// shown as stored.
         /// </summary>
         public static ExifOrientation GetOrientation(string path)
@@ -34,7 +32,7 @@ namespace Breeze2.Support
             catch (Exception e) when (e is ImageProcessingException || e is IOException || e is NotSupportedException)
             {
                 Exceptions.PrintException(e, "Failed to read EXIF metadata for " + App.Sanitise(path));
-                return ExifOrientation.None;
+                return ExifOrientation.Default;
             }
         }
 
@@ -51,7 +49,7 @@ namespace Breeze2.Support
                     return new Int32Rect(width - rect.X - rect.Width, rect.Y, rect.Width, rect.Height);
                 case ExifOrientation.Rotate180:
                     return new Int32Rect(width - rect.X - rect.Width, height - rect.Y - rect.Height, rect.Width, rect.Height);
-                case ExifOrientation.Rotate180FlipHorizontal:
+                case ExifOrientation.FlipVertical:
                     return new Int32Rect(rect.X, height - rect.Y - rect.Height, rect.Width, rect.Height);
                 case ExifOrientation.Transpose:
                     // Orientations that turn the image by a quarter swap X with Y and width with

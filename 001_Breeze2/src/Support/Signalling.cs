@@ -8,7 +8,7 @@ using Breeze2.Utils;
 using Serilog;
 using CyviVex.NamedPipes;
 using CyviVex.Remoting;
-using CyviVex.Remoting.SignallingNamedPipes;
+using static CyviVex.Remoting.SignallingNamedPipes;
 
 namespace Breeze2.Support
 {

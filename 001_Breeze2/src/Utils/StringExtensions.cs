@@ -6,7 +6,7 @@ namespace Breeze2.Utils
 {
     public static class StringExtensions
     {
-        public static string Sanitise(string s)
+        public static string Sanitise(this string s)
         {
             return s == null ? null : RemoveNewlines(s);
         }
@@ -16,7 +16,7 @@ namespace Breeze2.Utils
             return Regex.Replace(s, @"\t|\n|\r|\u0085", m => "");
         }
 
-        public static string CamelCaseEnumToHighSnakeString(object value)
+        public static string CamelCaseEnumToHighSnakeString(this object value)
         {
             var name = Enum.GetName(value.GetType(), value);
             return CamelToHighSnake(name);

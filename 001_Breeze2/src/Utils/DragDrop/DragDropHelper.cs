@@ -68,6 +68,15 @@ namespace Breeze2.Utils.DragDrop
     }
         
     /// <summary>
+    /// The shell's drag-image helper object; created here and used through IDropTargetHelper.
+    /// </summary>
+    [ComImport]
+    [Guid("4657278A-411B-11D2-839A-00C04FD918D0")]
+    public class DragDropHelper
+    {
+    }
+
+    /// <summary>
     /// A COM import of the shell drop-target helper. The method order below must follow the native
     /// vtable.
     /// </summary>
