@@ -11,13 +11,13 @@ namespace Breeze2
     /// </summary>
     public class UnhandledActionReceiver : IActionReceiver
     {
-        private static Task Drop(ActionBase action)
+        private static Task Drop(object action)
         {
             Log.Debug("No receiver handled " + action.GetType().Name);
             return Task.CompletedTask;
         }
 
-        private static Task<T> Drop<T>(ActionBase action) where T : class
+        private static Task<T> Drop<T>(object action) where T : class
         {
             Log.Debug("No receiver handled " + action.GetType().Name);
             return Task.FromResult<T>(null);
