@@ -122,7 +122,7 @@ namespace Xceed.Wpf.Toolkit
             _date.SelectedDateChanged += (s, e) =>
             {
                 var picked = _date.SelectedDate;
-                Value = picked.HasValue ? picked.Value.Date + (Value?.TimeOfDay ?? TimeSpan.Zero) : (DateTime?)null;
+                SetCurrentValue(ValueProperty, picked.HasValue ? picked.Value.Date + (Value?.TimeOfDay ?? TimeSpan.Zero) : (DateTime?)null);
             };
         }
 
@@ -175,7 +175,7 @@ namespace Xceed.Wpf.Toolkit
         {
             if (DateTime.TryParse(_text.Text, CultureInfo.CurrentCulture, DateTimeStyles.NoCurrentDateDefault, out var time))
             {
-                Value = (Value ?? DateTime.Today).Date + time.TimeOfDay;
+                SetCurrentValue(ValueProperty, (Value ?? DateTime.Today).Date + time.TimeOfDay);
             }
             // The value as it now stands, bounded or unchanged.
             ShowValue();
