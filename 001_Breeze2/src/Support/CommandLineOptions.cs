@@ -1,7 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Security.Principal;
 using Breeze2.Utils;
 using Mono.Options;
 
@@ -48,8 +48,8 @@ namespace Breeze2.Support
 
         /// <summary>
         /// Throws OptionException when a switch that takes a value has none. Without
-        /// --pipe-suffix, the suffix is the user's SID, so every start by the same user finds the
-        /// same running instance.
+        /// --pipe-suffix, the suffix is the Windows session's number, so every start on the same
+        /// desktop finds the same running instance.
         /// </summary>
         public override void Parse(string[] args)
         {
@@ -81,7 +81,7 @@ namespace Breeze2.Support
             NonDefaultBaseDir = BaseDir != null &&
                 !string.Equals(Path.GetFullPath(BaseDir).TrimEnd('\\'), DefaultBaseDir, StringComparison.OrdinalIgnoreCase);
             BaseDir = BaseDir ?? DefaultBaseDir;
-            PipeSuffix = PipeSuffix ?? WindowsIdentity.GetCurrent().User?.Value ?? "";
+            PipeSuffix = PipeSuffix ?? Process.GetCurrentProcess().SessionId.ToString();
         }
     }
 }
