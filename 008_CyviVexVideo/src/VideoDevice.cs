@@ -4,11 +4,11 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Serilog;
 using SharpDX;
-using SharpDX.D3DCompiler;
 using SharpDX.Direct3D11;
 using SharpDX.DXGI;
 using Buffer = SharpDX.Direct3D11.Buffer;
 using Device = SharpDX.Direct3D11.Device;
+using Device1 = SharpDX.Direct3D11.Device1;
 using Resource = SharpDX.Direct3D11.Resource;
 
 namespace CyviVex.Video

@@ -180,7 +180,7 @@ namespace Breeze2.ViewModels.Account
         
         public Stream PreviewStream
         {
-            get { return Stream.VideoSettings; }
+            get { return Stream.SelfView; }
         }
         
         #endregion

@@ -235,10 +235,10 @@ namespace Breeze2.ViewModels.Call
         /// </summary>
         private void TwiddleFrameSourceStreams(bool consultAccepting)
         {
-            var sourcePrimary = FrameSource.FromStream(Stream.PrimaryCamera);
-            var sourceContent = FrameSource.FromStream(Stream.ContentMain);
-            var sourceConsultPrimary = FrameSource.FromStream(Stream.ConsultationPrimaryCamera);
-            var sourceConsultContent = FrameSource.FromStream(Stream.ConsultationContentMain);
+            var sourcePrimary = FrameSource.FromStream(Stream.Video);
+            var sourceContent = FrameSource.FromStream(Stream.SharedPC);
+            var sourceConsultPrimary = FrameSource.FromStream(Stream.ConsultationVideo);
+            var sourceConsultContent = FrameSource.FromStream(Stream.ConsultationPC);
 
             var ignoredPrimary = consultAccepting ? sourcePrimary : sourceConsultPrimary;
             var ignoredContent = consultAccepting ? sourceContent : sourceConsultContent;

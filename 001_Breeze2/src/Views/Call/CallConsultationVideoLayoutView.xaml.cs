@@ -127,7 +127,7 @@ namespace Breeze2.Views.Call
                 return;
             v.FrameSource = FrameSource.FromStream(s);
             // A None stream collapses its view, so an empty position takes no space.
-            v.Visibility = s == Stream.None ? Visibility.Collapsed : Visibility.Visible;
+            v.Visibility = s == Stream.Off ? Visibility.Collapsed : Visibility.Visible;
         }
 
         private void UpdateStreams()
@@ -142,7 +142,7 @@ namespace Breeze2.Views.Call
             // Remote in the main view and collapses the self view.
             for (var i = 0; i < 2; i++)
             {
-                SetFrameSource(i, i < numStreams ? _streams[i] : Stream.None);
+                SetFrameSource(i, i < numStreams ? _streams[i] : Stream.Off);
             }
         }
 
@@ -161,42 +161,42 @@ namespace Breeze2.Views.Call
             var showSelf = CVM.CallHasVideo && ShowSelfView;
 
             // getting rid of all none streams
-            _streams.RemoveAll(s => s == Stream.None);
+            _streams.RemoveAll(s => s == Stream.Off);
 
-            if (showSelf && !_streams.Contains(Stream.Self))
+            if (showSelf && !_streams.Contains(Stream.SelfView))
             {
-                _streams.Add(Stream.Self);
+                _streams.Add(Stream.SelfView);
             }
 
-            if (CVM.CallReallyHasVideo && !_streams.Contains(Stream.Remote))
+            if (CVM.CallReallyHasVideo && !_streams.Contains(Stream.ConsultationVideo))
             {
-                _streams.Insert(0, Stream.Remote);
+                _streams.Insert(0, Stream.ConsultationVideo);
             }
 
-            if (CVM.ReceivingContent && !_streams.Contains(Stream.RxContent))
+            if (CVM.ReceivingContent && !_streams.Contains(Stream.ConsultationPC))
             {
-                _streams.Insert(0, Stream.RxContent);
+                _streams.Insert(0, Stream.ConsultationPC);
             }
 
-            if (!CVM.ReceivingContent && _streams.Contains(Stream.RxContent))
+            if (!CVM.ReceivingContent && _streams.Contains(Stream.ConsultationPC))
             {
-                _streams.Remove(Stream.RxContent);
+                _streams.Remove(Stream.ConsultationPC);
             }
 
-            if (!CVM.CallReallyHasVideo && _streams.Contains(Stream.Remote))
+            if (!CVM.CallReallyHasVideo && _streams.Contains(Stream.ConsultationVideo))
             {
-                _streams.Remove(Stream.Remote);
+                _streams.Remove(Stream.ConsultationVideo);
             }
 
-            if (!showSelf && _streams.Contains(Stream.Self))
+            if (!showSelf && _streams.Contains(Stream.SelfView))
             {
-                _streams.Remove(Stream.Self);
+                _streams.Remove(Stream.SelfView);
             }
 
-            // move the others to the right, and have Stream.None take their place
-            if (_streams.Count > 0 && _streams[0] == Stream.Self)
+            // move the others to the right, and have Stream.Off take their place
+            if (_streams.Count > 0 && _streams[0] == Stream.SelfView)
             {
-                _streams.Insert(0, Stream.None);
+                _streams.Insert(0, Stream.Off);
             }
 
             UpdateStreams();

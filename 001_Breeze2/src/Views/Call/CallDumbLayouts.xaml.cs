@@ -171,7 +171,7 @@ namespace Breeze2.Views.Call
 
         private static void MakeImageGreyIfIncoming(VideoView view, bool v)
         {
-            if (view.FrameSource != null && view.FrameSource.Stream == CyviVex.Video.Stream.Incoming)
+            if (view.FrameSource != null && view.FrameSource.Stream == CyviVex.Video.Stream.Video)
             {
                 view.MakeImageGrey(v);
             }
@@ -207,7 +207,7 @@ namespace Breeze2.Views.Call
             // source.
             if (pip != 0)
             {
-                view.Visibility = s == CyviVex.Video.Stream.Unused ? Visibility.Collapsed : Visibility.Visible;
+                view.Visibility = s == CyviVex.Video.Stream.Off ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -235,7 +235,7 @@ namespace Breeze2.Views.Call
             {
                 SetFrameSource(i, i < numStreams ?
                                     streams[i] :
-                                    CyviVex.Video.Stream.Unused);
+                                    CyviVex.Video.Stream.Off);
             }
 
             // Keeps the caller's list itself; every caller passes a freshly built list.
@@ -251,7 +251,7 @@ namespace Breeze2.Views.Call
 
             // Unused placeholders are dropped so that the kept streams close up in their existing
             // order.
-            List<CyviVex.Video.Stream> streams = _streams.Where(s => s != CyviVex.Video.Stream.Unused).ToList();
+            List<CyviVex.Video.Stream> streams = _streams.Where(s => s != CyviVex.Video.Stream.Off).ToList();
 
             bool haveVideo = CVM.CallHasVideo && !CVM.VideoMute;
 
@@ -263,38 +263,38 @@ namespace Breeze2.Views.Call
                 streams.Add(CyviVex.Video.Stream.SelfView);
             }
 
-            if (CVM.CallReallyHasVideo && !streams.Contains(CyviVex.Video.Stream.Incoming))
+            if (CVM.CallReallyHasVideo && !streams.Contains(CyviVex.Video.Stream.Video))
             {
-                streams.Insert(0, CyviVex.Video.Stream.Incoming);
+                streams.Insert(0, CyviVex.Video.Stream.Video);
             }
 
-            if (CVM.ReceivingContent && !streams.Contains(CyviVex.Video.Stream.FarContent))
+            if (CVM.ReceivingContent && !streams.Contains(CyviVex.Video.Stream.SharedPC))
             {
-                streams.Insert(0, CyviVex.Video.Stream.FarContent);
+                streams.Insert(0, CyviVex.Video.Stream.SharedPC);
             }
 
             // The removal steps drop any stream whose condition no longer holds. LocalContent is
             // only ever removed here, never added.
-            if (!CVM.ReceivingContent && streams.Contains(CyviVex.Video.Stream.FarContent))
+            if (!CVM.ReceivingContent && streams.Contains(CyviVex.Video.Stream.SharedPC))
             {
-                streams.Remove(CyviVex.Video.Stream.FarContent);
+                streams.Remove(CyviVex.Video.Stream.SharedPC);
             }
 
-            if (!CVM.SharingContent && streams.Contains(CyviVex.Video.Stream.LocalContent))
+            if (!CVM.SharingContent && streams.Contains(CyviVex.Video.Stream.LocalPC))
             {
-                streams.Remove(CyviVex.Video.Stream.LocalContent);
+                streams.Remove(CyviVex.Video.Stream.LocalPC);
             }
 
-            if (!CVM.CallReallyHasVideo && streams.Contains(CyviVex.Video.Stream.Incoming))
+            if (!CVM.CallReallyHasVideo && streams.Contains(CyviVex.Video.Stream.Video))
             {
-                streams.Remove(CyviVex.Video.Stream.Incoming);
+                streams.Remove(CyviVex.Video.Stream.Video);
             }
 
             // Removes Incoming even when the call has video; List.Remove does nothing if the
             // stream is absent.
             if (ConferenceWait)
             {
-                streams.Remove(CyviVex.Video.Stream.Incoming);
+                streams.Remove(CyviVex.Video.Stream.Video);
             }
 
             if (!haveVideo && streams.Contains(CyviVex.Video.Stream.SelfView))
@@ -313,7 +313,7 @@ namespace Breeze2.Views.Call
             _pipLayout.CanvasSize = CallCanvas.RenderSize;
             // PipLayout makes no pip for the far-end video stream here.
             _pipLayout.VideoPip = false; // we don't want it
-            _pipLayout.ContentPip = _streams.Contains(CyviVex.Video.Stream.FarContent);
+            _pipLayout.ContentPip = _streams.Contains(CyviVex.Video.Stream.SharedPC);
             _pipLayout.SelfViewPip = _streams.Contains(CyviVex.Video.Stream.SelfView);
 
             // The first slot from GetPip goes to Pip2 and the next to Pip1. With both visible,
@@ -379,13 +379,13 @@ namespace Breeze2.Views.Call
         /// </summary>
         CyviVex.Video.Stream PausedStream(CyviVex.Video.Stream s)
         {
-            if (s == CyviVex.Video.Stream.SelfView || s == CyviVex.Video.Stream.Unused)
+            if (s == CyviVex.Video.Stream.SelfView || s == CyviVex.Video.Stream.Off)
             {
-                return CyviVex.Video.Stream.Unused;
+                return CyviVex.Video.Stream.Off;
             }
             else
             {
-                return CyviVex.Video.Stream.LastFrame;
+                return CyviVex.Video.Stream.HoldLastFrame;
             }
         }
 
@@ -412,7 +412,7 @@ namespace Breeze2.Views.Call
                 _paused = paused;
 
                 var newStreams =
-                    _streams.Where(s => s != CyviVex.Video.Stream.LastFrame);
+                    _streams.Where(s => s != CyviVex.Video.Stream.HoldLastFrame);
 
                 UpdateStreams(newStreams.ToList());
 
@@ -478,9 +478,9 @@ namespace Breeze2.Views.Call
             view.FrameSource = tmp;
 
             CyviVex.Video.Stream streamInMain = VideoMain.FrameSource.Stream;
-            if (streamInMain == CyviVex.Video.Stream.Incoming || streamInMain == CyviVex.Video.Stream.FarContent)
+            if (streamInMain == CyviVex.Video.Stream.Video || streamInMain == CyviVex.Video.Stream.SharedPC)
             {
-                string layoutKey = streamInMain == CyviVex.Video.Stream.Incoming ? "video" : "shared_pc";
+                string layoutKey = streamInMain == CyviVex.Video.Stream.Video ? "video" : "shared_pc";
                 CVM.SmartLayouts.ChangeLayout.Execute(layoutKey);
             }
         }

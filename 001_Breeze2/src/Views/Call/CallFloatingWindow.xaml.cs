@@ -113,7 +113,7 @@ namespace Breeze2.Views.Call
         /// Order of precedence: lobby wait (own camera unless muted), then a consultation child
         /// call, then received content on the second stream, then remote video if the call really
         /// has video, otherwise none. For example, while waiting in the lobby with video muted it
-        /// shows Stream.None even if content is being received.
+        /// shows Stream.Off even if content is being received.
         /// </summary>
         private void UpdateVideoView()
         {
@@ -122,7 +122,7 @@ namespace Breeze2.Views.Call
             if (vm.LobbyViewModel.ConferenceWait)
             {
                 FloatingVideoView.FrameSource =
-                    FrameSource.FromStream(vm.VideoMute ? Stream.None : Stream.OutgoingVideo);
+                    FrameSource.FromStream(vm.VideoMute ? Stream.Off : Stream.SelfView);
             }
             else if (vm.ConsultManagementViewModel.ChildCallViewModel != null)
             {
@@ -131,12 +131,12 @@ namespace Breeze2.Views.Call
             }
             else if (vm.ReceivingContent)
             {
-                FloatingVideoView.FrameSource = FrameSource.FromStream(Stream.SecondVideo);
+                FloatingVideoView.FrameSource = FrameSource.FromStream(Stream.SharedPC);
             }
             else
             {
                 FloatingVideoView.FrameSource =
-                    FrameSource.FromStream(vm.CallReallyHasVideo ? Stream.Video : Stream.None);
+                    FrameSource.FromStream(vm.CallReallyHasVideo ? Stream.Video : Stream.Off);
             }
 
             var newStream = FloatingVideoView.FrameSource?.Stream;

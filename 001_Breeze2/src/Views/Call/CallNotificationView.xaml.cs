@@ -75,7 +75,7 @@ namespace Breeze2.Views.Call
 			InitializeComponent();
 			Loaded += (a, b) =>
 			{
-				SelfViewPreview.FrameSource = FrameSource.FromStream(Stream.Local);
+				SelfViewPreview.FrameSource = FrameSource.FromStream(Stream.SelfView);
 			};
 		}
 

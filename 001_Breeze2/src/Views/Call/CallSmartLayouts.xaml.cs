@@ -193,9 +193,9 @@ namespace Breeze2.Views.Call
         {
             // SMLContent and SMLVideoContent both show the content stream: the first in its own
             // button, the second inside the main video canvas for the InsideOfVideo position.
-            SMLVideoMain.FrameSource = FrameSource.FromStream(CyviVex.Video.Stream.VideoRemote);
-            SMLContent.FrameSource = FrameSource.FromStream(CyviVex.Video.Stream.Content);
-            SMLVideoContent.FrameSource = FrameSource.FromStream(CyviVex.Video.Stream.Content);
+            SMLVideoMain.FrameSource = FrameSource.FromStream(CyviVex.Video.Stream.Video);
+            SMLContent.FrameSource = FrameSource.FromStream(CyviVex.Video.Stream.SharedPC);
+            SMLVideoContent.FrameSource = FrameSource.FromStream(CyviVex.Video.Stream.SharedPC);
             SMLSelfView.FrameSource = FrameSource.FromStream(CyviVex.Video.Stream.Video);
         }
 

@@ -68,7 +68,7 @@ namespace Breeze2.Views.Call
         {
             // Every change replaces the frame source with a fresh one built from the chosen
             // stream.
-            PreMeetingVideo.FrameSource = FrameSource.FromStream(on ? Stream.Small : Stream.Placeholder);
+            PreMeetingVideo.FrameSource = FrameSource.FromStream(on ? Stream.SelfView : Stream.Off);
         }
 
         private void OptionsButton_Click(object sender, RoutedEventArgs e)
