@@ -47,7 +47,7 @@ namespace CyviVex.Controls
 				new FrameworkPropertyMetadata("presence_away"));
 
 		/// <summary>
-		/// The default CALL_SERVICE_H323 does not fire the callback, so Icon keeps its own default
+		/// The default Other does not fire the callback, so Icon keeps its own default
 		/// until AvatarType is set to a different value or Size changes.
 		/// </summary>
 		public static readonly DependencyProperty AvatarTypeProperty =
@@ -58,7 +58,7 @@ namespace CyviVex.Controls
 				new FrameworkPropertyMetadata
 					{
 						PropertyChangedCallback = AvatarTypePropertyChangedCallback,
-						DefaultValue            = ContactEntityType.CALL_SERVICE_H323
+						DefaultValue            = ContactEntityType.Other
 					});
 
 		/// <summary>
@@ -73,7 +73,7 @@ namespace CyviVex.Controls
 																			});
 
 		/// <summary>
-		/// The default PRESENCE_HIDDEN keeps ShowPresence false, its own default, without the
+		/// The default Unknown keeps ShowPresence false, its own default, without the
 		/// callback ever running.
 		/// </summary>
 		public static readonly DependencyProperty PresenceProperty =
@@ -84,7 +84,7 @@ namespace CyviVex.Controls
 				new FrameworkPropertyMetadata
 					{
 						PropertyChangedCallback = PresencePropertyChangedCallback,
-						DefaultValue            = ECAPIImPresence.PRESENCE_HIDDEN
+						DefaultValue            = ECAPIImPresence.Unknown
 					});
 
 		/// <summary>
@@ -424,7 +424,7 @@ namespace CyviVex.Controls
 			// Presence visibility and its tooltip key also depend on AvatarType but are recomputed
 			// only on Size or Presence changes, so set AvatarType before those.
 			caller.ShowAbbreviation = IsUserType(caller.AvatarType);
-			caller.BackgroundIsSquare = caller.AvatarType == ContactEntityType.GROUP;
+			caller.BackgroundIsSquare = caller.AvatarType == ContactEntityType.ImGroup;
 			caller.UpdateIconSource();
 		}
 
@@ -440,18 +440,18 @@ namespace CyviVex.Controls
 			var suffix = large ? "_large" : "";
 
 			this.AvatarPresence.Width = this.AvatarPresence.Height = large ? 24 : 12;
-			this.ShowPresence = !IsDialHintType(this.AvatarType) && this.Presence != null && this.Presence != ECAPIImPresence.PRESENCE_HIDDEN && this.Presence != ECAPIImPresence.PRESENCE_OFFLINE;
+			this.ShowPresence = !IsDialHintType(this.AvatarType) && this.Presence != null && this.Presence != ECAPIImPresence.Unknown && this.Presence != ECAPIImPresence.Away;
 
 			switch (this.Presence)
 			{
-				// Hidden and offline still set both keys, though ShowPresence is already false for
-				// them.
-				case ECAPIImPresence.PRESENCE_HIDDEN:
-				case ECAPIImPresence.PRESENCE_OFFLINE:
+				// Unknown (hidden) and away (offline) still set both keys, though ShowPresence is
+				// already false for them.
+				case ECAPIImPresence.Unknown:
+				case ECAPIImPresence.Away:
 					this.PresenceIcon = "presence_away" + suffix;
 					this.PresenceTooltipKey = "presence_offline";
 					break;
-				case ECAPIImPresence.PRESENCE_AVAILABLE:
+				case ECAPIImPresence.Online:
 					this.PresenceIcon = "presence_online" + suffix;
 					// The available tooltip key differs for the two user types and for all other
 					// types.
@@ -459,11 +459,11 @@ namespace CyviVex.Controls
 						? "presence_online"
 						: "presence_room_available";
 					break;
-				case ECAPIImPresence.PRESENCE_BUSY:
+				case ECAPIImPresence.Incall:
 					this.PresenceIcon = "presence_in_call" + suffix;
 					this.PresenceTooltipKey = "presence_busy";
 					break;
-				case ECAPIImPresence.PRESENCE_DO_NOT_DISTURB:
+				case ECAPIImPresence.Dnd:
 					this.PresenceIcon = "presence_dnd" + suffix;
 					this.PresenceTooltipKey = "presence_dnd";
 					break;
@@ -486,8 +486,8 @@ namespace CyviVex.Controls
 		/// </summary>
 		private static bool IsUserType(ContactEntityType type)
 		{
-			return type == ContactEntityType.EXT_CONTACT
-				   || type == ContactEntityType.NEW_SL_USER;
+			return type == ContactEntityType.UserAnonymousOrg
+				   || type == ContactEntityType.User;
 		}
 
 		/// <summary>
@@ -497,10 +497,10 @@ namespace CyviVex.Controls
 		{
 			switch (type)
 			{
-				case ContactEntityType.AUDIO_DIAL_HINT:
-				case ContactEntityType.VIDEO_DIAL_HINT:
-				case ContactEntityType.MEETNOW:
-				case ContactEntityType.NEW_FAV_CONTACT:
+				case ContactEntityType.DialhintPstn:
+				case ContactEntityType.DialhintOther:
+				case ContactEntityType.DialhintConference:
+				case ContactEntityType.DialhintDuologue:
 					return true;
 				default:
 					return false;
@@ -515,34 +515,34 @@ namespace CyviVex.Controls
 		{
 			switch (type)
 			{
-				case ContactEntityType.EXT_CONTACT: // fallthrough
-				case ContactEntityType.NEW_SL_USER:
+				case ContactEntityType.UserAnonymousOrg: // fallthrough
+				case ContactEntityType.User:
 					return "presence_away"; // fall back
-				case ContactEntityType.UNKNOWN_ADDRESS:
+				case ContactEntityType.Unknown:
 					return "unknown_call";
-				case ContactEntityType.ROOM:
+				case ContactEntityType.Room:
 					return "room_system";
-				case ContactEntityType.GROUP:
+				case ContactEntityType.ImGroup:
 					return "group";
-				case ContactEntityType.CALL_SERVICE_PSTN:
-				case ContactEntityType.CALL_SERVICE_H323:
+				case ContactEntityType.Pstn:
+				case ContactEntityType.Other:
 					return "other";
-				case ContactEntityType.MEETREQUEST:
-				case ContactEntityType.TELK_CONTACT:
+				case ContactEntityType.Directory:
+				case ContactEntityType.PersonalContact:
 					return "external_contact";
-				case ContactEntityType.PERSONAL_MEETING:
+				case ContactEntityType.Conference:
 					return "permanent_meeting";
-				case ContactEntityType.GUEST:
+				case ContactEntityType.Unregistered:
 					return "guest";
-				case ContactEntityType.AUDIO_DIAL_HINT:
+				case ContactEntityType.DialhintPstn:
 					return "audio_call";
-				case ContactEntityType.VIDEO_DIAL_HINT:
+				case ContactEntityType.DialhintOther:
 					return "video_call";
-				case ContactEntityType.MEETNOW:
+				case ContactEntityType.DialhintConference:
 					return "join_meeting";
-				case ContactEntityType.NEW_FAV_CONTACT:
+				case ContactEntityType.DialhintDuologue:
 					return "new_contact";
-				case ContactEntityType.UNIVERSAL_DIAL_HINT:
+				case ContactEntityType.UserDisabledOrDeleted:
 					return "user_inactive";
 				default:
 					return "presence_away"; // fail silently.

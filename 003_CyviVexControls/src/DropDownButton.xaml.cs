@@ -11,8 +11,10 @@ namespace CyviVex.Controls
 	using System.Windows.Input;
 
 	/// <summary>
-	/// Interaction logic for DropDownButton.xaml
+	/// Interaction logic for DropDownButton.xaml. Children written inside it in markup go in the
+	/// popup.
 	/// </summary>
+	[System.Windows.Markup.ContentProperty("DropDownContent")]
 	public partial class DropDownButton : UserControl
 	{
 		public static readonly DependencyProperty ButtonContentProperty =

@@ -460,4 +460,36 @@ namespace CyviVex.Controls
             return !(value is string orientation) ? ExifOrientation.Default : Convert(orientation);
         }
     }
+
+    public class BoolVisibilityConverter : BaseConverter
+    {
+        public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is bool b && b ? Visibility.Visible : Visibility.Collapsed;
+        }
+    }
+
+    public class InverseBoolConverter : BaseConverter
+    {
+        public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return !(bool)value;
+        }
+    }
+
+    public class EqualityConverter : BaseConverter
+    {
+        public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return Equals(value, parameter);
+        }
+
+        /// <summary>
+        /// Checking a bound toggle sets the source to the parameter; unchecking leaves it alone.
+        /// </summary>
+        public override object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is bool b && b ? parameter : System.Windows.Data.Binding.DoNothing;
+        }
+    }
 }
