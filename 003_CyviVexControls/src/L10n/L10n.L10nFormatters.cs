@@ -19,7 +19,7 @@ namespace CyviVex.Controls.L10n
     /// Turns marked-up localised text into WPF inlines; when the text does not parse as XML, it
     /// falls back to the plain text.
     /// </summary>
-    public class L10nFormatters
+    public static class L10nFormatters
     {
         /// <summary>
             /// Parse a string for HTML-like "link" tags: <link>escaped link text</link>
@@ -46,7 +46,7 @@ namespace CyviVex.Controls.L10n
         /// The link labels are wrapped in &lt;u&gt; before substitution, so that they become the
         /// elements that LinkifyMultiple pairs with the URLs in order.
         /// </summary>
-        public static void LinkifyTermsAndPrivacy(TextBlock output, Color? linkColour)
+        public static void LinkifyTermsAndPrivacy(this TextBlock output, Color? linkColour = null)
         {
             string terms = "<u>" + L10n.L10niseDirectly("login_terms_link") + "</u>";
             string termsUrl = L10n.L10niseDirectly("about_url_terms");
@@ -359,7 +359,7 @@ namespace CyviVex.Controls.L10n
             args.Handled = true;
         }
 
-        public static void Bulletify(StackPanel output, string key, bool testing = false)
+        public static void Bulletify(this StackPanel output, string key, bool testing = false)
         {
             var str = L10n.L10niseDirectly(key);
             output.Children.Clear();
