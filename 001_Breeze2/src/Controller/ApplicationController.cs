@@ -66,11 +66,11 @@ namespace Breeze2.Controller {
             FreemiumTimeoutUpgradePopupViewModel = new FreemiumTimeoutUpgradePopupViewModel(client, this);
 
             HomeViewModel = new HomeViewModel(client, this);
-            RecentsImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_RECENT, ControllerView.Recents) { AutomationId = "RecentsChatList" };
-            FavouritesImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_FAVOURITE, ControllerView.Favorites) { AutomationId =  "FavouritesChatList" };
-            ArchivedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_ARCHIVED_CHATS, ControllerView.ArchivedChats) { AutomationId = "ArchivedChatList" };
+            RecentsImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.All, ControllerView.Recents) { AutomationId = "RecentsChatList" };
+            FavouritesImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.Favourites, ControllerView.Favorites) { AutomationId =  "FavouritesChatList" };
+            ArchivedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.Archived, ControllerView.ArchivedChats) { AutomationId = "ArchivedChatList" };
             // blocked chat view - blocked contacts
-            BlockedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_BLOCKED_CONTACTS, ControllerView.BlockedChats) { AutomationId =  "BlockedChatList" };
+            BlockedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.Blocked, ControllerView.BlockedChats) { AutomationId =  "BlockedChatList" };
             RecentCallsViewModel = new RecentCallsViewModel(client, ConversationController);
             ConferenceV2ListViewModel = new ConferenceV2ListViewModel(client, this);
             ConferenceListViewModel = new ConferenceListViewModel(client, this);
@@ -240,7 +240,7 @@ namespace Breeze2.Controller {
         /// </summary>
         private async Task GetLastConv() {
             // Set the previously selected conversation as the active conversation
-            var conv = await _ecapiSettingsInterface.GetSetting<String>(ECAPISettingKey.SKEY_LAST_CONV_ID);
+            var conv = await _ecapiSettingsInterface.GetSetting<String>(ECAPISettingKey.SelectedConv);
             if (!String.IsNullOrEmpty(conv) && ShowChat) {
                 Log.Information("Remembering previously selected conv " + conv);
                 await Post(new SelectChatAction { ConversationId = conv });
@@ -389,14 +389,14 @@ namespace Breeze2.Controller {
 
             if (intendedView == ControllerView.Meetings) {
                 await Post(new ConferenceListAction {
-                    Mode = ECAPIConferenceListMode.CLMODE_MEETINGS,
+                    Mode = ECAPIConferenceListMode.MeetingsTab,
                     Date = ConferenceV2ListViewModel.SelectedDate
                 });
                 await ConferenceV2ListViewModel.MakeVisible(true);
                 await HomeViewModel.MakeVisible(false);
             } else if (intendedView == ControllerView.Home) {
                 await Post(new ConferenceListAction {
-                    Mode = ECAPIConferenceListMode.CLMODE_TODAY
+                    Mode = ECAPIConferenceListMode.TodayTab
                 });
                 await HomeViewModel.MakeVisible(true);
                 await ConferenceV2ListViewModel.MakeVisible(false);

@@ -47,7 +47,7 @@ namespace Breeze2.Controller
 			
 			ScreenShareViewModel = new ScreenShareViewModel(_ecapiCallInterface, this, this);
 			AVSettingsViewModel = avSettingsVM;
-			OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), this, SearchReason.ConsultationCall, ECAPISearchType.Contacts, maxresults: 50, inCall: true);
+			OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), this, SearchReason.ConsultationCall, ECAPISearchType.DirectoryCallable, maxresults: 50, inCall: true);
 			OmniViewModel.SearchViewModel.AllowEmpty = true;
 			OmniViewModel.SearchViewModel.AutomaticallySelectTopResult = true;
 			OmniViewModel.SearchViewModel.AutomaticallySelectTopResultWhenSearchStringEmpty = false;
@@ -570,7 +570,7 @@ namespace Breeze2.Controller
 				
 				await Task.WhenAll(_callViewModels.Values.Select(vm => vm.ConsumeState(state)));
 
-				var ringing = calls.Where(c => c.State == ECAPICallState.RINGING);
+				var ringing = calls.Where(c => c.State == ECAPICallState.Ringing);
 				UpdateIncomingCallViewModels(ringing.ToList());
 
 				// Only one consult pairing is tracked. The first call marked PARENT or CONSULT
@@ -585,16 +585,16 @@ namespace Breeze2.Controller
 					// call must arrive together with its parent.
 					callToShowOnScreen = calls.First(c => c.Id == consultCall.ParentId);
 				}
-				else if(ActiveCallViewModel?.State == ECAPICallState.IDLE && 
-					   calls.Any(c => c.State != ECAPICallState.IDLE && c.State != ECAPICallState.RINGING))
+				else if(ActiveCallViewModel?.State == ECAPICallState.Inactive && 
+					   calls.Any(c => c.State != ECAPICallState.Inactive && c.State != ECAPICallState.Ringing))
 				{
-					callToShowOnScreen = calls.First(c => c.State != ECAPICallState.IDLE && c.State != ECAPICallState.RINGING);
+					callToShowOnScreen = calls.First(c => c.State != ECAPICallState.Inactive && c.State != ECAPICallState.Ringing);
 				}
 				else
 				{
 					// Otherwise the first non-ringing call is shown, or null when every call is
 					// ringing or there are none.
-					callToShowOnScreen = calls.FirstOrDefault(c => c.State != ECAPICallState.RINGING);
+					callToShowOnScreen = calls.FirstOrDefault(c => c.State != ECAPICallState.Ringing);
 				}
 
 				
@@ -779,7 +779,7 @@ namespace Breeze2.Controller
 						// Ringing calls are skipped, so closing a window never declines an
 						// incoming call. All other windowless calls are hung up each time a window
 						// closes.
-						if (cvm.State == ECAPICallState.RINGING)
+						if (cvm.State == ECAPICallState.Ringing)
 						{
 							continue;
 						}

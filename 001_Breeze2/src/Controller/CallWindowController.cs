@@ -210,7 +210,7 @@ namespace Breeze2.Controller
             // An incoming call has no Call window yet, so its dialog is owned by the app's main
             // window. Any other call type assumes the Call window is open, or the lookup throws.
             var parent = (Application.Current as App)!.Controller.MainWindow;
-            if (callType != CallType.Incoming)
+            if (callType != CallType.ContentOnly)
             {
                 parent = _windows[AppWindowType.Call];
             }
@@ -411,7 +411,7 @@ namespace Breeze2.Controller
                 var callVm = encapsulator.GetCallViewModel();
                 // Only a content-only share still connecting the receiver and not hung up is
                 // cancelled.
-                if (callVm?.LifecycleViewModel is ContentOnlyLifecycleViewModel clvm && callVm.State == ECAPICallState.CONNECTING_RECEIVER && !clvm.Hungup)
+                if (callVm?.LifecycleViewModel is ContentOnlyLifecycleViewModel clvm && callVm.State == ECAPICallState.WaitingToShare && !clvm.Hungup)
                 {
                     // Cancel the pending share when the waiting dialog closes before the share was answered,
                     // so the prioritised content is cleaned up.

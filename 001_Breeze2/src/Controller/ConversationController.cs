@@ -300,7 +300,7 @@ namespace Breeze2.Controller
             if (SubcontrollerMatchesView(subcont.ControllerView, CurrentPrimaryContent))
             {
                 await _ecapiSettingsInterface.SetSetting(
-                    ECAPISettingKey.last_selected_conv_id, select?.ConversationId
+                    ECAPISettingKey.SelectedConv, select?.ConversationId
                 );
             }
         }

@@ -62,7 +62,7 @@ namespace Breeze2.Controller {
             // The stored value is Unix seconds. A missing value leaves the epoch, which is always
             // too old and so sends the user Home.
             var lastForegroundTime = new DateTime(1970, 1, 1);
-            var ts = await _ecapiSettingsInterface.GetSetting<long?>(ECAPISettingKey.UILastForegroundTime);
+            var ts = await _ecapiSettingsInterface.GetSetting<long?>(ECAPISettingKey.LastForegroundTime);
             if (ts != null) {
                 try {
                     lastForegroundTime = lastForegroundTime.AddSeconds(ts.Value);
@@ -104,7 +104,7 @@ namespace Breeze2.Controller {
                 return;
             }
 
-            var lastTab = await _ecapiSettingsInterface.GetSetting<long?>(ECAPISettingKey.UILastUITab);
+            var lastTab = await _ecapiSettingsInterface.GetSetting<long?>(ECAPISettingKey.LastOpenTab);
             if (lastTab != null) {
                 var tab = (ECAPIUITab) Enum.ToObject(typeof(ECAPIUITab), lastTab.Value);
                 await Post(new SwitchViewAction { View = ControllerViewUtils.FromEcapiUITab(tab) });
@@ -153,12 +153,12 @@ namespace Breeze2.Controller {
             var now = DateTime.UtcNow;
             // Stored as whole Unix seconds in an int, to be read back as epoch seconds by
             // CheckLastForegroundTime.
-            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.UILastForegroundTime, (int)(now - new DateTime(1970, 1, 1)).TotalSeconds);
+            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.LastForegroundTime, (int)(now - new DateTime(1970, 1, 1)).TotalSeconds);
         }
 
         public async Task SetLastOpenTab(ControllerView view) {
             var tab = ControllerViewUtils.ToEcapiUITab(view);
-            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.UILastUITab, tab);
+            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.LastOpenTab, tab);
         }
 
         public void Dispose() {

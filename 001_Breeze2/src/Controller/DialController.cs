@@ -101,7 +101,7 @@ namespace Breeze2.Controller {
             Log.Debug("Starting content call by asking user to select what to share");
             _selectingContentShare = true;
             var options = new OpenShareDialogOptions {
-                CallType = CallType.CallTypeContent
+                CallType = CallType.ContentOnly
             };
             _callController.ScreenShareViewModel.CanShare = true;
             _callController.ScreenShareViewModel.CVM = null;
@@ -126,7 +126,7 @@ namespace Breeze2.Controller {
             if (action.HangupAll) {
                 // The hangup has already happened here. Clearing the flag stops Dial from hanging
                 // up again and losing the chosen share.
-                if (action.Type == CallType.CallTypeContent) {
+                if (action.Type == CallType.ContentOnly) {
                     await _callController.HangupAll();
 
                     if (!SelectWhatToShare()) {
@@ -191,7 +191,7 @@ namespace Breeze2.Controller {
                         return;
                     }
 
-                    if (action.Type == CallType.CallTypeContent && _shareIntoMeetingEnabled) {
+                    if (action.Type == CallType.ContentOnly && _shareIntoMeetingEnabled) {
                         await ConfirmReplace(false, action);
                         return;
                     }
@@ -202,7 +202,7 @@ namespace Breeze2.Controller {
                     break;
             }
 
-            if (action.Type == CallType.CallTypeContent) {
+            if (action.Type == CallType.ContentOnly) {
                 if (!SelectWhatToShare()) {
                     return;
                 }

@@ -144,7 +144,7 @@ namespace Breeze2.Controller
                 // _initialAppWindowState when a value is stored.
                 Application.Current.Dispatcher.Invoke(async () =>
                 {
-                    AppWindowState? state = await _ecapiSettingsInterface.GetSetting<AppWindowState?>(ECAPISettingKey.MAIN_WINDOW_STATE);
+                    AppWindowState? state = await _ecapiSettingsInterface.GetSetting<AppWindowState?>(ECAPISettingKey.WindowState);
                     if(state != null)
                     {
                         Log.Information($"Restoring window state to {state.Value}");
@@ -178,7 +178,7 @@ namespace Breeze2.Controller
             // is kept.
             if(!BreezeWindowController.ShuttingDown)
             {
-                await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.MAIN_WINDOW_STATE, WindowController.State);
+                await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.WindowState, WindowController.State);
             }
         }
 
@@ -247,7 +247,7 @@ namespace Breeze2.Controller
             set { if(pastaPage == value) return; pastaPage = value; Changed(nameof(SignedIn)); Changed(nameof(ShowApp)); Changed();  }
         }
 
-        public bool SignedIn => PastaPage == ProvisioningPastaPage.UI_ACTIVE;
+        public bool SignedIn => PastaPage == ProvisioningPastaPage.Done;
 
         private bool upgrading;
         public bool Upgrading
@@ -360,7 +360,7 @@ namespace Breeze2.Controller
             var oldVal = (ProvisioningLaunchStatus)oldObj;
             // On a launch error the status is cleared on the service, unless the app is going to
             // quit after the notification.
-            if(launchStatus == ProvisioningLaunchStatus.ERROR)
+            if(launchStatus == ProvisioningLaunchStatus.Failed)
             {
                 string extra = _quitAppAfterLaunchKeyFails ? ", closing app after showing the notification" : "";
                 if (!_quitAppAfterLaunchKeyFails)
@@ -371,7 +371,7 @@ namespace Breeze2.Controller
                 Log.Information("Launch key lookup failed" + extra);
                 NotificationsViewModel.ToastNotificationRenderer.ShowCallTimeoutNotification(_quitAppAfterLaunchKeyFails);
             }
-            else if (oldVal == ProvisioningLaunchStatus.CHECKING && launchStatus == ProvisioningLaunchStatus.NONE)
+            else if (oldVal == ProvisioningLaunchStatus.Active && launchStatus == ProvisioningLaunchStatus.None)
             {
                 _quitAppAfterLaunchKeyFails = false;
             }
@@ -433,7 +433,7 @@ namespace Breeze2.Controller
                     // The startup shortcut is created only on the update where Finished first
                     // becomes true, and only if the page was not NONE before that, so a state that
                     // starts out finished does not create one.
-                    if (!oldFinished && oldPage != ProvisioningPastaPage.NONE &&
+                    if (!oldFinished && oldPage != ProvisioningPastaPage.Starting &&
                         !Shortcuts.StartupShortcutExists)
                     {
                         Shortcuts.CreateStartupShortuct();
@@ -486,7 +486,7 @@ namespace Breeze2.Controller
             }
             else if (oldMom
                      && !PastaViewModel.Mom
-                     && !(LaunchStatus == ProvisioningLaunchStatus.ERROR))
+                     && !(LaunchStatus == ProvisioningLaunchStatus.Failed))
             {
                 // When an call ends, we want to foreground the
                 // main window. This is because the meeting window is then
@@ -509,7 +509,7 @@ namespace Breeze2.Controller
                 // Returning here skips every window-state change, so the main window stays in the
                 // Background state it was created with.
                 if(PastaViewModel.Mom || (!PastaViewModel.Finished && 
-                (LaunchStatus == ProvisioningLaunchStatus.ERROR || LaunchStatus == ProvisioningLaunchStatus.CHECKING)))
+                (LaunchStatus == ProvisioningLaunchStatus.Failed || LaunchStatus == ProvisioningLaunchStatus.Active)))
                 {
                     // Don't show the main window in this case - we are signing
                     // in via an SSO link and have launched the client in the background.
@@ -766,7 +766,7 @@ namespace Breeze2.Controller
         {
             // Once the app is set to quit after a launch failure, clicks on the tray icon are
             // ignored.
-            if (_quitAppAfterLaunchKeyFails && LaunchStatus == ProvisioningLaunchStatus.ERROR)
+            if (_quitAppAfterLaunchKeyFails && LaunchStatus == ProvisioningLaunchStatus.Failed)
             {
                 return;
             }

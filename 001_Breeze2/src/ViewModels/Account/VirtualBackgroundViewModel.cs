@@ -118,7 +118,7 @@ namespace Breeze2.ViewModels.Account {
 
         private async Task FetchKVStoreSettings() {
             // Do kvstore stuff
-            var settings = await _ecapiSettingsInterface.GetSetting<VirtualBackgroundSavedSettings>(ECAPISettingKey.VirtualBackgroundSavedSettings);
+            var settings = await _ecapiSettingsInterface.GetSetting<VirtualBackgroundSavedSettings>(ECAPISettingKey.VirtualBackgroundConfig);
 
             // The flag is set before the saved state is applied, so the property setters that
             // ApplySettings triggers go on to reach the helper and refresh LastRunningState.
@@ -196,7 +196,7 @@ namespace Breeze2.ViewModels.Account {
             // This is cleared first so a change made during the await restarts the timer and gets
             // saved on a later tick.
             ShouldSaveSettings = false;
-            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.VirtualBackgroundSavedSettings, LastRunningState);
+            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.VirtualBackgroundConfig, LastRunningState);
         }
 
         public void ApplySettings(VirtualBackgroundSavedSettings settings = null) {
@@ -581,7 +581,7 @@ namespace Breeze2.ViewModels.Account {
             if (call == null) return VirtualBackgroundContext.Preview;
             // An active call in any other state, for example while still connecting, is reported
             // as Unknown.
-            if (call.State == ECAPICallState.InCall || call.State == ECAPICallState.InCallCreateMixing)
+            if (call.State == ECAPICallState.InCall || call.State == ECAPICallState.WaitingToConnect)
             {
                 return VirtualBackgroundContext.Call;
             }

@@ -67,13 +67,13 @@ namespace Breeze2.ViewModels.Account
 
         public async Task GetStoredValue()
         {
-            var r = await _ecapiSettingsInterface.GetSetting<int?>(ECAPISettingKey.Wallpaper);
+            var r = await _ecapiSettingsInterface.GetSetting<int?>(ECAPISettingKey.ChatWallpaper);
             // Default is entry 1; when no setting exists it is written back first, so the next
             // load reads it instead of defaulting again.
             var index = 1;
             if (r == null)
             {
-                await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.Wallpaper, index);
+                await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.ChatWallpaper, index);
             }
             else
             {
@@ -141,7 +141,7 @@ namespace Breeze2.ViewModels.Account
             // Setting this already posts ChangeWallpaperAction through OnStoredWallpaperChanged,
             // so the post below sends it a second time.
             StoredWallpaper = wp.EnumValue;
-            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.Wallpaper, wp.EnumValue);
+            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.ChatWallpaper, wp.EnumValue);
             await _actionReceiver.Post(new ChangeWallpaperAction {Wallpaper = wp});
         }, arg => StoredWallpaper != null);
 

@@ -401,11 +401,11 @@ namespace Breeze2.ViewModels.Call
         }
 
         public ECAPICallState? State => Call?.State;
-        public bool CallInCall => State == ECAPICallState.ECAPICallStateInCall;
-        public bool CallInCallOrLobby => CallInCall || State == ECAPICallState.ECAPICallStateLobby;
+        public bool CallInCall => State == ECAPICallState.InCall;
+        public bool CallInCallOrLobby => CallInCall || State == ECAPICallState.Lobby;
 
         public bool ShowFloatingWindowParticipantsButton => CallInCallOrLobby || IsReconnecting;
-        public bool CallNotEnded => State != ECAPICallState.ECAPICallStateCallEnded && State != ECAPICallState.ECAPICallStateFarEndLeft && State != ECAPICallState.ECAPICallStateCallRejected;
+        public bool CallNotEnded => State != ECAPICallState.Ended && State != ECAPICallState.FeedbackDone && State != ECAPICallState.FeedbackRequested;
 
         public CallVideoGridContents CallVideoGridContents
         {
@@ -413,10 +413,10 @@ namespace Breeze2.ViewModels.Call
             {
                 switch (Call?.State)
                 {
-                    case ECAPICallState.ECAPICallStateCallEnded:
-                    case ECAPICallState.ECAPICallStateCallRejected:
+                    case ECAPICallState.Ended:
+                    case ECAPICallState.FeedbackRequested:
                         return CallVideoGridContents.FeedbackScreen;
-                    case ECAPICallState.ECAPICallStateReconnecting:
+                    case ECAPICallState.Reconnecting:
                         return CallVideoGridContents.ReconnectingScreen;
                     default:
                         return CallVideoGridContents.Video;
@@ -424,7 +424,7 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        public bool IsReconnecting => Call?.State == ECAPICallState.ECAPICallStateReconnecting;
+        public bool IsReconnecting => Call?.State == ECAPICallState.Reconnecting;
 
         /// <summary>
         /// async void because it is called from a property setter; exceptions from Post are not
@@ -719,8 +719,8 @@ namespace Breeze2.ViewModels.Call
         /// <summary>
         /// In a regular call a hold by the far-end participant also counts as held.
         /// </summary>
-        public bool CallIsHeld => State == ECAPICallState.ECAPICallStateOnHold ||
-            (Classification == ECAPICallClassification.ECAPICallClassificationRegular && PrimaryParticipant?.State == ECAPICallState.ECAPICallStateOnHold);
+        public bool CallIsHeld => State == ECAPICallState.OnHold ||
+            (Classification == ECAPICallClassification.ECAPICallClassificationRegular && PrimaryParticipant?.State == ECAPICallState.OnHold);
         #endregion
 
         #region Mute properties
@@ -893,8 +893,8 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        public bool ShowAvatar => this.State == ECAPICallState.ECAPICallStateOutgoingCall ||
-            this.State == ECAPICallState.ECAPICallStateInitialising ||
+        public bool ShowAvatar => this.State == ECAPICallState.Waiting ||
+            this.State == ECAPICallState.Dialling ||
             !CallHasVideo;
 
         private ParticipantViewModel primaryParticipant;
@@ -1030,7 +1030,7 @@ namespace Breeze2.ViewModels.Call
         private string L10niseWindowTitle()
         {
             string videoAudioSuffix;
-            if (State == ECAPICallState.ECAPICallStatePreMeeting || (IsMomCall && (State == ECAPICallState.ECAPICallStateOutgoingCall || State == ECAPICallState.ECAPICallStateInitialising)))
+            if (State == ECAPICallState.PreMeeting || (IsMomCall && (State == ECAPICallState.Waiting || State == ECAPICallState.Dialling)))
             {
                 return L10niseDirectly("call_title_outgoing_meeting");
             }
@@ -1042,7 +1042,7 @@ namespace Breeze2.ViewModels.Call
                     return L10niseDirectly("calls_internal_meeting");
                 }
 
-                if (State == ECAPICallState.ECAPICallStateOnHoldFarEnd)
+                if (State == ECAPICallState.OnHold)
                 {
                     return L10niseDirectly("call_incall_meeting_title");
                 }
@@ -1060,7 +1060,7 @@ namespace Breeze2.ViewModels.Call
                     return L10niseDirectly("call_title_incall_adhocMeeting", CallTimeFormatted);
                 }
 
-                if (State == ECAPICallState.ECAPICallStateOnHold)
+                if (State == ECAPICallState.OnHold)
                 {
                     return L10niseDirectly("call_title_onHold", DiallerPrimary, CallTimeFormatted);
                 }
@@ -1078,25 +1078,25 @@ namespace Breeze2.ViewModels.Call
             videoAudioSuffix = CallHasVideo ? "_video" : "_voice";
             switch (State)
             {
-                case ECAPICallState.ECAPICallStateInCall:
-                case ECAPICallState.ECAPICallStateLobby:
+                case ECAPICallState.InCall:
+                case ECAPICallState.Lobby:
                 {
                     return L10niseDirectly("call_title_incall" + videoAudioSuffix, DiallerPrimary, CallTimeFormatted);
                 }
-                case ECAPICallState.ECAPICallStateOnHold:
+                case ECAPICallState.OnHold:
                 {
                     return L10niseDirectly("call_title_onHold", DiallerPrimary, CallTimeFormatted);
                 }
-                case ECAPICallState.ECAPICallStateIncomingCall:
+                case ECAPICallState.Ringing:
                 {
                     return L10niseDirectly("call_title_incoming", DiallerPrimary);
                 }
-                case ECAPICallState.ECAPICallStateOutgoingCall:
-                case ECAPICallState.ECAPICallStateInitialising:
+                case ECAPICallState.Waiting:
+                case ECAPICallState.Dialling:
                 {
                     return L10niseDirectly("call_title_outgoing", DiallerPrimary);
                 }
-                case ECAPICallState.ECAPICallStateFarEndLeft:
+                case ECAPICallState.FeedbackDone:
                 {
                     return L10niseDirectly("call_title_callEnded", DiallerPrimary);
                 }

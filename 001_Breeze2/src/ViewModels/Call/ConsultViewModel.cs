@@ -244,11 +244,11 @@ namespace Breeze2.ViewModels.Call
                     // string.Empty.
                     switch (State)
                     {
-                    case ECAPICallState.Connecting:
-                    case ECAPICallState.WaitingStart:
-                    case ECAPICallState.MediaWait:
+                    case ECAPICallState.Dialling:
+                    case ECAPICallState.Waiting:
+                    case ECAPICallState.WaitingToConnect:
                         return L10niseDirectly("call_calling");
-                    case ECAPICallState.Up:
+                    case ECAPICallState.InCall:
                         // This may be null if the formatted time has not been set yet.
                         return CallTimeFormatted;
                     }

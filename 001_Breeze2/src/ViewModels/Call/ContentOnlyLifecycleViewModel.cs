@@ -217,13 +217,13 @@ namespace Breeze2.ViewModels.Call
             ECAPICallState after = (ECAPICallState)afterObj;
             // The dialog is toggled only on entering or leaving the waiting state. Moves between
             // two other states leave it alone.
-            if (before == ECAPICallState.MEDIA_WAITING_TO_SHARE &&
-                after != ECAPICallState.MEDIA_WAITING_TO_SHARE)
+            if (before == ECAPICallState.WaitingToShare &&
+                after != ECAPICallState.WaitingToShare)
             {
                 this.CallController.ShowWaitingToShareDialog(false);
             }
-            else if (before != ECAPICallState.MEDIA_WAITING_TO_SHARE &&
-                     after == ECAPICallState.MEDIA_WAITING_TO_SHARE)
+            else if (before != ECAPICallState.WaitingToShare &&
+                     after == ECAPICallState.WaitingToShare)
             {
                 this.CallController.ShowWaitingToShareDialog(true);
             }

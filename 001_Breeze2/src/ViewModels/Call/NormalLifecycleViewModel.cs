@@ -159,7 +159,7 @@ namespace Breeze2.ViewModels.Call
             }
 
             // Once the call is back online, any hangup prompt still open is dismissed.
-            if (State == ECAPICallState.CALL_ONLINE)
+            if (State == ECAPICallState.InCall)
             {
                 ShowHangupPrompt(false);
             }
@@ -265,7 +265,7 @@ namespace Breeze2.ViewModels.Call
         public void HandleEndedCallState()
         {
             var window = BreezeWindowController.GetWindow(AppWindowType.Call);
-            if (State == ECAPICallState.CALL_ENDED)
+            if (State == ECAPICallState.Ended)
             {
                 // A close-initiated hangup that reaches CALL_ENDED closes the window and becomes
                 // Closed. Any other ending leaves the window for the user and allows an immediate
@@ -282,8 +282,8 @@ namespace Breeze2.ViewModels.Call
                     HangupCallState = HangupCallState.CanHangupImmediately;
                 }
             }
-            else if (this.Call.State == ECAPICallState.CALL_RECONNECT
-                     || this.Call.State == ECAPICallState.CALL_RECONNECTING)
+            else if (this.Call.State == ECAPICallState.FeedbackRequested
+                     || this.Call.State == ECAPICallState.FeedbackDone)
             {
                 // Make sure it still asks for feedback when Host ends meeting
                 if (HangupCallState == HangupCallState.WaitingToSeeIfWeWantFeedback)

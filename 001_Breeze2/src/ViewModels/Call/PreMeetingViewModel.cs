@@ -356,8 +356,8 @@ namespace Breeze2.ViewModels.Call
         /// CONNECTING is treated as still being on the pre-meeting screen, with the join in
         /// progress.
         /// </summary>
-        public bool PreMeetingJoining => State == ECAPICallState.CONNECTING;
-        public bool PreMeetingScreen => State == ECAPICallState.INFO || PreMeetingJoining;
+        public bool PreMeetingJoining => State == ECAPICallState.PreMeetingJoining;
+        public bool PreMeetingScreen => State == ECAPICallState.PreMeeting || PreMeetingJoining;
         /// <summary>
         /// Mute buttons take over from the preview whenever no video preview is shown: a call
         /// without video, a state after the join screen, or video turned off.
@@ -542,7 +542,7 @@ namespace Breeze2.ViewModels.Call
             var phoneMode = (bool) p;
             // While on the info screen the choice is only recorded and sent with the join request.
             // After that it goes straight to the phone-audio view model.
-            if (State == ECAPICallState.INFO)
+            if (State == ECAPICallState.PreMeeting)
             {
                 PreMeetingPhoneAudio = phoneMode;
                 // only switch audio if audio mute was on and the call is leaving phone mode
@@ -559,7 +559,7 @@ namespace Breeze2.ViewModels.Call
 
         public void OnStateChanged()
         {
-            if (State != ECAPICallState.INFO)
+            if (State != ECAPICallState.PreMeeting)
             {
                 // we're leaving the info screen - we need to reset this so that it's not applied later
                 PreMeetingPhoneAudio = false;

@@ -133,7 +133,7 @@ namespace Breeze2.ViewModels.Call
         public bool ShowAudioContentSharingControls
         {
             // Computer audio controls appear only in point-to-point calls.
-            get { return (AudioContentSharingAllowed && CVM?.Call?.Type == CallType.CT_P2P); }
+            get { return (AudioContentSharingAllowed && CVM?.Call?.Type == CallType.Default); }
         }
 
         private static readonly string[] _shareAudioList =

@@ -258,21 +258,21 @@ namespace Breeze2.ViewModels.Chat
         {
             ConversationId = Id,
             MemberIndex = OtherIndex,
-            Type = CallType.VIDEO_CALL
+            Type = CallType.Default
         };
 
         public DialAction AudioDialAction => new DialAction
         {
             ConversationId = Id,
             MemberIndex = OtherIndex,
-            Type = CallType.AUDIO_CALL
+            Type = CallType.AudioOnly
         };
 
         public DialAction ContentDialAction => new DialAction
         {
             ConversationId = Id,
             MemberIndex = OtherIndex,
-            Type = CallType.CONTENT_CALL
+            Type = CallType.ContentOnly
         };
         #endregion
 

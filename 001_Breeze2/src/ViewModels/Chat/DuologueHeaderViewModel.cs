@@ -98,8 +98,8 @@ namespace Breeze2.ViewModels.Chat
 
         #region Calling
 
-        public ICommand CallCommand => CallWithParameters(CallType.VIDEO_CALL);
-        public ICommand AudioCallCommand => CallWithParameters(CallType.AUDIO_CALL);
+        public ICommand CallCommand => CallWithParameters(CallType.Default);
+        public ICommand AudioCallCommand => CallWithParameters(CallType.AudioOnly);
         #endregion Calling
 
         #region Avatar

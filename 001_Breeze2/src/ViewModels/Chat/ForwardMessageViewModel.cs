@@ -59,7 +59,7 @@ namespace Breeze2.ViewModels.Chat {
 			_ecapiChatInterface = new EcapiChatInterface(client);
 			_actionReceiver = actionReceiver;
 
-			SearchViewModel = new SearchViewModel(new ForwardMessageDispatcher(), new EcapiContactInterface(client), ECAPISearchType.ECAPISearchType_Duologue, 50, false)
+			SearchViewModel = new SearchViewModel(new ForwardMessageDispatcher(), new EcapiContactInterface(client), ECAPISearchType.IMableContacts, 50, false)
 			{
 				AllowEmpty = false,
 				AutomaticallySelectTopResult = true,
@@ -264,7 +264,7 @@ namespace Breeze2.ViewModels.Chat {
 		{
 			// Loads up to 25 recent conversations, starting at offset 0, as the list shown when no
 			// search text is entered.
-			var recents = await _ecapiChatInterface.CannedConversationSearch<CyviVex.ECAPI.ConversationSearchItem>(ImCannedSearchType.ImCannedSearchType_Recents, 0, 25);
+			var recents = await _ecapiChatInterface.CannedConversationSearch<CyviVex.ECAPI.ConversationSearchItem>(ImCannedSearchType.All, 0, 25);
 			var items = new IndexedCollection<ChatItemViewModel, string>(a => a.Id);
 			foreach (var conv in recents.Results) {
 				var csi = new ConversationSearchItem(conv);

@@ -90,7 +90,7 @@ namespace Breeze2.ViewModels.Chat
             SearchResultsViewModel.NoResultsExtraTextKey = NoResultsKey;
         }
 
-        private ECAPISearchType SearchType => CrossOrgGroupsEnabled ? ECAPISearchType.BusinessGroup : ECAPISearchType.InviteGroups;
+        private ECAPISearchType SearchType => CrossOrgGroupsEnabled ? ECAPISearchType.IMableContactsAndCrossOrgHint : ECAPISearchType.IMableContacts;
 
         /// <summary>
         /// When cross-org groups are off, the key is a single space, not null, and it is passed to

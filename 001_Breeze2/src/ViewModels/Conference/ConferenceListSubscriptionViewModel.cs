@@ -50,8 +50,8 @@ namespace Breeze2.ViewModels.Conference {
         /// follows the clock.
         /// </summary>
         private async void UpdateTimer_Elapsed(object sender, DateTime e) {
-            if (_mode == ECAPIConferenceListMode.TAB && _lastSubscribedDate != e.Date) { 
-                await ExpressInterestIn(ECAPIConferenceListMode.TAB);
+            if (_mode == ECAPIConferenceListMode.TodayTab && _lastSubscribedDate != e.Date) { 
+                await ExpressInterestIn(ECAPIConferenceListMode.TodayTab);
             }
         }
 
@@ -77,9 +77,9 @@ namespace Breeze2.ViewModels.Conference {
             }
             Debug($"raise MeetingsTab for {date} - {result?.Count.ToString() ?? "null"} confs");
             _eventSource.Raise(this, new ConferenceListUpdateArgs {
-                Status = ECAPIConferenceListStatus.Ready,
+                Status = ECAPIConferenceListStatus.Active,
                 SubscriptionDate = date,
-                Mode = ECAPIConferenceListMode.MT,
+                Mode = ECAPIConferenceListMode.MeetingsTab,
                 Conferences = result
             });
         }
@@ -103,8 +103,8 @@ namespace Breeze2.ViewModels.Conference {
         private void RaiseConferencesToday() {
             Debug($"raise TodayTab - {_todayCache?.Count.ToString() ?? "null"} confs");
             _eventSource.Raise(this, new ConferenceListUpdateArgs {
-                Status = ECAPIConferenceListStatus.Ready,
-                Mode = ECAPIConferenceListMode.TAB,
+                Status = ECAPIConferenceListStatus.Active,
+                Mode = ECAPIConferenceListMode.TodayTab,
                 Conferences = _todayCache
             });
         }
@@ -120,10 +120,10 @@ namespace Breeze2.ViewModels.Conference {
             // an entry.
             date = date.Date;
             switch (mode) {
-                case ECAPIConferenceListMode.MT:
+                case ECAPIConferenceListMode.MeetingsTab:
                     UpdateDateCache(date, confs);
                     break;
-                case ECAPIConferenceListMode.TAB:
+                case ECAPIConferenceListMode.TodayTab:
                     UpdateTodayCache(confs);
                     break;
             }
@@ -172,14 +172,14 @@ namespace Breeze2.ViewModels.Conference {
 
         private void SetTimedInvalidation(ECAPIConferenceListMode mode, DateTime? date = null) {
             switch (mode) {
-                case ECAPIConferenceListMode.MT:
+                case ECAPIConferenceListMode.MeetingsTab:
                     // A chosen-day list cannot be aimed at a timer without its date.
                     if (date == null) {
                         throw new ArgumentNullException(nameof(date));
                     }
                     SetTimedInvalidationForDate((DateTime)date);
                     break;
-                case ECAPIConferenceListMode.TAB:
+                case ECAPIConferenceListMode.TodayTab:
                     SetTimedInvalidationForToday();
                     break;
             }
@@ -213,7 +213,7 @@ namespace Breeze2.ViewModels.Conference {
         public async Task ExpressInterestIn(ECAPIConferenceListMode? mode, DateTime? dateIn = null) {
             var date = dateIn ?? DateTime.Today;
             // The today tab ignores any date passed in.
-            if (mode == ECAPIConferenceListMode.TAB) {
+            if (mode == ECAPIConferenceListMode.TodayTab) {
                 date = DateTime.Today;
             }
             if (date.Kind != DateTimeKind.Local) {
@@ -227,7 +227,7 @@ namespace Breeze2.ViewModels.Conference {
                 SetTimedInvalidation((ECAPIConferenceListMode)_mode, _lastSubscribedDate);
             }
             // Moving to another chosen day starts the forget timer for the day left behind.
-            if (previousSubscribedDate != null && previousSubscribedDate != date && mode == ECAPIConferenceListMode.MT) {
+            if (previousSubscribedDate != null && previousSubscribedDate != date && mode == ECAPIConferenceListMode.MeetingsTab) {
                 SetTimedInvalidationForDate(((DateTime)previousSubscribedDate));
             }
 
@@ -240,7 +240,7 @@ namespace Breeze2.ViewModels.Conference {
             if (mode != null) {
                 UnsubscribeCts = null;
                 await _ecapiConferenceInterface.ConferenceListSubscribeToDate(date);
-                if (mode == ECAPIConferenceListMode.MT) {
+                if (mode == ECAPIConferenceListMode.MeetingsTab) {
                     // The cached list, possibly null, is shown for the chosen day straight away,
                     // before the service reports.
                     RaiseConferencesOnDate(date);
@@ -300,7 +300,7 @@ namespace Breeze2.ViewModels.Conference {
             var sb = state.ConfList.Subscription;
             if (sb != null) subscriptionDate = sb.Start.FromTimestamp().Date;
 
-            if (status == ECAPIConferenceListStatus.Unknown) {
+            if (status == ECAPIConferenceListStatus.Inactive) {
                 // Unknown status means the subscribe was not acted on. It is retried only for
                 // today or a later date.
                 if (_mode != null && _lastSubscribedDate != null && _lastSubscribedDate >= DateTime.Today) {
@@ -309,7 +309,7 @@ namespace Breeze2.ViewModels.Conference {
                     UnsubscribeCts = null;
                     await _ecapiConferenceInterface.ConferenceListSubscribeToDate(retryDate);
                 }
-            } else if (status == ECAPIConferenceListStatus.Ready) {
+            } else if (status == ECAPIConferenceListStatus.Active) {
                 if (subscriptionDate != null) {
                     UpdateCache(mode, (DateTime)subscriptionDate, resp.Conferences);
                 }

@@ -175,7 +175,7 @@ namespace Breeze2.ViewModels.Conference
                         {
                             await Post(new DialAction {
                                 ConferenceId = c.Id,
-                                Type = CallType.CallTypeVideoReceiveOnly
+                                Type = CallType.ContentOnly
                             });
                         }),
                         SelectedCommand = SelectedCommand,

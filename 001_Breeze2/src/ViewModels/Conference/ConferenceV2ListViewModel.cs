@@ -101,13 +101,13 @@ namespace Breeze2.ViewModels.Conference
         /// </summary>
         private async void ConferenceListUpdate(object sender, ConferenceListUpdateArgs e)
         {
-            if (e.Mode != ECAPIConferenceListMode.Day) return;
+            if (e.Mode != ECAPIConferenceListMode.MeetingsTab) return;
 
             // Status is stored before the date check so the spinner reflects any update, even one
             // for another day.
             Status = e.Status;
 
-            if (e.Status != ECAPIConferenceListStatus.Got)
+            if (e.Status != ECAPIConferenceListStatus.Active)
             {
                 return;
             }
@@ -146,7 +146,7 @@ namespace Breeze2.ViewModels.Conference
                         await _actionReceiver.Post(new DialAction
                         {
                             ConferenceDN = c.MeetingDN,
-                            Type = CallType.Share
+                            Type = CallType.ContentOnly
                         });
                     }),
                     SelectedCommand = SelectedCommand
@@ -315,7 +315,7 @@ namespace Breeze2.ViewModels.Conference
                 Changed(nameof(Status));
             }
         }
-        public bool ShowSpinner => Status != ECAPIConferenceListStatus.Got || WaitingForConferences;
+        public bool ShowSpinner => Status != ECAPIConferenceListStatus.Active || WaitingForConferences;
 
         /// <summary>
         /// Whenever the spinner should show, the list is emptied so stale meetings are never shown
@@ -384,7 +384,7 @@ namespace Breeze2.ViewModels.Conference
                 // Only post new ConferenceListAction if it's different to the current subscription
                 await _actionReceiver.Post(new ConferenceListAction
                 {
-                    Mode = ECAPIConferenceListMode.Day,
+                    Mode = ECAPIConferenceListMode.MeetingsTab,
                     Date = newDate
                 });
             }

@@ -59,7 +59,7 @@ namespace Breeze2.ViewModels.Conference {
             // Read asynchronously on the UI dispatcher. Until it returns, BannerDismissed is null,
             // which counts as not dismissed.
             Application.Current.Dispatcher.InvokeAsync(async () => {
-                BannerDismissed = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.CONNECT_CALENDAR);
+                BannerDismissed = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.DismissedCalendarBanner);
             });
         }
 
@@ -160,9 +160,9 @@ namespace Breeze2.ViewModels.Conference {
             // storing is slow.
             _lastVM.BannerDismissed = dismissed;
             if (dismissed) {
-                await _lastVM._ecapiSettingsInterface.SetSetting(ECAPISettingKey.CONNECT_CALENDAR, true);
+                await _lastVM._ecapiSettingsInterface.SetSetting(ECAPISettingKey.DismissedCalendarBanner, true);
             } else {
-                await _lastVM._ecapiSettingsInterface.UnsetSetting(ECAPISettingKey.CONNECT_CALENDAR);
+                await _lastVM._ecapiSettingsInterface.UnsetSetting(ECAPISettingKey.DismissedCalendarBanner);
             }
         }
 

@@ -149,7 +149,7 @@ namespace Breeze2.ViewModels.Conference
         protected override async Task ConsumeStateImpl(State state)
         {
             // The user counts as signed in only once provisioning has reached its final page.
-            _signedIn = state.Provisioning.Pasta.Page == ProvisioningPastaPage.ProvisioningPastaPageComplete;
+            _signedIn = state.Provisioning.Pasta.Page == ProvisioningPastaPage.Done;
             _brokenProxyConfigured = state.Setup.Proxy?.Status?.BrokenProxyConfigured ?? false;
             _ignoringConfiguredProxy = state.Setup.Proxy?.Status?.IgnoringConfiguredProxy ?? false;
         }

@@ -26,7 +26,7 @@ namespace Breeze2.ViewModels.Creation
         /// </summary>
         private class ProxiedDispatcher : OmniDispatcher
         {
-            public ProxiedDispatcher(IActionReceiver actionReceiver) : base(actionReceiver, ECAPISearchType.Group, false)
+            public ProxiedDispatcher(IActionReceiver actionReceiver) : base(actionReceiver, ECAPISearchType.Groups, false)
             {
             }
 
@@ -83,7 +83,7 @@ namespace Breeze2.ViewModels.Creation
             SearchViewModel = new SearchViewModel(
                 new ProxiedDispatcher(actionReceiver),
                 new EcapiContactInterface(client),
-                ECAPISearchType.Group,
+                ECAPISearchType.Groups,
                 numResultsToRequest: 20,
                 hideSearchString: true)
             {

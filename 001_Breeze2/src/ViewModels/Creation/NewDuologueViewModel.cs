@@ -63,7 +63,7 @@ namespace Breeze2.ViewModels.Creation
             SearchDispatcher directorySearchDispatcher = new SearchDispatcher(ClosePopup, actionReceiver);
             // Directory listing, 50 results, searched with an empty string so the whole directory
             // is listed. No result is picked automatically.
-            DirectorySearchViewModel = new SearchViewModel(directorySearchDispatcher, _ecapiContactInterface, ECAPISearchType.Directory, 50,
+            DirectorySearchViewModel = new SearchViewModel(directorySearchDispatcher, _ecapiContactInterface, ECAPISearchType.IMableContactsDirectory, 50,
                 true) { SearchString = string.Empty, AutomaticallySelectTopResult = false, SearchReason = SearchReason.NewChatDirectory };
 
             SearchResultsViewModel = new SearchResultsViewModel(SearchViewModel, actionReceiver)
@@ -173,7 +173,7 @@ namespace Breeze2.ViewModels.Creation
             SearchResultsViewModel.NoResultsExtraTextKey = NoResultsKey;
         }
 
-        private ECAPISearchType SearchType => CrossOrgDuologueInviteEnabled ? CrossOrgContact : Contact;
+        private ECAPISearchType SearchType => CrossOrgDuologueInviteEnabled ? IMableContactsAndCrossOrgHint : IMableContacts;
         private string NoResultsKey => CrossOrgDuologueInviteEnabled ? "searchResults_none_inviteTip_crossOrg" : "searchResults_none_inviteTip";
 
         private bool _visible;

@@ -130,7 +130,7 @@ namespace Breeze2.ViewModels.Creation
             }
         }
 
-        private ECAPISearchType SearchType => CrossOrgGroupsEnabled ? ECAPISearchType.Crossorgroom : ECAPISearchType.Contact;
+        private ECAPISearchType SearchType => CrossOrgGroupsEnabled ? ECAPISearchType.IMableContactsAndCrossOrgHint : ECAPISearchType.IMableContacts;
 
         /// <summary>
         /// With cross-org groups off, the key is a single space instead of a real resource key.

@@ -75,7 +75,7 @@ namespace Breeze2.ViewModels.Home
       Application.Current.Dispatcher.Invoke(async () =>
       {
         string customBackgroundPath = await _ecapiSettingsInterface.GetSetting<string>
-          (ECAPISettingKey.AppearanceCustomTodayBackgroundAbsolutePath);
+          (ECAPISettingKey.HomeTabCustomBackground);
 
         if (!string.IsNullOrEmpty(customBackgroundPath))
         {
@@ -173,7 +173,7 @@ namespace Breeze2.ViewModels.Home
 
     public ICommand UnsetBackgroundCommand => new AsyncCommand(async _ =>
     {
-      await _ecapiSettingsInterface.UnsetSetting(ECAPISettingKey.AppearanceCustomTodayBackgroundAbsolutePath);
+      await _ecapiSettingsInterface.UnsetSetting(ECAPISettingKey.HomeTabCustomBackground);
       LoadBackgroundFromUri(DefaultBackgroundUri);
     });
 

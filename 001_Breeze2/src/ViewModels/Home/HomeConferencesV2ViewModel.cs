@@ -66,11 +66,11 @@ namespace Breeze2.ViewModels.Home {
 		/// are not seen by the caller.
 		/// </summary>
 		private async void ConferenceListUpdate(object sender, ConferenceListUpdateArgs e) {
-			if(e.Mode != ConferenceListMode.Today) return;
+			if(e.Mode != ECAPIConferenceListMode.TodayTab) return;
 
 			// A failed or empty update keeps the current cards and shows the waiting state instead
 			// of an error.
-			if(e.Status != ECAPIConferenceListStatus.Success || e.Conferences == null) {
+			if(e.Status != ECAPIConferenceListStatus.Active || e.Conferences == null) {
 				// Reference implementation does not show error
 				WaitingForConferences = true;
 				return;

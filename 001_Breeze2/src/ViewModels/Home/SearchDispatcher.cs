@@ -24,7 +24,7 @@ namespace Breeze2.ViewModels.Home
         public override async void Dispatch(DialstringSearchItem searchItem)
         {
             await _actionReceiver.Post(new ChangePopupAction { Popup = Breeze2Popup.ShareIntoMeeting, Visible = false });
-            await _actionReceiver.Post(new DialAction { Number = searchItem.Number, Type = CallType.Guess });
+            await _actionReceiver.Post(new DialAction { Number = searchItem.Number, Type = CallType.ContentOnly });
         }
     }
 }

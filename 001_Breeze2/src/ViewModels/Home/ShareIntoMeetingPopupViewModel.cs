@@ -77,7 +77,7 @@ namespace Breeze2.ViewModels.Home
             PopupController.Register(this, AppWindowType.Main);
             // The search is limited to conferences and 10 results. Its dispatcher closes this
             // popup before dialling.
-            SearchViewModel = new SearchViewModel(new SearchDispatcher(this), new EcapiContactInterface(client), ECAPISearchType.Conference, 10, false) { SearchReason = SearchReason.ShareIntoMeeting };
+            SearchViewModel = new SearchViewModel(new SearchDispatcher(this), new EcapiContactInterface(client), ECAPISearchType.ContentShareableTo, 10, false) { SearchReason = SearchReason.ShareIntoMeeting };
             SearchResultsViewModel = new SearchResultsViewModel(SearchViewModel, this);
             // Re-raises SearchString changes as NonEmptySearchString, so the view can switch
             // between the list and the search results.
@@ -108,7 +108,7 @@ namespace Breeze2.ViewModels.Home
                         await Post(new ChangePopupAction { Visible = false });
                         await Post(new DialAction {
                             ConferenceId = c.Id,  
-                            Type = CallType.Guess
+                            Type = CallType.ContentOnly
                         });
                     }),
                     Selected = false

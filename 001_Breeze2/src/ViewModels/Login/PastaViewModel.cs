@@ -144,7 +144,7 @@ namespace Breeze2.ViewModels.Login
         /// </summary>
         public async void OnFirstNameChanged()
         {
-            await ResetError(ProvisioningPastaError.User_Details);
+            await ResetError(ProvisioningPastaError.InvalidUserDetails);
         }
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string _secondName;
@@ -159,7 +159,7 @@ namespace Breeze2.ViewModels.Login
 
         public async void OnSecondNameChanged()
         {
-            await ResetError(ProvisioningPastaError.User_Details);
+            await ResetError(ProvisioningPastaError.InvalidUserDetails);
         }
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private string _fullName;
@@ -199,7 +199,7 @@ namespace Breeze2.ViewModels.Login
         /// </summary>
         public async void OnOrgNameChanged()
         {
-            await ResetError(ProvisioningPastaError.Duplicate_Org);
+            await ResetError(ProvisioningPastaError.DuplicateOrgName);
             SetL10nValues("login_invite_header", new object[] { OrgName });
             SetL10nValues("login_invite_footer", new object[] { OrgName, OrgDomain });
             SetL10nValues("login_done_newOrganization_text", new object[] { OrgName });
@@ -490,11 +490,11 @@ namespace Breeze2.ViewModels.Login
         }
         public bool DefinitelySignedOut
         {
-            get { return this.Page == ProvisioningPastaPage.SignedOut; }
+            get { return this.Page == ProvisioningPastaPage.Starting; }
         }
         public bool ShowWelcomeBackground
         {
-            get { return this.Page == ProvisioningPastaPage.Welcome || this.Page == ProvisioningPastaPage.WelcomeHistoryTransfers || this.Page == ProvisioningPastaPage.WelcomeHistoryDone || this.Page == ProvisioningPastaPage.TestingWindow; }
+            get { return this.Page == ProvisioningPastaPage.Welcome || this.Page == ProvisioningPastaPage.Welcome || this.Page == ProvisioningPastaPage.Welcome || this.Page == ProvisioningPastaPage.Welcome; }
         }
         public bool WhiteOptionsIcon
         {
@@ -510,7 +510,7 @@ namespace Breeze2.ViewModels.Login
         }
         public bool Mom
         {
-            get { return this.Page == ProvisioningPastaPage.Mom || this.Page == ProvisioningPastaPage.MomPassword || this.Page == ProvisioningPastaPage.MomLoading; }
+            get { return this.Page == ProvisioningPastaPage.Mom || this.Page == ProvisioningPastaPage.MomTimeout || this.Page == ProvisioningPastaPage.MomLaunching; }
         }
 
         public void OnMomChanged()
@@ -598,7 +598,7 @@ namespace Breeze2.ViewModels.Login
         /// </summary>
         public async void OnActivationCodeChanged()
         {
-            await ResetError(ProvisioningPastaError.Wrong_Pin);
+            await ResetError(ProvisioningPastaError.IncorrectCode);
             if (this.ActivationCode.Length == 6)
             {
                 await DoActivate(this.ActivationCode);
@@ -671,43 +671,43 @@ namespace Breeze2.ViewModels.Login
 
         public bool BreezeDisabled
         {
-            get { return this.UserError == ProvisioningPastaError.Network_Banned; }
+            get { return this.UserError == ProvisioningPastaError.BreezeDisabled; }
         }
 
         public bool AuthenticationTimedOut
         {
-            get { return this.UserError == ProvisioningPastaError.Network_Auth; }
+            get { return this.UserError == ProvisioningPastaError.AuthTimeout; }
         }
 
         public bool InternalError
         {
-            get { return this.UserError == ProvisioningPastaError.Network_Transfer; }
+            get { return this.UserError == ProvisioningPastaError.Internal; }
         }
 
         public bool CodeIsWrong
         {
-            get { return this.UserError == ProvisioningPastaError.Wrong_Pin; }
+            get { return this.UserError == ProvisioningPastaError.IncorrectCode; }
         }
 
         public bool DuplicateOrg
         {
-            get { return this.UserError == ProvisioningPastaError.Duplicate_Org; }
+            get { return this.UserError == ProvisioningPastaError.DuplicateOrgName; }
         }
 
         public bool InvalidUserDetails
         {
-            get { return this.UserError == ProvisioningPastaError.User_Details; }
+            get { return this.UserError == ProvisioningPastaError.InvalidUserDetails; }
         }
 
         public bool InvalidEmail
         {
-            get { return this.UserError == ProvisioningPastaError.Invalid_Email; }
+            get { return this.UserError == ProvisioningPastaError.InvalidEmail; }
         }
 
         // does the user need to enter a different email?
         public bool CanUseEmail
         {
-            get { return this.UserError != ProvisioningPastaError.Network_Banned && this.UserError != ProvisioningPastaError.Network_Transfer; }
+            get { return this.UserError != ProvisioningPastaError.BreezeDisabled && this.UserError != ProvisioningPastaError.Internal; }
         }
 
         private void UpdateOrgDomain()
@@ -995,11 +995,11 @@ namespace Breeze2.ViewModels.Login
                     ProvisioningPastaError perror = (ProvisioningPastaError)error;
                     // Dismissing a ban also clears the email, so the user has to enter a different
                     // one. Dismissing a wrong code clears the code.
-                    if (perror == ProvisioningPastaError.Network_Banned)
+                    if (perror == ProvisioningPastaError.BreezeDisabled)
                     {
                         this.Username = string.Empty;
                     }
-                    if (perror == ProvisioningPastaError.Wrong_Pin)
+                    if (perror == ProvisioningPastaError.IncorrectCode)
                     {
                         this.ActivationCode = string.Empty;
                     }
@@ -1129,7 +1129,7 @@ namespace Breeze2.ViewModels.Login
                 {
                     if (this.Page != ProvisioningPastaPage.Email)
                     {
-                        if (this.Page == ProvisioningPastaPage.SignedOut)
+                        if (this.Page == ProvisioningPastaPage.Starting)
                         {
                             this.PromptedEmail = this.Username;
                         }
@@ -1196,7 +1196,7 @@ namespace Breeze2.ViewModels.Login
                     this._errorCounter = pasta.UserError.Counter;
                 }
 
-                PastaActive = (pasta.State == ProvisioningPastaNetworkStatus.Transfer);
+                PastaActive = (pasta.State == ProvisioningPastaNetworkStatus.Active);
                 PrivateNetworkError = (pasta.State == ProvisioningPastaNetworkStatus.Error);
 
                 PhoneNumberRequired = pasta.PhoneNumberRequired;
@@ -1208,7 +1208,7 @@ namespace Breeze2.ViewModels.Login
                 switch (Page)
                 {
                     case ProvisioningPastaPage.Email:
-                    case ProvisioningPastaPage.SignedOut:
+                    case ProvisioningPastaPage.Starting:
                         // Leaving the flow for Email or SignedOut clears the name, organisation,
                         // phone and invitee entries. Old values can then fill them again on the
                         // next snapshot.
@@ -1224,7 +1224,7 @@ namespace Breeze2.ViewModels.Login
                         // then stops the timer again.
                         this.ShouldDismissWelcomeBanner = true;
                         break;
-                    case ProvisioningPastaPage.UpdatePending:
+                    case ProvisioningPastaPage.Incompatible:
                         switch (state.Setup.UpgradeStatus)
                         {
                             case ECAPIUpgradeStatus.Active:

@@ -101,7 +101,7 @@ namespace Breeze2.ViewModels.Login
         ProvisioningPastaPage _page;
 
         public bool IntendingToShow =>
-            WindowsVersionUnsupported && !DismissedSignupWarning && Page == ProvisioningPastaPage.SignupPage;
+            WindowsVersionUnsupported && !DismissedSignupWarning && Page == ProvisioningPastaPage.Email;
 
         /// <summary>
         /// Only ever shows the popup; hiding is done through ShowCommand with false.

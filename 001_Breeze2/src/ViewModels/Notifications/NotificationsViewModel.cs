@@ -94,7 +94,7 @@ namespace Breeze2.ViewModels.Notifications
 
 	protected override async Task ConsumeStateImpl(State state)
         {
-		HaveMissedCalls = state.Im.Searches[ImCannedSearchType.MissedCalls].BadgeCount > 0;
+		HaveMissedCalls = state.Im.Searches[ImCannedSearchType.RecentCalls].BadgeCount > 0;
 		HaveUnreadMessages = state.Im.Searches[ImCannedSearchType.All].BadgeCount > 0;
 		// The Windows10 path hands every notification to the renderers. The older path shows a
 		// toast for at most the last one in each batch.

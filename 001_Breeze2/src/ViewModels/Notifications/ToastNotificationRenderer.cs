@@ -120,7 +120,7 @@ namespace Breeze2.ViewModels.Notifications
 
     public async Task ShowBackgroundedNotification()
     {
-      var shownBefore = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.HasBackgroundNotificationBeenShown);
+      var shownBefore = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.ShownBackgroundedMessage);
       // Shown at most once; the stored flag stops repeats across sessions. A missing setting
       // counts as not shown.
       if (shownBefore == null || shownBefore == false)
@@ -135,7 +135,7 @@ namespace Breeze2.ViewModels.Notifications
             Persist = false
           };
         _toaster.Create(bread);
-        await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.HasBackgroundNotificationBeenShown, true);
+        await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.ShownBackgroundedMessage, true);
       }
     }
 

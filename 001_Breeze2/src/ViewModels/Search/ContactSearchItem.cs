@@ -54,8 +54,8 @@ namespace Breeze2.ViewModels.Search
         {
             // The "alone" lozenge appears only for existing members in conversation searches.
             // Every other case shows none.
-            if(SearchType == ECAPISearchType.ExternalConversation ||
-                SearchType == ECAPISearchType.Conversation)
+            if(SearchType == ECAPISearchType.IMableContactsAndCrossOrgHint ||
+                SearchType == ECAPISearchType.IMableContacts)
             {
                 Lozenge = IsMember ? SearchLozenge.Alone : SearchLozenge.None;
             }

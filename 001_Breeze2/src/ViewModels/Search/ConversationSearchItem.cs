@@ -70,7 +70,7 @@ namespace Breeze2.ViewModels.Search
                 // text the omnibox uses.
                 switch (SearchType)
                 {
-                    case ECAPISearchType.ECAPI_SEARCH_TYPE_SEARCH_ALL_IM_CONVERSATIONS:
+                    case ECAPISearchType.IMableContactsAndCrossOrgHint:
                         return _conversation.EmailAddress;
                     default:
                         return OmniPreviewText;
@@ -124,21 +124,21 @@ namespace Breeze2.ViewModels.Search
         /// </summary>
         public void OnSearchTypeChanged()
         {
-            if (SearchType == ECAPISearchType.ECAPI_SEARCH_TYPE_SEARCH_ALL_IM_CONVERSATIONS)
+            if (SearchType == ECAPISearchType.IMableContactsAndCrossOrgHint)
             {
                 // Membership wins over being external: a member from another org shows Member, not
                 // External.
                 Lozenge = IsMember ? SearchLozenge.Member : (FromAnotherOrg ? SearchLozenge.External : SearchLozenge.None);
             }
-            else if (SearchType == ECAPISearchType.ECAPI_SEARCH_TYPE_SEARCH_IM_MEMBER_CHAT)
+            else if (SearchType == ECAPISearchType.Groups)
             {
                 Lozenge = IsMember ? SearchLozenge.Member : SearchLozenge.None;
             }
-            else if (SearchType == ECAPISearchType.ECAPI_SEARCH_TYPE_CHAT_LIST_ALL)
+            else if (SearchType == ECAPISearchType.Omni)
             {
                 Lozenge = Archived ? SearchLozenge.Archived : SearchLozenge.None;
             }
-            else if (SearchType == ECAPISearchType.ECAPI_SEARCH_TYPE_DIAL_OMNIBOX_CALL_CUT_DOWN)
+            else if (SearchType == ECAPISearchType.Callable)
             {
                 Lozenge = FromAnotherOrg ? SearchLozenge.External : SearchLozenge.None;
             }

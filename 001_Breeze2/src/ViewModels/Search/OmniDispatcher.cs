@@ -31,7 +31,7 @@ namespace Breeze2.ViewModels.Search
         {
             // In the dial omnibox a contact is always called on its preferred number, not opened
             // as a chat.
-            if (_type == ECAPISearchType.ECAPI_SEARCH_TYPE_DIAL_OMNIBOX_CALL || _type == ECAPISearchType.ECAPI_SEARCH_TYPE_DIAL_OMNIBOX_CALL_CUT_DOWN)
+            if (_type == ECAPISearchType.DirectoryCallable || _type == ECAPISearchType.Callable)
             {
                 await ActionReceiver.Post(new DialAction { Number = searchItem.PreferredNumber, IsConsultationCall = _inCall });
             }

@@ -17,7 +17,7 @@ namespace Breeze2.ViewModels.Search
         private bool _crossOrgDuologuesAllowed;
 
         public OmniViewModel(IEcapiContactInterface ecapiContactInterface, IActionReceiver actionReceiver, SearchReason reason, 
-            ECAPISearchType type = ECAPISearchType.ECAPI_SEARCH_TYPE_CHAT_LIST_ALL, int size = 20, bool inCall = false)
+            ECAPISearchType type = ECAPISearchType.Omni, int size = 20, bool inCall = false)
         {
             var dispatcher = new OmniDispatcher(actionReceiver, type, inCall, reason);
         
@@ -56,7 +56,7 @@ namespace Breeze2.ViewModels.Search
         {
             // The cross-org invite tip only appears in the full chat list search and only when the
             // capability is on.
-            bool showTip = CrossOrgDuologuesAllowed && SearchViewModel.SearchType == ECAPISearchType.ECAPI_SEARCH_TYPE_CHAT_LIST_ALL;
+            bool showTip = CrossOrgDuologuesAllowed && SearchViewModel.SearchType == ECAPISearchType.Omni;
             SearchResultsViewModel.NoResultsExtraTextKey = showTip ? "searchResults_none_inviteTip_crossOrg" : null;
         }
 

@@ -74,34 +74,34 @@ namespace Breeze2.ViewModels.Search {
 
         private async Task<SearchResults> DoIndividualSearch(string searchString, int start) {
             switch (SearchType) {
-                case ECAPISearchType.AutoCompleteContact: {
+                case ECAPISearchType.Omni: {
                     SearchResults results = await _ecapiContactInterface.OmniSearch(searchString, start, PageSize);
                     return results != null ? results : null;
                 }
-                case ECAPISearchType.GroupContact: {
+                case ECAPISearchType.Groups: {
                     SearchResults results = await _ecapiContactInterface.GroupSearch(searchString, start, PageSize);
                     return results != null ? results : null;
                 }
-                case ECAPISearchType.IMableContact: {
+                case ECAPISearchType.IMableContacts: {
                     SearchResults results = await _ecapiContactInterface.IMableContactSearch(searchString, ConvId, start, PageSize);
                     return results != null ? results : null;
                 }
-                case ECAPISearchType.CrossOrgContact: {
+                case ECAPISearchType.IMableContactsAndCrossOrgHint: {
                     SearchResults results = await _ecapiContactInterface.IMableContactAndCrossOrgHintSearch(searchString, ConvId, start, PageSize);
                     return results != null ? results : null;
                 }
-                case ECAPISearchType.IMableContactDirectory: {
+                case ECAPISearchType.IMableContactsDirectory: {
                     SearchResults results = await _ecapiContactInterface.IMableContactDirectorySearch(searchString, start, PageSize);
                     return results != null ? results : null;
                 }
-                case ECAPISearchType.CallableContact: {
+                case ECAPISearchType.Callable: {
                     SearchResults results = await _ecapiContactInterface.CallableSearch(searchString, start, PageSize);
                     return results != null ? results : null;
                 }
                 // An empty query first tries the plain directory; from 50 total entries up, this
                 // view model switches itself to callable search for good and stops allowing empty
                 // queries, then searches again in the new mode.
-                case ECAPISearchType.MixedSearchContact: {
+                case ECAPISearchType.DirectoryCallable: {
                     if (string.IsNullOrEmpty(searchString)) {
                         SearchResults results = await _ecapiContactInterface.DirectorySearch(searchString, start, PageSize);
                         if (results == null) {
@@ -110,7 +110,7 @@ namespace Breeze2.ViewModels.Search {
                         if (results.TotalEntries >= 50L) {
                             // Setting SearchType before recursing makes the recursive call take
                             // the CallableContact branch, so the recursion stops after one level.
-                            SearchType = ECAPISearchType.CallableContact;
+                            SearchType = ECAPISearchType.Callable;
                             AllowEmpty = false;
                             var newResults = await DoIndividualSearch(searchString, start);
                             return newResults;
@@ -122,11 +122,11 @@ namespace Breeze2.ViewModels.Search {
                         return results != null ? results : null;
                     }
                 }
-                case ECAPISearchType.ContentShareableContact: {
+                case ECAPISearchType.ContentShareableTo: {
                     SearchResults results = await _ecapiContactInterface.ContentShareableToSearch(searchString, start, PageSize);
                     return results != null ? results : null;
                 }
-                case ECAPISearchType.AttachmentShareableContact: {
+                case ECAPISearchType.AttachmentShareableTo: {
                     SearchResults results = await _ecapiContactInterface.AttachmentShareableToSearch(searchString, start, PageSize);
                     return results != null ? results : null;
                 }

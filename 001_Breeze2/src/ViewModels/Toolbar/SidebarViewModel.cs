@@ -163,12 +163,12 @@ namespace Breeze2.ViewModels.Toolbar
             // Indexing assumes the Favourites, Chats and MissedCalls canned searches are always
             // present; a missing key would throw.
             FavouritesButtonVM.BadgeCount = state.Im.Searches[ImCannedSearchType.Favourites].BadgeCount;
-            ChatsButtonVM.BadgeCount = state.Im.Searches[ImCannedSearchType.Chats].BadgeCount;
+            ChatsButtonVM.BadgeCount = state.Im.Searches[ImCannedSearchType.All].BadgeCount;
 
             // Missing account or plan means no lozenge.
             ShowBasicLozenge = state.Account?.Plan?.ShowBasicLozenge ?? false;
             
-            var newBadgeCount = state.Im.Searches[ImCannedSearchType.MissedCalls].BadgeCount;
+            var newBadgeCount = state.Im.Searches[ImCannedSearchType.RecentCalls].BadgeCount;
             // Captured before updating, so the missed-call toast is hidden only on the transition
             // from some missed calls to none, not on every snapshot with zero.
             var clearToast = CallsButtonVM.BadgeCount > 0 && newBadgeCount == 0; 

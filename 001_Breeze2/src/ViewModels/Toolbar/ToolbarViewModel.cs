@@ -53,7 +53,7 @@ namespace Breeze2.ViewModels.Toolbar
             // and writes go through the same connection.
             _ecapiSettingsInterface = new EcapiSettingsInterface(client);
             _actionReceiver = actionReceiver;
-            OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), actionReceiver, SearchReason.MainOmnisearch, ECAPISearchType.Typeahead, 20, false);
+            OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), actionReceiver, SearchReason.MainOmnisearch, ECAPISearchType.Omni, 20, false);
             // The handler keeps this view model reachable from the static Capabilities event for
             // as long as that event lives, and nothing shown detaches it.
             Breeze2.Utils.Capabilities.CapabilitiesChanged += Capabilities_CapabilitiesChanged;
@@ -187,13 +187,13 @@ namespace Breeze2.ViewModels.Toolbar
         /// </summary>
         public async Task DeterminePlusMenuHintShouldBeVisible()
         {
-            var suppress = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.SuppressProActionsHint);
+            var suppress = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.SuppressPlusMenuHint);
             if (!suppress.HasValue)
             {
                 ShouldShowPlusMenuHint = true;
                 // The hint is shown before the write completes, so it appears even if saving the
                 // setting is slow.
-                await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.SuppressProActionsHint, false);
+                await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.SuppressPlusMenuHint, false);
                 return;
             }
 
@@ -206,7 +206,7 @@ namespace Breeze2.ViewModels.Toolbar
         /// </summary>
         public async Task HidePlusMenuHint()
         {
-            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.SuppressProActionsHint, true);
+            await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.SuppressPlusMenuHint, true);
             ShouldShowPlusMenuHint = false;
         }
 
@@ -322,7 +322,7 @@ namespace Breeze2.ViewModels.Toolbar
                 return;
             }
 
-            if (state.Im.Searches.TryGetValue(ImCannedSearchType.ArchivedChats, out var archived))
+            if (state.Im.Searches.TryGetValue(ImCannedSearchType.Archived, out var archived))
             {
                 // A search result is applied only when its sequence is newer than the last one
                 // used, so an older or repeated result never overwrites a newer count.
@@ -333,7 +333,7 @@ namespace Breeze2.ViewModels.Toolbar
                 }
             }
 
-            if (state.Im.Searches.TryGetValue(ImCannedSearchType.BlockedChats, out var blocked))
+            if (state.Im.Searches.TryGetValue(ImCannedSearchType.Blocked, out var blocked))
             {
                 if (blocked.SearchSequence > _blockedSearchCounter)
                 {

@@ -187,7 +187,7 @@ namespace Breeze2.ViewModels.Toolbar
             if (state.Provisioning.Counter > _provisioningCounter)
             {
                 // Signed in means provisioning has reached the Complete page.
-                SignedIn = state.Provisioning.Pasta.Page == ProvisioningPastaPage.Complete;
+                SignedIn = state.Provisioning.Pasta.Page == ProvisioningPastaPage.Done;
                 _provisioningCounter = state.Provisioning.Counter;
             }
 

@@ -68,7 +68,7 @@ namespace Breeze2.ViewModels.UITesting
                 return
                     new BasicCommand(param =>
                     {
-                        if (param is ProvisioningPastaError error && error != ProvisioningPastaError.Undefined)
+                        if (param is ProvisioningPastaError error && error != ProvisioningPastaError.Success)
                         {
                             UserError = error;
                         }
