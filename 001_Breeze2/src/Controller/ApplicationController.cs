@@ -197,8 +197,8 @@ namespace Breeze2.Controller {
         /// change.
         /// </summary>
         void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities) {
-            ShowFutureMeetings = capabilities.Get(ECAPIEndpointCapability.ECAPICapabilityMeetings);
-            ConnectCalendarEnabled = capabilities.Get(ECAPIEndpointCapability.ECAPICapabilityIntegrations2);
+            ShowFutureMeetings = capabilities.Get(ECAPIEndpointCapability.AppShowFutureMeetingsV1);
+            ConnectCalendarEnabled = capabilities.Get(ECAPIEndpointCapability.EnableConnectCalendarV1);
         }
 
         bool _showFutureMeetings = false;

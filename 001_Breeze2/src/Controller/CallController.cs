@@ -72,7 +72,7 @@ namespace Breeze2.Controller
 			Breeze2.Utils.Capabilities.CapabilitiesChanged += Capabilities_CapabilitiesChanged;
 		}
 
-		bool ShouldShowSpeakingWhilstMutedWarning => AVSettingsViewModel.AudioError == ECAPIAudioError.TALKING_WHILST_MUTED &&
+		bool ShouldShowSpeakingWhilstMutedWarning => AVSettingsViewModel.AudioError == ECAPIAudioError.SpeakingWhileMuted &&
 												 TalkingWhilstMutedWarningV1Enabled &&
 												 ActiveCallViewModel != null &&
 												 !ActiveCallViewModel.IsReconnecting &&
@@ -81,7 +81,7 @@ namespace Breeze2.Controller
 
 		void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
 		{
-			TalkingWhilstMutedWarningV1Enabled = capabilities.Get(ECAPIEndpointCapability.EPCAP_ECAPI_BIDIR_MUTE);
+			TalkingWhilstMutedWarningV1Enabled = capabilities.Get(ECAPIEndpointCapability.EnableTalkingWhilstMutedWarningV1);
 		}
 
 		bool _talkingWhilstMutedWarningV1Enabled;

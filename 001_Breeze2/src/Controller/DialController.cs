@@ -45,7 +45,7 @@ namespace Breeze2.Controller {
         }
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities) {
-            _shareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.ECAPICapabilityShareIntoMeeting);
+            _shareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.AppShareContentIntoMeetings);
         }
 
         protected override Task ConsumeStateImpl(CallStateSection state) => Task.CompletedTask;

@@ -59,34 +59,34 @@ namespace Breeze2.ViewModels
 
             switch (message.Type)
             {
-                case ImMessageType.Added:
+                case ImMessageType.MemberAdded:
                     // Subject-is-self is tested before object-is-self, so when both are self the
                     // "you_added" wording wins.
                     if (isSubjectSelf) return L("you_added_short", otherDisplayName);
                     if (isObjectSelf) return L("added_you_short", displayName);
                     return L("added_short", displayName, otherDisplayName);
-                case ImMessageType.UserJoined:
+                case ImMessageType.MemberJoined:
                     return L("joined" + append + "_short", displayName);
-                case ImMessageType.Removed:
+                case ImMessageType.MemberRemoved:
                     if (isSubjectSelf) return L("you_removed_short", otherDisplayName);
                     if (isObjectSelf) return L("removed_you_short", displayName);
                     return L("removed_short", displayName, otherDisplayName);
-                case ImMessageType.UserLeftVoluntarily:
+                case ImMessageType.MemberLeft:
                     return L("left" + append + "_short", displayName);
-                case ImMessageType.GroupCreated:
+                case ImMessageType.ConversationCommittedOld:
                     return L("groupCreated" + append + "_short");
-                case ImMessageType.GroupCreatedWithFlags:
+                case ImMessageType.ConversationCommitted:
                     return L("groupCreated" + append + "_short", displayName);
-                case ImMessageType.NameChanged:
+                case ImMessageType.TitleChanged:
                     return L("groupRenamed" + append + "_short", displayName);
-                case ImMessageType.GroupMadePublic:
+                case ImMessageType.MakingPublic:
                     return L("madePublic_short");
-                case ImMessageType.GroupMadePrivate:
+                case ImMessageType.MakingPrivate:
                     return L("madePrivate_short");
-                case ImMessageType.InvitationForExistingInvitee:
+                case ImMessageType.GuestSignedIn:
                     if (isSubjectSelf) return L("inviteeJoined_short");
                     return L("invited_you_short");
-                case ImMessageType.GroupExists:
+                case ImMessageType.AlreadySignedUp:
                     if (isSubjectSelf) return L("inviteeExists_short");
                     return L("invitationForExistingInvitee_short");
                 case ImMessageType.AvatarChanged:
@@ -94,12 +94,12 @@ namespace Breeze2.ViewModels
                         return L("group_avatarChanged_you_short");
                     else
                         return L("group_avatarChanged_short", displayName);
-                case ImMessageType.SignedUp:
+                case ImMessageType.NewUserJoinedOrg:
                     if (isSubjectSelf) return L("userSignedUp_short");
                     return L("duologueCreatedOnSignUp_short");
-                case ImMessageType.GroupMadeBroadcastOn:
+                case ImMessageType.MakingAdminOnlyBroadcast:
                     return L("groupBroadcastOn_short");
-                case ImMessageType.GroupMadeBroadcastOff:
+                case ImMessageType.RemovingAdminOnlyBroadcast:
                     return L("groupBroadcastOff_short");
             }
             // Types with no short form here fall back to the full text, so a new message type only
@@ -124,46 +124,46 @@ namespace Breeze2.ViewModels
 
             switch (message.Type)
             {
-                case ImMessageType.Added:
+                case ImMessageType.MemberAdded:
                     if (isSubjectSelf) return L("you_added", otherDisplayName);
                     if (isObjectSelf) return L("added_you", displayName);
                     return L("added", displayName, otherDisplayName);
-                case ImMessageType.UserJoined:
+                case ImMessageType.MemberJoined:
                     return L("joined" + append, displayName);
-                case ImMessageType.Removed:
+                case ImMessageType.MemberRemoved:
                     if (isSubjectSelf) return L("you_removed", otherDisplayName);
                     if (isObjectSelf) return L("removed_you", displayName);
                     return L("removed", displayName, otherDisplayName);
-                case ImMessageType.UserLeftVoluntarily:
+                case ImMessageType.MemberLeft:
                     return L("left" + append, displayName);
-                case ImMessageType.GroupCreated:
+                case ImMessageType.ConversationCommittedOld:
                     if (!hasTitle)
                         return L("groupCreated"+append+"_short");
                     if (isSubjectSelf)
                         return L("groupCreated_you", message.Title);
                     return L("groupCreated", displayName, message.Title);
-                case ImMessageType.CreatedUser:
+                case ImMessageType.MeetNow:
                     return L("meet" + append, displayName);
-                case ImMessageType.GroupCreatedWithFlags:
+                case ImMessageType.ConversationCommitted:
                     // Bit 4 of Flags selects the public wording; any other bits are ignored here.
                     var visibility = (message.Flags & 4u) == 0u ? "private" : "public";
                     if (isSubjectSelf)
                         return L("groupCreated_" + visibility + "_you", message.Title);
                     return L("groupCreated_" + visibility, displayName, message.Title);
-                case ImMessageType.NameChanged:
+                case ImMessageType.TitleChanged:
                     if (!hasTitle)
                         return L("groupRenamed" + append + "_short");
                     if (isSubjectSelf)
                         return L("groupRenamed_you", message.Title);
                     return L("groupRenamed", displayName, message.Title);
-                case ImMessageType.GroupMadePublic:
+                case ImMessageType.MakingPublic:
                     return L("madePublic" + append, displayName);
-                case ImMessageType.GroupMadePrivate:
+                case ImMessageType.MakingPrivate:
                     return L("madePrivate" + append, displayName);
-                case ImMessageType.InvitationForExistingInvitee:
+                case ImMessageType.GuestSignedIn:
                     if (isSubjectSelf) return L("inviteeJoined", otherDisplayName);
                     return L("invited_you", displayName);
-                case ImMessageType.GroupExists:
+                case ImMessageType.AlreadySignedUp:
                     // The other member's name is passed twice because this template takes two
                     // arguments.
                     if (isSubjectSelf) return L("inviteeExists", otherDisplayName, otherDisplayName);
@@ -173,12 +173,12 @@ namespace Breeze2.ViewModels
                         return L("group_avatarChanged_you");
                     else
                         return L("group_avatarChanged", displayName);
-                case ImMessageType.SignedUp:
+                case ImMessageType.NewUserJoinedOrg:
                     if (isSubjectSelf) return L("userSignedUp", otherDisplayName);
                     return L("duologueCreatedOnSignUp", displayName);
-                case ImMessageType.GroupMadeBroadcastOn:
+                case ImMessageType.MakingAdminOnlyBroadcast:
                     return L("groupBroadcastOn");
-                case ImMessageType.GroupMadeBroadcastOff:
+                case ImMessageType.RemovingAdminOnlyBroadcast:
                     return L("groupBroadcastOff");
             }
             // Unknown message types render as empty text rather than throwing.
@@ -304,22 +304,22 @@ namespace Breeze2.ViewModels
             string flagPart;
             switch (message.Outcome)
             {
-                case ImCallOutcome.FailedNotConnected:
+                case ImCallOutcome.NotConnected:
                     flagPart = "notConnected";
                     break;
-                case ImCallOutcome.FailedBusy:
+                case ImCallOutcome.Busy:
                     flagPart = "busy";
                     break;
-                case ImCallOutcome.FailedRejected:
+                case ImCallOutcome.Rejected:
                     flagPart = "rejected";
                     break;
-                case ImCallOutcome.FailedUnanswered:
+                case ImCallOutcome.Unanswered:
                     flagPart = "unanswered";
                     break;
-                case ImCallOutcome.Ok:
+                case ImCallOutcome.Answered:
                     flagPart = "answered";
                     break;
-                case ImCallOutcome.VoiceMessage:
+                case ImCallOutcome.VvmMsg:
                     flagPart = "vvmMsg";
                     break;
                 default:
@@ -332,7 +332,7 @@ namespace Breeze2.ViewModels
             // Only an answered internal call uses the key without a number argument, so its
             // template takes the duration first; every other key takes the number, which may be
             // null, then the duration.
-            if (message.Outcome == ImCallOutcome.Ok && !hasDisplayNumber)
+            if (message.Outcome == ImCallOutcome.Answered && !hasDisplayNumber)
             {
                 return L(incomingOutgoingPart+flagPart+videoPart, durationText);
             }
@@ -354,22 +354,22 @@ namespace Breeze2.ViewModels
             string flagPart;
             switch (message.Outcome)
             {
-                case ImCallOutcome.FailedNotConnected:
+                case ImCallOutcome.NotConnected:
                     flagPart = "notConnected";
                     break;
-                case ImCallOutcome.FailedBusy:
+                case ImCallOutcome.Busy:
                     flagPart = "busy";
                     break;
-                case ImCallOutcome.FailedRejected:
+                case ImCallOutcome.Rejected:
                     flagPart = "rejected";
                     break;
-                case ImCallOutcome.FailedUnanswered:
+                case ImCallOutcome.Unanswered:
                     flagPart = "unanswered";
                     break;
-                case ImCallOutcome.Ok:
+                case ImCallOutcome.Answered:
                     flagPart = "answered";
                     break;
-                case ImCallOutcome.VoiceMessage:
+                case ImCallOutcome.VvmMsg:
                     flagPart = "vvmMsg";
                     break;
                 default:

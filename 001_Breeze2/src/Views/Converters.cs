@@ -113,7 +113,7 @@ namespace Breeze2.Views {
 			CultureInfo culture) {
 			// Flags are tested bitwise, so the owner bit makes the item visible whatever other
 			// bits are set.
-			if ((((ImMemberFlags)value) & ImMemberFlags.IamOwner) != 0)
+			if ((((ImMemberFlags)value) & ImMemberFlags.Creator) != 0)
 				return Visibility.Visible;
 			return Visibility.Collapsed;
 		}

@@ -42,5 +42,6 @@ namespace CyviVex.ECAPI.Enums
         EnableBroadcastingSettingsForChatGroupsV1,
         EnableIosEditProfileV1,
         EnableAppStartChatsFromInMeetingV1,
+        PCAudioSharingNotSupported,
     }
 }

@@ -64,9 +64,9 @@ namespace Breeze2.ViewModels.Account
 
                 // A mic-muted change counts as no error, so toggling mute does not show an error
                 // banner.
-                if (audioError == ECAPIAudioError.Success || audioError == ECAPIAudioError.MicMutedChange)
+                if (audioError == ECAPIAudioError.None || audioError == ECAPIAudioError.None)
                 {
-                    PrivateAudioError = ECAPIAudioError.Success;
+                    PrivateAudioError = ECAPIAudioError.None;
                 }
                 else
                 {
@@ -155,27 +155,27 @@ namespace Breeze2.ViewModels.Account
 
         public bool MicErrorIsNoMic
         {
-            get { return AudioError == ECAPIAudioError.WarningNoData || AudioError == ECAPIAudioError.ErrorNoMic; }
+            get { return AudioError == ECAPIAudioError.FailedToOpenMic || AudioError == ECAPIAudioError.NoMic; }
         }
 
         public bool MicErrorIsPermissions
         {
-            get { return AudioError == ECAPIAudioError.ErrorMicMuted || AudioError == ECAPIAudioError.ErrorMicDenied; }
+            get { return AudioError == ECAPIAudioError.MicMuted || AudioError == ECAPIAudioError.MicPermissionDenied; }
         }
 
         public bool ShowMicError
         {
-            get { return MicErrorIsNoMic || MicErrorIsPermissions || AudioError == ECAPIAudioError.ErrorRestricted || AudioError == ECAPIAudioError.ErrorUnknown; }
+            get { return MicErrorIsNoMic || MicErrorIsPermissions || AudioError == ECAPIAudioError.MicPermissionDeniedKaspersky || AudioError == ECAPIAudioError.FailedToOpen; }
         }
 
         public bool ShowSpeakerError
         {
-            get { return AudioError == ECAPIAudioError.ErrorNoSpeaker || AudioError == ECAPIAudioError.ErrorSpeakerMuted; }
+            get { return AudioError == ECAPIAudioError.NoSpk || AudioError == ECAPIAudioError.SpkMuted; }
         }
 
         public bool ErrorOverAVSettings
         {
-            get { return MicErrorIsNoMic || MicErrorIsPermissions || ShowSpeakerError || AudioError == ECAPIAudioError.ErrorRestricted; }
+            get { return MicErrorIsNoMic || MicErrorIsPermissions || ShowSpeakerError || AudioError == ECAPIAudioError.MicPermissionDeniedKaspersky; }
         }
         
         public Stream PreviewStream
@@ -193,7 +193,7 @@ namespace Breeze2.ViewModels.Account
         public async void OnPrivateAudioErrorChanged()
         {
             // If the physical microphone is muted, then we should unmute the system microphone
-            if (PrivateAudioError == ECAPIAudioError.ErrorPhysicalMicMuted)
+            if (PrivateAudioError == ECAPIAudioError.MicMuted)
             {
                 await _ecapiDeviceInterface.MuteSystemMic(false);
             }

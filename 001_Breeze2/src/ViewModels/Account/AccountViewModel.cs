@@ -57,7 +57,7 @@ namespace Breeze2.ViewModels.Account
         void CapabilitiesChanged(object sender, Utils.ExtendedCapabilities capabilities)
         {
             ShowProxySettings = capabilities.Proxy;
-            ShowCalendarIntegrations = capabilities.Get(ECAPIEndpointCapability.ConnectUserCalendar);
+            ShowCalendarIntegrations = capabilities.Get(ECAPIEndpointCapability.EnableConnectCalendarV1);
         }
 
         public WallpaperViewModel WallpaperViewModel { get; }

@@ -54,7 +54,7 @@ namespace Breeze2.ViewModels.Account
             ShowPcAudioSharing =
                 !capabilities.Get(ECAPIEndpointCapability.PCAudioSharingNotSupported);
             InAppMeetingScheduling =
-                capabilities.Get(ECAPIEndpointCapability.UiFlagInAppMeetingScheduling);
+                capabilities.Get(ECAPIEndpointCapability.InAppMeetingScheduling);
         }
 
         public void CreateWindow()
@@ -255,7 +255,7 @@ namespace Breeze2.ViewModels.Account
                     // Enabled only when recording is off. Discard and upload are enabled only once
                     // a recording exists.
                     await _ecapiDebugInterface.StartAudioRecording();
-                }, a => AudioRecordingState == ECAPIAudioRecordingState.RECORDING_AUDIO_OFF);
+                }, a => AudioRecordingState == ECAPIAudioRecordingState.Idle);
             }
         }
 
@@ -266,7 +266,7 @@ namespace Breeze2.ViewModels.Account
                 return new AsyncCommand(async _ =>
                 {
                     await _ecapiDebugInterface.DiscardAudioRecording();
-                }, a => AudioRecordingState == ECAPIAudioRecordingState.RECORDING_AUDIO_ENABLED);
+                }, a => AudioRecordingState == ECAPIAudioRecordingState.Recording);
             }
         }
 
@@ -277,7 +277,7 @@ namespace Breeze2.ViewModels.Account
                 return new AsyncCommand(async _ =>
                 {
                     await _ecapiDebugInterface.UploadAudioRecording();
-                }, a => AudioRecordingState == ECAPIAudioRecordingState.RECORDING_AUDIO_ENABLED);
+                }, a => AudioRecordingState == ECAPIAudioRecordingState.Recording);
             }
         }
 

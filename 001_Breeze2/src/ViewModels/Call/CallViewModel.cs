@@ -222,9 +222,9 @@ namespace Breeze2.ViewModels.Call
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
             InMeetingChatEnabled = capabilities.Get(
-                ECAPIEndpointCapability.ECAPIEndpointCapabilityInMeetingMessagingSupported);
+                ECAPIEndpointCapability.InMeetingChatV2);
             DisplayUpgradeLicenceMessageV1Enabled = capabilities.Get(
-                ECAPIEndpointCapability.ECAPIEndpointCapabilityDisplayUpgradeLicenceMessageV1Supported);
+                ECAPIEndpointCapability.EnableAppDisplayUpgradeLicenceMessageV1);
         }
 
         public ConversationController ConversationController => (System.Windows.Application.Current as App)?.Controller?.AppController?.ConversationController;

@@ -124,7 +124,7 @@ namespace Breeze2.ViewModels.Call
         public CallRole CallRole => Participant.CallRole;
         public bool IsPresenting => CallRole == CallRole.PRES;
         public CallConfState ConferenceState => Participant.ConferenceState;
-        public CyviVex.ECAPI.Enums.ECAPIImPresence ImPresence => CyviVex.ECAPI.Enums.ECAPIImPresence.AVAILABLE;
+        public CyviVex.ECAPI.Enums.ECAPIImPresence ImPresence => CyviVex.ECAPI.Enums.ECAPIImPresence.Online;
         public long? RaiseHandSeq => Participant.RaiseHandSeq;
         /// <summary>
         /// Zero maps to long.MaxValue, so when sorting by raise order participants with no raised

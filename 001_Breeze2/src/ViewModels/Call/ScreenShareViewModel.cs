@@ -43,7 +43,7 @@ namespace Breeze2.ViewModels.Call
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            AudioContentSharingAllowed = capabilities.Get(ECAPIEndpointCapability.ECAC_sendPCAudioContent);
+            AudioContentSharingAllowed = capabilities.Get(ECAPIEndpointCapability.IncludeAudioInContent);
         }
 
         [DllImport("CyviVex.Adjunct.dll", EntryPoint = "softphone_video_set_screen_share_params", CallingConvention = CallingConvention.Cdecl)]

@@ -270,7 +270,7 @@ namespace Breeze2.ViewModels.Chat
             get
             {
                 var d = Details;
-                return d != null && d.PermittedActions.HasFlag(ImPermittedActions.Send);
+                return d != null && d.PermittedActions.HasFlag(ImPermittedActions.SendMessage);
             }
         }
 
@@ -280,7 +280,7 @@ namespace Breeze2.ViewModels.Chat
             {
                 var d = Details;
                 // Attachments need the general send right as well as their own.
-                return CanSendMessages && d != null && d.PermittedActions.HasFlag(ImPermittedActions.CanSendAttachments);
+                return CanSendMessages && d != null && d.PermittedActions.HasFlag(ImPermittedActions.SendAttachmentMessage);
             }
         }
 

@@ -27,7 +27,7 @@ namespace Breeze2.ViewModels.Chat
         public string TargetId { get; }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private ContactEntityType _type = ContactEntityType.Undefined;
+        private ContactEntityType _type = ContactEntityType.Unknown;
         public ContactEntityType Type
         {
             get { return _type; }
@@ -184,10 +184,10 @@ namespace Breeze2.ViewModels.Chat
         {
             // Only a Custom avatar has an image; a null result or any other type clears the path,
             // and with it the brush.
-            Path = (result == null || result.Type != ContactAvatarType.Custom) ? string.Empty : result?.Path;
+            Path = (result == null || result.Type != ContactAvatarType.SlUploaded) ? string.Empty : result?.Path;
             // If we were notified that a hi-res version is available, we should fetch it as soon as we get a low-res one
             if (result != null
-                && result.Type == ContactAvatarType.Custom
+                && result.Type == ContactAvatarType.SlUploaded
                 && !string.IsNullOrEmpty(HighResPath))
             {
                 // A known high-resolution path means one was fetched before, so it is fetched

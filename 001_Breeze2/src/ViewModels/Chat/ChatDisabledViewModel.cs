@@ -98,7 +98,7 @@ namespace Breeze2.ViewModels.Chat
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            CrossOrgDuologueInviteEnabled = capabilities.Get(ECAPIEndpointCapability.ECAPILocalCeimSupportsIMFederation);
+            CrossOrgDuologueInviteEnabled = capabilities.Get(ECAPIEndpointCapability.EnableCrossOrgInvitesV1);
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Breeze2.ViewModels.Chat
                     return "";
                 }
 
-                if (!federatedInHostOrg.HasFlag(ImFederationState.FederatedIn))
+                if (!federatedInHostOrg.HasFlag(ImFederationState.Inbound))
                 {
                     return "group_accessToExternalGroupsRevoked_description";
                 }
@@ -156,19 +156,19 @@ namespace Breeze2.ViewModels.Chat
         /// CanJoin and CantJoin are both false when Details is null, because the nullable
         /// comparison yields null rather than true or false.
         /// </summary>
-        public bool CanJoin => !SelfIsActive && IsGroup && Details?.PermittedActions.HasFlag(ImPermittedActions.ChangeMembership) == true;
+        public bool CanJoin => !SelfIsActive && IsGroup && Details?.PermittedActions.HasFlag(ImPermittedActions.JoinConversation) == true;
 
-        public bool CantJoin => !SelfIsActive && IsGroup && Details?.PermittedActions.HasFlag(ImPermittedActions.ChangeMembership) == false;
+        public bool CantJoin => !SelfIsActive && IsGroup && Details?.PermittedActions.HasFlag(ImPermittedActions.JoinConversation) == false;
 
         public bool GroupIsExternal => Details?.HostedInAnotherOrg ?? false;
 
-        public bool NoAccountRegistered =>  !IsGroup && Details?.PermittedActions.HasFlag(ImPermittedActions.InviteToJoinBizTeams) == true;
+        public bool NoAccountRegistered =>  !IsGroup && Details?.PermittedActions.HasFlag(ImPermittedActions.Invite) == true;
 
         /// <summary>
         /// Hidden once an invitation has been sent, even if inviting is still permitted.
         /// </summary>
         public bool ShowInviteButton => CrossOrgDuologueInviteEnabled && NoAccountRegistered && !InviteSent;
-        public bool InviteSent => Details?.Flags.HasFlag(ImConversationFlags.InvitationSent) == true;
+        public bool InviteSent => Details?.Flags.HasFlag(ImConversationFlags.SentInvite) == true;
 
         public bool Archived => Details?.MemberFlags.HasFlag(ImMemberFlags.Archived) == true;
 
@@ -229,8 +229,8 @@ namespace Breeze2.ViewModels.Chat
                     return false;
                 }
 
-                var incompat = !fState.HasFlag(ImFederationState.FederatedOut) ||
-                               !fState.HasFlag(ImFederationState.FederatedIn);
+                var incompat = !fState.HasFlag(ImFederationState.Outbound) ||
+                               !fState.HasFlag(ImFederationState.Inbound);
 
                 return incompat;
             }

@@ -42,12 +42,12 @@ namespace Breeze2.ViewModels.Chat
             if (!Type.HasValue)
             {
             }
-            else if (Type == ImConversationType.one_to_one)
+            else if (Type == ImConversationType.Duologue)
             {
                 HeaderViewModel = new DuologueHeaderViewModel(client, conversationId, conversationController);
                 DetailViewModel = new DuologueDetailViewModel(client, conversationId, conversationController);
             }
-            else if (Type == ImConversationType.group)
+            else if (Type == ImConversationType.Group)
             {
                 HeaderViewModel = new GroupHeaderViewModel(client, conversationId, MemberCache, conversationController);
                 DetailViewModel = new GroupDetailViewModel(client, conversationId, MemberCache, conversationController);

@@ -41,7 +41,7 @@ namespace Breeze2.ViewModels.Chat
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            BlockingEnabled = capabilities.Get(ECAPIEndpointCapability.canBlockOtherUser);
+            BlockingEnabled = capabilities.Get(ECAPIEndpointCapability.EnableBlockIndividualUserImsV1);
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace Breeze2.ViewModels.Chat
         }
         #endregion Avatar
 
-        public bool IsConference => Details?.Avatar?.Type == ContactEntityType.MEET_INSTANT;
+        public bool IsConference => Details?.Avatar?.Type == ContactEntityType.Conference;
 
         #region Blocking user
         private bool _blockingEnabled;
@@ -213,7 +213,7 @@ namespace Breeze2.ViewModels.Chat
         /// We can only block if it is a duologue and only the other user does not have the user blocked already,
         /// neither side can have blocked the other
         /// </summary>
-        private bool CanBlock => Details?.PermittedActions.HasFlag(ImPermittedActions.kCanBlock) ?? false;
+        private bool CanBlock => Details?.PermittedActions.HasFlag(ImPermittedActions.BlockConversation) ?? false;
 
         /// <summary>
         /// All three must hold: the endpoint capability, the server permission and the conversation
@@ -318,7 +318,7 @@ namespace Breeze2.ViewModels.Chat
         {
             var n = ci.Number;
             //Check for email address
-            if (n.Type == NumberType.EMAIL)
+            if (n.Type == NumberType.Email)
             {
                 // Trimmed so surrounding whitespace in the stored address does not end up in the
                 // mailto link.
@@ -342,7 +342,7 @@ namespace Breeze2.ViewModels.Chat
             {
                 var email = new ECAPINumber
                 {
-                    Type = NumberType.EMAIL,
+                    Type = NumberType.Email,
                     DisplayNumber = m.Email
                 };
 

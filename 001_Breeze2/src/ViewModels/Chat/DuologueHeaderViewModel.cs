@@ -59,7 +59,7 @@ namespace Breeze2.ViewModels.Chat
         /// </summary>
         public bool IsExternal => (Details?.Other?.FromAnotherOrg ?? false) && Details?.Other?.Email != null;
 
-        public bool IsInactive => Details?.Other?.Avatar.Type == ContactEntityType.EXTERNAL_MEETINGS;
+        public bool IsInactive => Details?.Other?.Avatar.Type == ContactEntityType.UserDisabledOrDeleted;
 
         /// <summary>
         /// The lozenge and the verified badge never show together; an inactive user shows neither.
@@ -145,7 +145,7 @@ namespace Breeze2.ViewModels.Chat
                 {
                     Title = Details.Title;
                     SubtitleL10nKey = GetSubtitle();
-                    IsFavourite = Details.Flags.HasFlag(ConversationFlags.kFavourites);
+                    IsFavourite = Details.Flags.HasFlag(ImConversationFlags.Favourite);
                     AvatarViewModel = AvatarController.Get(Details.Avatar);
                 }
 
@@ -183,34 +183,34 @@ namespace Breeze2.ViewModels.Chat
                 return key;
             }
 
-            if (other.Avatar.Type == ContactEntityType.MEET_INSTANT)
+            if (other.Avatar.Type == ContactEntityType.Room)
             {
                 // Room presences not listed here fall through to the general presence checks
                 // below.
                 switch (other.Presence)
                 {
-                    case ECAPIImPresence.kConnected:
-                    case ECAPIImPresence.kOnline:
+                    case ECAPIImPresence.Away:
+                    case ECAPIImPresence.Online:
                         return "presence_room";
 
-                    case ECAPIImPresence.kBusy:
+                    case ECAPIImPresence.Incall:
                         return "presence_room_busy";
 
-                    case ECAPIImPresence.kOffline:
+                    case ECAPIImPresence.Unknown:
                         return "presence_room_offline";
-                    case ECAPIImPresence.kDND:
+                    case ECAPIImPresence.Dnd:
                         return "presence_dnd";
                 }
             }
 
-            if (other.Presence == ECAPIImPresence.kDND)
+            if (other.Presence == ECAPIImPresence.Dnd)
             {
                 string dnd = Toolbar.DNDViewModel.RenderDNDEndTime(this, TimingHelpers.FromTimestamp(other.DNDEndTime));
 
                 return dnd;
             }
 
-            if (other.Presence == ECAPIImPresence.kConnected)
+            if (other.Presence == ECAPIImPresence.Away)
             {
                 var lastActive = TimingHelpers.FromTimestamp(other.LastActive);
 
@@ -245,10 +245,10 @@ namespace Breeze2.ViewModels.Chat
 
             switch (other.Presence)
             {
-                case ECAPIImPresence.kBusy:
+                case ECAPIImPresence.Incall:
                     return "presence_busy";
                 
-                case ECAPIImPresence.kOnline:
+                case ECAPIImPresence.Online:
                     return "presence_online";
                 default:
                     // A single space rather than empty, for presences that have no subtitle.

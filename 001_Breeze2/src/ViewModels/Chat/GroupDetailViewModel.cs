@@ -118,8 +118,8 @@ namespace Breeze2.ViewModels.Chat
             // Both capability flags are re-read on every capabilities change. Until the first
             // change arrives, both stay false, so search uses InviteGroups and the broadcast
             // settings are hidden.
-            CrossOrgGroupsEnabled = e.Get(ECAPIEndpointCapability.SilentCallRxPrefDependencyIncompleteTodo6639);
-            BroadcastGroupsEnabled = e.Get(ECAPIEndpointCapability.ImBroadcastChat);
+            CrossOrgGroupsEnabled = e.Get(ECAPIEndpointCapability.EnableCrossOrgGroupsV1);
+            BroadcastGroupsEnabled = e.Get(ECAPIEndpointCapability.EnableBroadcastingSettingsForChatGroupsV1);
         }
         public string AddMemberL10nKey => CrossOrgGroupsEnabled ? "groupAddMember_crossOrg_hint" : "group_addMember";
 
@@ -180,11 +180,11 @@ namespace Breeze2.ViewModels.Chat
 
         public bool CanMakePrivate => Details?.PermittedActions.HasFlag(ImPermittedActions.MakePrivate) == true;
 
-        public bool IsBroadcast => Details?.Flags.HasFlag(ImConversationFlags.Broadcast) == true;
+        public bool IsBroadcast => Details?.Flags.HasFlag(ImConversationFlags.AdminOnlyBroadcast) == true;
 
-        public bool CanMakeBroadcast => Details?.PermittedActions.HasFlag(ImPermittedActions.MakeBroadcast) == true;
+        public bool CanMakeBroadcast => Details?.PermittedActions.HasFlag(ImPermittedActions.MakeAdminOnlyBroadcast) == true;
 
-        public bool CanUnmakeBroadcast => Details?.PermittedActions.HasFlag(ImPermittedActions.UnmakeBroadcast) == true;
+        public bool CanUnmakeBroadcast => Details?.PermittedActions.HasFlag(ImPermittedActions.RemoveAdminOnlyBroadcast) == true;
 
         public bool IsMuted => Details?.Flags.HasFlag(ImConversationFlags.Muted) == true;
 

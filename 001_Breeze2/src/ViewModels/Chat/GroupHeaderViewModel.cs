@@ -58,7 +58,7 @@ namespace Breeze2.ViewModels.Chat
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities e)
         {
             BroadcastGroupsEnabled = 
-                e.Get(ECAPIEndpointCapability.ECAPIEndpointCapabilityCanBroadcastMessage);
+                e.Get(ECAPIEndpointCapability.EnableBroadcastingSettingsForChatGroupsV1);
         }
 
         public NotificationConference Conference => Details?.Conference;
@@ -117,19 +117,19 @@ namespace Breeze2.ViewModels.Chat
         /// <summary>
         /// Null Details means join is not permitted, so CantJoin is true until details load.
         /// </summary>
-        public bool CantJoin => !(Details?.PermittedActions.HasFlag(ImPermittedActions.ImPermittedActionJoinGroup) ?? false);
+        public bool CantJoin => !(Details?.PermittedActions.HasFlag(ImPermittedActions.JoinConversation) ?? false);
 
         public bool SelfIsActive =>
-            Details?.MemberFlags.HasFlag(ImMemberFlags.ImMemberFlagMemberIsActive) ?? false;
+            Details?.MemberFlags.HasFlag(ImMemberFlags.Active) ?? false;
 
         public bool UserIsAdmin =>
-            Details?.MemberFlags.HasFlag(ImMemberFlags.ImMemberFlagMemberIsAdmin) ?? false;
+            Details?.MemberFlags.HasFlag(ImMemberFlags.Admin) ?? false;
 
         public bool GroupIsBroadcast =>
-            Details?.Flags.HasFlag(ImConversationFlags.ImConvFlagBroadcastConv) ?? false;
+            Details?.Flags.HasFlag(ImConversationFlags.AdminOnlyBroadcast) ?? false;
 
         public bool CanStartMeetNow =>
-            Details?.PermittedActions.HasFlag(ImPermittedActions.ImPermittedActionStartMeetNow) ?? false;
+            Details?.PermittedActions.HasFlag(ImPermittedActions.MeetNow) ?? false;
 
         public bool HostedInAnotherOrg => 
             Details?.HostedInAnotherOrg ?? false;
@@ -236,7 +236,7 @@ namespace Breeze2.ViewModels.Chat
                     // Must run after Details is set, because the subtitle reads
                     // HostedInAnotherOrg, SelfIsActive and CantJoin from it.
                     SubtitleL10nKey = GetSubtitleKey(Details);
-                    IsFavourite = Details.Flags.HasFlag(ImConversationFlags.ImConvFlagFavouriteConv);
+                    IsFavourite = Details.Flags.HasFlag(ImConversationFlags.Favourite);
                     AvatarViewModel = AvatarController.Get(Details.Avatar);
 
                     if(HaveMeetNow)
@@ -328,7 +328,7 @@ namespace Breeze2.ViewModels.Chat
             // Counts only active members; an inactive or removed member still in the cache does
             // not count.
             var activeMembers = _memberCache.Where(m =>
-                m.Flags.HasFlag(ImMemberFlags.ImMemberFlagMemberIsActive));
+                m.Flags.HasFlag(ImMemberFlags.Active));
             var count = activeMembers.Count();
 
             // For a group hosted by another org, the member count is shown only to active members;

@@ -64,10 +64,10 @@ namespace Breeze2.ViewModels.Chat
         public ImMemberFlags Flags => _member.Flags;
 
         public bool IsActive => 
-            Flags.HasFlag(ImMemberFlags.ImMemberFlagMemberIsActive);
+            Flags.HasFlag(ImMemberFlags.Active);
 
         public bool PendingAcceptance =>
-            Flags.HasFlag(ImMemberFlags.ImMemberFlagPendingApproval);
+            Flags.HasFlag(ImMemberFlags.PendingAcceptance);
 
         public bool IsSelf => 
             _member.IsSelf;

@@ -91,8 +91,8 @@ namespace Breeze2.ViewModels.ChatList
                 {
                     case NumberType.Unknown:
                         return L10niseDirectly("calls_unknown_" + type);
-                    case NumberType.Endpoint:
-                    case NumberType.Room:
+                    case NumberType.Internal:
+                    case NumberType.Cloud:
                         return L10niseDirectly("calls_internal_" + type);
                     case NumberType.Mobile:
                         return L10niseDirectly("contact_number_mobile");

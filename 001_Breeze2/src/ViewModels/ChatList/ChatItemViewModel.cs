@@ -44,9 +44,9 @@ namespace Breeze2.ViewModels.ChatList
         /// Only a conversation that is not a placeholder, and that this member has joined and not
         /// left, can take messages.
         /// </summary>
-        public bool IMable => !CSI.Flags.HasFlag(ImConversationFlags.Placeholder)
-            && CSI.MemberFlags.HasFlag(ImMemberFlags.Joined)
-            && !CSI.MemberFlags.HasFlag(ImMemberFlags.Left);
+        public bool IMable => !CSI.Flags.HasFlag(ImConversationFlags.MessagingDisabled)
+            && CSI.MemberFlags.HasFlag(ImMemberFlags.Active)
+            && !CSI.MemberFlags.HasFlag(ImMemberFlags.Disabled);
 
         public ECAPIImPresence ImPresence => CSI.ImPresence;
 
@@ -54,7 +54,7 @@ namespace Breeze2.ViewModels.ChatList
 
         public bool HasUnread => UnreadCount > 0;
 
-        public bool MarkedUnread => CSI.MemberFlags.HasFlag(ImMemberFlags.MarkedUnread);
+        public bool MarkedUnread => CSI.MemberFlags.HasFlag(ImMemberFlags.Unread);
 
         /// <summary>
         /// A badge shows for a real unread count or a manual unread mark. With a mark and a count
@@ -65,7 +65,7 @@ namespace Breeze2.ViewModels.ChatList
         public bool HideTextInBadge => UnreadCount == 0;
 
         public bool HaveMissedCall => (CSI.Flags & ImConversationFlags.MissedCall) != 0;
-        public bool Muted => (CSI.Flags & ImConversationFlags.NotificationMuted) != 0;
+        public bool Muted => (CSI.Flags & ImConversationFlags.Muted) != 0;
 
         public AvatarViewModel AvatarViewModel { get; }
 

@@ -75,7 +75,7 @@ namespace Breeze2.ViewModels.Conference
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.ECAPIEndpointCapabilityShareIntoActiveConfEnabled);
+            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.AppShareContentIntoMeetings);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace Breeze2.ViewModels.Conference
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities e)
         {
-            MeetingInviteCopyEnabled = e.Get(ECAPIEndpointCapability.ConfInviteAppendCopy);
+            MeetingInviteCopyEnabled = e.Get(ECAPIEndpointCapability.EnableAppMeetingInviteCopy);
         }
 
         /// <summary>

@@ -273,7 +273,7 @@ namespace Breeze2.ViewModels.Conference
         }
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.ScheduledShareJoinEnabled);
+            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.AppShareContentIntoMeetings);
         }
 
         private bool _waitingForConferences;

@@ -91,7 +91,7 @@ namespace Breeze2.ViewModels.Conference {
         }
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities e) {
-            ConnectCalendarEnabled = e.Get(ECAPIEndpointCapability.CONNECT_CALENDAR);
+            ConnectCalendarEnabled = e.Get(ECAPIEndpointCapability.EnableConnectCalendarV1);
         }
         
         /// <summary>

@@ -72,8 +72,8 @@ namespace Breeze2.ViewModels.Conference
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities e)
         {
             // Each provider's connect option follows its own server capability flag.
-            PrivateMicrosoftIntegration.Enabled = e.Get(ECAPIEndpointCapability.ConfCalIntegrationsChangeCalendarCreationEndpoint);
-            PrivateGoogleIntegration.Enabled = e.Get(ECAPIEndpointCapability.ConfCalIntegrationsChangeCalendarCreationEndpointGoogle);
+            PrivateMicrosoftIntegration.Enabled = e.Get(ECAPIEndpointCapability.EnableConnectCalendarV1);
+            PrivateGoogleIntegration.Enabled = e.Get(ECAPIEndpointCapability.EnableAppConnectCalendarV2Google);
         }
 
         private bool _visible;

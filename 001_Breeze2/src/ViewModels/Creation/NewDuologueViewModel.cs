@@ -85,8 +85,8 @@ namespace Breeze2.ViewModels.Creation
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
             // Capability changes may come at any time. The setters raise only on a real change.
-            CrossOrgDuologueInviteEnabled = capabilities.Get(ECAPIEndpointCapability.CrossOrgDuologueInvite);
-            SuggestedContactsV1Enabled = capabilities.Get(ECAPIEndpointCapability.SuggestedContactsV1);
+            CrossOrgDuologueInviteEnabled = capabilities.Get(ECAPIEndpointCapability.EnableCrossOrgInvitesV1);
+            SuggestedContactsV1Enabled = capabilities.Get(ECAPIEndpointCapability.EnableDisplaySuggestedContactsOnTodayTabV1);
         }
 
         public SearchViewModel SearchViewModel { get; }

@@ -152,8 +152,8 @@ namespace Breeze2.ViewModels.Creation
         {
             // Both flags are updated from every capabilities change; setters ignore values that
             // are unchanged.
-            CrossOrgGroupsEnabled = e.Get(ECAPIEndpointCapability.EndpointCapabilityCrossOrgRoomSupport);
-            BroadcastGroupsEnabled = e.Get(ECAPIEndpointCapability.EndpointCapabilityChatChannelSupport);
+            CrossOrgGroupsEnabled = e.Get(ECAPIEndpointCapability.EnableCrossOrgGroupsV1);
+            BroadcastGroupsEnabled = e.Get(ECAPIEndpointCapability.EnableBroadcastingSettingsForChatGroupsV1);
         }
 
         public SearchViewModel SearchViewModel
@@ -216,8 +216,8 @@ namespace Breeze2.ViewModels.Creation
             }
         }
 
-        public bool IsPublic => Details?.Flags.HasFlag(ImConversationFlags.GroupPublic) ?? false;
-        public bool IsBroadcast => Details?.Flags.HasFlag(ImConversationFlags.GroupModerated) ?? false;
+        public bool IsPublic => Details?.Flags.HasFlag(ImConversationFlags.Public) ?? false;
+        public bool IsBroadcast => Details?.Flags.HasFlag(ImConversationFlags.AdminOnlyBroadcast) ?? false;
 
         public bool AddingMembers
         {

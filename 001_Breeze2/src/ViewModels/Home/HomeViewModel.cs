@@ -178,9 +178,9 @@ namespace Breeze2.ViewModels.Home
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.MeetingEditScheduled);
-            AppInviteEnabled = capabilities.Get(ECAPIEndpointCapability.AppInvite);
-            ShowFutureMeetingsEnabled = capabilities.Get(ECAPIEndpointCapability.FutureMeetingList);
+            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.AppShareContentIntoMeetings);
+            AppInviteEnabled = capabilities.Get(ECAPIEndpointCapability.EnableAppInviteEmailsV2);
+            ShowFutureMeetingsEnabled = capabilities.Get(ECAPIEndpointCapability.AppShowFutureMeetingsV1);
         }
 
         protected override async Task ConsumeStateImpl(State state)

@@ -73,7 +73,7 @@ namespace Breeze2.ViewModels.Home
       }
     }
 
-    public ECAPIImPresence ImPresence => ECAPIImPresence.None;
+    public ECAPIImPresence ImPresence => ECAPIImPresence.Unknown;
 
     [SuppressMessage("ReSharper", "MemberCanBePrivate.Global")]
     public string Preferred => null;

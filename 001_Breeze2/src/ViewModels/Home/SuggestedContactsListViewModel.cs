@@ -37,7 +37,7 @@ namespace Breeze2.ViewModels.Home {
 		}
 
 		private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities e) {
-			SuggestedContactsV1Enabled = e.Get(ECAPIEndpointCapability.SuggestedContacts);
+			SuggestedContactsV1Enabled = e.Get(ECAPIEndpointCapability.EnableDisplaySuggestedContactsOnTodayTabV1);
 		}
 
 		public bool SuggestedContactsV1Enabled {

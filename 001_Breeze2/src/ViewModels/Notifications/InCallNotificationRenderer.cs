@@ -38,7 +38,7 @@ namespace Breeze2.ViewModels.Notifications
 
     private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
     {
-      _inMeetingChatEnabled = capabilities.Get(ECAPIEndpointCapability.InMeetingChat);
+      _inMeetingChatEnabled = capabilities.Get(ECAPIEndpointCapability.InMeetingChatV2);
     }
 
     public async Task<bool> DispatchNotification(Notification notification)
@@ -100,7 +100,7 @@ namespace Breeze2.ViewModels.Notifications
       Tuple<string, string> res;
       switch (notifIm.Message.Type)
       {
-        case ImMessageType.Plaintext:
+        case ImMessageType.String:
           res = RenderPlainText(notification.Im);
           break;
 
@@ -125,7 +125,7 @@ namespace Breeze2.ViewModels.Notifications
       var cvm = CallController.ActiveCallViewModel;
       // If no origin member is found, this matches only participants whose UserUid is null.
       bool participant = cvm.Participants.Any(p => p.UserUid == member?.UserUid);
-      bool p2p = notification.Conversation.Type == ImConversationType.P2P;
+      bool p2p = notification.Conversation.Type == ImConversationType.Duologue;
       return participant && p2p;
     }
 
@@ -142,7 +142,7 @@ namespace Breeze2.ViewModels.Notifications
 
       switch (imNotification.Message.Type)
       {
-        case ImMessageType.Plaintext:
+        case ImMessageType.String:
         {
           var plaintext = imNotification.Message as PlaintextMessage;
           return
@@ -170,7 +170,7 @@ namespace Breeze2.ViewModels.Notifications
       // One-to-one chats use the conversation title as heading; group chats use the sender's name,
       // which may be null.
       string imHeading =
-        imNotification.Conversation.Type == ImConversationType.P2P
+        imNotification.Conversation.Type == ImConversationType.Duologue
           ? imNotification.Conversation.Title
           : (member?.Name);
       return Tuple.Create(imHeading, plaintext?.String);
@@ -181,7 +181,7 @@ namespace Breeze2.ViewModels.Notifications
       var attachment = imNotification.Message as AttachmentMessage;
       var member = GetOriginMember(imNotification);
       string imHeading =
-        imNotification.Conversation.Type == ImConversationType.P2P
+        imNotification.Conversation.Type == ImConversationType.Duologue
           ? imNotification.Conversation.Title
           : (member?.Name);
       // Any MIME type beginning with "image" picks the image string; anything else, or a missing

@@ -28,7 +28,7 @@ namespace Breeze2.ViewModels.Notifications
       // Unlike the in-call preview, group headings combine the sender's name with the conversation
       // title.
       string imHeading =
-        imNotification.Conversation.Type == ImConversationType.P2P
+        imNotification.Conversation.Type == ImConversationType.Duologue
           ? imNotification.Conversation.Title
           : L10n.L10n.L10niseDirectly(
             Key("group_message"), member?.Name, imNotification.Conversation.Title);
@@ -42,7 +42,7 @@ namespace Breeze2.ViewModels.Notifications
         imNotification.MemberList
           .FirstOrDefault(m => m.Index == attachment?.Origin);
       string imHeading =
-        imNotification.Conversation.Type == ImConversationType.P2P
+        imNotification.Conversation.Type == ImConversationType.Duologue
           ? imNotification.Conversation.Title
           : L10n.L10n.L10niseDirectly(
             Key("group_message"), member?.Name, imNotification.Conversation.Title);

@@ -210,7 +210,7 @@ namespace Breeze2.ViewModels.Notifications
       // Message is not null-checked here, unlike Im.
       switch (notification.Im.Message.Type)
       {
-        case ImMessageType.Plaintext:
+        case ImMessageType.String:
           rendered = NotificationHelpers.RenderPlaintextMessage(notification.Im);
           break;
 
@@ -218,20 +218,20 @@ namespace Breeze2.ViewModels.Notifications
           rendered = NotificationHelpers.RenderAttachmentMessage(notification.Im);
           break;
 
-        case ImMessageType.GroupRename:
-        case ImMessageType.GroupCreate:
-        case ImMessageType.GroupTopic:
-        case ImMessageType.GroupAvatar:
-        case ImMessageType.GroupTermLength:
-        case ImMessageType.GroupMemberJoin:
-        case ImMessageType.GroupMemberLeave:
-        case ImMessageType.GroupMemberIdent:
-        case ImMessageType.GroupMemberUnident:
-        case ImMessageType.GroupSetVerification:
-        case ImMessageType.GroupRequestVerification:
-        case ImMessageType.GroupMemberAdd:
-        case ImMessageType.GroupMemberRemove:
-        case ImMessageType.GroupOwnerChange:
+        case ImMessageType.TitleChanged:
+        case ImMessageType.ConversationCommitted:
+        case ImMessageType.ConversationCommittedOld:
+        case ImMessageType.AvatarChanged:
+        case ImMessageType.MeetNow:
+        case ImMessageType.MemberJoined:
+        case ImMessageType.MemberLeft:
+        case ImMessageType.GuestSignedIn:
+        case ImMessageType.AlreadySignedUp:
+        case ImMessageType.MakingPrivate:
+        case ImMessageType.MakingPublic:
+        case ImMessageType.MemberAdded:
+        case ImMessageType.MemberRemoved:
+        case ImMessageType.NewUserJoinedOrg:
           rendered = NotificationHelpers.RenderInterstitial(notification.Im);
           break;
         // Unlisted message types raise no toast.

@@ -91,29 +91,29 @@ namespace Breeze2.ViewModels.Search
                     return _contact.Email;
                 }
 
-                if ((reason & ContactMatchReason.PersonalSIP) != 0)
+                if ((reason & ContactMatchReason.Cloud) != 0)
                 {
-                    return Find(NumberType.VideoExternal);
+                    return Find(NumberType.Cloud);
                 }
                 
-                if ((reason & ContactMatchReason.PersonalAudio) != 0)
+                if ((reason & ContactMatchReason.NumberInternal) != 0)
                 {
-                    return Find(NumberType.Audio);
+                    return Find(NumberType.Internal);
                 }
                 
-                if ((reason & ContactMatchReason.PersonalVideoISDN) != 0)
+                if ((reason & ContactMatchReason.NumberMobile) != 0)
                 {
-                    return Find(NumberType.VideoISDN);
+                    return Find(NumberType.Mobile);
                 }
                 
-                if ((reason & ContactMatchReason.PersonalVideoH323) != 0)
+                if ((reason & ContactMatchReason.NumberWork) != 0)
                 {
-                    return Find(NumberType.VideoH323);
+                    return Find(NumberType.Work);
                 }
 
-                if ((reason & ContactMatchReason.PersonalPresentation) != 0)
+                if ((reason & ContactMatchReason.NumberHome) != 0)
                 {
-                    return Find(NumberType.Presentation);
+                    return Find(NumberType.Home);
                 }
 
                 return _contact.Email;

@@ -95,7 +95,7 @@ namespace Breeze2.ViewModels.Search
 
         public Boolean InviteSent
         {
-            get { return Flags.HasFlag(ImConversationFlags.ECAPI_IM_CONVERSATION_FLAG_OTO_INVITESENT); }
+            get { return Flags.HasFlag(ImConversationFlags.SentInvite); }
         }
 
         public String Preferred
@@ -151,7 +151,7 @@ namespace Breeze2.ViewModels.Search
         public override Boolean Archived
         {
             // Reads the archived bit of the member flags; any other flag bits are ignored.
-            get { return (_conversation.MemberFlags & ImMemberFlags.ECAPI_IM_MEMBER_FLAG_ARCHIVED) != 0; }
+            get { return (_conversation.MemberFlags & ImMemberFlags.Archived) != 0; }
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace Breeze2.ViewModels.Search
             // preview.
             get
             {
-                if (Type == ImConversationType.ECAPI_IM_CONVERSATION_TYPE_GROUP)
+                if (Type == ImConversationType.Group)
                 {
                     if (!String.IsNullOrEmpty(Description))
                     {
@@ -218,7 +218,7 @@ namespace Breeze2.ViewModels.Search
 
                 if (typingCount > 0)
                 {
-                    if (_conversation.Type == ImConversationType.ECAPI_IM_CONVERSATION_TYPE_DUOLOGUE)
+                    if (_conversation.Type == ImConversationType.Duologue)
                     {
                         return this.L10niseDirectly("presence_typing");
                     }
@@ -236,11 +236,11 @@ namespace Breeze2.ViewModels.Search
                 // in shows a not-member note, and a member's group shows an empty string.
                 if (messagePreview == null)
                 {
-                    if (_conversation.Type == ImConversationType.ECAPI_IM_CONVERSATION_TYPE_DUOLOGUE)
+                    if (_conversation.Type == ImConversationType.Duologue)
                     {
                         return this.L10niseDirectly("messages_interst_duologue_start_short");
                     }
-                    else if ((_conversation.MemberFlags & ImMemberFlags.ECAPI_IM_MEMBER_FLAG_IS_MEMBER) == 0)
+                    else if ((_conversation.MemberFlags & ImMemberFlags.Active) == 0)
                     {
                         return this.L10niseDirectly("messages_notMember_preview");
                     }
@@ -285,17 +285,17 @@ namespace Breeze2.ViewModels.Search
             // Anything not handled below falls through to the unsupported-message text.
             switch (p.Message.Type)
             {
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_END:
+                case ImMessageType.Dummy:
                     return "";
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_PLAIN_TEXT:
+                case ImMessageType.String:
                 // Attachments are read through the plain-text path as well; the attachment cast
                 // only adds the image or file wrapper.
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_ATTACHMENT:
+                case ImMessageType.Attachment:
                     {
                         PlaintextMessage msg = p.Message as PlaintextMessage;
                         String str = CleanUpString(msg.String);
                         AttachmentMessage att;
-                        if (p.Message.Type == ImMessageType.ECAPI_IM_MESSAGE_TYPE_ATTACHMENT && (att = p.Message as AttachmentMessage) != null)
+                        if (p.Message.Type == ImMessageType.Attachment && (att = p.Message as AttachmentMessage) != null)
                         {
                             // A null MIME type counts as not an image, so it is shown as a file.
                             if (att.MimeType?.StartsWith("image") ?? false)
@@ -318,7 +318,7 @@ namespace Breeze2.ViewModels.Search
                         }
                         // In a one-to-one chat the other person's name is implied, so only the
                         // text is shown.
-                        if (_conversation.Type == ImConversationType.ECAPI_IM_CONVERSATION_TYPE_DUOLOGUE && !String.IsNullOrEmpty(name))
+                        if (_conversation.Type == ImConversationType.Duologue && !String.IsNullOrEmpty(name))
                         {
                             return str;
                         }
@@ -328,7 +328,7 @@ namespace Breeze2.ViewModels.Search
                         }
                         return this.L10niseDirectly("messages_sent_preview", name, str);
                     }
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_CONN_INTERSTITIAL:
+                case ImMessageType.Call:
                     {
                         CallInterstitialMessage callInterstitial = p.Message as CallInterstitialMessage;
                         ImMemberBase imMemberBase = p.MemberList.FirstOrDefault(mbr => callInterstitial.SubjectId == mbr.Index);
@@ -337,32 +337,32 @@ namespace Breeze2.ViewModels.Search
                         var orig = callInterstitial.OriginalTarget;
                         return InterstitialRenderer.RenderPreview(callInterstitial, imMemberBase, sub, obj, orig);
                     }
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_DUOLOGUE_INTERSTITIAL:
+                case ImMessageType.DuologueStart:
                     return this.L10niseDirectly("messages_interst_duologue_start_short");
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_MEMBER_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_MEMBER_BUSY_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_GROUP_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_GROUP_INTERSTITIAL_INACTIVE:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_GROUP_RENAME_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_GROUP_DESCRIPTION_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_SYSTEM_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_COPS_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_COPS_BROADCAST_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_COPS_CLASS_INTERSTITIAL:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_COPS_CLASS_INTERSTITIAL_INACTIVE:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_COPS_CLASS_INTERSTITIAL_BROADCAST:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_COPS_CLASS_INTERSTITIAL_RANDOM:
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_COPS_CLASS_INTERSTITIAL_SPLIT:
+                case ImMessageType.MemberAdded:
+                case ImMessageType.MemberRemoved:
+                case ImMessageType.ConversationCommitted:
+                case ImMessageType.ConversationCommittedOld:
+                case ImMessageType.TitleChanged:
+                case ImMessageType.AvatarChanged:
+                case ImMessageType.NewUserJoinedOrg:
+                case ImMessageType.MemberJoined:
+                case ImMessageType.MemberLeft:
+                case ImMessageType.MeetNow:
+                case ImMessageType.MakingPublic:
+                case ImMessageType.MakingPrivate:
+                case ImMessageType.GuestSignedIn:
+                case ImMessageType.AlreadySignedUp:
                     {
                         MemberInterstitialMessage memberInterstitial = p.Message as MemberInterstitialMessage;
                         ImMemberBase subjectMember = p.MemberList.FirstOrDefault(mbr => memberInterstitial.SubjectId == mbr.Index);
                         ImMemberBase objectMember = p.MemberList.FirstOrDefault(mbr => memberInterstitial.ObjectId == mbr.Index);
                         return InterstitialRenderer.RenderPreview(memberInterstitial, subjectMember, objectMember);
                     }
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_BROADCAST_INTERSTITIAL_STARTED:
+                case ImMessageType.MakingAdminOnlyBroadcast:
                     return this.L10niseDirectly("messages_interst_groupBroadcastOn_short");
 
-                case ImMessageType.ECAPI_IM_MESSAGE_TYPE_BROADCAST_INTERSTITIAL_ENDED:
+                case ImMessageType.RemovingAdminOnlyBroadcast:
                     return this.L10niseDirectly("messages_interst_groupBroadcastOff_short");
             }
             return this.L10niseDirectly("messages_interst_unsupportedMessage");

@@ -31,12 +31,12 @@ namespace Breeze2.ViewModels.Search
             {
                 // The subtitle comes from the avatar type: meeting, voice, or video as the
                 // default.
-                if (_searchItem.Avatar.Type == ContactEntityType.ECAPI_CONTACT_TYPE_MUC)
+                if (_searchItem.Avatar.Type == ContactEntityType.DialhintConference)
                 {
                     return this.L10niseDirectly("searchResults_dial_meeting");
                 }
 
-                if (_searchItem.Avatar.Type == ContactEntityType.ECAPI_CONTACT_TYPE_VOICE)
+                if (_searchItem.Avatar.Type == ContactEntityType.DialhintPstn)
                 {
                     return this.L10niseDirectly("searchResults_dial_voice");
                 }

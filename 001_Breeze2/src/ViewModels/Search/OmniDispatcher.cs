@@ -41,7 +41,7 @@ namespace Breeze2.ViewModels.Search
                 // user's id.
                 if (!string.IsNullOrEmpty(searchItem.DuologueId))
                 {
-                    await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.DuologueId, Type = ImConversationType.ECAPI_IM_CONVERSATION_TYPE_DUOLOGUE, View = ControllerView.Recents });
+                    await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.DuologueId, Type = ImConversationType.Duologue, View = ControllerView.Recents });
                 }
                 else
                 {

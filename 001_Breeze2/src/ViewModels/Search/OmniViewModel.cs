@@ -35,7 +35,7 @@ namespace Breeze2.ViewModels.Search
 
         void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities e)
         {
-            CrossOrgDuologuesAllowed = e.Get(ECAPIEndpointCapability.ECAPI_ENDPOINT_CAPABILITY_CROSS_ORG_DUOLOGUES);
+            CrossOrgDuologuesAllowed = e.Get(ECAPIEndpointCapability.EnableCrossOrgInvitesV1);
         }
 
         bool CrossOrgDuologuesAllowed

@@ -141,7 +141,7 @@ namespace Breeze2.ViewModels.Search
 
         public virtual ECAPIImPresence ImPresence
         {
-            get { return ECAPIImPresence.ECAPI_IM_PRESENCE_TYPE_UNKNOWN; }
+            get { return ECAPIImPresence.Unknown; }
         }
 
         public virtual void Refresh()
@@ -185,7 +185,7 @@ namespace Breeze2.ViewModels.Search
         {
             // Dialhint one-to-one results get their own class so the dispatcher can open a chat
             // instead of dialling.
-            if (dialstring.Avatar.Type == ContactEntityType.ECAPI_CONTACT_TYPE_FWD_DIALHINT_DUOLOGUE)
+            if (dialstring.Avatar.Type == ContactEntityType.DialhintDuologue)
             {
                 return new DialhintDuologueSearchItem(dialstring);
             }

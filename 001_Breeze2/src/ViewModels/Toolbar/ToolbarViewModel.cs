@@ -132,8 +132,8 @@ namespace Breeze2.ViewModels.Toolbar
         /// </summary>
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities e)
         {
-            ArchivingEnabled = e.Get(ECAPIEndpointCapability.MiscProfileImArchiveSearch);
-            BlockingEnabled = e.Get(ECAPIEndpointCapability.ImBlock);
+            ArchivingEnabled = e.Get(ECAPIEndpointCapability.EnableSupportArchivingOfChats);
+            BlockingEnabled = e.Get(ECAPIEndpointCapability.EnableBlockIndividualUserImsV1);
         }
 
         public bool HaveArchivedChats

@@ -42,7 +42,7 @@ namespace Breeze2.Views.Call
 
         public static readonly DependencyProperty AudioErrorProperty =
             DependencyProperty.Register("AudioError", typeof(ECAPIAudioError), typeof(CallFloatingWindow),
-                new FrameworkPropertyMetadata(ECAPIAudioError.AUDIO_ERROR_NO_ERROR, AudioErrorChanged));
+                new FrameworkPropertyMetadata(ECAPIAudioError.None, AudioErrorChanged));
 
         public ECAPIAudioError AudioError
         {
@@ -69,7 +69,7 @@ namespace Breeze2.Views.Call
         {
             // Only howling brings up the controls. Any other value, including a return to no
             // error, leaves them as they are.
-            if (audioError == ECAPIAudioError.AUDIO_ERROR_HOWLING)
+            if (audioError == ECAPIAudioError.MicGainTooHigh)
             {
                 await ShowBottomControls();
             }

@@ -12,7 +12,7 @@ namespace Breeze2.Views.Call
     {
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return ((NumberType) value) == NumberType.NumberTypeEmail;
+            return ((NumberType) value) == NumberType.Email;
         }
     }
 }

@@ -23,17 +23,17 @@ namespace Breeze2.Views.Call
 
 			switch (type)
 			{
-				case NumberType.NumberTypeEmail:
+				case NumberType.Email:
 					return "contact_number_email";
-				case NumberType.NumberTypeExtension:
+				case NumberType.Internal:
 					return "contact_number_extension";
-				case NumberType.NumberTypeVideo:
+				case NumberType.Cloud:
 					return "contact_number_video";
-				case NumberType.NumberTypeMobile:
+				case NumberType.Mobile:
 					return "contact_number_mobile";
-				case NumberType.NumberTypeWork:
+				case NumberType.Work:
 					return "contact_number_work";
-				case NumberType.NumberTypeHome:
+				case NumberType.Home:
 					return "contact_number_home";
 			}
 

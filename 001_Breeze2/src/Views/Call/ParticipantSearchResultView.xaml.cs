@@ -36,7 +36,7 @@ namespace Breeze2.Views.Call
                 nameof(EntityType),
                 typeof(ContactEntityType),
                 typeof(ParticipantSearchResultView),
-                new FrameworkPropertyMetadata(ContactEntityType.ERROR, EntityTypeChanged)
+                new FrameworkPropertyMetadata(ContactEntityType.Unknown, EntityTypeChanged)
             );
 
         /// <summary>
@@ -131,9 +131,9 @@ namespace Breeze2.Views.Call
         {
             if (d is ParticipantSearchResultView prsv)
             {
-                prsv.IsDialEntity = prsv.EntityType == ContactEntityType.SkypeForBusiness ||
-                                    prsv.EntityType == ContactEntityType.Sip ||
-                                    prsv.EntityType == ContactEntityType.Gds;
+                prsv.IsDialEntity = prsv.EntityType == ContactEntityType.DialhintPstn ||
+                                    prsv.EntityType == ContactEntityType.DialhintOther ||
+                                    prsv.EntityType == ContactEntityType.DialhintConference;
             }
         }
 

@@ -215,18 +215,18 @@ namespace Breeze2.ViewModels.Chat.HTML
 
             switch (m.Type)
             {
-                case ImMessageType.UnrecognisedInterstitial:
+                case ImMessageType.TitleChanged:
                 case ImMessageType.MemberJoined:
                 case ImMessageType.MemberLeft:
                 case ImMessageType.MemberAdded:
                 case ImMessageType.MemberRemoved:
-                case ImMessageType.JoiningMemberLeft:
-                case ImMessageType.JoiningMemberAdded:
-                case ImMessageType.JoiningMemberRemoved:
-                case ImMessageType.ApprovedMemberJoined:
-                case ImMessageType.ApprovedMemberLeft:
-                case ImMessageType.ApprovedMemberAdded:
-                case ImMessageType.ApprovedMemberRemoved:
+                case ImMessageType.MakingPublic:
+                case ImMessageType.NewUserJoinedOrg:
+                case ImMessageType.MakingPrivate:
+                case ImMessageType.GuestSignedIn:
+                case ImMessageType.AvatarChanged:
+                case ImMessageType.AlreadySignedUp:
+                case ImMessageType.MeetNow:
                 {
                     var mi = m as MemberInterstitialMessage;
                     var subject = members.FirstOrDefault(mbr => mbr.Index == mi.SubjectId);
@@ -234,8 +234,8 @@ namespace Breeze2.ViewModels.Chat.HTML
                     fbevent = InterstitialRenderer.Render(mi, subject, obj);
                     break;
                 }
-                case ImMessageType.GroupCreated:
-                case ImMessageType.TeamCreated:
+                case ImMessageType.ConversationCommittedOld:
+                case ImMessageType.ConversationCommitted:
                     {
                         var mi = m as MemberInterstitialMessage;
                         var key = "messages_interst_groupCreated";
@@ -324,7 +324,7 @@ namespace Breeze2.ViewModels.Chat.HTML
                         fbevent = L10n.L10niseArrayDirectly(renderKey, args.ToArray());
                     }
                     break;
-                case ImMessageType.DuologueStarted:
+                case ImMessageType.DuologueStart:
                 {
                     var id = (m as DuologueStartMessage)?.ObjectId;
                     // If no member matches the id, the name passed is null.
@@ -332,7 +332,7 @@ namespace Breeze2.ViewModels.Chat.HTML
                     fbevent = L10n.L10niseDirectly("messages_interst_duologue_start", other);
                     break;
                 }
-                case ImMessageType.CallHistory:
+                case ImMessageType.Call:
                 {
                     var ci = m as CallInterstitialMessage;
                     var subject = members.FirstOrDefault(mbr => mbr.Index == ci.SubjectId);
@@ -343,21 +343,20 @@ namespace Breeze2.ViewModels.Chat.HTML
                         return JsonConvert.SerializeObject(new string[] { fbevent, link});
                     break;
                 }
-                case ImMessageType.GroupBroadcastOn:
+                case ImMessageType.MakingAdminOnlyBroadcast:
                     fbevent = L10n.L10niseDirectly("messages_interst_groupBroadcastOn");
                     break;
-                case ImMessageType.GroupBroadcastOff:
+                case ImMessageType.RemovingAdminOnlyBroadcast:
                     fbevent = L10n.L10niseDirectly("messages_interst_groupBroadcastOff");
                     break;
 
-                case ImMessageType.NoMessages:
-                case ImMessageType.Broadcast:
-                case ImMessageType.ClearUnread:
+                case ImMessageType.Dummy:
+                case ImMessageType.String:
                     // These types render as an empty string rather than the unsupported-message
                     // text.
                     fbevent = "";
                     break;
-                case ImMessageType.MeetingStarting:
+                case ImMessageType.MeetingChatCommitted:
                     fbevent = L10n.L10niseDirectly("call_inMeetingChatWarning");
                     break;
                 default:
