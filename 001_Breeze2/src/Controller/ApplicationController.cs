@@ -825,7 +825,7 @@ namespace Breeze2.Controller {
             CurrentPrimaryContent = action.View;
             // Entering the recent-calls screen hides any call notifications still on screen.
             if (CurrentPrimaryContent == ControllerView.RecentCalls) {
-                await Post(new ToastAction { Hide = CyviVex.Notifications.Bread.GetHideDetails(CyviVex.Notifications.Groups.CALLS) });
+                await Post(new ToastAction { Hide = CyviVex.Notifications.Bread.GetHideDetails(CyviVex.Notifications.Groups.Calls) });
             }
             // After a switch, the list's active chat is re-selected so the conversation pane
             // matches the new tab. A null or empty id leaves the pane alone.

@@ -543,8 +543,8 @@ namespace Breeze2.Controller
 		{
             AudioMute = state.Audio.Mute;
             VideoMute = state.Video.Mute;
-            SharingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.SEND;
-			ReceivingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.RECV;
+            SharingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.Local;
+			ReceivingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.Remote;
 
 			// Call-list work runs only when the state's call counter has moved past the last one
 			// handled. Counter is stored only at the end of this block, so an exception partway
@@ -575,7 +575,7 @@ namespace Breeze2.Controller
 
 				// Only one consult pairing is tracked. The first call marked PARENT or CONSULT
 				// becomes the half call, and the screen shows its parent.
-				var consultCall = calls.FirstOrDefault(c => c.Classification == ECAPICallClassification.PARENT || c.Classification == ECAPICallClassification.CONSULT);
+				var consultCall = calls.FirstOrDefault(c => c.Classification == ECAPICallClassification.ConsultationConference || c.Classification == ECAPICallClassification.ConsultationTransfer);
 				_halfCallViewModel = GetCallViewModel(consultCall);
 
 				Call callToShowOnScreen;

@@ -87,7 +87,7 @@ namespace Breeze2.Controller
 
             _uwpController = new UwpController(this, options.PipeSuffix, options);
 
-            _pooledPipeTransport = new CyviVex.NamedPipes.PooledPipeTransport(8, PipePrefix.ECAPICLIENT, options.PipeSuffix);
+            _pooledPipeTransport = new CyviVex.NamedPipes.PooledPipeTransport(8, PipePrefix.ECAPI, options.PipeSuffix);
             _controllerTransport = new ControllerTransport(_pooledPipeTransport);
             _pooledClient = new JsonEcapiClient(_controllerTransport);
 

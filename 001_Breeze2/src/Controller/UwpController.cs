@@ -60,8 +60,8 @@ namespace Breeze2.Controller
 
 			_actionReceiver = actionReceiver;
 
-			_server = new FlowServer(new Logger(Log.Debug), PipePrefix.Uwp, suffix, 8);
-			_server.RegisterAndRun(Flows.Uwp, new AsyncFlowHandlerWrapper(this));
+			_server = new FlowServer(new Logger(Log.Debug), PipePrefix.UWPFlow, suffix, 8);
+			_server.RegisterAndRun(Flows.Toast, new AsyncFlowHandlerWrapper(this));
 
 			SetupUwp(suffix, opts);
 		}
@@ -119,7 +119,7 @@ namespace Breeze2.Controller
 					// not awaited here and its exceptions are not observed by this loop.
 					Dispatcher.CurrentDispatcher.Invoke(async () => { await ToastCallback(instruction.Argument); });
 					break;
-				case InstructionAction.Settings:
+				case InstructionAction.SettingsChange:
 					var settings = JsonConvert.DeserializeObject<SettingsWrapper>(instruction.Argument);
 					Dispatcher.CurrentDispatcher.Invoke(async () =>
 					{
@@ -131,7 +131,7 @@ namespace Breeze2.Controller
 					break;
 				case InstructionAction.Exit:
 				case InstructionAction.HideToast:
-				case InstructionAction.TabletMode:
+				case InstructionAction.CompletedAction:
 					Log.Warning($"Got unexpected UWP instruction {instruction.Action}");
 					break;
 				default:
@@ -165,7 +165,7 @@ namespace Breeze2.Controller
 			Log.Information($"Sending completion of {incoming.Action} cb for ({incoming.ShortId})");
 			await SendInstruction(new Instruction
 			{
-				Action = InstructionAction.TabletMode,
+				Action = InstructionAction.CompletedAction,
 				Argument = incoming.ToJson()
 			});
 		}
@@ -312,7 +312,7 @@ namespace Breeze2.Controller
 			// This is always correct when sent, even if it might be out of date when received.
 			var instruction = new Instruction()
 			{
-				Action = InstructionAction.Settings,
+				Action = InstructionAction.SettingsChange,
 			};
 			await SendInstruction(instruction);
 		}

@@ -88,9 +88,9 @@ namespace Breeze2.Controller
                 switch (type)
                 {
                 case AppWindowType.CallFloating:
-                case AppWindowType.CallFullscreen:
-                case AppWindowType.Ultrasound:
-                case AppWindowType.SelfView:
+                case AppWindowType.Call:
+                case AppWindowType.CallNotification:
+                case AppWindowType.SecondCallNotification:
                     return true;
                 }
                 return false;

@@ -35,8 +35,8 @@ namespace Breeze2.Support
             _foregroundHandler = foregroundHandler;
             _callHandler = callhandler;
             // Serves the app flow on a pipe named from the signalling prefix and the given suffix.
-            _server = new FlowServer(new Logger(Log.Debug), PipePrefix.Signalling, suffix, 8);
-            _server.RegisterAndRun(Flows.AppFlow, new AsyncFlowHandlerWrapper(this));
+            _server = new FlowServer(new Logger(Log.Debug), PipePrefix.AppFlow, suffix, 8);
+            _server.RegisterAndRun(Flows.SignalApp, new AsyncFlowHandlerWrapper(this));
         }
 
         private static bool CheckType(SignalMessage msg, SignalMessageType wantedType)
@@ -103,12 +103,12 @@ namespace Breeze2.Support
         public static async Task<bool> SignalApp(OpenExistingArgs args)
         {
             var suffix = (Application.Current as App).PipeSuffix;
-            using (var client = new FlowClient(PipePrefix.Signalling, suffix))
+            using (var client = new FlowClient(PipePrefix.AppFlow, suffix))
             {
                 PipeWrapper pipe;
                 try
                 {
-                    pipe = await client.ConnectAndNegotiate(Flows.AppFlow, "");
+                    pipe = await client.ConnectAndNegotiate(Flows.SignalApp, "");
                 }
                 catch (TimeoutException)
                 {
@@ -165,11 +165,11 @@ namespace Breeze2.Support
         public static async Task<bool> SignalLauncher()
         {
             var suffix = (Application.Current as App).PipeSuffix;
-            using (var client = new FlowClient(PipePrefix.Signalling2, suffix))
+            using (var client = new FlowClient(PipePrefix.LauncherFlow, suffix))
             {
                 try
                 {
-                    var pipe = await client.ConnectAndNegotiate(Flows.LauncherFlow, "");
+                    var pipe = await client.ConnectAndNegotiate(Flows.SignalLauncher, "");
                     await pipe.WriteJson(new LauncherSignalMessage { Successful = true });
                 }
                 catch (TimeoutException)

@@ -688,6 +688,7 @@ namespace CyviVex.ECAPI.Enums
 		LocalOnly,
 		P2p,
 		Max,
+		PermanentOpen,
 	}
 
 	// DerwentRemoteControlOperation

@@ -448,17 +448,17 @@ namespace Breeze2.ViewModels.Call
         public bool ShowChatButton => Call?.SupportsChat ?? false;
 
         public string Title => Call?.Title;
-        public ECAPICallClassification Classification => Call?.Classification ?? ECAPICallClassification.ECAPICallClassificationRegular;
-        public bool CallIsConference => this.Classification == ECAPICallClassification.ECAPICallClassificationConference ||
-                                        this.Classification == ECAPICallClassification.ECAPICallClassificationSpotlight;
+        public ECAPICallClassification Classification => Call?.Classification ?? ECAPICallClassification.Regular;
+        public bool CallIsConference => this.Classification == ECAPICallClassification.Conference ||
+                                        this.Classification == ECAPICallClassification.ConferenceTownHall;
         /// <summary>
         /// A conference ID of "0", or none at all, marks an ad-hoc conference.
         /// </summary>
         public bool CallIsAdHocConference => this.CallIsConference && (this.ConferenceId ?? "0") == "0";
-        public bool CallIsSpotlight => this.Classification == ECAPICallClassification.ECAPICallClassificationSpotlight;
-        public CallConfState ConferenceState => Call?.ConferenceState ?? CallConfState.CallConfStateNone;
+        public bool CallIsSpotlight => this.Classification == ECAPICallClassification.ConferenceTownHall;
+        public CallConfState ConferenceState => Call?.ConferenceState ?? CallConfState.None;
 
-        public ECAPICallEndedReason EndedReason => Call?.EndedReason ?? ECAPICallEndedReason.ECAPICallEndedNormal;
+        public ECAPICallEndedReason EndedReason => Call?.EndedReason ?? ECAPICallEndedReason.Normal;
 
         public bool UserIsOrganiser => Call?.UserIsOrganiser ?? false;
 
@@ -466,30 +466,30 @@ namespace Breeze2.ViewModels.Call
         /// Sharing also needs the presentation channel to be available, in use or receiving; any
         /// other availability disables it even when sharing is permitted.
         /// </summary>
-        public bool SharingPossible => CallNotEnded && CanShareScreen && !IsReconnecting && (this.Call?.PcAvailability == CallFeatureAvailability.CallFeatureAvailabilityAvailable ||
-                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.CallFeatureAvailabilityInUse ||
-                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.CallFeatureAvailabilityReceiving);
+        public bool SharingPossible => CallNotEnded && CanShareScreen && !IsReconnecting && (this.Call?.PcAvailability == CallFeatureAvailability.Available ||
+                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.Enabled ||
+                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.Enabling);
         public bool Recording => Call?.RecordingActive ?? false;
 
         /// <summary>
         /// With no Call yet, recording counts as possible; only an explicit NotAvailable blocks it.
         /// </summary>
-        public bool RecordingPossible => CallNotEnded && !IsReconnecting && (this.Call == null || this.Call.RecordAvailability != ECAPIRecordingState.ECAPIRecordingStateNotAvailable);
+        public bool RecordingPossible => CallNotEnded && !IsReconnecting && (this.Call == null || this.Call.RecordAvailability != ECAPIRecordingState.Unavailable);
 
-        public bool RecordingAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.ECAPIRecordingStateRecordingActive;
+        public bool RecordingAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.Enabled;
 
-        public bool RecordingDisabledAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.ECAPIRecordingStateRecordingInactive;
+        public bool RecordingDisabledAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.Disabled;
 
         /// <summary>
         /// Meeting-only calls count as video even in audio-only mode.
         /// </summary>
         public bool CallHasVideo => CallNotEnded && ((this.Call == null || this.Call.Mode != CallMode.AudioOnly) || IsMomCall);
 
-        public bool CallReallyHasVideo => CallNotEnded && this.Call?.VideoAvailability == CallFeatureAvailability.CallFeatureAvailabilityInUse;
+        public bool CallReallyHasVideo => CallNotEnded && this.Call?.VideoAvailability == CallFeatureAvailability.Enabled;
 
-        public CallPermittedActions PermittedActions => Call?.PermittedActions ?? CallPermittedActions.CallPermittedActionsNone;
+        public CallPermittedActions PermittedActions => Call?.PermittedActions ?? CallPermittedActions.NoPermittedActions;
 
-        public bool CanShareScreen => (PermittedActions & CallPermittedActions.CallPermittedActionsViewerCanShareContent) != 0;
+        public bool CanShareScreen => (PermittedActions & CallPermittedActions.StartContentSharing) != 0;
 
         public bool CanInviteParticipant => Call?.CanInviteParticipant ?? false;
 
@@ -535,8 +535,8 @@ namespace Breeze2.ViewModels.Call
 
         private static bool EnabledState(CallFeatureAvailability cfa)
         {
-            return cfa == CallFeatureAvailability.CallFeatureAvailabilityReceiving
-                   || cfa == CallFeatureAvailability.CallFeatureAvailabilityInUse;
+            return cfa == CallFeatureAvailability.Enabling
+                   || cfa == CallFeatureAvailability.Enabled;
         }
 
         /// <summary>
@@ -720,7 +720,7 @@ namespace Breeze2.ViewModels.Call
         /// In a regular call a hold by the far-end participant also counts as held.
         /// </summary>
         public bool CallIsHeld => State == ECAPICallState.OnHold ||
-            (Classification == ECAPICallClassification.ECAPICallClassificationRegular && PrimaryParticipant?.State == ECAPICallState.OnHold);
+            (Classification == ECAPICallClassification.Regular && PrimaryParticipant?.State == ECAPICallState.OnHold);
         #endregion
 
         #region Mute properties
@@ -1051,7 +1051,7 @@ namespace Breeze2.ViewModels.Call
                 {
                     // For a GDR error the call's title is used as the ended reason, not a
                     // localised reason text.
-                    var reason = EndedReason == ECAPICallEndedReason.ECAPICallEndedGdrError ?
+                    var reason = EndedReason == ECAPICallEndedReason.LaunchFailed ?
                         Title : L10niseDirectly(Views.Call.CallEndedReasonToL10nKeyConverter.ReasonToL10nKey(EndedReason));
                     return L10niseDirectly("call_title_meetingEnded_desktop", reason);
                 }
@@ -1379,8 +1379,8 @@ namespace Breeze2.ViewModels.Call
             // These popups are routed to the call window, not the default window.
             switch (action.Popup)
             {
-                case Breeze2Popup.AttachContent:
-                case Breeze2Popup.PollCreateChoiceVote:
+                case Breeze2Popup.GenericAttachmentError:
+                case Breeze2Popup.SpecificAttachmentError:
                     // popups for these are shown via the call window
                     action.Window = AppWindowType.Call;
                     break;

@@ -53,9 +53,9 @@ namespace Breeze2.ViewModels.Call
 
         #region Properties
 
-        public bool CanKickParticipants => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.Kick);
+        public bool CanKickParticipants => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.KickParticipants);
 
-        public bool AllowedToMakePresenters => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.Promote);
+        public bool AllowedToMakePresenters => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.MakePresenters);
 
         /// <summary>
         /// Promotion is offered only with at least one other participant, since with a single
@@ -63,11 +63,11 @@ namespace Breeze2.ViewModels.Call
         /// </summary>
         public bool CanMakePresenters => AllowedToMakePresenters && NumberOfParticipants > 1;
 
-        public bool CanMuteParticipants => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.Mute);
+        public bool CanMuteParticipants => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.MuteParticipants);
 
-        public bool CanRaiseAndLowerHand => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.RaiseOwn);
+        public bool CanRaiseAndLowerHand => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.RaiseAndLowerHand);
 
-        public bool CanLowerOtherHands => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.RaiseForeign);
+        public bool CanLowerOtherHands => PermittedActions.HasFlag(ECAPIEnums.CallPermittedActions.LowerOtherHands);
 
         public bool CanMuteAll => Call?.CanMuteAll ?? false;
 
@@ -81,8 +81,8 @@ namespace Breeze2.ViewModels.Call
         /// </summary>
         private bool BaseConferenceControl => 
             CallIsConference && 
-            Call?.ConferenceControlSet != ECAPIEnums.ConferenceControlSet.Standard && 
-            Call?.ConferenceControlSet != ECAPIEnums.ConferenceControlSet.ProvisionalVidyo;
+            Call?.ConferenceControlSet != ECAPIEnums.ConferenceControlSet.None && 
+            Call?.ConferenceControlSet != ECAPIEnums.ConferenceControlSet.LocalOnly;
 
         /// <summary>
         /// The layout button is disabled during a reconnect, while ProvisionalVidyo still permits
@@ -91,13 +91,13 @@ namespace Breeze2.ViewModels.Call
         public bool EnableLayoutButton => 
             !_parent.IsReconnecting &&
             CallIsConference && 
-            Call?.ConferenceControlSet != ECAPIEnums.ConferenceControlSet.Standard;
+            Call?.ConferenceControlSet != ECAPIEnums.ConferenceControlSet.None;
 
         public bool ShowLockConference => BaseConferenceControl && Call?.ConferenceControlSet != ECAPIEnums.ConferenceControlSet.PermanentOpen;
 
         public bool ShowConferenceControls => BaseConferenceControl;
 
-        public ECAPIEnums.ConferenceLayoutEVSIP Layout => Call?.Layout ?? ECAPIEnums.ConferenceLayoutEVSIP.Single;
+        public ECAPIEnums.ConferenceLayoutEVSIP Layout => Call?.Layout ?? ECAPIEnums.ConferenceLayoutEVSIP.SpeakerOnly;
 
         /// <summary>
         /// Null means the local participant is absent from the list; it counts as presenting, so

@@ -128,9 +128,9 @@ namespace Breeze2.ViewModels.Call
         /// </summary>
         public bool CanAddParticipant => !CallIsConference && AllowedToStartConference || (CallIsConference && AllowedToAddParticipant);
 
-        public bool CanTransfer => CallNotEnded && PermittedActions.HasFlag(CallPermittedActions.AllowTransfer);
+        public bool CanTransfer => CallNotEnded && PermittedActions.HasFlag(CallPermittedActions.Transfer);
 
-        public bool AllowedToStartConference => PermittedActions.HasFlag(CallPermittedActions.StartConference);
+        public bool AllowedToStartConference => PermittedActions.HasFlag(CallPermittedActions.ParticipateInConference);
 
         /// <summary>
         /// A call that is already a conference cannot start another, so this is false once
@@ -205,11 +205,11 @@ namespace Breeze2.ViewModels.Call
 
             // Consultation completes a transfer and ConsultationConf merges into the conference;
             // any other classification restores media and sends nothing.
-            if (ChildCallViewModel.Classification == ECAPICallClassification.Consultation)
+            if (ChildCallViewModel.Classification == ECAPICallClassification.ConsultationTransfer)
             {
                 await _ecapiCallInterface.CompleteTransfer(ChildCallViewModel.CallId);
             }
-            else if (ChildCallViewModel.Classification == ECAPICallClassification.ConsultationConf)
+            else if (ChildCallViewModel.Classification == ECAPICallClassification.ConsultationConference)
             {
                 await _ecapiCallInterface.AddToConference(ChildCallViewModel.CallId);
             }

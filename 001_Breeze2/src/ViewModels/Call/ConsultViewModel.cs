@@ -225,7 +225,7 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        public bool ConsultationIsConference => Classification == ECAPICallClassification.ConsultationConf;
+        public bool ConsultationIsConference => Classification == ECAPICallClassification.ConsultationConference;
 
         /// <summary>
         /// Text for the consult banner: "calling" while setting up, the running call time once Up,
@@ -237,8 +237,8 @@ namespace Breeze2.ViewModels.Call
             {
                 // Classifications other than the two consultation kinds always give empty text,
                 // whatever the state.
-                if (Classification == ECAPICallClassification.ConsultationConf ||
-                    Classification == ECAPICallClassification.Consultation)
+                if (Classification == ECAPICallClassification.ConsultationConference ||
+                    Classification == ECAPICallClassification.ConsultationTransfer)
                 {
                     // States outside this switch, including ended ones, fall through to
                     // string.Empty.

@@ -113,27 +113,27 @@ namespace Breeze2.ViewModels.Call
             {
                 switch (LobbyState)
                 {
-                    case ECAPICallLobby.OVERAGE:
+                    case ECAPICallLobby.CallLobbyOverageOrg:
                         return "conference_placeholder_orgOverage_title";
-                    case ECAPICallLobby.HOST_OVERAGE_ORG_SHARING:
-                    case ECAPICallLobby.HOST_OVERAGE:
+                    case ECAPICallLobby.CallLobbyRecoupingHostLicence:
+                    case ECAPICallLobby.CallLobbyOverageHost:
                         return "conference_placeholder_hostOverage_sharing_title";
-                    case ECAPICallLobby.USER_OVERAGE:
+                    case ECAPICallLobby.CallLobbyOverageUser:
                         return "conference_placeholder_userOverage";
-                    case ECAPICallLobby.ORGANIZER:
+                    case ECAPICallLobby.CallLobbyWaitOrganiser:
                         return "conference_placeholder_waitingForOrganizer";
-                    case ECAPICallLobby.ALONE:
+                    case ECAPICallLobby.CallLobbyWait:
                         return "conference_placeholder_onlyParticipant";
-                    case ECAPICallLobby.LOCKED:
+                    case ECAPICallLobby.CallLobbyLocked:
                         return "conference_placeholder_meetingLocked";
-                    case ECAPICallLobby.PRESENTER:
+                    case ECAPICallLobby.CallLobbyWaitPresenter:
                         return "conference_placeholder_waitingForPresenter";
                     // The default branch reads Call.SelfParticipant, so Call must be set whenever
                     // LobbyState is outside the listed cases.
                     default:
                         // Only the lobby to hide being in spotlight prior to 3.6.0
                         if (Call.SelfParticipant.CallRole ==
-                            CallRole.SELF_SPOTLIGHT_HIDDEN_IN_FSGRID)
+                            CallRole.Attendee)
                             return "conference_placeholder_notInSpotlight";
                         // This is a literal fallback string, not a localisation key.
                         return "Unknown reason";
@@ -148,10 +148,10 @@ namespace Breeze2.ViewModels.Call
 
                 switch (LobbyState)
                 {
-                    case ECAPICallLobby.OVERAGE:
+                    case ECAPICallLobby.CallLobbyOverageOrg:
                         return "conference_placeholder_orgOverage_text";
-                    case ECAPICallLobby.HOST_OVERAGE_ORG_SHARING:
-                    case ECAPICallLobby.HOST_OVERAGE:
+                    case ECAPICallLobby.CallLobbyRecoupingHostLicence:
+                    case ECAPICallLobby.CallLobbyOverageHost:
                         return "conference_placeholder_hostOverage_sharing_text";
                     default:
                         return "share_waiting_description";
@@ -159,10 +159,10 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        public bool HostOverage => LobbyState == ECAPICallLobby.HOST_OVERAGE ||
-                                   LobbyState == ECAPICallLobby.HOST_OVERAGE_ORG_SHARING;
+        public bool HostOverage => LobbyState == ECAPICallLobby.CallLobbyOverageHost ||
+                                   LobbyState == ECAPICallLobby.CallLobbyRecoupingHostLicence;
 
-        public bool RecoupingLicence => LobbyState == ECAPICallLobby.HOST_OVERAGE_ORG_SHARING;
+        public bool RecoupingLicence => LobbyState == ECAPICallLobby.CallLobbyRecoupingHostLicence;
 
         private readonly IEcapiCallInterface ecapiCallInterface;
 

@@ -71,26 +71,26 @@ namespace Breeze2.ViewModels.Call
         /// waiting view.
         /// </summary>
         public bool ConferenceWait =>
-            LobbyState == ECAPICallLobby.ALONE || LobbyState == ECAPICallLobby.ORGANIZER ||
-            LobbyState == ECAPICallLobby.LOCKED || LobbyState == ECAPICallLobby.HOST_OVERAGE ||
-            LobbyState == ECAPICallLobby.OVERAGE || LobbyState == ECAPICallLobby.USER_OVERAGE ||
-            LobbyState == ECAPICallLobby.HOST_OVERAGE_ORG_SHARING || LobbyState == ECAPICallLobby.NOT_IN_SPOTLIGHT;
+            LobbyState == ECAPICallLobby.CallLobbyWait || LobbyState == ECAPICallLobby.CallLobbyWaitOrganiser ||
+            LobbyState == ECAPICallLobby.CallLobbyLocked || LobbyState == ECAPICallLobby.CallLobbyOverageHost ||
+            LobbyState == ECAPICallLobby.CallLobbyOverageOrg || LobbyState == ECAPICallLobby.CallLobbyOverageUser ||
+            LobbyState == ECAPICallLobby.CallLobbyRecoupingHostLicence || LobbyState == ECAPICallLobby.CallLobbyFull;
 
-        public bool ShowDescription => LobbyState == ECAPICallLobby.HOST_OVERAGE ||
-                                       LobbyState == ECAPICallLobby.HOST_OVERAGE_ORG_SHARING ||
-                                       LobbyState == ECAPICallLobby.OVERAGE;
+        public bool ShowDescription => LobbyState == ECAPICallLobby.CallLobbyOverageHost ||
+                                       LobbyState == ECAPICallLobby.CallLobbyRecoupingHostLicence ||
+                                       LobbyState == ECAPICallLobby.CallLobbyOverageOrg;
 
         /// <summary>
         /// Ending other meetings is offered for both host-overage states.
         /// </summary>
-        public bool ShowEndOthers => LobbyState == ECAPICallLobby.HOST_OVERAGE
-                                     || LobbyState == ECAPICallLobby.HOST_OVERAGE_ORG_SHARING;
+        public bool ShowEndOthers => LobbyState == ECAPICallLobby.CallLobbyOverageHost
+                                     || LobbyState == ECAPICallLobby.CallLobbyRecoupingHostLicence;
 
         /// <summary>
         /// The button is disabled in HOST_OVERAGE_ORG_SHARING, presumably because a licence recoup
         /// is already in progress.
         /// </summary>
-        public bool EnableEndOthers => LobbyState != ECAPICallLobby.HOST_OVERAGE_ORG_SHARING;
+        public bool EnableEndOthers => LobbyState != ECAPICallLobby.CallLobbyRecoupingHostLicence;
 
         public CallViewModel CVM { get; }
 

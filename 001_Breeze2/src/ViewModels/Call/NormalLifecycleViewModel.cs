@@ -136,7 +136,7 @@ namespace Breeze2.ViewModels.Call
             // The upgrade offer appears only when all four conditions hold together: the call has
             // ended, the feature flag is on, the organiser timed out, and this user is the
             // organiser.
-            if (_parent.CallNotEnded || !_parent.DisplayUpgradeLicenceMessageV1Enabled || EndedReason != ECAPICallEndedReason.CALL_ENDED_ORGANIZER_TIMED_OUT || !_parent.UserIsOrganiser) return;
+            if (_parent.CallNotEnded || !_parent.DisplayUpgradeLicenceMessageV1Enabled || EndedReason != ECAPICallEndedReason.FreemiumTimeout || !_parent.UserIsOrganiser) return;
 
             // The popup is posted through the current thread's dispatcher instead of inline, so it
             // runs after the property-change notifications have finished.
@@ -187,7 +187,7 @@ namespace Breeze2.ViewModels.Call
 
                 // INSTANT_HANGUP skips the prompt and runs the parent's hangup. Any other policy
                 // toggles the prompt instead.
-                if (HangupPolicy == ECAPICallHangupPolicy.INSTANT_HANGUP)
+                if (HangupPolicy == ECAPICallHangupPolicy.CallHangupPolicyHangup)
                 {
                     AsyncCommand cmd = (AsyncCommand) ReallyHangupCommand;
                     await cmd.ExecuteAsync(null);
@@ -242,7 +242,7 @@ namespace Breeze2.ViewModels.Call
             // second close after hangup has started goes through.
             if ((_parent.CallInCallOrLobby || _parent.IsReconnecting) && HangupCallState == HangupCallState.None )
             {
-                if (HangupPolicy != ECAPICallHangupPolicy.INSTANT_HANGUP)
+                if (HangupPolicy != ECAPICallHangupPolicy.CallHangupPolicyHangup)
                 {
                     Log.Debug($"{AppWindowType.Call} window closed, but need to prompt to end the meeting");
                     ShowHangupPrompt(true);

@@ -122,7 +122,7 @@ namespace Breeze2.ViewModels.Call
 
         public ECAPICallState State => Participant.State;
         public CallRole CallRole => Participant.CallRole;
-        public bool IsPresenting => CallRole == CallRole.PRES;
+        public bool IsPresenting => CallRole == CallRole.Presenter;
         public CallConfState ConferenceState => Participant.ConferenceState;
         public CyviVex.ECAPI.Enums.ECAPIImPresence ImPresence => CyviVex.ECAPI.Enums.ECAPIImPresence.Online;
         public long? RaiseHandSeq => Participant.RaiseHandSeq;

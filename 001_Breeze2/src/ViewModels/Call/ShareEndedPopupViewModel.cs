@@ -67,7 +67,7 @@ namespace Breeze2.ViewModels.Call
         {
             // A missing or non-enum parameter counts as a normal call end, so the popup then shows
             // the call-ended text.
-            CallEndedReason = (action.Parameter as ECAPICallEndedReason?) ?? ECAPICallEndedReason.call_normal_clearing;
+            CallEndedReason = (action.Parameter as ECAPICallEndedReason?) ?? ECAPICallEndedReason.Normal;
             Visible = action.Visible;
             if (Visible)
             {
@@ -115,7 +115,7 @@ namespace Breeze2.ViewModels.Call
                 // shows the call-ended text.
                 switch (CallEndedReason)
                 {
-                    case ECAPICallEndedReason.call_share_in_progress:
+                    case ECAPICallEndedReason.SharingTokenLost:
                         return @"call_sharingEnded_shareStolen_text";
                     default:
                         return @"call_sharingEnded_callEnded_text";

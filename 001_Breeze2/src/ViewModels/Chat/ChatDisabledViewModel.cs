@@ -258,7 +258,7 @@ namespace Breeze2.ViewModels.Chat
             {
                 ConversationId = _conversationId,
                 Type = Details?.Type,
-                View = Archived ? Controller.ControllerView.ArchiveDetails : Controller.ControllerView.ImChat
+                View = Archived ? Controller.ControllerView.ArchivedChats : Controller.ControllerView.Recents
             });
         });
 

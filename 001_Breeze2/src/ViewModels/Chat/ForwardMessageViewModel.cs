@@ -115,7 +115,7 @@ namespace Breeze2.ViewModels.Chat {
 				}
 			} else if (RecentConversationSelectedItem != null) {
 				action.DstConvId = RecentConversationSelectedItem.Id;
-				action.View = RecentConversationSelectedItem.Archived ? ControllerView.Archived : ControllerView.Chatter;
+				action.View = RecentConversationSelectedItem.Archived ? ControllerView.ArchivedChats : ControllerView.Recents;
 			} else {
 				return;
 			}
@@ -258,7 +258,7 @@ namespace Breeze2.ViewModels.Chat {
 			}
 		}
 
-		public static ControllerView CSIToView(ConversationSearchItem csi) => csi != null && csi.Archived ? ControllerView.Archived : ControllerView.Chatter;
+		public static ControllerView CSIToView(ConversationSearchItem csi) => csi != null && csi.Archived ? ControllerView.ArchivedChats : ControllerView.Recents;
 
 		private async Task FillEmptySearchResults()
 		{

@@ -156,7 +156,7 @@ namespace Breeze2.ViewModels.Conference
                 // Any provider other than Microsoft is reported as Google Calendar, so a new
                 // provider value would be counted under Google.
                 default:
-                    result = ConnectCalendarResult.GoogleCalendar;
+                    result = ConnectCalendarResult.Google;
                     break;
             }
 

@@ -42,7 +42,7 @@ namespace Breeze2.ViewModels.Creation
             {
                 DuologueId = searchItem.Id,
                 UserUid = searchItem.UserUid,
-                View = searchItem.Archived ? ControllerView.Archived : ControllerView.Recents
+                View = searchItem.Archived ? ControllerView.ArchivedChats : ControllerView.Recents
             });
         }
 

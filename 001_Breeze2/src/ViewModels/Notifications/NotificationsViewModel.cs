@@ -212,11 +212,11 @@ namespace Breeze2.ViewModels.Notifications
 		// only the last notification is shown
 		switch (notification.Type)
 		{
-			case ECAPINotificationType.MissedCallV2: ToastNotificationRenderer.RenderMissedCall(notification); break;
-			case ECAPINotificationType.ConferenceV3: ToastNotificationRenderer.RenderConference(notification); break;
-			case ECAPINotificationType.DmPostV2: ToastNotificationRenderer.RenderMessage(notification); break;
+			case ECAPINotificationType.CallNewMissed: ToastNotificationRenderer.RenderMissedCall(notification); break;
+			case ECAPINotificationType.Conference: ToastNotificationRenderer.RenderConference(notification); break;
+			case ECAPINotificationType.ImNewMessage: ToastNotificationRenderer.RenderMessage(notification); break;
 			// Notifies the client that a user created a new meeting space
-			case ECAPINotificationType.UserMeetingSpaceCreatedV1 : break;
+			case ECAPINotificationType.GenericNotification : break;
 		}
 	}
         }

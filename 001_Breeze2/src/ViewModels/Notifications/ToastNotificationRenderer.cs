@@ -66,14 +66,14 @@ namespace Breeze2.ViewModels.Notifications
       bool backgroundedChatWindow =
         winController.Focused
         && winController.State == Breeze2.MainWindow.WindowState.Normal
-        && notification.Type == ECAPINotificationType.NotifyImMsg
+        && notification.Type == ECAPINotificationType.ImNewMessage
         && appController.CurrentVisibleChatId == notification.Im.Conversation.Id;
 
       var callController = controller.CallController;
       bool inCall = callController?.ActiveCallViewModel != null;
 
       bool hiddenSecretChat =
-        notification.Type == ECAPINotificationType.NotifyImMsg &&
+        notification.Type == ECAPINotificationType.ImNewMessage &&
         (notification.Im.Conversation.Flags & ChatFlag.Secret) > 0;
       // Any single reason suppresses: chat already in view, an active call, a locked session, or a
       // secret chat.
@@ -84,9 +84,9 @@ namespace Breeze2.ViewModels.Notifications
     {
       // A dismiss hides existing chat toasts for that conversation and runs before Filter, so it
       // is never suppressed.
-      if (notification.Type == ECAPINotificationType.NotifyImMsgDismiss)
+      if (notification.Type == ECAPINotificationType.ImReadMessage)
       {
-        await _actionReceiver.Post(new ToastAction(){ Hide = Bread.GetHideDetails(Groups.Chat, notification.Im.Conversation.Id) });
+        await _actionReceiver.Post(new ToastAction(){ Hide = Bread.GetHideDetails(Groups.Messages, notification.Im.Conversation.Id) });
         return true;
       }
 
@@ -99,15 +99,15 @@ namespace Breeze2.ViewModels.Notifications
       switch (notification.Type)
       {
         // Schedule messages are claimed but show no toast.
-        case ECAPINotificationType.NotifyScheduleMessage:
+        case ECAPINotificationType.GenericNotification:
           return true;
-        case ECAPINotificationType.NotifyCallDisconnect:
+        case ECAPINotificationType.CallNewMissed:
           RenderMissedCall(notification);
           return true;
-        case ECAPINotificationType.NotifyConference:
+        case ECAPINotificationType.Conference:
           RenderConference(notification);
           return true;
-        case ECAPINotificationType.NotifyImMsg:
+        case ECAPINotificationType.ImNewMessage:
           RenderMessage(notification);
           return true;
         default:
@@ -131,7 +131,7 @@ namespace Breeze2.ViewModels.Notifications
             Body = L10niseDirectly(Key("runningInBackground_actionHint")),
             CustomTag = "backgrounding",
             Activated = RestoreCommand,
-            Group = Groups.Other,
+            Group = Groups.Generic,
             Persist = false
           };
         _toaster.Create(bread);
@@ -151,7 +151,7 @@ namespace Breeze2.ViewModels.Notifications
           Activated = command,
           Dismissed = command,
           CustomTag = "mom-call",
-          Group = Groups.Call,
+          Group = Groups.Calls,
           Persist = false
         };
       _toaster.Create(bread);
@@ -165,7 +165,7 @@ namespace Breeze2.ViewModels.Notifications
           Body = L10niseDirectly("notification_call_missed_single"),
           CallParticipantUid = notification.Call.Participant.UserUid,
           Activated = OpenRecentCallsCommand,
-          Group = Groups.Call
+          Group = Groups.Calls
         };
       _toaster.Create(bread);
     }
@@ -182,7 +182,7 @@ namespace Breeze2.ViewModels.Notifications
             MeetingId = notification.Conference.Id,
             Activated = ConferenceClickedCommand(notification),
             ExpiryTime = notification.Conference.EndTime,
-            Group = Groups.Meeting
+            Group = Groups.Conferences
           };
         _toaster.Create(bread);
       }
@@ -195,7 +195,7 @@ namespace Breeze2.ViewModels.Notifications
             MeetingId = notification.Conference.Id,
             Activated = ConferenceClickedCommand(notification),
             ExpiryTime = notification.Conference.EndTime,
-            Group = Groups.Meeting
+            Group = Groups.Conferences
           };
         _toaster.Create(bread);
       }
@@ -245,7 +245,7 @@ namespace Breeze2.ViewModels.Notifications
           Body = rendered.Item2,
           ConversationId = notification.Im.Conversation.Id,
           Activated = MessageCommand(notification),
-          Group = Groups.Chat
+          Group = Groups.Messages
         };
       _toaster.Create(bread);
     }

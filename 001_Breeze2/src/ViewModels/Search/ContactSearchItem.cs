@@ -57,7 +57,7 @@ namespace Breeze2.ViewModels.Search
             if(SearchType == ECAPISearchType.IMableContactsAndCrossOrgHint ||
                 SearchType == ECAPISearchType.IMableContacts)
             {
-                Lozenge = IsMember ? SearchLozenge.Alone : SearchLozenge.None;
+                Lozenge = IsMember ? SearchLozenge.Member : SearchLozenge.None;
             }
             else Lozenge = SearchLozenge.None;
 

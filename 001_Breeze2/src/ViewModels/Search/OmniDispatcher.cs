@@ -65,7 +65,7 @@ namespace Breeze2.ViewModels.Search
             else
             {
                 // Archived chats open in the archived view so the selection can be found.
-                await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.Id, Type = searchItem.Type, View = searchItem.Archived ? ControllerView.Archived : ControllerView.Recents });
+                await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.Id, Type = searchItem.Type, View = searchItem.Archived ? ControllerView.ArchivedChats : ControllerView.Recents });
             }
             
         }

@@ -177,7 +177,7 @@ namespace Breeze2.ViewModels.Toolbar
             {
                 await _actionReceiver.Post(new ToastAction
                 {
-                    Hide = Bread.GetHideDetails(Groups.MissedCall)
+                    Hide = Bread.GetHideDetails(Groups.Calls)
                 });
             }
             

@@ -20,33 +20,33 @@ namespace Breeze2.Views.Call
 		{
 			switch (reason)
 			{
-				case ECAPICallEndedReason.ECAPICallEndedReasonUnknown:
+				case ECAPICallEndedReason.None:
 					return "call_ended";
-				case ECAPICallEndedReason.ECAPICallEndedReasonLocalHangup:
+				case ECAPICallEndedReason.LocalDisconnect:
 					return "call_failed_local_disconnected";
-				case ECAPICallEndedReason.ECAPICallEndedReasonRemoteHangup:
+				case ECAPICallEndedReason.RemoteDisconnect:
 					return "call_failed_remote_disconnected";
-				case ECAPICallEndedReason.ECAPICallEndedReasonDenied:
+				case ECAPICallEndedReason.Denied:
 					return "call_failed_denied";
-				case ECAPICallEndedReason.ECAPICallEndedReasonUnavailable:
+				case ECAPICallEndedReason.Unavailable:
 					return "call_failed_unavailable";
-				case ECAPICallEndedReason.ECAPICallEndedReasonBusy:
+				case ECAPICallEndedReason.Busy:
 					return "call_failed_busy";
-				case ECAPICallEndedReason.ECAPICallEndedReasonRejected:
+				case ECAPICallEndedReason.Rejected:
 					return "call_failed_rejected";
-				case ECAPICallEndedReason.ECAPICallEndedReasonNoAnswer:
+				case ECAPICallEndedReason.NoAnswer:
 					return "call_failed_no_answer";
-				case ECAPICallEndedReason.ECAPICallEndedReasonNoMedia:
+				case ECAPICallEndedReason.NoMedia:
 					return "call_failed_no_media";
-				case ECAPICallEndedReason.ECAPICallEndedReasonParticipantLimit:
+				case ECAPICallEndedReason.NeverConnected:
 					return "call_failed_unavailable";
-				case ECAPICallEndedReason.ECAPICallEndedReasonParticipantLimitOverage:
+				case ECAPICallEndedReason.MeetNowError:
 					return "call_failed_unable_to_create_meeting";
-				case ECAPICallEndedReason.ECAPICallEndedReasonFreemiumDurationOverage:
+				case ECAPICallEndedReason.FreemiumTimeout:
 					return "call_conferenceFreemiumTimeout";
-				case ECAPICallEndedReason.ECAPICallEndedReasonConferenceEnded:
+				case ECAPICallEndedReason.MeetingEnded:
 					return "call_ended_conference";
-				case ECAPICallEndedReason.ECAPICallEndedReasonHostOverage:
+				case ECAPICallEndedReason.HostRecoupedLicence:
 					return "call_ended_hostOverage";
 			}
 			// Reasons without a case fall through to an empty key, and so do values outside the

@@ -269,11 +269,11 @@ namespace Breeze2.Views.Call
             // Example: with no override, the video not a pip, CloudComposite and layout Main, the
             // main button is still clickable. With CloudComposite and any other layout it is
             // disabled.
-            VideoMainBtn.IsEnabled = _selfViewOverride || LayoutInfo.VideoIsPip || (CompositeLayout == ECAPIVideoCompositeLayout.CloudComposite && Layout == ConferenceLayoutEVSIP.Main);
+            VideoMainBtn.IsEnabled = _selfViewOverride || LayoutInfo.VideoIsPip || (CompositeLayout == ECAPIVideoCompositeLayout.Video && Layout == ConferenceLayoutEVSIP.LargeSpeaker);
             VideoMainBtn.ShowBorder = _selfViewOverride || LayoutInfo.VideoIsPip;
             // self view and the conference layout are exceptions of what you can do to the content. In any other layout you cannot make the
             // content the main content - if it is a pip or on selfview do nothing, but in sxs pip mode it is ok
-            ContentBtn.IsEnabled = (CompositeLayout != ECAPIVideoCompositeLayout.CloudComposite && Layout != ConferenceLayoutEVSIP.Single) || _selfViewOverride;
+            ContentBtn.IsEnabled = (CompositeLayout != ECAPIVideoCompositeLayout.Video && Layout != ConferenceLayoutEVSIP.SpeakerOnly) || _selfViewOverride;
             // While swapped, the self view is in the main area and cannot be clicked; the user
             // leaves the swap through the video button.
             SelfViewBtn.IsEnabled = !_selfViewOverride;

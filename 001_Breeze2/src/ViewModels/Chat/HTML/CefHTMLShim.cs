@@ -148,7 +148,7 @@ namespace Breeze2.ViewModels.Chat.HTML
         {
             View.Dispatcher.InvokeAsync( async () => // Needs to not fire now, but whenever the new conv loads afterwards
             {
-                await _actionReceiver.Post(new ToastAction() { Hide = Bread.GetHideDetails(Groups.Chat, convId) });
+                await _actionReceiver.Post(new ToastAction() { Hide = Bread.GetHideDetails(Groups.Messages, convId) });
             });
         }
 

@@ -36,7 +36,7 @@ namespace Breeze2.Views.Call.Layout
             // recomputed once Layout or ActiveLayout changes.
             ActiveLayoutProperty = DependencyProperty.Register("ActiveLayout", typeof (ConferenceLayoutEVSIP),
                 typeof (LayoutButton),
-                new FrameworkPropertyMetadata(ConferenceLayoutEVSIP.ConferenceLayoutSpeaker, LayoutChanged));
+                new FrameworkPropertyMetadata(ConferenceLayoutEVSIP.SpeakerWithStrip, LayoutChanged));
 
             // The key stays private, so only this class can set IsActive; bindings and styles can
             // read it but not write it.
