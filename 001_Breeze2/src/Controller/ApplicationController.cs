@@ -355,7 +355,7 @@ namespace Breeze2.Controller {
             }
         }
 
-        ECAPIAppBanner _banner = ECAPIAppBanner.BANNER_NONE;
+        ECAPIAppBanner _banner = ECAPIAppBanner.None;
         public ECAPIAppBanner Banner {
             get {
                 return _banner;
@@ -713,7 +713,7 @@ namespace Breeze2.Controller {
 
             Connected = IsConnected(state);
             // Both active statuses count as the user being present for the message view.
-            ConversationController.CefHTMLMessageViewModel.UserIsActive = state.Account.UserActive == PhoneStatus.PHONE_STATUS_ACTIVE || state.Account.UserActive == PhoneStatus.PHONE_STATUS_ACTIVIELY_DO_NOT;
+            ConversationController.CefHTMLMessageViewModel.UserIsActive = state.Account.UserActive == PhoneStatus.ImActive || state.Account.UserActive == PhoneStatus.ImTyping;
 
             // Avatars are brought up to date before the other consumers, which then run side by
             // side. None of those may depend on the order among themselves.

@@ -304,9 +304,9 @@ namespace Breeze2.Controller
 
             PastaPage = state.Provisioning.Pasta.Page;
             ECAPISetupStatus scs = (ECAPISetupStatus)state.Setup.Status;
-            Upgrading = scs == ECAPISetupStatus.SET_INSTALL_PREPARE ||
-                        scs == ECAPISetupStatus.SET_INSTALL_COMPLETE ||
-                        scs == ECAPISetupStatus.SET_FORCE_UPGRADE_STATUS_SCREEN;
+            Upgrading = scs == ECAPISetupStatus.BreezeDownloadingFirmware ||
+                        scs == ECAPISetupStatus.BreezeRebooting ||
+                        scs == ECAPISetupStatus.UpgradingWaiting;
 
             //
             // Disable OCR if we are signing-out

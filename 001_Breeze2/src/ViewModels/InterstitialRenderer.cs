@@ -250,10 +250,10 @@ namespace Breeze2.ViewModels
             string videoPart;
             switch (message.MediaStatus)
             {
-                case RecentCallMediaStatus.HasVideo:
+                case RecentCallMediaStatus.Video:
                     videoPart = "_video";
                     break;
-                case RecentCallMediaStatus.VoiceOnly:
+                case RecentCallMediaStatus.AudioOnly:
                     videoPart = "_voice";
                     break;
                 default:
@@ -283,13 +283,13 @@ namespace Breeze2.ViewModels
             string reasonPart;
             switch (message.RedirectReason)
             {
-                case RedirectReason.Fwd:
+                case RedirectReason.Forward:
                     reasonPart = L("forwarded", targetName);
                     break;
                 case RedirectReason.Transfer:
                     reasonPart = L("transferred", targetName);
                     break;
-                case RedirectReason.Hunt:
+                case RedirectReason.HuntGroup:
                     reasonPart = L("hunt", targetName);
                     break;
                 default:

@@ -22,9 +22,9 @@ namespace Breeze2.Views {
 			switch (outcome) {
 				// Missed, Received and Made share the first glyph; every other outcome, including
 				// MissedForwarded, gets the second.
-				case RecentCallOutcome.Missed:
-				case RecentCallOutcome.Received:
-				case RecentCallOutcome.Made:
+				case RecentCallOutcome.IncomingUnanswered:
+				case RecentCallOutcome.IncomingAnsweredHere:
+				case RecentCallOutcome.OutgoingAnswered:
 					return "\xf144";
 				default:
 					return "\xf105";
@@ -38,11 +38,11 @@ namespace Breeze2.Views {
 			var outcome = (RecentCallOutcome)value;
 
 			switch (outcome) {
-				case RecentCallOutcome.Received:
-				case RecentCallOutcome.Made:
+				case RecentCallOutcome.IncomingAnsweredHere:
+				case RecentCallOutcome.OutgoingAnswered:
 				// MissedForwarded counts as green here, while plain Missed and any other outcome
 				// fall through to red.
-				case RecentCallOutcome.MissedForwarded:
+				case RecentCallOutcome.IncomingAnsweredElsewhere:
 					return Brushes.Green;
 				default:
 					return Brushes.Red;

@@ -20,5 +20,6 @@ namespace CyviVex.ECAPI.Enums
         VideoCpuLimited, /* Audio and HD content, but not video, due to CPU limits */
         VideoAndContentFullHd,
         Max,
+        Failed, /* The bandwidth test failed */
     }
 }

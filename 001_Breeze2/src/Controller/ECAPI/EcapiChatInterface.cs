@@ -462,7 +462,7 @@ namespace Breeze2.Controller.ECAPI {
             response.Error?.Log();
 
             // A missing response body is reported as OtherError, so the caller always gets a code.
-            return response.Response?.Code ?? ECAPIAddToGroupError.OtherError;
+            return response.Response?.Code ?? ECAPIAddToGroupError.Generic;
         }
 
         public async Task RemoveMember(string convId, int index) {

@@ -98,7 +98,7 @@ namespace Breeze2.Controller.ECAPI
             }
 
             // Mode is left unset for any status other than SelectedOn, even when a mode is passed.
-            if (status == VirtualBackgroundStatus.SelectedOn)
+            if (status == VirtualBackgroundStatus.Enabled)
             {
                 if (!mode.HasValue)
                 {

@@ -727,13 +727,13 @@ namespace Breeze2.ViewModels.Account
         {
             switch (status)
             {
-                case ECAPIIntegrationStatus.INTEGRATION_STATUS_ALLOW:
+                case ECAPIIntegrationStatus.Authorised:
                     return "Authorised";
 
-                case ECAPIIntegrationStatus.INTEGRATION_STATUS_DENY:
+                case ECAPIIntegrationStatus.NotAuthorised:
                     return "Not authorised";
 
-                case ECAPIIntegrationStatus.INTEGRATION_STATUS_UNKNOWN:
+                case ECAPIIntegrationStatus.Unknown:
                 case null:
                     return "Unknown";
 
@@ -753,8 +753,8 @@ namespace Breeze2.ViewModels.Account
 
                     // Any argument other than "google" selects the Microsoft integration.
                     var response = await _ecapiConferenceInterface.IntegrationLink(integration == "google"
-                        ? ECAPIIntegration.INTEGRATION_GOOGLE
-                        : ECAPIIntegration.INTEGRATION_MICROSOFT);
+                        ? ECAPIIntegration.Google
+                        : ECAPIIntegration.Microsoft);
 
                     // If the link request or the open throws, FetchingIntegrationLinks is never
                     // set back to false.

@@ -120,8 +120,8 @@ namespace Breeze2.ViewModels.Account
             var status = context?.Status;
             if (status != null)
             {
-                if (status.Result != ECAPIProxyStatus.NoError &&
-                    status.Result != ECAPIProxyStatus.Authenticated)
+                if (status.Result != ECAPIProxyStatus.Pending &&
+                    status.Result != ECAPIProxyStatus.Working)
                 {
                     PrivateProxyError = status.Result;
                 }
@@ -173,22 +173,22 @@ namespace Breeze2.ViewModels.Account
             {
                 // When the proxy rejects every offered method, NTLM is suggested ahead of Basic if
                 // both are supported; Automatic means no specific change can be suggested.
-                if (status.Result == ECAPIProxyStatus.NoSupportedAuthMethods)
+                if (status.Result == ECAPIProxyStatus.NoSupportedAuthType)
                 {
                     PrivateAuthTypeRequired = status.NtlmAuthSupported ? ProxyAuthType.Ntlm :
                                               status.BasicAuthSupported ? ProxyAuthType.Basic :
-                                              ProxyAuthType.Automatic;
+                                              ProxyAuthType.None;
                 }
                 else
                 {
-                    PrivateAuthTypeRequired = ProxyAuthType.Automatic;
+                    PrivateAuthTypeRequired = ProxyAuthType.None;
                 }
 
-                if (status.Result == ECAPIProxyStatus.NoError)
+                if (status.Result == ECAPIProxyStatus.Pending)
                 {
                     PrivateProxyError = null;
                 }
-                else if (status.Result == ECAPIProxyStatus.Authenticated)
+                else if (status.Result == ECAPIProxyStatus.Working)
                 {
                     PrivateProxyError = null;
                     // A successful authentication ends the saving state at once instead of waiting
@@ -244,7 +244,7 @@ namespace Breeze2.ViewModels.Account
 
                     if (PrivateProxyError != null)
                     {
-                        await _parent.DismissError(ECAPIProxyStatus.NoSupportedAuthMethods);
+                        await _parent.DismissError(ECAPIProxyStatus.NoSupportedAuthType);
                         PrivateProxyError = null;
                     }
                 });
@@ -469,7 +469,7 @@ namespace Breeze2.ViewModels.Account
         {
             get
             {
-                if (AuthType == ProxyAuthType.Automatic)
+                if (AuthType == ProxyAuthType.None)
                 {
                     return true;
                 }
@@ -557,7 +557,7 @@ namespace Breeze2.ViewModels.Account
         {
             // In NoProxy mode the effective type is always Automatic, while the chosen type is
             // kept for when a proxy is enabled again.
-            get { return Mode == ProxyMode.NoProxy ? ProxyAuthType.Automatic : PrivateAuthType; }
+            get { return Mode == ProxyMode.NoProxy ? ProxyAuthType.None : PrivateAuthType; }
         }
 
         public ICommand ChangeAuthTypeCommand
@@ -576,7 +576,7 @@ namespace Breeze2.ViewModels.Account
 
         public bool NeedAuthDetails
         {
-            get { return AuthType != ProxyAuthType.Automatic; }
+            get { return AuthType != ProxyAuthType.None; }
         }
 
         public bool AllowDefaultCredentials
@@ -881,7 +881,7 @@ namespace Breeze2.ViewModels.Account
             // means no credentials.
             switch (type)
             {
-                case ProxyAuthType.Automatic:
+                case ProxyAuthType.None:
                     return null;
                 case ProxyAuthType.Basic:
                     return CbreezeCredentials;

@@ -283,7 +283,7 @@ namespace Breeze2.ViewModels.Account
                         PlanName = state.Plan?.Name;
                     }
 
-                    if (state.Plan?.Host?.LicenceType == ECAPIHostLicenceType.Perpetual)
+                    if (state.Plan?.Host?.LicenceType == ECAPIHostLicenceType.Licensed)
                     {
                         DisplayYourLicense = true;
                     }

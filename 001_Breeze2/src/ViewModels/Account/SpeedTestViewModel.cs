@@ -142,8 +142,8 @@ namespace Breeze2.ViewModels.Account {
         /// </summary>
         public bool TestRunning => TestExplicitlyRunning
                                    || MediaAvailability == MediaAvailability.Unknown
-                                   || MediaAvailability == MediaAvailability.NotAssessed
-                                   || MediaAvailability == MediaAvailability.Probing;
+                                   || MediaAvailability == MediaAvailability.MeasuringWaiting
+                                   || MediaAvailability == MediaAvailability.Measuring;
 
         private bool _connected = false;
 
@@ -170,15 +170,15 @@ namespace Breeze2.ViewModels.Account {
                 switch (MediaAvailability)
                 {
                     case MediaAvailability.Failed: return "speedtest_testFailed";
-                    case MediaAvailability.VideoOverride: return "speedtest_resultVideoOverride";
-                    case MediaAvailability.Audio: return "speedtest_resultAudioOnly";
-                    case MediaAvailability.Video: return "speedtest_resultBasic";
-                    case MediaAvailability.HdHighAv:
-                    case MediaAvailability.HdAudio: return "speedtest_resultAverage";
-                    case MediaAvailability.HdAudioVideo: return "speedtest_resultOk";
-                    case MediaAvailability.HdVideo: return "speedtest_resultVideoContentExcellent";
-                    case MediaAvailability.CpuCapped: return "speedtest_resultCpuCapped";
-                    case MediaAvailability.MobileNetwork: return "speedtest_resultMobileNetwork";
+                    case MediaAvailability.VideoOverrideLimit: return "speedtest_resultVideoOverride";
+                    case MediaAvailability.AudioOnly: return "speedtest_resultAudioOnly";
+                    case MediaAvailability.VideoPoorNoPcSharing: return "speedtest_resultBasic";
+                    case MediaAvailability.VideoGood:
+                    case MediaAvailability.VideoMedium: return "speedtest_resultAverage";
+                    case MediaAvailability.VideoExcellent: return "speedtest_resultOk";
+                    case MediaAvailability.VideoAndContentExcellent: return "speedtest_resultVideoContentExcellent";
+                    case MediaAvailability.VideoCpuLimited: return "speedtest_resultCpuCapped";
+                    case MediaAvailability.MobileNetworkDependant: return "speedtest_resultMobileNetwork";
                     default: return " ";
                 }
             }
@@ -191,10 +191,10 @@ namespace Breeze2.ViewModels.Account {
         /// </summary>
         public bool ShowSpeeds => !ShowSpinner
                                   && MediaAvailability != MediaAvailability.Failed
-                                  && MediaAvailability != MediaAvailability.Probing
-                                  && MediaAvailability != MediaAvailability.None
-                                  && MediaAvailability != MediaAvailability.VideoOverride
-                                  && MediaAvailability != MediaAvailability.MobileNetwork;
+                                  && MediaAvailability != MediaAvailability.Measuring
+                                  && MediaAvailability != MediaAvailability.Unknown
+                                  && MediaAvailability != MediaAvailability.VideoOverrideLimit
+                                  && MediaAvailability != MediaAvailability.MobileNetworkDependant;
 
 
         public SpeedTestViewModel(IEcapiClient client, IActionReceiver actionReceiver) : base(client) {

@@ -70,11 +70,11 @@ namespace Breeze2.ViewModels.Account {
             // This runs while the mode may still be Image, so the forget command can switch it to
             // None before the stored file is deleted.
             ForgetPreviousBackgroundCommand.Execute(BackgroundPath);
-            Mode = VirtualBackgroundMode.None;
+            Mode = VirtualBackgroundMode.Disabled;
         }
 
         public bool RememberSettingsCheckboxVisible {
-            get { return Mode != VirtualBackgroundMode.None; }
+            get { return Mode != VirtualBackgroundMode.Disabled; }
         }
 
         private bool _rememberSettings;
@@ -131,7 +131,7 @@ namespace Breeze2.ViewModels.Account {
                 // With no saved state, a None record keeps the current blur, so
                 // UpdateLastRunningSettings never reads a null LastRunningState.
                 LastRunningState = new VirtualBackgroundSavedSettings {
-                    Mode = VirtualBackgroundMode.None,
+                    Mode = VirtualBackgroundMode.Disabled,
                     Blur = Blur
                 };
             } else {
@@ -212,7 +212,7 @@ namespace Breeze2.ViewModels.Account {
             BackgroundPath = settings.Path;
 
             // Set the mode: could be left on at next startup because the user wants it on
-            Mode = RememberSettings ? settings.Mode : VirtualBackgroundMode.None;
+            Mode = RememberSettings ? settings.Mode : VirtualBackgroundMode.Disabled;
         }
 
         private void UpdateLastRunningSettings() {
@@ -221,7 +221,7 @@ namespace Breeze2.ViewModels.Account {
             if (!HaveFetchedKVStoreSettings) return; // Saved state not yet known
             // Turning the effect off keeps the last non-None mode, so the stored record still
             // knows which effect to bring back.
-            var mode = Mode != VirtualBackgroundMode.None ? Mode : LastRunningState.Mode;
+            var mode = Mode != VirtualBackgroundMode.Disabled ? Mode : LastRunningState.Mode;
             LastRunningState = new VirtualBackgroundSavedSettings {
                 Mode = mode,
                 Running = Running,
@@ -345,7 +345,7 @@ namespace Breeze2.ViewModels.Account {
         /// True if effects are possible and an effect is on
         /// </summary>
         public bool Running {
-            get { return EffectsPossible && Mode != VirtualBackgroundMode.None; }
+            get { return EffectsPossible && Mode != VirtualBackgroundMode.Disabled; }
         }
 
         private static readonly WeakEventSource<VirtualBackgroundStatusArgs> _eventSource = new WeakEventSource<VirtualBackgroundStatusArgs>();
@@ -418,7 +418,7 @@ namespace Breeze2.ViewModels.Account {
             // Later changes are sent once both flags hold.
             if (!AdjunctReady || !HaveFetchedKVStoreSettings) return; // We don't yet know what state we have to apply
             switch (Mode) {
-            case VirtualBackgroundMode.None:
+            case VirtualBackgroundMode.Disabled:
                 VirtualBackgroundDisable();
                 break;
             case VirtualBackgroundMode.Blur:
@@ -452,7 +452,7 @@ namespace Breeze2.ViewModels.Account {
                     // exists, the sender is null and the args report not possible with mode None.
                     value(_lastVM, new VirtualBackgroundStatusArgs {
                         Possible = _lastVM?.EffectsPossible ?? false,
-                        Mode = _lastVM?.Mode ?? VirtualBackgroundMode.None
+                        Mode = _lastVM?.Mode ?? VirtualBackgroundMode.Disabled
                     });
                 }
             }
@@ -470,7 +470,7 @@ namespace Breeze2.ViewModels.Account {
         /// Disable virtual-background
         /// </summary>
         public ICommand DisableCommand {
-            get { return new BasicCommand(_ => { Mode = VirtualBackgroundMode.None; }, _ => EffectsPossible); }
+            get { return new BasicCommand(_ => { Mode = VirtualBackgroundMode.Disabled; }, _ => EffectsPossible); }
         }
 
         /// <summary>
@@ -554,7 +554,7 @@ namespace Breeze2.ViewModels.Account {
                     if (path != null) {
                         // An Image effect is turned off before its file is deleted.
                         if (Mode == VirtualBackgroundMode.Image) {
-                            Mode = VirtualBackgroundMode.None;
+                            Mode = VirtualBackgroundMode.Disabled;
                         }
                         if (!string.IsNullOrWhiteSpace(path)) {
                             try {
@@ -578,14 +578,14 @@ namespace Breeze2.ViewModels.Account {
 
         private VirtualBackgroundContext GetContext() {
             var call = CallController.ActiveCallViewModel;
-            if (call == null) return VirtualBackgroundContext.Preview;
+            if (call == null) return VirtualBackgroundContext.OutsideCall;
             // An active call in any other state, for example while still connecting, is reported
             // as Unknown.
             if (call.State == ECAPICallState.InCall || call.State == ECAPICallState.WaitingToConnect)
             {
-                return VirtualBackgroundContext.Call;
+                return VirtualBackgroundContext.DuringCall;
             }
-            return VirtualBackgroundContext.Unknown;
+            return VirtualBackgroundContext.PreMeeting;
         }
 
         private async Task SendAnalytics(bool startup = false) {
@@ -593,17 +593,17 @@ namespace Breeze2.ViewModels.Account {
                 // A failed sanity check takes priority over NotCapable, which is also true in that
                 // case because the status was built locally.
                 var status = (SanityCheckFailed
-                    ? VirtualBackgroundStatus.AdjunctCannotRun
-                    : (NotCapable ? VirtualBackgroundStatus.DeviceUnsupported : VirtualBackgroundStatus.Ready));
-                await _ecapiDeviceInterface.VirtualBackgroundAnalytics(status, VirtualBackgroundContext.OnStart, null);
+                    ? VirtualBackgroundStatus.SanityCheckFailed
+                    : (NotCapable ? VirtualBackgroundStatus.NotAllowed : VirtualBackgroundStatus.Allowed));
+                await _ecapiDeviceInterface.VirtualBackgroundAnalytics(status, VirtualBackgroundContext.Startup, null);
                 return;
             }
 
             var context = GetContext();
-            if (Mode == VirtualBackgroundMode.None) {
-                await _ecapiDeviceInterface.VirtualBackgroundAnalytics(VirtualBackgroundStatus.DisabledByUser, context, null);
+            if (Mode == VirtualBackgroundMode.Disabled) {
+                await _ecapiDeviceInterface.VirtualBackgroundAnalytics(VirtualBackgroundStatus.Disabled, context, null);
             } else {
-                await _ecapiDeviceInterface.VirtualBackgroundAnalytics(VirtualBackgroundStatus.EnabledByUser, context, Mode);
+                await _ecapiDeviceInterface.VirtualBackgroundAnalytics(VirtualBackgroundStatus.Enabled, context, Mode);
             }
         }
 

@@ -511,7 +511,7 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        private PolicingState PrivatePolicingState => Call?.PolicingState ?? PolicingState.PolicingStateNormal;
+        private PolicingState PrivatePolicingState => Call?.PolicingState ?? PolicingState.Unlimited;
         public PolicingState PolicingState => PrivatePolicingState;
 
         private long? TerminationTime => Call?.TerminationTime;
@@ -1143,7 +1143,7 @@ namespace Breeze2.ViewModels.Call
 
         public bool ShowPolicingBanner => LocalPolicingBanners &&
             CallInCall &&
-            (PolicingState == PolicingState.PolicingStateRecording || PolicingState == PolicingState.PolicingStateBroadcasting);
+            (PolicingState == PolicingState.TimeLimitedFreeEndingSoon || PolicingState == PolicingState.TimeLimitedFreeEndingImminently);
 
         private string endingSoonBannerText;
         public string EndingSoonBannerText

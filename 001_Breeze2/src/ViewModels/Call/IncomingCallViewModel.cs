@@ -94,12 +94,12 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        public ECAPI.Enums.RedirectReason RedirectReason => this.Call?.RedirectReason ?? ECAPI.Enums.RedirectReason.NotRedirected;
+        public ECAPI.Enums.RedirectReason RedirectReason => this.Call?.RedirectReason ?? ECAPI.Enums.RedirectReason.None;
         /// <summary>
         /// A null Call compares null against NotRedirected and counts as redirected, unlike
         /// RedirectReason, which falls back to NotRedirected.
         /// </summary>
-        public bool CallIsRedirected => this.Call?.RedirectReason != ECAPI.Enums.RedirectReason.NotRedirected;
+        public bool CallIsRedirected => this.Call?.RedirectReason != ECAPI.Enums.RedirectReason.None;
         public bool CallRedirectIsHuntGroup => this.Call?.RedirectReason == ECAPI.Enums.RedirectReason.HuntGroup;
         /// <summary>
         /// TargetName is used first; TargetLabel is used only when the name is null.
@@ -107,13 +107,12 @@ namespace Breeze2.ViewModels.Call
         public string RedirectDisplayLabel => this.Call?.TargetName ?? this.Call?.TargetLabel;
         public bool Ignored => this.Call?.Ignored ?? false;
         /// <summary>
-        /// Both forwarding reasons share one key; every reason not listed, including NotRedirected,
+        /// Forwarding and hunt groups have their own keys; every reason not listed, including None,
         /// gives the normal key.
         /// </summary>
         public string RedirectL10nKey => RedirectReason switch
         {
-            ECAPI.Enums.RedirectReason.CallForwardingUnconditional => "call_incoming_forwardedFrom",
-            ECAPI.Enums.RedirectReason.CallForwardingBusy => "call_incoming_forwardedFrom",
+            ECAPI.Enums.RedirectReason.Forward => "call_incoming_forwardedFrom",
             ECAPI.Enums.RedirectReason.HuntGroup => "call_incoming_toHuntGroup",
             _ => "call_incoming_normal"
         };

@@ -40,7 +40,7 @@ namespace Breeze2.ViewModels.Call
             VirtualBackgroundPossible = args.Possible;
             // Running is forced false whenever the effect is not possible, so the toggle never
             // shows "on" for a background that cannot be applied.
-            VirtualBackgroundRunning = args.Possible && args.Mode != VirtualBackgroundMode.None;
+            VirtualBackgroundRunning = args.Possible && args.Mode != VirtualBackgroundMode.Disabled;
         }
 
         private async Task OpenVirtualBackgrounds()

@@ -49,7 +49,7 @@ namespace Breeze2.ViewModels.Chat
             // Hiding resets the error to None and the email to an empty string, which triggers a
             // localization update with "".
             if (!Visible) {
-                Error = ECAPIAddToGroupError.ECAPIAddToGroupErrorNone;
+                Error = ECAPIAddToGroupError.Success;
                 Email = "";
             }
         }
@@ -83,7 +83,7 @@ namespace Breeze2.ViewModels.Chat
             SetL10nValues("group_maxHistoricMemberCountReached_title", _maxTotalUsers);
         }
 
-        private ECAPIAddToGroupError _error = ECAPIAddToGroupError.ECAPIAddToGroupErrorNone;
+        private ECAPIAddToGroupError _error = ECAPIAddToGroupError.Success;
         public ECAPIAddToGroupError Error
         {
             get => _error;

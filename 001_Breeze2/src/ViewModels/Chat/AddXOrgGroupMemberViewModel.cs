@@ -107,7 +107,7 @@ namespace Breeze2.ViewModels.Chat
             // The dialog is closed whatever the outcome; only a non-OK code opens the separate
             // error popup.
             await Hide();
-            if (code != ECAPIAddToGroupError.OK)
+            if (code != ECAPIAddToGroupError.Success)
             {
                 await _actionReceiver.Post(new ChangePopupAction()
                 {

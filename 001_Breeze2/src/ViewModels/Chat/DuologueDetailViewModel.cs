@@ -207,7 +207,7 @@ namespace Breeze2.ViewModels.Chat
         /// as not blocked here, while the header view tests it with HasFlag.
         /// </summary>
         public bool IsBlocked => Details != null &&
-                                 Details.DisabledReason == ECAPIConversationDisabledReason.USER_BLOCKED;
+                                 Details.DisabledReason == ECAPIConversationDisabledReason.YouBlockedThem;
 
         /// <summary>
         /// We can only block if it is a duologue and only the other user does not have the user blocked already,

@@ -84,7 +84,7 @@ namespace Breeze2.ViewModels.Chat
         /// <summary>
         /// Read from ECAPI whether the conversation is blocked
         /// </summary>
-        public bool IsBlocked => Details?.DisabledReason.HasFlag(ECAPIConversationDisabledReason.USER_BLOCKED) ?? false;
+        public bool IsBlocked => Details?.DisabledReason.HasFlag(ECAPIConversationDisabledReason.YouBlockedThem) ?? false;
 
         /// <summary>
         /// If the convo is blocked, we cannot call

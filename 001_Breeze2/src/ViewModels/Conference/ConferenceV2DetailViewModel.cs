@@ -123,8 +123,8 @@ namespace Breeze2.ViewModels.Conference
         /// With no conference view model the meeting is treated as CyviVex.
         /// </summary>
         public bool IsCyviVex => ConferenceViewModel?.IsCyviVex ?? true;
-        public bool MeetingIsMultijoin => Conference?.Variety == ECAPIConferenceVariety.MultiJoin;
-        public bool MeetingIsNonVideo => Conference?.Variety == ECAPIConferenceVariety.AudioOnly;
+        public bool MeetingIsMultijoin => Conference?.Variety == ECAPIConferenceVariety.VideoNonCyvivex;
+        public bool MeetingIsNonVideo => Conference?.Variety == ECAPIConferenceVariety.NonVideo;
         /// <summary>
         /// Meet-now meetings count as loaded with no details, since none are fetched for them.
         /// </summary>

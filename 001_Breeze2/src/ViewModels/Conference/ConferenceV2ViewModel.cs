@@ -46,8 +46,8 @@ namespace Breeze2.ViewModels.Conference
         public bool CanEdit => Conference.CanEdit;
         public bool GroupMeetNow => Conference.IsGroupMeetNow;
 
-        public bool IsCyviVex => Variety == ECAPIConferenceVariety.CyviVex;
-        public bool MultiJoin => Variety == ECAPIConferenceVariety.MultiJoin;
+        public bool IsCyviVex => Variety == ECAPIConferenceVariety.VideoCyvivex;
+        public bool MultiJoin => Variety == ECAPIConferenceVariety.VideoNonCyvivex;
         public bool NonVideo => Variety == ECAPIConferenceVariety.NonVideo;
 
         public bool OverriddenOccurance => Conference.IsOverriden;
@@ -55,9 +55,9 @@ namespace Breeze2.ViewModels.Conference
         public bool IsModified => Conference.IsOverriden;
         public bool IsRepeating => Conference.IsRepeating;
 
-        public bool CanJoin => (State == ScheduledConfState.Live) ||
-                               (State == ScheduledConfState.Reserved) ||
-                               (State == ScheduledConfState.Waitroom);
+        public bool CanJoin => (State == ScheduledConfState.Now) ||
+                               (State == ScheduledConfState.NowQuiet) ||
+                               (State == ScheduledConfState.Soon);
 
         /// <summary>
         /// All-day meetings count as now for any date they cover; others compare against the

@@ -41,16 +41,16 @@ namespace Breeze2.ViewModels.Conference
         public ScheduledConfState State => Conference.State;
         public CyviVex.ECAPI.Conference Conference { get; }
 
-        public bool IsSpotlight => Conference.Mode == ScheduledConfMode.ScheduledConfModeSpotlightGroup;
-        public bool IsModified => (Conference.Flags & ScheduledConfFlags.ConfIsModified) != 0;
-        public bool IsRepeating => (Conference.Flags & ScheduledConfFlags.ConfIsRepeating) != 0;
+        public bool IsSpotlight => Conference.Mode == ScheduledConfMode.Spotlight;
+        public bool IsModified => (Conference.Flags & ScheduledConfFlags.OverriddenOccurrence) != 0;
+        public bool IsRepeating => (Conference.Flags & ScheduledConfFlags.Repeating) != 0;
 
         /// <summary>
         /// Joining is allowed only in progress, starting now, or in pregreet.
         /// </summary>
-        public bool CanJoin => State == ScheduledConfState.ScheduledConfStateInProgress ||
-                               State == ScheduledConfState.ScheduledConfStateStartingNow ||
-                               State == ScheduledConfState.ScheduledConfStatePregreet;
+        public bool CanJoin => State == ScheduledConfState.NowQuiet ||
+                               State == ScheduledConfState.Now ||
+                               State == ScheduledConfState.Soon;
 
         /// <summary>
         /// Inclusive at both ends, so a meeting counts as current exactly at its start and end

@@ -23,10 +23,10 @@ namespace Breeze2.ViewModels.Conference {
         /// <summary>
         /// A null status counts as disconnected, so Connected is false before the first update.
         /// </summary>
-        public ECAPIIntegrationStatus Status => Backing?.Status ?? ECAPIIntegrationStatus.DISCONNECTED;
-        public ECAPIIntegrationNetworkStatus NetworkStatus => Backing?.NetworkStatus ?? ECAPIIntegrationNetworkStatus.NONE;
+        public ECAPIIntegrationStatus Status => Backing?.Status ?? ECAPIIntegrationStatus.NotAuthorised;
+        public ECAPIIntegrationNetworkStatus NetworkStatus => Backing?.NetworkStatus ?? ECAPIIntegrationNetworkStatus.Inactive;
 
-        public bool Connected => Status == ECAPIIntegrationStatus.CONNECTED;
+        public bool Connected => Status == ECAPIIntegrationStatus.Authorised;
 
         [Notified]
         public bool Enabled { get; set; }

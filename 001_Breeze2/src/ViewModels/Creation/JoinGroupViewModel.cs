@@ -34,7 +34,7 @@ namespace Breeze2.ViewModels.Creation
             {
                 // The Member bit of MemberFlags decides between opening and joining; IsMember
                 // below reads the same bit, so the two lists match what a click does.
-                if ((searchItem.MemberFlags & (int)ECAPIImGroupMemberFlags.Member) != 0)
+                if ((searchItem.MemberFlags & ImMemberFlags.Active) != 0)
                 {
                     await ActionReceiver.Post(new SelectChatAction
                     {
@@ -101,7 +101,7 @@ namespace Breeze2.ViewModels.Creation
         private static bool IsMember(SearchItem i)
         {
             var convo = i as ConversationSearchItem;
-            return convo != null && (convo.MemberFlags & (int)ECAPIImGroupMemberFlags.Member) != 0;
+            return convo != null && (convo.MemberFlags & ImMemberFlags.Active) != 0;
         }
 
         private void UpdateSearchResults(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)

@@ -73,7 +73,7 @@ namespace Breeze2.ViewModels.Home
             {
                 // Started and late-started meetings use a different wording, with the same start
                 // and end arguments.
-                var timeTranslationKey = ConferenceVM.State == ScheduledConfState.Started || ConferenceVM.State == ScheduledConfState.LateStart ? "meetings_started_times" : "meeting_timeRange";
+                var timeTranslationKey = ConferenceVM.State == ScheduledConfState.Now || ConferenceVM.State == ScheduledConfState.NowQuiet ? "meetings_started_times" : "meeting_timeRange";
                 return L10niseDirectly(timeTranslationKey, ConferenceVM.Start.ToShortTimeString(),
                     ConferenceVM.End.ToShortTimeString());
             }

@@ -58,14 +58,14 @@ namespace Breeze2.ViewModels.Home
     /// </summary>
     public bool DisplayBanner => Banner != ECAPIAppBanner.None;
 
-    public bool ShowMobileAdvert => Banner == ECAPIAppBanner.MobileApp;
+    public bool ShowMobileAdvert => Banner == ECAPIAppBanner.MobileAdvertisement;
     /// <summary>
     /// The link comes from a localised template filled with the URL-encoded username, and it is
     /// rebuilt whenever Username changes.
     /// </summary>
     public Uri MobileAdvertLink => new Uri(L10niseDirectly("home_getMobileApp_link", UrlEncodeUsername));
 
-    public bool ShowInternalFeedbackForm => Banner == ECAPIAppBanner.InAppFeedback;
+    public bool ShowInternalFeedbackForm => Banner == ECAPIAppBanner.InternalFeedbackForm;
     public Uri UserFeedbackLink => new Uri(L10niseDirectly("sendCyviVexFeedback_URL", "Windows", UrlEncodeUsername));
 
     public ExternalReviewSequence ExternalReviewSequence
@@ -87,7 +87,7 @@ namespace Breeze2.ViewModels.Home
     /// <summary>
     /// The question is shown only until it is answered; the yes and no states replace it.
     /// </summary>
-    public bool DisplayReviewQuestionBanner => Banner == ECAPIAppBanner.ExternalReviewPrompt && ExternalReviewSequence == ExternalReviewSequence.None;
+    public bool DisplayReviewQuestionBanner => Banner == ECAPIAppBanner.ExternalReview && ExternalReviewSequence == ExternalReviewSequence.None;
     public bool DisplayYesBanner => ExternalReviewSequence == ExternalReviewSequence.AnsweredYes;
     public bool DisplayNoBanner => ExternalReviewSequence == ExternalReviewSequence.AnsweredNo;
 

@@ -268,7 +268,7 @@ namespace Breeze2.ViewModels.Login
         /// </summary>
         public bool ProgressIsIndeterminate
         {
-            get { return this.UpgradeStatus == ECAPIUpgradeStatus.Waiting || this.UpgradeStatus == ECAPIUpgradeStatus.Restarting; }
+            get { return this.UpgradeStatus == ECAPIUpgradeStatus.Starting || this.UpgradeStatus == ECAPIUpgradeStatus.Restarting; }
         }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -1227,8 +1227,8 @@ namespace Breeze2.ViewModels.Login
                     case ProvisioningPastaPage.Incompatible:
                         switch (state.Setup.UpgradeStatus)
                         {
-                            case ECAPIUpgradeStatus.Active:
-                            case ECAPIUpgradeStatus.Waiting:
+                            case ECAPIUpgradeStatus.Downloading:
+                            case ECAPIUpgradeStatus.Starting:
                                 this.StatusL10nKey = "login_incompatibleVersion_upgrading";
                                 this.DescriptionL10nKey = "login_incompatibleVersion_upgrading_description";
                                 break;
@@ -1236,7 +1236,7 @@ namespace Breeze2.ViewModels.Login
                                 this.StatusL10nKey = "login_incompatibleVersion_restarting";
                                 this.DescriptionL10nKey = string.Empty;
                                 break;
-                            case ECAPIUpgradeStatus.HasBeenAsked:
+                            case ECAPIUpgradeStatus.WaitingForRetry:
                                 this.StatusL10nKey = "login_incompatibleVersion_upgradeWaiting";
                                 this.DescriptionL10nKey = "login_incompatibleVersion_upgradeWaiting_description";
                                 break;

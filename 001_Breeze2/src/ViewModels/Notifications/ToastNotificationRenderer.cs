@@ -74,7 +74,7 @@ namespace Breeze2.ViewModels.Notifications
 
       bool hiddenSecretChat =
         notification.Type == ECAPINotificationType.ImNewMessage &&
-        (notification.Im.Conversation.Flags & ChatFlag.Secret) > 0;
+        (notification.Im.Conversation.Flags & ImConversationFlags.Hidden) > 0;
       // Any single reason suppresses: chat already in view, an active call, a locked session, or a
       // secret chat.
       return backgroundedChatWindow || inCall || appController.UserSessionLocked || hiddenSecretChat;
@@ -173,7 +173,7 @@ namespace Breeze2.ViewModels.Notifications
     public void RenderConference(Notification notification)
     {
       Bread bread;
-      if (notification.Conference.State == ScheduledConfState.Active)
+      if (notification.Conference.State == ScheduledConfState.Now)
       {
         bread = new Bread
           {
@@ -186,7 +186,7 @@ namespace Breeze2.ViewModels.Notifications
           };
         _toaster.Create(bread);
       }
-      else if (notification.Conference.State == ScheduledConfState.Upcoming)
+      else if (notification.Conference.State == ScheduledConfState.Soon)
       {
         bread = new Bread
           {
@@ -268,7 +268,7 @@ namespace Breeze2.ViewModels.Notifications
       return new AsyncCommand(async _ =>
       {
         // Secret chats are never opened from a toast.
-        if ((notification.Im.Conversation.Flags & ChatFlag.Secret) > 0)
+        if ((notification.Im.Conversation.Flags & ImConversationFlags.Hidden) > 0)
         {
           return; // Don't enter secret chats
         }

@@ -42,7 +42,7 @@ namespace Breeze2.ViewModels.Search
         private async Task AddSameOrgMember(string userUid, string emailAddress)
         {
             var error = await _ecapiInterface.AddMember(_conversationId, userUid);
-            if (error != ECAPIAddToGroupError.Undefined)
+            if (error != ECAPIAddToGroupError.Success)
             {
                 await OpenPopup(Breeze2Popup.AddXOrgGroupMemberError,
                     new AddXOrgGroupMemberErrorDetails

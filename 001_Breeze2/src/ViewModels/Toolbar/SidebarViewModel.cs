@@ -155,9 +155,9 @@ namespace Breeze2.ViewModels.Toolbar
             var joinable =
                 state.Conferences.Conferences.Where(
                     conf =>
-                        conf.State == ScheduledConfState.JoinableAnytime ||
-                        conf.State == ScheduledConfState.JoinableForHostAnytime ||
-                        conf.State == ScheduledConfState.JoinableBeforeStart);
+                        conf.State == ScheduledConfState.Now ||
+                        conf.State == ScheduledConfState.NowQuiet ||
+                        conf.State == ScheduledConfState.Soon);
 
             TodayButtonVM.BadgeCount = joinable.Count();
             // Indexing assumes the Favourites, Chats and MissedCalls canned searches are always

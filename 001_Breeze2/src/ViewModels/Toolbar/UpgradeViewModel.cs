@@ -70,7 +70,7 @@ namespace Breeze2.ViewModels.Toolbar
         /// A permanent disable is an error; an unsupported Windows version counts as an error only
         /// when no upgrade state is present.
         /// </summary>
-        public bool Error { get { return Upgrade == ECAPIUpgrade.PermanentDisable || (Upgrade == ECAPIUpgrade.None && WindowsVersionNotSupported); } }
+        public bool Error { get { return Upgrade == ECAPIUpgrade.Error || (Upgrade == ECAPIUpgrade.None && WindowsVersionNotSupported); } }
 
         public bool Visible { get { return HaveUpgradeState || WindowsVersionNotSupported; } }
 
@@ -123,7 +123,7 @@ namespace Breeze2.ViewModels.Toolbar
 
                     // Only a new-version upgrade exits the app after closing the popup; exit code
                     // 42 is passed to ShutdownAction unchanged.
-                    if (PrivateUpgrade == ECAPIUpgrade.NewVersionAvailable)
+                    if (PrivateUpgrade == ECAPIUpgrade.Available)
                     {
                         await _actionReceiver.Post(new ShutdownAction { ExitCode = 42 });
                     }

@@ -11,13 +11,13 @@ namespace Breeze2.ViewModels.UITesting {
             // The commands are read in the constructor. Each getter builds a new instance, so each
             // provider gets its own objects.
             Microsoft = new IntegrationStatusTestingViewModel {
-                Provider = ECAPIIntegration.O365,
+                Provider = ECAPIIntegration.Microsoft,
                 UpdateVMCommand = UpdateVMCommand,
                 ClearVMCommand = ClearVMCommand,
             };
             
             Google = new IntegrationStatusTestingViewModel {
-                Provider = ECAPIIntegration.GSUITE,
+                Provider = ECAPIIntegration.Google,
                 UpdateVMCommand = UpdateVMCommand,
                 ClearVMCommand = ClearVMCommand,
             };

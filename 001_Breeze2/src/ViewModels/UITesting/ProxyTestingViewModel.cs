@@ -10,7 +10,7 @@ namespace Breeze2.ViewModels.UITesting
     /// </summary>
     public class ProxyTestingViewModel : TestingViewModel
     {
-        ProxyAuthType _type = ProxyAuthType.Negotiate;
+        ProxyAuthType _type = ProxyAuthType.Ntlm;
 
         private bool? _proxySupport = null;
 
@@ -43,7 +43,7 @@ namespace Breeze2.ViewModels.UITesting
             }
         }
 
-        ECAPIProxyStatus _state = ECAPIProxyStatus.Unknown;
+        ECAPIProxyStatus _state = ECAPIProxyStatus.Pending;
 
         public ECAPIProxyStatus Status
         {

@@ -44,7 +44,7 @@ namespace Breeze2.ViewModels.UITesting
                     {
                         // Undefined, null or a non-enum parameter clears the forced upgrade
                         // status.
-                        if (param is ECAPIUpgrade status && status != ECAPIUpgrade.Undefined)
+                        if (param is ECAPIUpgrade status && status != ECAPIUpgrade.None)
                         {
                             UpgradeStatus = status;
                         }

@@ -58,11 +58,11 @@ namespace Breeze2.Views.Account
         {
             switch (mode)
             {
-                case VirtualBackgroundMode.VirtualBackgroundModeNone:
+                case VirtualBackgroundMode.Disabled:
                     return DisableButton;
-                case VirtualBackgroundMode.VirtualBackgroundModeBlur:
+                case VirtualBackgroundMode.Blur:
                     return BlurButton;
-                case VirtualBackgroundMode.VirtualBackgroundModeImage:
+                case VirtualBackgroundMode.Image:
                     return PreviousImageButton;
                 default:
                     return null;

@@ -53,7 +53,7 @@ namespace Breeze2.Views.Conference
 			// Title and AddIn return bare localization keys, while AddInLink returns localized
 			// text; for example GOOGLE with AddIn yields
 			// meeting_install_googleChromePlugin_button.
-			if (provider == ECAPIIntegration.OUTLOOK)
+			if (provider == ECAPIIntegration.Microsoft)
 			{
 				switch (parameter)
 				{
@@ -67,7 +67,7 @@ namespace Breeze2.Views.Conference
 						return $"unknown {nameof(parameter)} {parameter}";
 				}
 			}
-			else if (provider == ECAPIIntegration.GOOGLE)
+			else if (provider == ECAPIIntegration.Google)
 			{
 				switch (parameter)
 				{
