@@ -71,7 +71,7 @@ namespace Breeze2.Controller.ECAPI
         }
 
         /// <summary>
-        /// Context is required unless status is Disabled, and mode only when status is SelectedOn;
+        /// Context is required unless status is Disabled, and mode only when status is Enabled;
         /// otherwise ArgumentException is thrown before anything is sent.
         /// </summary>
         public async Task VirtualBackgroundAnalytics(
@@ -97,7 +97,7 @@ namespace Breeze2.Controller.ECAPI
                 req.Context = context.Value.CamelCaseEnumToHighSnakeString();
             }
 
-            // Mode is left unset for any status other than SelectedOn, even when a mode is passed.
+            // Mode is left unset for any status other than Enabled, even when a mode is passed.
             if (status == VirtualBackgroundStatus.Enabled)
             {
                 if (!mode.HasValue)
