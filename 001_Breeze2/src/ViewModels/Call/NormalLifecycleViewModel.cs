@@ -136,7 +136,7 @@ namespace Breeze2.ViewModels.Call
             // The upgrade offer appears only when all four conditions hold together: the call has
             // ended, the feature flag is on, the organiser timed out, and this user is the
             // organiser.
-            if (_parent.CallNotEnded || !_parent.DisplayUpgradeLicenceMessageV1Enabled || EndedReason != ECAPICallEndedReason.CALL_ENDED_ORGANIZER_TIMED_OUT || !_parent.UserIsOrganiser) return;
+            if (_parent.CallNotEnded || !_parent.DisplayUpgradeLicenceMessageV1Enabled || EndedReason != ECAPICallEndedReason.FreemiumTimeout || !_parent.UserIsOrganiser) return;
 
             // The popup is posted through the current thread's dispatcher instead of inline, so it
             // runs after the property-change notifications have finished.
@@ -159,7 +159,7 @@ namespace Breeze2.ViewModels.Call
             }
 
             // Once the call is back online, any hangup prompt still open is dismissed.
-            if (State == ECAPICallState.CALL_ONLINE)
+            if (State == ECAPICallState.InCall)
             {
                 ShowHangupPrompt(false);
             }
@@ -187,7 +187,7 @@ namespace Breeze2.ViewModels.Call
 
                 // INSTANT_HANGUP skips the prompt and runs the parent's hangup. Any other policy
                 // toggles the prompt instead.
-                if (HangupPolicy == ECAPICallHangupPolicy.INSTANT_HANGUP)
+                if (HangupPolicy == ECAPICallHangupPolicy.CallHangupPolicyHangup)
                 {
                     AsyncCommand cmd = (AsyncCommand) ReallyHangupCommand;
                     await cmd.ExecuteAsync(null);
@@ -242,7 +242,7 @@ namespace Breeze2.ViewModels.Call
             // second close after hangup has started goes through.
             if ((_parent.CallInCallOrLobby || _parent.IsReconnecting) && HangupCallState == HangupCallState.None )
             {
-                if (HangupPolicy != ECAPICallHangupPolicy.INSTANT_HANGUP)
+                if (HangupPolicy != ECAPICallHangupPolicy.CallHangupPolicyHangup)
                 {
                     Log.Debug($"{AppWindowType.Call} window closed, but need to prompt to end the meeting");
                     ShowHangupPrompt(true);
@@ -265,7 +265,7 @@ namespace Breeze2.ViewModels.Call
         public void HandleEndedCallState()
         {
             var window = BreezeWindowController.GetWindow(AppWindowType.Call);
-            if (State == ECAPICallState.CALL_ENDED)
+            if (State == ECAPICallState.Ended)
             {
                 // A close-initiated hangup that reaches CALL_ENDED closes the window and becomes
                 // Closed. Any other ending leaves the window for the user and allows an immediate
@@ -282,8 +282,8 @@ namespace Breeze2.ViewModels.Call
                     HangupCallState = HangupCallState.CanHangupImmediately;
                 }
             }
-            else if (this.Call.State == ECAPICallState.CALL_RECONNECT
-                     || this.Call.State == ECAPICallState.CALL_RECONNECTING)
+            else if (this.Call.State == ECAPICallState.FeedbackRequested
+                     || this.Call.State == ECAPICallState.FeedbackDone)
             {
                 // Make sure it still asks for feedback when Host ends meeting
                 if (HangupCallState == HangupCallState.WaitingToSeeIfWeWantFeedback)

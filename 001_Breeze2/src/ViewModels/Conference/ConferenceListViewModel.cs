@@ -75,7 +75,7 @@ namespace Breeze2.ViewModels.Conference
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.ECAPIEndpointCapabilityShareIntoActiveConfEnabled);
+            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.AppShareContentIntoMeetings);
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace Breeze2.ViewModels.Conference
                         {
                             await Post(new DialAction {
                                 ConferenceId = c.Id,
-                                Type = CallType.CallTypeVideoReceiveOnly
+                                Type = CallType.ContentOnly
                             });
                         }),
                         SelectedCommand = SelectedCommand,
