@@ -222,9 +222,9 @@ namespace Breeze2.ViewModels.Call
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
             InMeetingChatEnabled = capabilities.Get(
-                ECAPIEndpointCapability.ECAPIEndpointCapabilityInMeetingMessagingSupported);
+                ECAPIEndpointCapability.InMeetingChatV2);
             DisplayUpgradeLicenceMessageV1Enabled = capabilities.Get(
-                ECAPIEndpointCapability.ECAPIEndpointCapabilityDisplayUpgradeLicenceMessageV1Supported);
+                ECAPIEndpointCapability.EnableAppDisplayUpgradeLicenceMessageV1);
         }
 
         public ConversationController ConversationController => (System.Windows.Application.Current as App)?.Controller?.AppController?.ConversationController;
@@ -401,11 +401,11 @@ namespace Breeze2.ViewModels.Call
         }
 
         public ECAPICallState? State => Call?.State;
-        public bool CallInCall => State == ECAPICallState.ECAPICallStateInCall;
-        public bool CallInCallOrLobby => CallInCall || State == ECAPICallState.ECAPICallStateLobby;
+        public bool CallInCall => State == ECAPICallState.InCall;
+        public bool CallInCallOrLobby => CallInCall || State == ECAPICallState.Lobby;
 
         public bool ShowFloatingWindowParticipantsButton => CallInCallOrLobby || IsReconnecting;
-        public bool CallNotEnded => State != ECAPICallState.ECAPICallStateCallEnded && State != ECAPICallState.ECAPICallStateFarEndLeft && State != ECAPICallState.ECAPICallStateCallRejected;
+        public bool CallNotEnded => State != ECAPICallState.Ended && State != ECAPICallState.FeedbackDone && State != ECAPICallState.FeedbackRequested;
 
         public CallVideoGridContents CallVideoGridContents
         {
@@ -413,10 +413,10 @@ namespace Breeze2.ViewModels.Call
             {
                 switch (Call?.State)
                 {
-                    case ECAPICallState.ECAPICallStateCallEnded:
-                    case ECAPICallState.ECAPICallStateCallRejected:
+                    case ECAPICallState.Ended:
+                    case ECAPICallState.FeedbackRequested:
                         return CallVideoGridContents.FeedbackScreen;
-                    case ECAPICallState.ECAPICallStateReconnecting:
+                    case ECAPICallState.Reconnecting:
                         return CallVideoGridContents.ReconnectingScreen;
                     default:
                         return CallVideoGridContents.Video;
@@ -424,7 +424,7 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        public bool IsReconnecting => Call?.State == ECAPICallState.ECAPICallStateReconnecting;
+        public bool IsReconnecting => Call?.State == ECAPICallState.Reconnecting;
 
         /// <summary>
         /// async void because it is called from a property setter; exceptions from Post are not
@@ -448,17 +448,17 @@ namespace Breeze2.ViewModels.Call
         public bool ShowChatButton => Call?.SupportsChat ?? false;
 
         public string Title => Call?.Title;
-        public ECAPICallClassification Classification => Call?.Classification ?? ECAPICallClassification.ECAPICallClassificationRegular;
-        public bool CallIsConference => this.Classification == ECAPICallClassification.ECAPICallClassificationConference ||
-                                        this.Classification == ECAPICallClassification.ECAPICallClassificationSpotlight;
+        public ECAPICallClassification Classification => Call?.Classification ?? ECAPICallClassification.Regular;
+        public bool CallIsConference => this.Classification == ECAPICallClassification.Conference ||
+                                        this.Classification == ECAPICallClassification.ConferenceTownHall;
         /// <summary>
         /// A conference ID of "0", or none at all, marks an ad-hoc conference.
         /// </summary>
         public bool CallIsAdHocConference => this.CallIsConference && (this.ConferenceId ?? "0") == "0";
-        public bool CallIsSpotlight => this.Classification == ECAPICallClassification.ECAPICallClassificationSpotlight;
-        public CallConfState ConferenceState => Call?.ConferenceState ?? CallConfState.CallConfStateNone;
+        public bool CallIsSpotlight => this.Classification == ECAPICallClassification.ConferenceTownHall;
+        public CallConfState ConferenceState => Call?.ConferenceState ?? CallConfState.None;
 
-        public ECAPICallEndedReason EndedReason => Call?.EndedReason ?? ECAPICallEndedReason.ECAPICallEndedNormal;
+        public ECAPICallEndedReason EndedReason => Call?.EndedReason ?? ECAPICallEndedReason.Normal;
 
         public bool UserIsOrganiser => Call?.UserIsOrganiser ?? false;
 
@@ -466,30 +466,30 @@ namespace Breeze2.ViewModels.Call
         /// Sharing also needs the presentation channel to be available, in use or receiving; any
         /// other availability disables it even when sharing is permitted.
         /// </summary>
-        public bool SharingPossible => CallNotEnded && CanShareScreen && !IsReconnecting && (this.Call?.PcAvailability == CallFeatureAvailability.CallFeatureAvailabilityAvailable ||
-                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.CallFeatureAvailabilityInUse ||
-                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.CallFeatureAvailabilityReceiving);
+        public bool SharingPossible => CallNotEnded && CanShareScreen && !IsReconnecting && (this.Call?.PcAvailability == CallFeatureAvailability.Available ||
+                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.Enabled ||
+                                                                                             this.Call?.PcAvailability == CallFeatureAvailability.Enabling);
         public bool Recording => Call?.RecordingActive ?? false;
 
         /// <summary>
         /// With no Call yet, recording counts as possible; only an explicit NotAvailable blocks it.
         /// </summary>
-        public bool RecordingPossible => CallNotEnded && !IsReconnecting && (this.Call == null || this.Call.RecordAvailability != ECAPIRecordingState.ECAPIRecordingStateNotAvailable);
+        public bool RecordingPossible => CallNotEnded && !IsReconnecting && (this.Call == null || this.Call.RecordAvailability != ECAPIRecordingState.Unavailable);
 
-        public bool RecordingAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.ECAPIRecordingStateRecordingActive;
+        public bool RecordingAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.Enabled;
 
-        public bool RecordingDisabledAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.ECAPIRecordingStateRecordingInactive;
+        public bool RecordingDisabledAndCanControl => this.Call?.RecordAvailability == ECAPIRecordingState.Disabled;
 
         /// <summary>
         /// Meeting-only calls count as video even in audio-only mode.
         /// </summary>
         public bool CallHasVideo => CallNotEnded && ((this.Call == null || this.Call.Mode != CallMode.AudioOnly) || IsMomCall);
 
-        public bool CallReallyHasVideo => CallNotEnded && this.Call?.VideoAvailability == CallFeatureAvailability.CallFeatureAvailabilityInUse;
+        public bool CallReallyHasVideo => CallNotEnded && this.Call?.VideoAvailability == CallFeatureAvailability.Enabled;
 
-        public CallPermittedActions PermittedActions => Call?.PermittedActions ?? CallPermittedActions.CallPermittedActionsNone;
+        public CallPermittedActions PermittedActions => Call?.PermittedActions ?? CallPermittedActions.NoPermittedActions;
 
-        public bool CanShareScreen => (PermittedActions & CallPermittedActions.CallPermittedActionsViewerCanShareContent) != 0;
+        public bool CanShareScreen => (PermittedActions & CallPermittedActions.StartContentSharing) != 0;
 
         public bool CanInviteParticipant => Call?.CanInviteParticipant ?? false;
 
@@ -511,7 +511,7 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        private PolicingState PrivatePolicingState => Call?.PolicingState ?? PolicingState.PolicingStateNormal;
+        private PolicingState PrivatePolicingState => Call?.PolicingState ?? PolicingState.Unlimited;
         public PolicingState PolicingState => PrivatePolicingState;
 
         private long? TerminationTime => Call?.TerminationTime;
@@ -535,8 +535,8 @@ namespace Breeze2.ViewModels.Call
 
         private static bool EnabledState(CallFeatureAvailability cfa)
         {
-            return cfa == CallFeatureAvailability.CallFeatureAvailabilityReceiving
-                   || cfa == CallFeatureAvailability.CallFeatureAvailabilityInUse;
+            return cfa == CallFeatureAvailability.Enabling
+                   || cfa == CallFeatureAvailability.Enabled;
         }
 
         /// <summary>
@@ -719,8 +719,8 @@ namespace Breeze2.ViewModels.Call
         /// <summary>
         /// In a regular call a hold by the far-end participant also counts as held.
         /// </summary>
-        public bool CallIsHeld => State == ECAPICallState.ECAPICallStateOnHold ||
-            (Classification == ECAPICallClassification.ECAPICallClassificationRegular && PrimaryParticipant?.State == ECAPICallState.ECAPICallStateOnHold);
+        public bool CallIsHeld => State == ECAPICallState.OnHold ||
+            (Classification == ECAPICallClassification.Regular && PrimaryParticipant?.State == ECAPICallState.OnHold);
         #endregion
 
         #region Mute properties
@@ -893,8 +893,8 @@ namespace Breeze2.ViewModels.Call
             }
         }
 
-        public bool ShowAvatar => this.State == ECAPICallState.ECAPICallStateOutgoingCall ||
-            this.State == ECAPICallState.ECAPICallStateInitialising ||
+        public bool ShowAvatar => this.State == ECAPICallState.Waiting ||
+            this.State == ECAPICallState.Dialling ||
             !CallHasVideo;
 
         private ParticipantViewModel primaryParticipant;
@@ -1030,7 +1030,7 @@ namespace Breeze2.ViewModels.Call
         private string L10niseWindowTitle()
         {
             string videoAudioSuffix;
-            if (State == ECAPICallState.ECAPICallStatePreMeeting || (IsMomCall && (State == ECAPICallState.ECAPICallStateOutgoingCall || State == ECAPICallState.ECAPICallStateInitialising)))
+            if (State == ECAPICallState.PreMeeting || (IsMomCall && (State == ECAPICallState.Waiting || State == ECAPICallState.Dialling)))
             {
                 return L10niseDirectly("call_title_outgoing_meeting");
             }
@@ -1042,7 +1042,7 @@ namespace Breeze2.ViewModels.Call
                     return L10niseDirectly("calls_internal_meeting");
                 }
 
-                if (State == ECAPICallState.ECAPICallStateOnHoldFarEnd)
+                if (State == ECAPICallState.OnHold)
                 {
                     return L10niseDirectly("call_incall_meeting_title");
                 }
@@ -1051,7 +1051,7 @@ namespace Breeze2.ViewModels.Call
                 {
                     // For a GDR error the call's title is used as the ended reason, not a
                     // localised reason text.
-                    var reason = EndedReason == ECAPICallEndedReason.ECAPICallEndedGdrError ?
+                    var reason = EndedReason == ECAPICallEndedReason.LaunchFailed ?
                         Title : L10niseDirectly(Views.Call.CallEndedReasonToL10nKeyConverter.ReasonToL10nKey(EndedReason));
                     return L10niseDirectly("call_title_meetingEnded_desktop", reason);
                 }
@@ -1060,7 +1060,7 @@ namespace Breeze2.ViewModels.Call
                     return L10niseDirectly("call_title_incall_adhocMeeting", CallTimeFormatted);
                 }
 
-                if (State == ECAPICallState.ECAPICallStateOnHold)
+                if (State == ECAPICallState.OnHold)
                 {
                     return L10niseDirectly("call_title_onHold", DiallerPrimary, CallTimeFormatted);
                 }
@@ -1078,25 +1078,25 @@ namespace Breeze2.ViewModels.Call
             videoAudioSuffix = CallHasVideo ? "_video" : "_voice";
             switch (State)
             {
-                case ECAPICallState.ECAPICallStateInCall:
-                case ECAPICallState.ECAPICallStateLobby:
+                case ECAPICallState.InCall:
+                case ECAPICallState.Lobby:
                 {
                     return L10niseDirectly("call_title_incall" + videoAudioSuffix, DiallerPrimary, CallTimeFormatted);
                 }
-                case ECAPICallState.ECAPICallStateOnHold:
+                case ECAPICallState.OnHold:
                 {
                     return L10niseDirectly("call_title_onHold", DiallerPrimary, CallTimeFormatted);
                 }
-                case ECAPICallState.ECAPICallStateIncomingCall:
+                case ECAPICallState.Ringing:
                 {
                     return L10niseDirectly("call_title_incoming", DiallerPrimary);
                 }
-                case ECAPICallState.ECAPICallStateOutgoingCall:
-                case ECAPICallState.ECAPICallStateInitialising:
+                case ECAPICallState.Waiting:
+                case ECAPICallState.Dialling:
                 {
                     return L10niseDirectly("call_title_outgoing", DiallerPrimary);
                 }
-                case ECAPICallState.ECAPICallStateFarEndLeft:
+                case ECAPICallState.FeedbackDone:
                 {
                     return L10niseDirectly("call_title_callEnded", DiallerPrimary);
                 }
@@ -1143,7 +1143,7 @@ namespace Breeze2.ViewModels.Call
 
         public bool ShowPolicingBanner => LocalPolicingBanners &&
             CallInCall &&
-            (PolicingState == PolicingState.PolicingStateRecording || PolicingState == PolicingState.PolicingStateBroadcasting);
+            (PolicingState == PolicingState.TimeLimitedFreeEndingSoon || PolicingState == PolicingState.TimeLimitedFreeEndingImminently);
 
         private string endingSoonBannerText;
         public string EndingSoonBannerText
@@ -1379,8 +1379,8 @@ namespace Breeze2.ViewModels.Call
             // These popups are routed to the call window, not the default window.
             switch (action.Popup)
             {
-                case Breeze2Popup.AttachContent:
-                case Breeze2Popup.PollCreateChoiceVote:
+                case Breeze2Popup.GenericAttachmentError:
+                case Breeze2Popup.SpecificAttachmentError:
                     // popups for these are shown via the call window
                     action.Window = AppWindowType.Call;
                     break;
