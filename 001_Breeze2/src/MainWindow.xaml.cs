@@ -74,8 +74,8 @@ namespace Breeze2
             SetTaskbarPinInfo();
 
             var app = System.Windows.Application.Current as App;
-            // ApplicationView inherits this DataContext, and its handlers act only when the value
-            // is an ApplicationController.
+            // MainWindow.xaml binds the sign-in view and ApplicationView to parts of this
+            // controller (PastaViewModel, AppController).
             DataContext = app.Controller;
 
             // monitor the windows state
