@@ -45,9 +45,11 @@ namespace Breeze2
         public bool NonDefaultBaseDir => _options.NonDefaultBaseDir;
 
         /// <summary>
-        /// A copy run from another base directory names it, so the two can be told apart.
+        /// A copy run from another base directory names that folder, so the two can be told apart
+        /// (kept short: it is also the tray icon's tooltip, which takes at most 63 characters).
         /// </summary>
-        public string WindowTitle => NonDefaultBaseDir ? "CyviVex (" + BaseDir + ")" : "CyviVex";
+        public string WindowTitle =>
+            NonDefaultBaseDir ? "CyviVex (" + Path.GetFileName(BaseDir.TrimEnd('\\', '/')) + ")" : "CyviVex";
 
         public App()
         {
