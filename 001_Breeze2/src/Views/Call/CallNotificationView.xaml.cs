@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Breeze2.Controller;
 using Breeze2.ViewModels.Call;
-using Breeze2.Views.Controls;
 using CyviVex.Controls;
 using CyviVex.Video;
 

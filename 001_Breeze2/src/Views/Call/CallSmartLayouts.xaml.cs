@@ -330,6 +330,29 @@ namespace Breeze2.Views.Call
                 SMLVideoContent.Visibility = Visibility.Collapsed;
         }
 
+        /// <summary>
+        /// Fits the received stream into the canvas keeping its aspect ratio, centred, and keeps
+        /// the scale from stream pixels to view units for the server rectangles; a layout with no
+        /// stream size fills the canvas. Positions are then worked out again.
+        /// </summary>
+        private void UpdateSizes()
+        {
+            var canvas = new Size(CallCanvas.ActualWidth, CallCanvas.ActualHeight);
+            if (LayoutInfo.StreamWidth > 0 && LayoutInfo.StreamHeight > 0)
+            {
+                var factor = Math.Min(canvas.Width / LayoutInfo.StreamWidth, canvas.Height / LayoutInfo.StreamHeight);
+                _scale = new Size(factor, factor);
+                _scaledToViewSize = new Size(LayoutInfo.StreamWidth * factor, LayoutInfo.StreamHeight * factor);
+            }
+            else
+            {
+                _scale = new Size(1, 1);
+                _scaledToViewSize = canvas;
+            }
+            _margin = new Thickness((canvas.Width - _scaledToViewSize.Width) / 2, (canvas.Height - _scaledToViewSize.Height) / 2, 0, 0);
+            UpdatePositions();
+        }
+
         private void MoveElement(FrameworkElement e, Rect? r)
         {
             // A null rectangle leaves the element where it was and at its previous size.

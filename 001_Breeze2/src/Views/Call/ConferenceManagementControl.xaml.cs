@@ -3,9 +3,7 @@
  * requests for an ancestor to handle. The raised-hand popup closes when its content is clicked or
  * when the control's visibility changes.
  */
-using Breeze2.Views.Call.Behaviours;
 using Breeze2.ViewModels.Call;
-using Breeze2.Services.Exceptions;
 using CyviVex.Common;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,18 +3,14 @@
  * lock, unlock, mute all, unmute all or end meeting. Each action is raised as a routed event, and
  * a request to close the options popup always follows it.
  */
-using Breeze2.Services.Call.ECAPI;
-using Breeze2.Services.Exceptions;
 using Breeze2.ViewModels;
 using Breeze2.ViewModels.Call;
-using Breeze2.Views.Call.Behaviours;
 using CyviVex.Common;
 using CyviVex.Controls;
 using CyviVex.Controls.Buttons;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using ResourceTree = Breeze2.Models.Resources.ResourceTree;
 
 namespace Breeze2.Views.Call
 {

@@ -3,10 +3,8 @@
  * options button toggles PopupOpen, and a ConferenceOptionsButton event sets PopupOpen from the
  * event's open flag. PopupOpen is also forced to false whenever the bar becomes hidden.
  */
-using Breeze2.Views.Call.Behaviours;
 using Breeze2.ViewModels.Call;
 using Breeze2.Views.Search;
-using Breeze2.Services.Exceptions;
 using CyviVex.Common;
 using System;
 using System.Windows;

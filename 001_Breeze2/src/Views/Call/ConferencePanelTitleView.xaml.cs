@@ -2,8 +2,6 @@
  * Title bar of the participant panel, whose close button raises ParticipantsButton with open set
  * to false and marks the click handled.
  */
-using Breeze2.Views.Call.Behaviours;
-using Breeze2.Services.Exceptions;
 using CyviVex.Common;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@
  * Confirmation screen for ending the meeting. End raises an EndConference request with no value,
  * cancel raises ConfirmEndConferenceButton with false, and both mark the click handled.
  */
-using Breeze2.Services.Exceptions;
 using CyviVex.Common;
 using System.Windows;
 using System.Windows.Controls.Primitives;

@@ -5,8 +5,6 @@
  * per change.
  */
 using Breeze2.ViewModels.Call;
-using CyviVex.AddressBook;
-using CyviVex.Notifications.ViewModels;
 using CyviVex.Remoting;
 using System.Windows;
 using System.Windows.Data;

@@ -7,9 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using Breeze2.ViewModels.Call;
-using Breeze2.Views.Home;
 using CyviVex.Common;
-using CyviVex.Controls.Utils;
 
 namespace Breeze2.Views.Call
 {

@@ -34,6 +34,12 @@ namespace Breeze2.Views.Call
         public static readonly DependencyProperty CanShareProperty =
             DependencyProperty.Register("CanShare", typeof(bool), typeof(ScreenShareWindow), new FrameworkPropertyMetadata(true, CanShareChanged));
 
+        public bool CanShare
+        {
+            get { return (bool)GetValue(CanShareProperty); }
+            set { SetValue(CanShareProperty, value); }
+        }
+
         public static double ContentWidth = 680;
         public static double ContentHeight = 504;
 

@@ -198,6 +198,34 @@ namespace Breeze2.Views.Call
             }
         }
 
+        /// <summary>
+        /// Draws the thumbnail over this control's area of the host window, in device pixels,
+        /// showing the source's client area, and shows it only while the control is visible.
+        /// </summary>
+        public void UpdateProperties()
+        {
+            if (_thumb == IntPtr.Zero) return;
+
+            var toDevice = PresentationSource.FromVisual(this)?.CompositionTarget?.TransformToDevice ?? Matrix.Identity;
+            var topLeft = toDevice.Transform(_lastPos);
+            var bottomRight = toDevice.Transform(new Point(_lastPos.X + ActualWidth, _lastPos.Y + ActualHeight));
+
+            var props = new DWM_THUMBNAIL_PROPERTIES
+            {
+                dwFlags = (int)(DWM_TNP.DWM_TNP_RECTDESTINATION | DWM_TNP.DWM_TNP_VISIBLE | DWM_TNP.DWM_TNP_SOURCECLIENTAREAONLY),
+                rcDestination = new RECT
+                {
+                    Left = (int)topLeft.X,
+                    Top = (int)topLeft.Y,
+                    Right = (int)bottomRight.X,
+                    Bottom = (int)bottomRight.Y
+                },
+                fVisible = IsVisible ? 1 : 0,
+                fSourceClientAreaOnly = 1
+            };
+            DwmUpdateThumbnailProperties(_thumb, ref props);
+        }
+
         private void ThumbnailRoot_LayoutUpdated(object sender, EventArgs e)
         {
             // Skips the update while the control is detached, hidden or unloaded, or while no
