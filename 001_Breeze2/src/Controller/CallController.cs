@@ -47,7 +47,7 @@ namespace Breeze2.Controller
 			
 			ScreenShareViewModel = new ScreenShareViewModel(_ecapiCallInterface, this, this);
 			AVSettingsViewModel = avSettingsVM;
-			OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), this, SearchReason.ConsultationCall, ECAPISearchType.Contacts, maxresults: 50, inCall: true);
+			OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), this, SearchReason.ConsultationCall, ECAPISearchType.DirectoryCallable, maxresults: 50, inCall: true);
 			OmniViewModel.SearchViewModel.AllowEmpty = true;
 			OmniViewModel.SearchViewModel.AutomaticallySelectTopResult = true;
 			OmniViewModel.SearchViewModel.AutomaticallySelectTopResultWhenSearchStringEmpty = false;
@@ -72,7 +72,7 @@ namespace Breeze2.Controller
 			Breeze2.Utils.Capabilities.CapabilitiesChanged += Capabilities_CapabilitiesChanged;
 		}
 
-		bool ShouldShowSpeakingWhilstMutedWarning => AVSettingsViewModel.AudioError == ECAPIAudioError.TALKING_WHILST_MUTED &&
+		bool ShouldShowSpeakingWhilstMutedWarning => AVSettingsViewModel.AudioError == ECAPIAudioError.SpeakingWhileMuted &&
 												 TalkingWhilstMutedWarningV1Enabled &&
 												 ActiveCallViewModel != null &&
 												 !ActiveCallViewModel.IsReconnecting &&
@@ -81,7 +81,7 @@ namespace Breeze2.Controller
 
 		void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
 		{
-			TalkingWhilstMutedWarningV1Enabled = capabilities.Get(ECAPIEndpointCapability.EPCAP_ECAPI_BIDIR_MUTE);
+			TalkingWhilstMutedWarningV1Enabled = capabilities.Get(ECAPIEndpointCapability.EnableTalkingWhilstMutedWarningV1);
 		}
 
 		bool _talkingWhilstMutedWarningV1Enabled;
@@ -543,8 +543,8 @@ namespace Breeze2.Controller
 		{
             AudioMute = state.Audio.Mute;
             VideoMute = state.Video.Mute;
-            SharingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.SEND;
-			ReceivingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.RECV;
+            SharingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.Local;
+			ReceivingContent = state.Video.PcShareStatus == ECAPIPCShareStatus.Remote;
 
 			// Call-list work runs only when the state's call counter has moved past the last one
 			// handled. Counter is stored only at the end of this block, so an exception partway
@@ -570,12 +570,12 @@ namespace Breeze2.Controller
 				
 				await Task.WhenAll(_callViewModels.Values.Select(vm => vm.ConsumeState(state)));
 
-				var ringing = calls.Where(c => c.State == ECAPICallState.RINGING);
+				var ringing = calls.Where(c => c.State == ECAPICallState.Ringing);
 				UpdateIncomingCallViewModels(ringing.ToList());
 
 				// Only one consult pairing is tracked. The first call marked PARENT or CONSULT
 				// becomes the half call, and the screen shows its parent.
-				var consultCall = calls.FirstOrDefault(c => c.Classification == ECAPICallClassification.PARENT || c.Classification == ECAPICallClassification.CONSULT);
+				var consultCall = calls.FirstOrDefault(c => c.Classification == ECAPICallClassification.ConsultationConference || c.Classification == ECAPICallClassification.ConsultationTransfer);
 				_halfCallViewModel = GetCallViewModel(consultCall);
 
 				Call callToShowOnScreen;
@@ -585,16 +585,16 @@ namespace Breeze2.Controller
 					// call must arrive together with its parent.
 					callToShowOnScreen = calls.First(c => c.Id == consultCall.ParentId);
 				}
-				else if(ActiveCallViewModel?.State == ECAPICallState.IDLE && 
-					   calls.Any(c => c.State != ECAPICallState.IDLE && c.State != ECAPICallState.RINGING))
+				else if(ActiveCallViewModel?.State == ECAPICallState.Inactive && 
+					   calls.Any(c => c.State != ECAPICallState.Inactive && c.State != ECAPICallState.Ringing))
 				{
-					callToShowOnScreen = calls.First(c => c.State != ECAPICallState.IDLE && c.State != ECAPICallState.RINGING);
+					callToShowOnScreen = calls.First(c => c.State != ECAPICallState.Inactive && c.State != ECAPICallState.Ringing);
 				}
 				else
 				{
 					// Otherwise the first non-ringing call is shown, or null when every call is
 					// ringing or there are none.
-					callToShowOnScreen = calls.FirstOrDefault(c => c.State != ECAPICallState.RINGING);
+					callToShowOnScreen = calls.FirstOrDefault(c => c.State != ECAPICallState.Ringing);
 				}
 
 				
@@ -779,7 +779,7 @@ namespace Breeze2.Controller
 						// Ringing calls are skipped, so closing a window never declines an
 						// incoming call. All other windowless calls are hung up each time a window
 						// closes.
-						if (cvm.State == ECAPICallState.RINGING)
+						if (cvm.State == ECAPICallState.Ringing)
 						{
 							continue;
 						}

@@ -43,7 +43,7 @@ namespace Breeze2.ViewModels.Call
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            AudioContentSharingAllowed = capabilities.Get(ECAPIEndpointCapability.ECAC_sendPCAudioContent);
+            AudioContentSharingAllowed = capabilities.Get(ECAPIEndpointCapability.IncludeAudioInContent);
         }
 
         [DllImport("CyviVex.Adjunct.dll", EntryPoint = "softphone_video_set_screen_share_params", CallingConvention = CallingConvention.Cdecl)]
@@ -133,7 +133,7 @@ namespace Breeze2.ViewModels.Call
         public bool ShowAudioContentSharingControls
         {
             // Computer audio controls appear only in point-to-point calls.
-            get { return (AudioContentSharingAllowed && CVM?.Call?.Type == CallType.CT_P2P); }
+            get { return (AudioContentSharingAllowed && CVM?.Call?.Type == CallType.Default); }
         }
 
         private static readonly string[] _shareAudioList =

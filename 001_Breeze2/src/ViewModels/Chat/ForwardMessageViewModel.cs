@@ -59,7 +59,7 @@ namespace Breeze2.ViewModels.Chat {
 			_ecapiChatInterface = new EcapiChatInterface(client);
 			_actionReceiver = actionReceiver;
 
-			SearchViewModel = new SearchViewModel(new ForwardMessageDispatcher(), new EcapiContactInterface(client), ECAPISearchType.ECAPISearchType_Duologue, 50, false)
+			SearchViewModel = new SearchViewModel(new ForwardMessageDispatcher(), new EcapiContactInterface(client), ECAPISearchType.IMableContacts, 50, false)
 			{
 				AllowEmpty = false,
 				AutomaticallySelectTopResult = true,
@@ -115,7 +115,7 @@ namespace Breeze2.ViewModels.Chat {
 				}
 			} else if (RecentConversationSelectedItem != null) {
 				action.DstConvId = RecentConversationSelectedItem.Id;
-				action.View = RecentConversationSelectedItem.Archived ? ControllerView.Archived : ControllerView.Chatter;
+				action.View = RecentConversationSelectedItem.Archived ? ControllerView.ArchivedChats : ControllerView.Recents;
 			} else {
 				return;
 			}
@@ -258,13 +258,13 @@ namespace Breeze2.ViewModels.Chat {
 			}
 		}
 
-		public static ControllerView CSIToView(ConversationSearchItem csi) => csi != null && csi.Archived ? ControllerView.Archived : ControllerView.Chatter;
+		public static ControllerView CSIToView(ConversationSearchItem csi) => csi != null && csi.Archived ? ControllerView.ArchivedChats : ControllerView.Recents;
 
 		private async Task FillEmptySearchResults()
 		{
 			// Loads up to 25 recent conversations, starting at offset 0, as the list shown when no
 			// search text is entered.
-			var recents = await _ecapiChatInterface.CannedConversationSearch<CyviVex.ECAPI.ConversationSearchItem>(ImCannedSearchType.ImCannedSearchType_Recents, 0, 25);
+			var recents = await _ecapiChatInterface.CannedConversationSearch<CyviVex.ECAPI.ConversationSearchItem>(ImCannedSearchType.All, 0, 25);
 			var items = new IndexedCollection<ChatItemViewModel, string>(a => a.Id);
 			foreach (var conv in recents.Results) {
 				var csi = new ConversationSearchItem(conv);
