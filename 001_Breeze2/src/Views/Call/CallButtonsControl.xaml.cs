@@ -37,6 +37,7 @@ namespace Breeze2.Views.Call
         public CallButtonsControl()
         {
             InitializeComponent();
+            AddHandler(CallWindow.CallUIRoutedEvent, new CallUIEventHandler(CallButtonsControl_CallUIEvent));
         }
 
         public static readonly DependencyProperty PopupOpenProperty = DependencyProperty.Register(

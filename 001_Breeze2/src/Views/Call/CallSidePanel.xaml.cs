@@ -38,6 +38,7 @@ namespace Breeze2.Views.Call
     public CallSidePanel()
     {
       InitializeComponent();
+      AddHandler(CallWindow.CallUIRoutedEvent, new CallUIEventHandler(SidePanel_CallUIEvent));
     }
     
     private static void PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -23,18 +23,6 @@ namespace Breeze2.Views.Call
         public static readonly RoutedEvent CallUIRoutedEvent = EventManager.RegisterRoutedEvent(
             "CallUIRouted", RoutingStrategy.Bubble, typeof(CallUIEventHandler), typeof(CallWindow));
 
-        public static void AddCallControlRoutedHandler(DependencyObject d, CallControlEventHandler handler) =>
-            (d as UIElement)?.AddHandler(CallControlRoutedEvent, handler);
-
-        public static void RemoveCallControlRoutedHandler(DependencyObject d, CallControlEventHandler handler) =>
-            (d as UIElement)?.RemoveHandler(CallControlRoutedEvent, handler);
-
-        public static void AddCallUIRoutedHandler(DependencyObject d, CallUIEventHandler handler) =>
-            (d as UIElement)?.AddHandler(CallUIRoutedEvent, handler);
-
-        public static void RemoveCallUIRoutedHandler(DependencyObject d, CallUIEventHandler handler) =>
-            (d as UIElement)?.RemoveHandler(CallUIRoutedEvent, handler);
-
         public static readonly DependencyProperty ShowChatProperty = Register(nameof(ShowChat));
         public static readonly DependencyProperty ShowParticipantsProperty = Register(nameof(ShowParticipants));
         public static readonly DependencyProperty ShowAddParticipantProperty = Register(nameof(ShowAddParticipant));
@@ -99,6 +87,8 @@ namespace Breeze2.Views.Call
         public CallWindow()
         {
             InitializeComponent();
+            AddHandler(CallUIRoutedEvent, new CallUIEventHandler(CallWindow_CallUIEvent));
+            AddHandler(CallControlRoutedEvent, new CallControlEventHandler(CallWindow_CallControlEvent));
         }
 
         /// <summary>

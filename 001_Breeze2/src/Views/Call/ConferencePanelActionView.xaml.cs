@@ -22,6 +22,7 @@ namespace Breeze2.Views.Call
 		public ConferencePanelActionView()
 		{
 			InitializeComponent();
+			AddHandler(CallWindow.CallUIRoutedEvent, new CallUIEventHandler(ConferencePanelActionView_CallUIEvent));
 		}
 
 		public static readonly DependencyProperty PopupOpenProperty =
