@@ -5,6 +5,7 @@
  * that CallWindowController gives it.
  */
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
@@ -215,6 +216,40 @@ namespace Breeze2.Views.Call
                     cvm.PhoneAudioViewModel.ChangeAudioModeCommand.Execute(true);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Keys pressed in the call screen (KeyBindingSource.CallRoot): holding space talks while
+        /// muted (push to talk), and with the keypad open the digits, * and # are sent as tones.
+        /// Keys typed into a text box are left alone.
+        /// </summary>
+        protected override void PreviewKeyDown(object sender, KeyEventArgs e, KeyBindingSource src)
+        {
+            var cvm = CVM;
+            if (src != KeyBindingSource.CallRoot || cvm == null || e.OriginalSource is TextBox) return;
+
+            if (e.Key == Key.Space)
+            {
+                if (!e.IsRepeat) cvm.TogglePushToTalkCommand.Execute(true);
+                e.Handled = true;
+                return;
+            }
+
+            var c = DTMFHelper.GetCharFromKey(e.Key);
+            if (ShowKeypad && "0123456789*#".IndexOf(c) >= 0)
+            {
+                cvm.DTMFCommand.Execute(c.ToString());
+                e.Handled = true;
+            }
+        }
+
+        protected override void PreviewKeyUp(object sender, KeyEventArgs e, KeyBindingSource src)
+        {
+            var cvm = CVM;
+            if (src != KeyBindingSource.CallRoot || cvm == null || e.Key != Key.Space || e.OriginalSource is TextBox) return;
+
+            cvm.TogglePushToTalkCommand.Execute(false);
+            e.Handled = true;
         }
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)
