@@ -66,11 +66,11 @@ namespace Breeze2.Controller {
             FreemiumTimeoutUpgradePopupViewModel = new FreemiumTimeoutUpgradePopupViewModel(client, this);
 
             HomeViewModel = new HomeViewModel(client, this);
-            RecentsImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_RECENT, ControllerView.Recents) { AutomationId = "RecentsChatList" };
-            FavouritesImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_FAVOURITE, ControllerView.Favorites) { AutomationId =  "FavouritesChatList" };
-            ArchivedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_ARCHIVED_CHATS, ControllerView.ArchivedChats) { AutomationId = "ArchivedChatList" };
+            RecentsImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.All, ControllerView.Recents) { AutomationId = "RecentsChatList" };
+            FavouritesImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.Favourites, ControllerView.Favorites) { AutomationId =  "FavouritesChatList" };
+            ArchivedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.Archived, ControllerView.ArchivedChats) { AutomationId = "ArchivedChatList" };
             // blocked chat view - blocked contacts
-            BlockedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.TYPE_BLOCKED_CONTACTS, ControllerView.BlockedChats) { AutomationId =  "BlockedChatList" };
+            BlockedImViewModel = new ChatListViewModel(client, ConversationController, ImCannedSearchType.Blocked, ControllerView.BlockedChats) { AutomationId =  "BlockedChatList" };
             RecentCallsViewModel = new RecentCallsViewModel(client, ConversationController);
             ConferenceV2ListViewModel = new ConferenceV2ListViewModel(client, this);
             ConferenceListViewModel = new ConferenceListViewModel(client, this);
@@ -197,8 +197,8 @@ namespace Breeze2.Controller {
         /// change.
         /// </summary>
         void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities) {
-            ShowFutureMeetings = capabilities.Get(ECAPIEndpointCapability.ECAPICapabilityMeetings);
-            ConnectCalendarEnabled = capabilities.Get(ECAPIEndpointCapability.ECAPICapabilityIntegrations2);
+            ShowFutureMeetings = capabilities.Get(ECAPIEndpointCapability.AppShowFutureMeetingsV1);
+            ConnectCalendarEnabled = capabilities.Get(ECAPIEndpointCapability.EnableConnectCalendarV1);
         }
 
         bool _showFutureMeetings = false;
@@ -240,7 +240,7 @@ namespace Breeze2.Controller {
         /// </summary>
         private async Task GetLastConv() {
             // Set the previously selected conversation as the active conversation
-            var conv = await _ecapiSettingsInterface.GetSetting<String>(ECAPISettingKey.SKEY_LAST_CONV_ID);
+            var conv = await _ecapiSettingsInterface.GetSetting<String>(ECAPISettingKey.SelectedConv);
             if (!String.IsNullOrEmpty(conv) && ShowChat) {
                 Log.Information("Remembering previously selected conv " + conv);
                 await Post(new SelectChatAction { ConversationId = conv });
@@ -355,7 +355,7 @@ namespace Breeze2.Controller {
             }
         }
 
-        ECAPIAppBanner _banner = ECAPIAppBanner.BANNER_NONE;
+        ECAPIAppBanner _banner = ECAPIAppBanner.None;
         public ECAPIAppBanner Banner {
             get {
                 return _banner;
@@ -389,14 +389,14 @@ namespace Breeze2.Controller {
 
             if (intendedView == ControllerView.Meetings) {
                 await Post(new ConferenceListAction {
-                    Mode = ECAPIConferenceListMode.CLMODE_MEETINGS,
+                    Mode = ECAPIConferenceListMode.MeetingsTab,
                     Date = ConferenceV2ListViewModel.SelectedDate
                 });
                 await ConferenceV2ListViewModel.MakeVisible(true);
                 await HomeViewModel.MakeVisible(false);
             } else if (intendedView == ControllerView.Home) {
                 await Post(new ConferenceListAction {
-                    Mode = ECAPIConferenceListMode.CLMODE_TODAY
+                    Mode = ECAPIConferenceListMode.TodayTab
                 });
                 await HomeViewModel.MakeVisible(true);
                 await ConferenceV2ListViewModel.MakeVisible(false);
@@ -713,7 +713,7 @@ namespace Breeze2.Controller {
 
             Connected = IsConnected(state);
             // Both active statuses count as the user being present for the message view.
-            ConversationController.CefHTMLMessageViewModel.UserIsActive = state.Account.UserActive == PhoneStatus.PHONE_STATUS_ACTIVE || state.Account.UserActive == PhoneStatus.PHONE_STATUS_ACTIVIELY_DO_NOT;
+            ConversationController.CefHTMLMessageViewModel.UserIsActive = state.Account.UserActive == PhoneStatus.ImActive || state.Account.UserActive == PhoneStatus.ImTyping;
 
             // Avatars are brought up to date before the other consumers, which then run side by
             // side. None of those may depend on the order among themselves.
@@ -825,7 +825,7 @@ namespace Breeze2.Controller {
             CurrentPrimaryContent = action.View;
             // Entering the recent-calls screen hides any call notifications still on screen.
             if (CurrentPrimaryContent == ControllerView.RecentCalls) {
-                await Post(new ToastAction { Hide = CyviVex.Notifications.Bread.GetHideDetails(CyviVex.Notifications.Groups.CALLS) });
+                await Post(new ToastAction { Hide = CyviVex.Notifications.Bread.GetHideDetails(CyviVex.Notifications.Groups.Calls) });
             }
             // After a switch, the list's active chat is re-selected so the conversation pane
             // matches the new tab. A null or empty id leaves the pane alone.

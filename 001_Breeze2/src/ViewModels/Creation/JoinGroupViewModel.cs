@@ -26,7 +26,7 @@ namespace Breeze2.ViewModels.Creation
         /// </summary>
         private class ProxiedDispatcher : OmniDispatcher
         {
-            public ProxiedDispatcher(IActionReceiver actionReceiver) : base(actionReceiver, ECAPISearchType.Group, false)
+            public ProxiedDispatcher(IActionReceiver actionReceiver) : base(actionReceiver, ECAPISearchType.Groups, false)
             {
             }
 
@@ -34,7 +34,7 @@ namespace Breeze2.ViewModels.Creation
             {
                 // The Member bit of MemberFlags decides between opening and joining; IsMember
                 // below reads the same bit, so the two lists match what a click does.
-                if ((searchItem.MemberFlags & (int)ECAPIImGroupMemberFlags.Member) != 0)
+                if ((searchItem.MemberFlags & ImMemberFlags.Active) != 0)
                 {
                     await ActionReceiver.Post(new SelectChatAction
                     {
@@ -83,7 +83,7 @@ namespace Breeze2.ViewModels.Creation
             SearchViewModel = new SearchViewModel(
                 new ProxiedDispatcher(actionReceiver),
                 new EcapiContactInterface(client),
-                ECAPISearchType.Group,
+                ECAPISearchType.Groups,
                 numResultsToRequest: 20,
                 hideSearchString: true)
             {
@@ -101,7 +101,7 @@ namespace Breeze2.ViewModels.Creation
         private static bool IsMember(SearchItem i)
         {
             var convo = i as ConversationSearchItem;
-            return convo != null && (convo.MemberFlags & (int)ECAPIImGroupMemberFlags.Member) != 0;
+            return convo != null && (convo.MemberFlags & ImMemberFlags.Active) != 0;
         }
 
         private void UpdateSearchResults(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)

@@ -155,20 +155,20 @@ namespace Breeze2.ViewModels.Toolbar
             var joinable =
                 state.Conferences.Conferences.Where(
                     conf =>
-                        conf.State == ScheduledConfState.JoinableAnytime ||
-                        conf.State == ScheduledConfState.JoinableForHostAnytime ||
-                        conf.State == ScheduledConfState.JoinableBeforeStart);
+                        conf.State == ScheduledConfState.Now ||
+                        conf.State == ScheduledConfState.NowQuiet ||
+                        conf.State == ScheduledConfState.Soon);
 
             TodayButtonVM.BadgeCount = joinable.Count();
             // Indexing assumes the Favourites, Chats and MissedCalls canned searches are always
             // present; a missing key would throw.
             FavouritesButtonVM.BadgeCount = state.Im.Searches[ImCannedSearchType.Favourites].BadgeCount;
-            ChatsButtonVM.BadgeCount = state.Im.Searches[ImCannedSearchType.Chats].BadgeCount;
+            ChatsButtonVM.BadgeCount = state.Im.Searches[ImCannedSearchType.All].BadgeCount;
 
             // Missing account or plan means no lozenge.
             ShowBasicLozenge = state.Account?.Plan?.ShowBasicLozenge ?? false;
             
-            var newBadgeCount = state.Im.Searches[ImCannedSearchType.MissedCalls].BadgeCount;
+            var newBadgeCount = state.Im.Searches[ImCannedSearchType.RecentCalls].BadgeCount;
             // Captured before updating, so the missed-call toast is hidden only on the transition
             // from some missed calls to none, not on every snapshot with zero.
             var clearToast = CallsButtonVM.BadgeCount > 0 && newBadgeCount == 0; 
@@ -177,7 +177,7 @@ namespace Breeze2.ViewModels.Toolbar
             {
                 await _actionReceiver.Post(new ToastAction
                 {
-                    Hide = Bread.GetHideDetails(Groups.MissedCall)
+                    Hide = Bread.GetHideDetails(Groups.Calls)
                 });
             }
             
