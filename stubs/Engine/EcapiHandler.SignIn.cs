@@ -240,6 +240,7 @@ namespace CyviVex.Engine
             _chats.Clear();
             _people.Clear();
             _recentCalls.Clear();
+            _calls.Clear();
             _state.Calls.Calls.Clear();
             _state.Account = new AccountStateSection { DND = new DNDStateSection { Supported = true }, AppPrompt = ECAPIAppBanner.None };
             _state.Setup.EvsipConnected = false;

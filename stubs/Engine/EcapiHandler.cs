@@ -180,7 +180,11 @@ namespace CyviVex.Engine
         /// </summary>
         private void Later(TimeSpan delay, Action change)
         {
-            Task.Delay(delay).ContinueWith(_ =>
+            if (delay.TotalMilliseconds > int.MaxValue)
+            {
+                return;
+            }
+            Task.Delay(delay < TimeSpan.Zero ? TimeSpan.Zero : delay).ContinueWith(_ =>
             {
                 lock (_lock)
                 {
