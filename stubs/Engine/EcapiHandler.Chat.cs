@@ -146,7 +146,7 @@ namespace CyviVex.Engine
             return chat;
         }
 
-        private int UnreadCount(Chat chat) => chat.Messages.Count(m => m.Index > chat.Self.ReadIndex && (m as PlaintextMessage)?.Origin != 0);
+        private int UnreadCount(Chat chat) => chat.Messages.Count(m => m.Index > chat.Self.ReadIndex && m is PlaintextMessage p && p.Origin != 0);
 
         private bool Unread(Chat chat) => Has(chat.Self, ImMemberFlags.Unread) || UnreadCount(chat) > 0;
 
@@ -668,7 +668,8 @@ namespace CyviVex.Engine
                 var name = (string)j["type"];
                 j.Remove("type");
                 var r = j.ToObject<ImCannedSearchRequest>();
-                var type = Enum.GetValues(typeof(ImCannedSearchType)).Cast<ImCannedSearchType>().FirstOrDefault(t => SearchNames.Name(t) == name);
+                var type = Enum.GetValues(typeof(ImCannedSearchType)).Cast<ImCannedSearchType?>().FirstOrDefault(t => SearchNames.Name(t.Value) == name)
+                           ?? throw new EcapiException(EngineError.BadRequest, $"No canned search '{name}'");
                 var summary = _state.Im.Searches[type];
                 ImStateSectionSummary result = type == ImCannedSearchType.RecentCalls
                     ? new ImRecentCallsSearchResult { Results = _recentCalls.Skip((int)(r.Start ?? 0)).Take((int)(r.Count ?? int.MaxValue)).ToList() }

@@ -34,6 +34,7 @@ namespace CyviVex.Engine
         NoSuchSetting,
         NoSuchMeeting,
         NotSupported,
+        Failed,
     }
 
     public class EcapiException : Exception
@@ -124,13 +125,10 @@ namespace CyviVex.Engine
                 {
                     return Wire.Serialize(handle(req));
                 }
-                catch (EcapiException e)
+                catch (Exception e)
                 {
-                    return ErrorReply(e.Code, e.Message);
-                }
-                catch (JsonException e)
-                {
-                    return ErrorReply((int)EngineError.BadRequest, e.Message);
+                    var code = e is EcapiException ecapi ? ecapi.Code : (int)(e is JsonException ? EngineError.BadRequest : EngineError.Failed);
+                    return ErrorReply(code, e.Message);
                 }
             }
         }
@@ -547,6 +545,11 @@ namespace CyviVex.Engine
                 _state.Account.DND.Enabled = false;
                 _state.Account.DND.EndTime = null;
                 Presence();
+            });
+            Do<SetStatusRequest>(r =>
+            {
+                _state.Account.UserActive = r.Status;
+                Changed(_state.Account);
             });
             Do<DismissAppPromptRequest>(r =>
             {
