@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using Newtonsoft.Json.Linq;
 
 namespace CyviVex.Engine
 {

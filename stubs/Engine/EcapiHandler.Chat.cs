@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using Newtonsoft.Json.Linq;
 
 namespace CyviVex.Engine
 {

@@ -3,7 +3,6 @@
 // address and any code, with no credential check; the account it signs in is unpaid.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 using ProvisioningStatus = CyviVex.ECAPI.ProvisioningStatus;
@@ -94,6 +93,8 @@ namespace CyviVex.Engine
                 NextPage();
             });
             Do<PastaResendEmailRequest>(r => RequirePage(ProvisioningPastaPage.ActivationCode));
+            // No sign-up experiment runs here, so no test arm is handed out.
+            Do<PastaABSignUpTestRequest>(r => { });
             Do<PastaActivateRequest>(r =>
             {
                 RequirePage(ProvisioningPastaPage.ActivationCode);

@@ -14,10 +14,10 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using ProvisioningActiveReason = CyviVex.ECAPI.ProvisioningActiveReason;
-using ProvisioningStatus = CyviVex.ECAPI.ProvisioningStatus;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using ProvisioningActiveReason = CyviVex.ECAPI.ProvisioningActiveReason;
+using ProvisioningStatus = CyviVex.ECAPI.ProvisioningStatus;
 
 namespace CyviVex.Engine
 {
@@ -597,7 +597,6 @@ namespace CyviVex.Engine
             Do<AppPromptShownAnalyticsRequest>(r => { });
             Do<ReviewPromptEnjoyingAnalyticsRequest>(r => { });
             Do<SuggestedContactClickedAnalyticsRequest>(r => { });
-            Do<PastaABSignUpTestRequest>(r => { });
 
             // Debugging
             Do<ChangeEconLibraryRequest>(r =>
