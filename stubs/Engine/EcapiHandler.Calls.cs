@@ -188,7 +188,7 @@ namespace CyviVex.Engine
                     Number = record.Target,
                     DisplayName = call.Title,
                     UserUid = record.Person?.UserUid,
-                    Avatar = record.Person?.Avatar,
+                    Avatar = record.Person?.Avatar ?? Avatar(ContactEntityType.Pstn, record.Target.Number, call.Title),
                     DuologueId = _chats.FirstOrDefault(c => c.Other != null && c.Other.UserUid == record.Person?.UserUid)?.Detail.Id,
                 });
                 for (var i = 0; i < _recentCalls.Count; i++)

@@ -289,7 +289,6 @@ namespace CyviVex.Engine
         private ConversationSearchItem ChatItem(Chat chat, int index)
         {
             var last = chat.Messages.LastOrDefault();
-            var sender = last is PlaintextMessage p ? chat.Members[p.Origin] : null;
             return new ConversationSearchItem
             {
                 Index = index,
@@ -312,7 +311,7 @@ namespace CyviVex.Engine
                 Preview = last == null ? null : new MessagePreview
                 {
                     Message = last,
-                    MemberList = sender == null ? new List<ImMemberBase>() : new List<ImMemberBase> { sender },
+                    MemberList = chat.Members.Cast<ImMemberBase>().ToList(),
                 },
             };
         }
@@ -362,9 +361,10 @@ namespace CyviVex.Engine
 
         /// <summary>
         /// One page of a directory search over the people met, the conversations and, when the
-        /// text is an address, that address itself.
+        /// text is an address and dialHint is given, that address itself: to call it, or (as
+        /// DialhintDuologue) to chat with it.
         /// </summary>
-        private SearchResults Search(GenericSearchRequest r, bool people, bool chats, bool groupsOnly, bool address, string convId = null)
+        private SearchResults Search(GenericSearchRequest r, bool people, bool chats, bool groupsOnly, ContactEntityType? dialHint, string convId = null)
         {
             bool Match(string s) => string.IsNullOrEmpty(r.Search) || (s ?? "").IndexOf(r.Search, StringComparison.OrdinalIgnoreCase) >= 0;
             var found = new List<Func<int, SearchItem>>();
@@ -379,10 +379,18 @@ namespace CyviVex.Engine
                 found.AddRange(_people.Where(p => p != _self && (Match(p.Name) || Match(p.Email)))
                     .Select(p => (Func<int, SearchItem>)(i => PersonItem(p, i, convId))));
             }
-            var typed = address ? Address(r.Search) : null;
+            var typed = dialHint != null ? Address(r.Search) : null;
             if (typed != null && !_people.Any(p => p.Numbers.Any(n => string.Equals(n.Number, typed.Number, StringComparison.OrdinalIgnoreCase))))
             {
-                found.Add(i => new DialstringSearchItem { Index = i, ResultType = ContactType.Dialstring, Number = typed, DisplayName = typed.DisplayNumber });
+                var hint = dialHint != ContactEntityType.DialhintDuologue && typed.Type != NumberType.Email ? ContactEntityType.DialhintPstn : dialHint.Value;
+                found.Add(i => new DialstringSearchItem
+                {
+                    Index = i,
+                    ResultType = ContactType.Dialstring,
+                    Number = typed,
+                    DisplayName = typed.DisplayNumber,
+                    Avatar = Avatar(hint, typed.Number, typed.DisplayNumber),
+                });
             }
             return new SearchResults
             {
@@ -679,15 +687,15 @@ namespace CyviVex.Engine
                 result.Initialised = true;
                 return result;
             };
-            On<OmniSearchRequest>(r => Search(r, true, true, false, true));
-            On<GroupSearchRequest>(r => Search(r, false, true, true, false));
-            On<IMableContactSearchRequest>(r => Search(r, true, false, false, false, r.ConvId));
-            On<IMableContactWithCrossOrgHintSearchRequest>(r => Search(r, true, false, false, true, r.ConvId));
-            On<IMableContactDirectorySearchRequest>(r => Search(r, true, false, false, false));
-            On<CallableSearchRequest>(r => Search(r, true, false, false, true));
-            On<DirectorySearchRequest>(r => Search(r, true, false, false, true));
-            On<ContentShareableToSearchRequest>(r => Search(r, true, true, false, true));
-            On<AttachmentShareableToRequest>(r => Search(r, false, true, false, false));
+            On<OmniSearchRequest>(r => Search(r, true, true, false, ContactEntityType.DialhintOther));
+            On<GroupSearchRequest>(r => Search(r, false, true, true, null));
+            On<IMableContactSearchRequest>(r => Search(r, true, false, false, null, r.ConvId));
+            On<IMableContactWithCrossOrgHintSearchRequest>(r => Search(r, true, false, false, ContactEntityType.DialhintDuologue, r.ConvId));
+            On<IMableContactDirectorySearchRequest>(r => Search(r, true, false, false, null));
+            On<CallableSearchRequest>(r => Search(r, true, false, false, ContactEntityType.DialhintOther));
+            On<DirectorySearchRequest>(r => Search(r, true, false, false, ContactEntityType.DialhintOther));
+            On<ContentShareableToSearchRequest>(r => Search(r, true, true, false, ContactEntityType.DialhintOther));
+            On<AttachmentShareableToRequest>(r => Search(r, false, true, false, null));
             Do<InviteRequest>(r => Person(Address(r.Email) ?? throw new EcapiException(ImResponseErrorCode.UserNotFound, "Not an address")));
             On<SuggestedContactsRequest>(r => new SuggestedContacts
             {
