@@ -25,16 +25,16 @@ using Breeze2.Utils;
 
 namespace Breeze2.Views.Chat
 {
-    public class ActionView : DependencyObject
+    public class ChatActionView : DependencyObject
     {
-        public ChatAction Action
+        public ActionBase Action
         {
-            get { return (ChatAction)GetValue(ActionProperty); }
+            get { return (ActionBase)GetValue(ActionProperty); }
             set { SetValue(ActionProperty, value); }
         }
 
         public static readonly DependencyProperty ActionProperty =
-            DependencyProperty.Register("Action", typeof(ChatAction), typeof(ActionView));
+            DependencyProperty.Register("Action", typeof(ActionBase), typeof(ChatActionView));
     }
 
     /// <summary>
