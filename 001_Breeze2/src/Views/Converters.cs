@@ -165,6 +165,13 @@ namespace Breeze2.Views {
 			// index of the code box that shows it.
 			return Equals(value, parameter);
 		}
+
+		public override object ConvertBack(object value, Type targetType, object parameter,
+			CultureInfo culture) {
+			// A radio button that becomes checked selects its parameter; unchecking leaves the
+			// source alone.
+			return value is true ? parameter : System.Windows.Data.Binding.DoNothing;
+		}
 	}
 
 	internal class InverseBoolConverter : CyviVex.Controls.BaseConverter {

@@ -9,13 +9,10 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using CyviVex.Common;
-using CyviVex.Controls.Glows;
 using Breeze2.Utils;
 using CyviVex.ECAPI;
 using Breeze2.ViewModels;
 using Breeze2.ViewModels.Account;
-using CyviVex.Controls.DarkControls;
-using CyviVex.Remoting.HTTPD;
 
 
 namespace Breeze2.Views.Account

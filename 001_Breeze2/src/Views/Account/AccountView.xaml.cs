@@ -3,7 +3,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using CyviVex.Controls.Glows;
 using Breeze2.Utils;
 using CyviVex.ECAPI;
 using Breeze2.ViewModels.Account;

@@ -16,7 +16,6 @@ using Serilog;
 
 using CyviVex.Common;
 using CyviVex.ECAPI;
-using CyviVex.Controls.Glows;
 
 using Breeze2.Utils;
 using Breeze2.ViewModels.Account;

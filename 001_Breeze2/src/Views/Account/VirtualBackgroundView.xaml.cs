@@ -17,7 +17,6 @@ using Serilog;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using Breeze2.ViewModels.Account;
-using Breeze2.ViewModels.Video;
 using Breeze2.ViewModels;
 
 namespace Breeze2.Views.Account

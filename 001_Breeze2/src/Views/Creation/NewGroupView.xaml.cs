@@ -3,12 +3,10 @@
  * inside them and gives keyboard focus to any element wired to Focus_IsVisibleChanged when that
  * element becomes visible.
  */
-using Breeze2.Converters;
 using Breeze2.Views.Search;
 using CyviVex.Controls;
 using CyviVex.Controls.Buttons;
 using CyviVex.Controls.L10n;
-using CyviVex.DataTypes;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Breeze2.ViewModels.Selfview;
 using CyviVex.Controls.L10n;
 
 namespace Breeze2.Views.Toolbar
