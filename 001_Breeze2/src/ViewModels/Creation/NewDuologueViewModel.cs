@@ -63,7 +63,7 @@ namespace Breeze2.ViewModels.Creation
             SearchDispatcher directorySearchDispatcher = new SearchDispatcher(ClosePopup, actionReceiver);
             // Directory listing, 50 results, searched with an empty string so the whole directory
             // is listed. No result is picked automatically.
-            DirectorySearchViewModel = new SearchViewModel(directorySearchDispatcher, _ecapiContactInterface, ECAPISearchType.Directory, 50,
+            DirectorySearchViewModel = new SearchViewModel(directorySearchDispatcher, _ecapiContactInterface, ECAPISearchType.IMableContactsDirectory, 50,
                 true) { SearchString = string.Empty, AutomaticallySelectTopResult = false, SearchReason = SearchReason.NewChatDirectory };
 
             SearchResultsViewModel = new SearchResultsViewModel(SearchViewModel, actionReceiver)
@@ -85,8 +85,8 @@ namespace Breeze2.ViewModels.Creation
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
             // Capability changes may come at any time. The setters raise only on a real change.
-            CrossOrgDuologueInviteEnabled = capabilities.Get(ECAPIEndpointCapability.CrossOrgDuologueInvite);
-            SuggestedContactsV1Enabled = capabilities.Get(ECAPIEndpointCapability.SuggestedContactsV1);
+            CrossOrgDuologueInviteEnabled = capabilities.Get(ECAPIEndpointCapability.EnableCrossOrgInvitesV1);
+            SuggestedContactsV1Enabled = capabilities.Get(ECAPIEndpointCapability.EnableDisplaySuggestedContactsOnTodayTabV1);
         }
 
         public SearchViewModel SearchViewModel { get; }
@@ -173,7 +173,7 @@ namespace Breeze2.ViewModels.Creation
             SearchResultsViewModel.NoResultsExtraTextKey = NoResultsKey;
         }
 
-        private ECAPISearchType SearchType => CrossOrgDuologueInviteEnabled ? CrossOrgContact : Contact;
+        private ECAPISearchType SearchType => CrossOrgDuologueInviteEnabled ? IMableContactsAndCrossOrgHint : IMableContacts;
         private string NoResultsKey => CrossOrgDuologueInviteEnabled ? "searchResults_none_inviteTip_crossOrg" : "searchResults_none_inviteTip";
 
         private bool _visible;

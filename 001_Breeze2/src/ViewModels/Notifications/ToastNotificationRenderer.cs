@@ -66,15 +66,15 @@ namespace Breeze2.ViewModels.Notifications
       bool backgroundedChatWindow =
         winController.Focused
         && winController.State == Breeze2.MainWindow.WindowState.Normal
-        && notification.Type == ECAPINotificationType.NotifyImMsg
+        && notification.Type == ECAPINotificationType.ImNewMessage
         && appController.CurrentVisibleChatId == notification.Im.Conversation.Id;
 
       var callController = controller.CallController;
       bool inCall = callController?.ActiveCallViewModel != null;
 
       bool hiddenSecretChat =
-        notification.Type == ECAPINotificationType.NotifyImMsg &&
-        (notification.Im.Conversation.Flags & ChatFlag.Secret) > 0;
+        notification.Type == ECAPINotificationType.ImNewMessage &&
+        (notification.Im.Conversation.Flags & ImConversationFlags.Hidden) > 0;
       // Any single reason suppresses: chat already in view, an active call, a locked session, or a
       // secret chat.
       return backgroundedChatWindow || inCall || appController.UserSessionLocked || hiddenSecretChat;
@@ -84,9 +84,9 @@ namespace Breeze2.ViewModels.Notifications
     {
       // A dismiss hides existing chat toasts for that conversation and runs before Filter, so it
       // is never suppressed.
-      if (notification.Type == ECAPINotificationType.NotifyImMsgDismiss)
+      if (notification.Type == ECAPINotificationType.ImReadMessage)
       {
-        await _actionReceiver.Post(new ToastAction(){ Hide = Bread.GetHideDetails(Groups.Chat, notification.Im.Conversation.Id) });
+        await _actionReceiver.Post(new ToastAction(){ Hide = Bread.GetHideDetails(Groups.Messages, notification.Im.Conversation.Id) });
         return true;
       }
 
@@ -99,15 +99,15 @@ namespace Breeze2.ViewModels.Notifications
       switch (notification.Type)
       {
         // Schedule messages are claimed but show no toast.
-        case ECAPINotificationType.NotifyScheduleMessage:
+        case ECAPINotificationType.GenericNotification:
           return true;
-        case ECAPINotificationType.NotifyCallDisconnect:
+        case ECAPINotificationType.CallNewMissed:
           RenderMissedCall(notification);
           return true;
-        case ECAPINotificationType.NotifyConference:
+        case ECAPINotificationType.Conference:
           RenderConference(notification);
           return true;
-        case ECAPINotificationType.NotifyImMsg:
+        case ECAPINotificationType.ImNewMessage:
           RenderMessage(notification);
           return true;
         default:
@@ -120,7 +120,7 @@ namespace Breeze2.ViewModels.Notifications
 
     public async Task ShowBackgroundedNotification()
     {
-      var shownBefore = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.HasBackgroundNotificationBeenShown);
+      var shownBefore = await _ecapiSettingsInterface.GetSetting<bool?>(ECAPISettingKey.ShownBackgroundedMessage);
       // Shown at most once; the stored flag stops repeats across sessions. A missing setting
       // counts as not shown.
       if (shownBefore == null || shownBefore == false)
@@ -131,11 +131,11 @@ namespace Breeze2.ViewModels.Notifications
             Body = L10niseDirectly(Key("runningInBackground_actionHint")),
             CustomTag = "backgrounding",
             Activated = RestoreCommand,
-            Group = Groups.Other,
+            Group = Groups.Generic,
             Persist = false
           };
         _toaster.Create(bread);
-        await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.HasBackgroundNotificationBeenShown, true);
+        await _ecapiSettingsInterface.SetSetting(ECAPISettingKey.ShownBackgroundedMessage, true);
       }
     }
 
@@ -151,7 +151,7 @@ namespace Breeze2.ViewModels.Notifications
           Activated = command,
           Dismissed = command,
           CustomTag = "mom-call",
-          Group = Groups.Call,
+          Group = Groups.Calls,
           Persist = false
         };
       _toaster.Create(bread);
@@ -165,7 +165,7 @@ namespace Breeze2.ViewModels.Notifications
           Body = L10niseDirectly("notification_call_missed_single"),
           CallParticipantUid = notification.Call.Participant.UserUid,
           Activated = OpenRecentCallsCommand,
-          Group = Groups.Call
+          Group = Groups.Calls
         };
       _toaster.Create(bread);
     }
@@ -173,7 +173,7 @@ namespace Breeze2.ViewModels.Notifications
     public void RenderConference(Notification notification)
     {
       Bread bread;
-      if (notification.Conference.State == ScheduledConfState.Active)
+      if (notification.Conference.State == ScheduledConfState.Now)
       {
         bread = new Bread
           {
@@ -182,11 +182,11 @@ namespace Breeze2.ViewModels.Notifications
             MeetingId = notification.Conference.Id,
             Activated = ConferenceClickedCommand(notification),
             ExpiryTime = notification.Conference.EndTime,
-            Group = Groups.Meeting
+            Group = Groups.Conferences
           };
         _toaster.Create(bread);
       }
-      else if (notification.Conference.State == ScheduledConfState.Upcoming)
+      else if (notification.Conference.State == ScheduledConfState.Soon)
       {
         bread = new Bread
           {
@@ -195,7 +195,7 @@ namespace Breeze2.ViewModels.Notifications
             MeetingId = notification.Conference.Id,
             Activated = ConferenceClickedCommand(notification),
             ExpiryTime = notification.Conference.EndTime,
-            Group = Groups.Meeting
+            Group = Groups.Conferences
           };
         _toaster.Create(bread);
       }
@@ -210,7 +210,7 @@ namespace Breeze2.ViewModels.Notifications
       // Message is not null-checked here, unlike Im.
       switch (notification.Im.Message.Type)
       {
-        case ImMessageType.Plaintext:
+        case ImMessageType.String:
           rendered = NotificationHelpers.RenderPlaintextMessage(notification.Im);
           break;
 
@@ -218,20 +218,20 @@ namespace Breeze2.ViewModels.Notifications
           rendered = NotificationHelpers.RenderAttachmentMessage(notification.Im);
           break;
 
-        case ImMessageType.GroupRename:
-        case ImMessageType.GroupCreate:
-        case ImMessageType.GroupTopic:
-        case ImMessageType.GroupAvatar:
-        case ImMessageType.GroupTermLength:
-        case ImMessageType.GroupMemberJoin:
-        case ImMessageType.GroupMemberLeave:
-        case ImMessageType.GroupMemberIdent:
-        case ImMessageType.GroupMemberUnident:
-        case ImMessageType.GroupSetVerification:
-        case ImMessageType.GroupRequestVerification:
-        case ImMessageType.GroupMemberAdd:
-        case ImMessageType.GroupMemberRemove:
-        case ImMessageType.GroupOwnerChange:
+        case ImMessageType.TitleChanged:
+        case ImMessageType.ConversationCommitted:
+        case ImMessageType.ConversationCommittedOld:
+        case ImMessageType.AvatarChanged:
+        case ImMessageType.MeetNow:
+        case ImMessageType.MemberJoined:
+        case ImMessageType.MemberLeft:
+        case ImMessageType.GuestSignedIn:
+        case ImMessageType.AlreadySignedUp:
+        case ImMessageType.MakingPrivate:
+        case ImMessageType.MakingPublic:
+        case ImMessageType.MemberAdded:
+        case ImMessageType.MemberRemoved:
+        case ImMessageType.NewUserJoinedOrg:
           rendered = NotificationHelpers.RenderInterstitial(notification.Im);
           break;
         // Unlisted message types raise no toast.
@@ -245,7 +245,7 @@ namespace Breeze2.ViewModels.Notifications
           Body = rendered.Item2,
           ConversationId = notification.Im.Conversation.Id,
           Activated = MessageCommand(notification),
-          Group = Groups.Chat
+          Group = Groups.Messages
         };
       _toaster.Create(bread);
     }
@@ -268,7 +268,7 @@ namespace Breeze2.ViewModels.Notifications
       return new AsyncCommand(async _ =>
       {
         // Secret chats are never opened from a toast.
-        if ((notification.Im.Conversation.Flags & ChatFlag.Secret) > 0)
+        if ((notification.Im.Conversation.Flags & ImConversationFlags.Hidden) > 0)
         {
           return; // Don't enter secret chats
         }

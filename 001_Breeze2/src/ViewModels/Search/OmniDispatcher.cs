@@ -31,7 +31,7 @@ namespace Breeze2.ViewModels.Search
         {
             // In the dial omnibox a contact is always called on its preferred number, not opened
             // as a chat.
-            if (_type == ECAPISearchType.ECAPI_SEARCH_TYPE_DIAL_OMNIBOX_CALL || _type == ECAPISearchType.ECAPI_SEARCH_TYPE_DIAL_OMNIBOX_CALL_CUT_DOWN)
+            if (_type == ECAPISearchType.DirectoryCallable || _type == ECAPISearchType.Callable)
             {
                 await ActionReceiver.Post(new DialAction { Number = searchItem.PreferredNumber, IsConsultationCall = _inCall });
             }
@@ -41,7 +41,7 @@ namespace Breeze2.ViewModels.Search
                 // user's id.
                 if (!string.IsNullOrEmpty(searchItem.DuologueId))
                 {
-                    await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.DuologueId, Type = ImConversationType.ECAPI_IM_CONVERSATION_TYPE_DUOLOGUE, View = ControllerView.Recents });
+                    await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.DuologueId, Type = ImConversationType.Duologue, View = ControllerView.Recents });
                 }
                 else
                 {
@@ -65,7 +65,7 @@ namespace Breeze2.ViewModels.Search
             else
             {
                 // Archived chats open in the archived view so the selection can be found.
-                await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.Id, Type = searchItem.Type, View = searchItem.Archived ? ControllerView.Archived : ControllerView.Recents });
+                await ActionReceiver.Post(new SelectChatAction { ConversationId = searchItem.Id, Type = searchItem.Type, View = searchItem.Archived ? ControllerView.ArchivedChats : ControllerView.Recents });
             }
             
         }
