@@ -2,8 +2,7 @@
  * WPF converters for the list and chat views. Most of them cast the bound value directly, so a
  * value of another type throws InvalidCastException. Call outcomes become a glyph and a green or
  * red brush, and timestamps become a time for today or an informal date otherwise. The rest show
- * owner-only items, choose selection and colour brushes, pick one character out of a string,
- * compare a value with the parameter and invert a bool.
+ * owner-only items, choose selection and colour brushes, and pick one character out of a string.
  */
 using System;
 using System.Globalization;
@@ -155,29 +154,6 @@ namespace Breeze2.Views {
 			return text != null && text.Length > index
 				? (object)text[index]
 				: "";
-		}
-	}
-
-	internal class EqualityConverter : CyviVex.Controls.BaseConverter {
-		public override object Convert(object value, Type targetType, object parameter,
-			CultureInfo culture) {
-			// True when the bound value equals the parameter, for example a caret index and the
-			// index of the code box that shows it.
-			return Equals(value, parameter);
-		}
-
-		public override object ConvertBack(object value, Type targetType, object parameter,
-			CultureInfo culture) {
-			// A radio button that becomes checked selects its parameter; unchecking leaves the
-			// source alone.
-			return value is true ? parameter : System.Windows.Data.Binding.DoNothing;
-		}
-	}
-
-	internal class InverseBoolConverter : CyviVex.Controls.BaseConverter {
-		public override object Convert(object value, Type targetType, object parameter,
-			CultureInfo culture) {
-			return !(bool)value;
 		}
 	}
 }
