@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
 using Breeze2.Properties;
-using Breeze2.Configuration;
 using Serilog;
 using CyviVex.Common;
 

@@ -11,7 +11,6 @@ using Breeze2.Controller.ECAPI;
 using Breeze2.Support;
 using Breeze2.Utils;
 using Breeze2.ViewModels.Chat.HTML;
-using Breeze2.ViewModels.Meeting;
 using Breeze2.ViewModels.UITesting;
 using Breeze2.Views.Account;
 using JetBrains.Annotations;

@@ -1,13 +1,8 @@
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Utils;
-using NBug;
 using Serilog;
-using CyviVex.ECAPI.Delegates;
 using CyviVex.ECAPI.Enums;
-using CyviVex.ECAPI.Models;
-using CyviVex.ECAPI.States;
-using CyviVex.ECAPI.Updates;
 using System;
 namespace Breeze2.ViewModels.Call {
     /// <summary>

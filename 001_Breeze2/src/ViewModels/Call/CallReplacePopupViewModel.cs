@@ -6,7 +6,6 @@ namespace Breeze2.ViewModels.Call
     using Breeze2.Controller;
     using Breeze2.Controller.Actions;
     using Breeze2.Controller.ECAPI;
-    using Breeze2.ViewModels.Call.Views;
     using Serilog;
     using CyviVex.Common;
     using CyviVex.ECAPI;

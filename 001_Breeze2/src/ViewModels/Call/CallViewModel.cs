@@ -1,25 +1,17 @@
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
-using Breeze2.Controller.DestinationSelection;
 using Breeze2.Controller.ECAPI;
-using Breeze2.Remoting;
 using Breeze2.Support;
 using Breeze2.Utils;
-using Breeze2.Utils.KeyboardInput;
 using Breeze2.ViewModels.Account;
-using Breeze2.ViewModels.Base;
-using Breeze2.ViewModels.Call.ScreenShare;
-using Breeze2.ViewModels.Calls;
 using Breeze2.ViewModels.Chat;
 using Breeze2.ViewModels.Search;
-using Breeze2.Views.Call.ChangeLayout;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Serilog;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using CyviVex.KeyboardInput;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -29,9 +21,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using CefSharp;
-using NotificationFlag = Breeze2.Controller.ECAPI.NotificationFlag;
-using ShareBarToggleActions = Breeze2.Utils.ShareBarToggleActions;
 
 namespace Breeze2.ViewModels.Call
 {

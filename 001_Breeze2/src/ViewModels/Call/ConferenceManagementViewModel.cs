@@ -8,11 +8,6 @@ namespace Breeze2.ViewModels.Call
     using Breeze2.Controller;
     using Breeze2.Controller.Actions;
     using Breeze2.Controller.ECAPI;
-    using Breeze2.Controller.Models;
-    using Breeze2.Platform;
-    using Breeze2.Storage.Models;
-    using Breeze2.ViewModels.Call.Views;
-    using Breeze2.ViewModels.Contacts;
     using Breeze2.ViewModels.Search;
     using CyviVex.Common;
     using CyviVex.ECAPI;

@@ -7,7 +7,6 @@ using CyviVex.Video;
 using Breeze2.Controller.ECAPI;
 using Enum = System.Enum;
 using StringComparison = System.StringComparison;
-using Breeze2.VideoStreams;
 
 namespace Breeze2.ViewModels.Call
 {

@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
-using Breeze2.Resources.Strings;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;

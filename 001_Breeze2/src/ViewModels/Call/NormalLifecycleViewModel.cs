@@ -11,7 +11,6 @@ namespace Breeze2.ViewModels.Call
     using Breeze2.Controller;
     using Breeze2.Controller.Actions;
     using Breeze2.Controller.ECAPI;
-    using Breeze2.Resources.Strings;
     using Breeze2.Views.Call;
     using System.Windows.Threading;
     using Log = Serilog.Log;

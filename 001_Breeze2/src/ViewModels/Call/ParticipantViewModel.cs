@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Windows.Input;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
-using Breeze2.Controller.Avatars;
 using Breeze2.ViewModels.Chat;
 using CyviVex.Common;
 using CyviVex.Controls.L10n;

@@ -1,4 +1,3 @@
-using Breeze2.Resources.Strings;
 using CyviVex.Common;
 using CyviVex.Controls;
 using CyviVex.ECAPI;
@@ -11,8 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Breeze2.Controller.ECAPI;
-using CefSharp;
-using CefSharp.Wpf;
 using Clock = NodaTime.SystemClock;
 using Log = Serilog.Log;
 

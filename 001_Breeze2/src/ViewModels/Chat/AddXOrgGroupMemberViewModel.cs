@@ -7,7 +7,6 @@ using Breeze2.Properties;
 using Breeze2.Utils;
 using Breeze2.ViewModels.Login;
 using CyviVex.Common;
-using CyviVex.Controls.Popup;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 

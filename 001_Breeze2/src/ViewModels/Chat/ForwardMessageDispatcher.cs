@@ -1,6 +1,4 @@
 using Breeze2.Controller.Actions;
-using Breeze2.Models;
-using Breeze2.Models.Chat;
 using Breeze2.ViewModels.Search;
 
 namespace Breeze2.ViewModels.Chat

@@ -4,7 +4,6 @@ namespace Breeze2.ViewModels.Chat {
 	using System.Runtime.CompilerServices;
 	using System.Threading.Tasks;
 	using System.Windows.Input;
-	using Annotations;
 	using Breeze2.Controller;
 	using Controller.Actions;
 	using Controller.ECAPI;

@@ -3,7 +3,6 @@ namespace Breeze2.ViewModels.Chat {
 	using System.Windows.Input;
 	using Breeze2.Controller;
 	using Breeze2.Controller.Actions;
-	using Annotations;
 	using Controller.ECAPI;
 	using CyviVex.ECAPI;
 	using Search;

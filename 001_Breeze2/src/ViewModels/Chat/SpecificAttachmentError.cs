@@ -4,12 +4,8 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using CyviVex;
 using CyviVex.ECAPI;
-using CyviVex.Operations;
-using Breeze2.ViewModels.Events;
 using Serilog;
-using Breeze2.ViewModels.Post;
 using Breeze2.Views.Call;
-using Breeze2.ViewModels.Controls;
 using Breeze2.ViewModels.Notifications;
 using CyviVex.Notifications;
 
@@ -17,10 +13,7 @@ using Path = System.IO.Path;
 using System.Windows.Threading;
 using Breeze2.ViewModels.Chat;
 using Breeze2.ViewModels.ChatList;
-using Breeze2.Controls.Chip;
-using CefSharp;
 using Newtonsoft.Json.Serialization;
-using CyviVex.Remoting.Payloads.Post;
 using CyviVex.NamedPipes;
 using CyviVex.Remoting;
 

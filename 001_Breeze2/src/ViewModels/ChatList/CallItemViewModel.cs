@@ -1,13 +1,11 @@
 using Breeze2.Controller;
 using Breeze2.Controller.ECAPI;
-using Breeze2.Controller.MeetingIM;
 using Breeze2.Converters;
 using Breeze2.Support;
 using Breeze2.ViewModels.Chat;
 using CyviVex;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using CyviVex.NamedPipes.Utilities;
 using System;
 using System.Text;
 using System.Windows.Input;

@@ -1,7 +1,5 @@
 using Breeze2.Controller;
 using Breeze2.Controller.ECAPI;
-using Breeze2.Controller.MeetingIM;
-using Breeze2.Controller.Notifications;
 using Breeze2.ViewModels.Chat;
 using Breeze2.ViewModels.Search;
 using Breeze2.Support;
@@ -18,7 +16,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using CyviVex.Common.IndexedColectionMove;
 
 namespace Breeze2.ViewModels.ChatList
 {

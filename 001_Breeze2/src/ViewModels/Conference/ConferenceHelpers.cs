@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using Breeze2.Controller.Contacts;
 using CyviVex.Common;
 using NodaTime;
 using CyviVex.ECAPI;

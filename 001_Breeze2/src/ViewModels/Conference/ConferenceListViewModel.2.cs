@@ -2,16 +2,11 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Breeze2.ViewModels.ChatList;
-using Breeze2.ViewModels.Events;
-using Breeze2.ViewModels.Post;
 using NodaTime;
 using Serilog;
 using CyviVex;
 using CyviVex.ECAPI;
-using CyviVex.Operations;
-using CyviVex.Remoting.Payloads.Post;
 using Breeze2.Views.Call;
-using CyviVex.Extensions;
 
 namespace Breeze2.ViewModels.Conference
 {

@@ -8,7 +8,6 @@ using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Support;
 using Breeze2.Utils;
-using Breeze2.ViewModels.Common;
 using Serilog;
 using CyviVex.Common;
 using CyviVex.ECAPI;

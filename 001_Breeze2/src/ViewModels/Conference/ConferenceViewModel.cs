@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using Breeze2.ViewModels.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 using Breeze2.Support;

@@ -10,7 +10,6 @@ using Serilog;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using CyviVex.ExtendedNotifyPropertyChanged;
 using WeakEvent;
 using Application = System.Windows.Application;
 

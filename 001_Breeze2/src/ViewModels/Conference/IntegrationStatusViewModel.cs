@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using CyviVex.ExtendedNotifyPropertyChanged;
 
 namespace Breeze2.ViewModels.Conference {
     public class IntegrationStatusViewModel : ViewModel {

@@ -8,7 +8,6 @@ using CyviVex.Notifications;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
-using Breeze2.Controller.MeetingIM;
 using Breeze2.Support;
 using Breeze2.ViewModels.Notifications;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using Breeze2.Annotations;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;

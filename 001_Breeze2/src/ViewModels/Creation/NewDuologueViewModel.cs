@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Breeze2.Annotations;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
@@ -11,8 +10,6 @@ using Breeze2.Utils;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using CyviVex.ECAPI.Requests;
-using CyviVex.ECAPI.Responses;
 using CyviVex.Notifications;
 using static Breeze2.Controller.ECAPI.SuggestedContactClickedLocation;
 using static CyviVex.ECAPI.ECAPISearchType;

@@ -7,8 +7,6 @@ using CyviVex.ECAPI.Enums;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.ViewModels.Conference;
-using Breeze2.Resources;
-using Breeze2.ViewModels.Cloud;
 
 namespace Breeze2.ViewModels.Home
 {

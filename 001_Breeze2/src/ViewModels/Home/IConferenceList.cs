@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Breeze2.ViewModels.Chat;
-using CyviVex.Remoting.Payloads.Post;
 using System.Windows.Input;
 using Breeze2.ViewModels.Conference;
 using CyviVex.ECAPI;

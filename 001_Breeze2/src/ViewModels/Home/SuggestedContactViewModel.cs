@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Breeze2.ECAPI;
-using Breeze2.Models.MIN;
 using Breeze2.ViewModels.Chat;
 using Serilog;
 using CyviVex.Common;
@@ -12,7 +10,6 @@ using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Utils;
 using Breeze2.ViewModels.Search;
-using LocalKeys = Breeze2.Resources.Localisations;
 using SuggestedContact = CyviVex.ECAPI.SuggestedContact;
 
 namespace Breeze2.ViewModels.Home

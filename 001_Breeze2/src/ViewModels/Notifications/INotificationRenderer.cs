@@ -5,17 +5,12 @@ using System.Windows;
 using Breeze2.ViewModels.Chat;
 using Breeze2.ViewModels.Conference;
 using Breeze2.ViewModels.Creation;
-using Breeze2.ViewModels.Events;
-using Breeze2.ViewModels.Post;
 using Newtonsoft.Json;
 using Serilog;
 using CyviVex;
 using CyviVex.ECAPI;
 using Notification = CyviVex.ECAPI.Notification;
-using ToastPayload = CyviVex.Notifications.Payload;
 using Bread = CyviVex.Notifications.Bread;
-using ConferenceState = Breeze2.ViewModels.Conference.ConferenceState;
-using ChatReplyItem = Breeze2.ViewModels.Chat.BaseChatViewModel.WrappedMessage;
 using SysWinPath = System.Windows.Shapes.Path;
 
 namespace Breeze2.ViewModels.Notifications

@@ -4,7 +4,6 @@ using Serilog;
 using CyviVex;
 using CyviVex.Notifications;
 using Breeze2.ViewModels;
-using Breeze2.Controls;
 using System.Windows;
 
 namespace Breeze2.ViewModels.Notifications

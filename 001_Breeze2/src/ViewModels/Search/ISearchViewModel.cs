@@ -1,4 +1,3 @@
-using CyviVex.Remoting.Payloads.Post;
 
 namespace Breeze2.ViewModels.Search
 {

@@ -2,17 +2,13 @@ using Serilog;
 using CyviVex;
 using CyviVex.NamedPipes;
 using CyviVex.Remoting;
-using CyviVex.Remoting.Exceptions;
 using Breeze2.ViewModels.Chat;
 using Breeze2.ViewModels.Conference;
 using Breeze2.ViewModels.Creation;
-using Breeze2.ViewModels.Events;
 using Breeze2.ViewModels.Home;
-using Breeze2.ViewModels.Tester;
 using Breeze2.Views.Call;
 using System.Windows;
 using CyviVex.ECAPI;
-using CyviVex.Remoting.Payloads.Post;
 
 namespace Breeze2.ViewModels.UITesting
 {

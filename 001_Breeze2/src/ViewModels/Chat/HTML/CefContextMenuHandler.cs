@@ -1,6 +1,5 @@
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
-using Breeze2.Controller.Environment;
 using Breeze2.Support;
 using Breeze2.Utils;
 using Breeze2.Views.Chat;
@@ -9,7 +8,6 @@ using Serilog;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.Controls;
-using CyviVex.Controls.CSSColours;
 using System;
 using System.IO;
 using System.Windows.Controls;
@@ -18,7 +16,6 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using CefSharp.Wpf;
 using CefSharp;
-using Breeze2.Controller.L10n;
 using System.Diagnostics;
 
 namespace Breeze2.ViewModels.Chat.HTML

@@ -18,7 +18,6 @@ using CyviVex.ECAPI;
 using CyviVex.ECAPI.Converters;
 using CyviVex.ECAPI.Enums;
 using CyviVex.NamedPipes;
-using CyviVex.NamedPipes.ChatView;
 using CyviVex.Notifications;
 
 namespace Breeze2.ViewModels.Chat.HTML
