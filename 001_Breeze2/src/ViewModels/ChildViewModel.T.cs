@@ -13,6 +13,7 @@ namespace Breeze2.ViewModels
     using System.ComponentModel;
     using System.Linq;
     using System.Reflection;
+    using System.Runtime.CompilerServices;
     using System.Windows;
     using CyviVex.Common;
 
@@ -98,6 +99,16 @@ namespace Breeze2.ViewModels
                 // property's type.
                 object parentValue = parentProp.GetValue(this._parent);
                 childProp.SetValue(this, parentValue);
+                // A proxied auto-property has no setter of its own that notifies, so the copy is
+                // announced here, with the properties that depend on it.
+                if (childProp.SetMethod.IsDefined(typeof(CompilerGeneratedAttribute)))
+                {
+                    Changed(childProp.Name);
+                }
+                foreach (var dependent in childProp.GetCustomAttributes<NotifyPropertyChangedForAttribute>())
+                {
+                    Changed(dependent.PropertyName);
+                }
             }
 
             void OnParentPropChanged(object s, PropertyChangedEventArgs e)

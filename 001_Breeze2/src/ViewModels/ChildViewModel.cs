@@ -1,5 +1,5 @@
 /*
- * Holds the marker attribute and the child and parent property pair used to mirror parent
+ * Holds the marker attributes and the child and parent property pair used to mirror parent
  * properties into child view models.
  */
 namespace Breeze2.ViewModels
@@ -18,6 +18,21 @@ namespace Breeze2.ViewModels
         public ProxiedFromParentAttribute(string parentName = null)
         {
             this.ParentName = parentName;
+        }
+    }
+
+    /// <summary>
+    /// Names a property whose value depends on the marked proxied property, so that a change of
+    /// the proxied property is announced for it too.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = true)]
+    public sealed class NotifyPropertyChangedForAttribute : Attribute
+    {
+        public string PropertyName { get; }
+
+        public NotifyPropertyChangedForAttribute(string propertyName)
+        {
+            this.PropertyName = propertyName;
         }
     }
 

@@ -609,14 +609,14 @@ namespace Breeze2.ViewModels.Call
             }
             else
             {
-                if (ScreenShareViewModel.CurrentContent is AvailableWindow availableWindow)
+                if (ScreenShareViewModel.CurrentlySharedObject is WindowViewModel availableWindow)
                 {
                     await _ecapiCallInterface.ShareWindowHandle(CallId, availableWindow.Handle);
                     ScreenShareViewModel.SharingContent = true;
                 }
-                else if (ScreenShareViewModel.CurrentContent is Screen screen)
+                else if (ScreenShareViewModel.CurrentlySharedObject is ScreenViewModel screen)
                 {
-                    await _ecapiCallInterface.ShareScreenId(CallId, screen.Id);
+                    await _ecapiCallInterface.ShareScreenId(CallId, screen.Handle);
                     ScreenShareViewModel.SharingContent = true;
                 }
             }

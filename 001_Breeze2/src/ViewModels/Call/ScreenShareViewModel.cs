@@ -508,7 +508,7 @@ namespace Breeze2.ViewModels.Call
         /// default is true for windows whose title matches a media keyword, and always false for
         /// monitors.
         /// </summary>
-        public void Preselected(Shareable shareable, bool useCurrentIsAudioSharingValue)
+        public void Preselected(Shareable shareable, bool useCurrentIsAudioSharingValue = false)
         {
             CurrentlyPreselectedObject = shareable;
             ShareAudio = useCurrentIsAudioSharingValue ? IsSharingAudio : shareable.DefaultContentAudioValue;

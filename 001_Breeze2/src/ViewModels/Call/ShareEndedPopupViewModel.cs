@@ -26,7 +26,7 @@ namespace Breeze2.ViewModels.Call
             _actionReceiver = actionReceiver;
         }
 
-        public override Breeze2Popup Popup
+        public Breeze2Popup Popup
         {
             get
             {

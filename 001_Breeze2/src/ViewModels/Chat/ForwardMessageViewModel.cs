@@ -13,6 +13,7 @@ namespace Breeze2.ViewModels.Chat {
 	using CyviVex.Common;
 	using ChatList;
 	using ConversationSearchItem = Breeze2.ViewModels.Search.ConversationSearchItem;
+	using SearchItem = Breeze2.ViewModels.Search.SearchItem;
 
 	/// <summary>
 	/// Popup that forwards one message, identified by source conversation and index, to a recent

@@ -16,6 +16,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using ContactSearchItem = Breeze2.ViewModels.Search.ContactSearchItem;
 
 namespace Breeze2.ViewModels.ChatList
 {

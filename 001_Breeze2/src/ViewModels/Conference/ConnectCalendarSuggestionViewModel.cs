@@ -18,7 +18,15 @@ namespace Breeze2.ViewModels.Conference {
     public class ConnectCalendarSuggestionViewModel : ViewModel, IModal {
         public Breeze2Popup Popup => Breeze2Popup.ConnectCalendarTip;
 
-        [Notified] [UsedImplicitly] public int ZIndex { get; set; }
+        private int _zIndex;
+        [UsedImplicitly] public int ZIndex {
+            get => _zIndex;
+            set {
+                if (_zIndex == value) return;
+                _zIndex = value;
+                Changed(nameof(ZIndex));
+            }
+        }
 
         #region Static Utilities
 
@@ -102,8 +110,15 @@ namespace Breeze2.ViewModels.Conference {
             _eventSource.Raise(this, ShouldShowSuggestion);
         }
 
-        [Notified]
-        public bool Visible { get; set; }
+        private bool _visible;
+        public bool Visible {
+            get => _visible;
+            set {
+                if (_visible == value) return;
+                _visible = value;
+                Changed(nameof(Visible));
+            }
+        }
 
         #region Commands
 

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using CyviVex.Common;
 using CyviVex.ECAPI;
@@ -27,17 +28,45 @@ namespace Breeze2.ViewModels.Conference {
 
         public bool Connected => Status == ECAPIIntegrationStatus.CONNECTED;
 
-        [Notified]
-        public bool Enabled { get; set; }
+        private bool _enabled;
+        public bool Enabled {
+            get => _enabled;
+            set {
+                if (_enabled == value) return;
+                _enabled = value;
+                Changed(nameof(Enabled));
+            }
+        }
 
-        [Notified]
-        public ECAPIIntegration Provider { get; set; }
+        private ECAPIIntegration _provider;
+        public ECAPIIntegration Provider {
+            get => _provider;
+            set {
+                if (_provider == value) return;
+                _provider = value;
+                Changed(nameof(Provider));
+            }
+        }
         
-        [Notified]
-        public bool CanConnect { get; set; } = true;
+        private bool _canConnect = true;
+        public bool CanConnect {
+            get => _canConnect;
+            set {
+                if (_canConnect == value) return;
+                _canConnect = value;
+                Changed(nameof(CanConnect));
+            }
+        }
         
-        [Notified]
-        public AsyncCommand ConnectCalendarCommand { get; set; }
+        private AsyncCommand _connectCalendarCommand;
+        public AsyncCommand ConnectCalendarCommand {
+            get => _connectCalendarCommand;
+            set {
+                if (Equals(_connectCalendarCommand, value)) return;
+                _connectCalendarCommand = value;
+                Changed(nameof(ConnectCalendarCommand));
+            }
+        }
         
         public async Task Update(IntegrationStatus status) {
             var wasConnected = Connected;
@@ -50,7 +79,14 @@ namespace Breeze2.ViewModels.Conference {
             }
         }
         
-        [Notified]
-        public string ConnectedEmailAddress { get; set; }
+        private string _connectedEmailAddress;
+        public string ConnectedEmailAddress {
+            get => _connectedEmailAddress;
+            set {
+                if (string.Equals(_connectedEmailAddress, value, StringComparison.Ordinal)) return;
+                _connectedEmailAddress = value;
+                Changed(nameof(ConnectedEmailAddress));
+            }
+        }
     }
 }

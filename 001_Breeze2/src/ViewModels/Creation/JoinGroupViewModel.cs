@@ -9,6 +9,8 @@ using Breeze2.ViewModels.Search;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
+using SearchItem = Breeze2.ViewModels.Search.SearchItem;
+using ConversationSearchItem = Breeze2.ViewModels.Search.ConversationSearchItem;
 
 namespace Breeze2.ViewModels.Creation
 {

@@ -66,7 +66,7 @@ namespace Breeze2.ViewModels.Home {
 		/// <summary>
 		/// This includes anything that started on an earlier date, not only today.
 		/// </summary>
-		private static bool StartsToday(Conference c) {
+		private static bool StartsToday(CyviVex.ECAPI.Conference c) {
 			return TimingHelpers.FromTimestamp(c.Start).Date <= DateTime.Today;
 		}
 

@@ -65,7 +65,7 @@ namespace Breeze2.ViewModels.Notifications
       // normal-state main window.
       bool backgroundedChatWindow =
         winController.Focused
-        && winController.State == Breeze2.MainWindow.WindowState.Normal
+        && winController.WinState == WindowState.Normal
         && notification.Type == ECAPINotificationType.NotifyImMsg
         && appController.CurrentVisibleChatId == notification.Im.Conversation.Id;
 
