@@ -258,7 +258,7 @@ namespace Breeze2.ViewModels.Call
             // wrong request.
             if (HandRaised)
             {
-                await _ecapiCallInterface.LowerHand(CallId);
+                await _ecapiCallInterface.LowerHand(CallId, null);
             }
             else
             {

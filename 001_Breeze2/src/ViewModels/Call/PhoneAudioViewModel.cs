@@ -138,7 +138,7 @@ namespace Breeze2.ViewModels.Call
             {
                 // Takes the region part of the system locale. For example, "en-GB" gives "GB". A
                 // locale without exactly one hyphen falls back to "US".
-                var split = L10n.L10n.SystemLocale.Name.Split(new char[] { '-' });
+                var split = CyviVex.Controls.L10n.L10n.SystemLocale.Name.Split(new char[] { '-' });
                 var selectedPSTN = (split.Length == 2) ? this.PSTNNumbers.FirstOrDefault(n => n.Code == split[1]) : null;
                 // If neither the locale's country nor US has numbers, the selection stays null.
                 if (selectedPSTN is null) selectedPSTN = this.PSTNNumbers.FirstOrDefault(n => n.Code == "US");

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Breeze2.Controller;
+using Breeze2.Controller.Actions;
 using Breeze2.Support;
 using CyviVex.Common;
 using CyviVex.Controls.L10n;

@@ -14,6 +14,7 @@ namespace Breeze2.ViewModels.Chat {
 	using ChatList;
 	using ConversationSearchItem = Breeze2.ViewModels.Search.ConversationSearchItem;
 	using SearchItem = Breeze2.ViewModels.Search.SearchItem;
+	using ContactSearchItem = Breeze2.ViewModels.Search.ContactSearchItem;
 
 	/// <summary>
 	/// Popup that forwards one message, identified by source conversation and index, to a recent

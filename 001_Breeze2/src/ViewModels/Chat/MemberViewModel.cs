@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Utils;

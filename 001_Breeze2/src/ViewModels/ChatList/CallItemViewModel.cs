@@ -59,7 +59,7 @@ namespace Breeze2.ViewModels.ChatList
         }
 
         public string Title { get {
-            var title =  RemoveLocalisedMarkersConverter.Convert(Name);
+            var title = (string) new Views.Call.RemoveLocalisedMarkersConverter().Convert(Name, typeof(string), null, null);
             // Repeated calls are grouped, e.g. Count 3 shows the title with a count of 3; a single
             // call shows the bare title.
             if (Count > 1) {

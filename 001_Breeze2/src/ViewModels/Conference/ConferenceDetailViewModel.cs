@@ -190,10 +190,10 @@ namespace Breeze2.ViewModels.Conference
         /// <summary>
         /// These members dereference Conference directly and throw while no conference is set.
         /// </summary>
-        public bool IsSpotlight => Conference.Mode == Enums.ScheduledConfMode.SpotlightWeb;
-        public bool IsMeetNow => (Conference.Flags & CyviVex.ECAPI.Conference.ConferenceFlags.HasEnterTime) != 0;
+        public bool IsSpotlight => Conference.Mode == CyviVex.ECAPI.Enums.ScheduledConfMode.Spotlight;
+        public bool IsMeetNow => (Conference.Flags & CyviVex.ECAPI.Enums.ScheduledConfFlags.MeetNow) != 0;
         public bool CanEdit => Conference.CanEdit;
-        public bool Modified => (Conference.Flags & CyviVex.ECAPI.Conference.ConferenceFlags.Updated) != 0;
+        public bool Modified => (Conference.Flags & CyviVex.ECAPI.Enums.ScheduledConfFlags.OverriddenOccurrence) != 0;
 
         private string _repetitionString;
         public string RepetitionString

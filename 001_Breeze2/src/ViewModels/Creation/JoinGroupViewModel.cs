@@ -85,8 +85,8 @@ namespace Breeze2.ViewModels.Creation
                 new ProxiedDispatcher(actionReceiver),
                 new EcapiContactInterface(client),
                 ECAPISearchType.Group,
-                numResultsToRequest: 20,
-                hideSearchString: true)
+                pageSize: 20,
+                allowEmpty: true)
             {
                 SearchReason = SearchReason.JoinGroup
             };

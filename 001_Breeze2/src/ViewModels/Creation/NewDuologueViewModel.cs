@@ -11,6 +11,7 @@ using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 using CyviVex.Notifications;
+using ContactSearchItem = Breeze2.ViewModels.Search.ContactSearchItem;
 using static Breeze2.Controller.ECAPI.SuggestedContactClickedLocation;
 using static CyviVex.ECAPI.ECAPISearchType;
 

@@ -188,7 +188,7 @@ namespace Breeze2.ViewModels.Notifications
       // MIME type, counts as a file.
       var attType = (attachment?.MimeType?.StartsWith("image") ?? false) ? "image" : "file";
       string attKey = $"messages_interst_attachment_{attType}_short";
-      string imBody = L10n.L10n.L10niseDirectly(attKey, attachment?.String);
+      string imBody = CyviVex.Controls.L10n.L10n.L10niseDirectly(attKey, attachment?.String);
       return Tuple.Create(imHeading, imBody);
     }
   }

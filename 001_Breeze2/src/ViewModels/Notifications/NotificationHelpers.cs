@@ -30,7 +30,7 @@ namespace Breeze2.ViewModels.Notifications
       string imHeading =
         imNotification.Conversation.Type == ImConversationType.P2P
           ? imNotification.Conversation.Title
-          : L10n.L10n.L10niseDirectly(
+          : CyviVex.Controls.L10n.L10n.L10niseDirectly(
             Key("group_message"), member?.Name, imNotification.Conversation.Title);
       return Tuple.Create(imHeading, plaintext?.String);
     }
@@ -44,11 +44,11 @@ namespace Breeze2.ViewModels.Notifications
       string imHeading =
         imNotification.Conversation.Type == ImConversationType.P2P
           ? imNotification.Conversation.Title
-          : L10n.L10n.L10niseDirectly(
+          : CyviVex.Controls.L10n.L10n.L10niseDirectly(
             Key("group_message"), member?.Name, imNotification.Conversation.Title);
       var attType = (attachment?.MimeType?.StartsWith("image") ?? false) ? "image" : "file";
       string attKey = $"messages_interst_attachment_{attType}_short";
-      string imBody = L10n.L10n.L10niseDirectly(attKey, attachment?.String);
+      string imBody = CyviVex.Controls.L10n.L10n.L10niseDirectly(attKey, attachment?.String);
       return Tuple.Create(imHeading, imBody);
     }
 

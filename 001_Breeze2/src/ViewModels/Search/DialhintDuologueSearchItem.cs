@@ -11,8 +11,8 @@ namespace Breeze2.ViewModels.Search
     /// </summary>
     public class DialhintDuologueSearchItem : SearchItem
     {
-        private readonly DialstringSearchItem _dialstring = null;
-        public DialhintDuologueSearchItem(DialstringSearchItem dialstring) : base(dialstring.Index)
+        private readonly CyviVex.ECAPI.DialstringSearchItem _dialstring = null;
+        public DialhintDuologueSearchItem(CyviVex.ECAPI.DialstringSearchItem dialstring) : base(dialstring.Index)
         {
             _dialstring = dialstring;
             // The avatar is built from the dial string's target id and then filled from its
