@@ -115,7 +115,7 @@ namespace Breeze2.ViewModels.Home
                 }).Where(c => c.CanJoin).ToList();
 
             // Count is the full filtered list, so every joinable conference is kept.
-            IndexedItems.UpdateMoveToTop(toAdd, count: toAdd.Count);
+            IndexedItems.UpdateMoveToTop(toAdd, maxItems: toAdd.Count);
             // NoItems is worked out after the update, so an empty result shows the empty state.
             NoItems = Items.Count == 0;
             Counter = state.Counter;

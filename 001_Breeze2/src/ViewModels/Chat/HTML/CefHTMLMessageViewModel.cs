@@ -251,7 +251,7 @@ namespace Breeze2.ViewModels.Chat.HTML
             var view = _views.Where(v => v.Browser.JavascriptObjectRepository == jor).FirstOrDefault();
             view?.Dispatcher.Invoke(new Action(() =>
             {
-                view.StartupEvent(CefStartupRequirement.ShimBound, isSuccessful: true);
+                view.StartupEvent(CefStartupRequirement.ShimBound, value: true);
             }));
         }
 
