@@ -74,7 +74,7 @@ namespace Breeze2.ViewModels.Conference
 
         private void Capabilities_CapabilitiesChanged(object sender, ExtendedCapabilities capabilities)
         {
-            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.ECAPIEndpointCapabilityShareIntoActiveConfEnabled);
+            ShareIntoMeetingEnabled = capabilities.Get(ECAPIEndpointCapability.AppShareContentIntoMeetings);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace Breeze2.ViewModels.Conference
                         {
                             await Post(new DialAction {
                                 ConferenceId = c.Id,
-                                Type = CallType.CallTypeVideoReceiveOnly
+                                Type = CallType.ContentOnly
                             });
                         }),
                         SelectedCommand = SelectedCommand,

@@ -94,7 +94,7 @@ namespace Breeze2.ViewModels.Notifications
 
 	protected override async Task ConsumeStateImpl(State state)
         {
-		HaveMissedCalls = state.Im.Searches[ImCannedSearchType.MissedCalls].BadgeCount > 0;
+		HaveMissedCalls = state.Im.Searches[ImCannedSearchType.RecentCalls].BadgeCount > 0;
 		HaveUnreadMessages = state.Im.Searches[ImCannedSearchType.All].BadgeCount > 0;
 		// The Windows10 path hands every notification to the renderers. The older path shows a
 		// toast for at most the last one in each batch.
@@ -212,11 +212,11 @@ namespace Breeze2.ViewModels.Notifications
 		// only the last notification is shown
 		switch (notification.Type)
 		{
-			case ECAPINotificationType.MissedCallV2: ToastNotificationRenderer.RenderMissedCall(notification); break;
-			case ECAPINotificationType.ConferenceV3: ToastNotificationRenderer.RenderConference(notification); break;
-			case ECAPINotificationType.DmPostV2: ToastNotificationRenderer.RenderMessage(notification); break;
+			case ECAPINotificationType.CallNewMissed: ToastNotificationRenderer.RenderMissedCall(notification); break;
+			case ECAPINotificationType.Conference: ToastNotificationRenderer.RenderConference(notification); break;
+			case ECAPINotificationType.ImNewMessage: ToastNotificationRenderer.RenderMessage(notification); break;
 			// Notifies the client that a user created a new meeting space
-			case ECAPINotificationType.UserMeetingSpaceCreatedV1 : break;
+			case ECAPINotificationType.GenericNotification : break;
 		}
 	}
         }
