@@ -3,6 +3,7 @@ using Breeze2.Utils;
 using Breeze2.ViewModels.Chat.HTML;
 
 using CyviVex.ECAPI;
+using CyviVex.ECAPI.Enums;
 
 using System;
 using System.IO;
@@ -27,7 +28,7 @@ namespace Breeze2.ViewModels.Chat
             if(sender != null)
             {
                 // The user's own messages show the localised "you" label, not their name.
-                OriginalSenderName = sender.Flags.HasFlag(MemberFlags.Self) ?
+                OriginalSenderName = sender.Flags.HasFlag(ImMemberFlags.Self) ?
                                         L10niseDirectly("you_label") :
                                         sender.Name;
                 OriginalSenderColour = sender.Avatar?.Colour;
