@@ -92,7 +92,7 @@ namespace Breeze2.ViewModels.Home
     /// <summary>
     /// Mirrors the parent's DialAddress under a different name.
     /// </summary>
-    [ProxiedFromParent(alias: nameof(ConferenceV2ViewModel.DialAddress))]
+    [ProxiedFromParent(parentName: nameof(ConferenceV2DetailViewModel.DialAddress))]
     public string Address
     {
       get => _address;
@@ -117,7 +117,7 @@ namespace Breeze2.ViewModels.Home
         Changed();
       }
     }
-    [ProxiedFromParent(alias: nameof(ConferenceV2ViewModel.RoomsDisplay))]
+    [ProxiedFromParent(parentName: nameof(ConferenceV2DetailViewModel.RoomsDisplay))]
     public string Rooms
     {
       get => _rooms;
