@@ -4,7 +4,6 @@ namespace Breeze2.ViewModels.Chat {
 	using System.Runtime.CompilerServices;
 	using System.Threading.Tasks;
 	using System.Windows.Input;
-	using Annotations;
 	using Breeze2.Controller;
 	using Controller.Actions;
 	using Controller.ECAPI;
@@ -14,6 +13,8 @@ namespace Breeze2.ViewModels.Chat {
 	using CyviVex.Common;
 	using ChatList;
 	using ConversationSearchItem = Breeze2.ViewModels.Search.ConversationSearchItem;
+	using SearchItem = Breeze2.ViewModels.Search.SearchItem;
+	using ContactSearchItem = Breeze2.ViewModels.Search.ContactSearchItem;
 
 	/// <summary>
 	/// Popup that forwards one message, identified by source conversation and index, to a recent

@@ -1,13 +1,11 @@
 using Breeze2.Controller;
 using Breeze2.Controller.ECAPI;
-using Breeze2.Controller.MeetingIM;
 using Breeze2.Converters;
 using Breeze2.Support;
 using Breeze2.ViewModels.Chat;
 using CyviVex;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using CyviVex.NamedPipes.Utilities;
 using System;
 using System.Text;
 using System.Windows.Input;
@@ -61,7 +59,7 @@ namespace Breeze2.ViewModels.ChatList
         }
 
         public string Title { get {
-            var title =  RemoveLocalisedMarkersConverter.Convert(Name);
+            var title = (string) new Views.Call.RemoveLocalisedMarkersConverter().Convert(Name, typeof(string), null, null);
             // Repeated calls are grouped, e.g. Count 3 shows the title with a count of 3; a single
             // call shows the bare title.
             if (Count > 1) {
