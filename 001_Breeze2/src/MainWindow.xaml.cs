@@ -176,8 +176,8 @@ namespace Breeze2
                 else if (e.Key == Key.Up || e.Key == Key.Down)
                 {
                     // Down moves forward and may end with nothing selected; Up moves back and
-                    // keeps a selection, because allowNoSelection is true only for Down.
-                    ctx.MoveSelection(e.Key == Key.Down, allowNoSelection: e.Key == Key.Down);
+                    // keeps a selection, because selectFirstItemIfNothingCurrentlySelected is true only for Down.
+                    ctx.MoveSelection(e.Key == Key.Down, selectFirstItemIfNothingCurrentlySelected: e.Key == Key.Down);
                     e.Handled = true;
                 }
             }

@@ -63,7 +63,7 @@ namespace CyviVex.Common
 			await ExecuteAsync( arg );
 		}
 
-		public async Task ExecuteAsync( object arg )
+		public async Task ExecuteAsync( object arg = null )
 		{
 			await _execute( arg );
 		}

@@ -17,7 +17,6 @@ using Serilog;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
-using Breeze2.ViewModels.MicRMSViewModel;
 using Breeze2.Support;
 using Breeze2.Utils;
 

@@ -1,6 +1,5 @@
 using CyviVex.Notifications;
-using CyviVex.Remoting.Pipes;
-using CyviVex.Remoting.SignallingNamedPipes;
+using static CyviVex.Remoting.SignallingNamedPipes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +9,6 @@ using System.Windows;
 using System.Windows.Media;
 using Breeze2.Controller.Actions;
 using Breeze2.Support;
-using Breeze2.Support.Windowing;
 using Breeze2.Utils;
 using Breeze2.ViewModels;
 using Serilog;

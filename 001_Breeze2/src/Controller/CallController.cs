@@ -7,7 +7,6 @@ namespace Breeze2.Controller
 	using System.Timers;
 	using Breeze2.Controller.Actions;
 	using Breeze2.Controller.ECAPI;
-	using Breeze2.Controller.Util;
 	using Breeze2.Utils;
 	using Breeze2.ViewModels.Account;
 	using Breeze2.ViewModels.Call;
@@ -16,6 +15,7 @@ namespace Breeze2.Controller
 	using CyviVex.ECAPI;
 	using CyviVex.ECAPI.Enums;
 	using Serilog;
+	using ContactSearchItem = Breeze2.ViewModels.Search.ContactSearchItem;
 
 	public class CallController : ControllerBase<State>, IDisposable, IConversationSubcontroller,
 		IStateConsumer<ImStateSection>
@@ -47,7 +47,7 @@ namespace Breeze2.Controller
 			
 			ScreenShareViewModel = new ScreenShareViewModel(_ecapiCallInterface, this, this);
 			AVSettingsViewModel = avSettingsVM;
-			OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), this, SearchReason.ConsultationCall, ECAPISearchType.Contacts, maxresults: 50, inCall: true);
+			OmniViewModel = new OmniViewModel(new EcapiContactInterface(client), this, SearchReason.ConsultationCall, ECAPISearchType.Contacts, size: 50, inCall: true);
 			OmniViewModel.SearchViewModel.AllowEmpty = true;
 			OmniViewModel.SearchViewModel.AutomaticallySelectTopResult = true;
 			OmniViewModel.SearchViewModel.AutomaticallySelectTopResultWhenSearchStringEmpty = false;
@@ -671,7 +671,7 @@ namespace Breeze2.Controller
 		}
 		public async Task HangupAll() {
 			await Task.WhenAll(
-				_callViewModels.Values.Select(c => _ecapiCallInterface.Hangup(c.CallId, omitsc: true))
+				_callViewModels.Values.Select(c => _ecapiCallInterface.Hangup(c.CallId, hide: true))
 			);
 		}
 

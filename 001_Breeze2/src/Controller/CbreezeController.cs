@@ -9,7 +9,6 @@ using System.Windows;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Support;
 using Newtonsoft.Json.Linq;
-using NBug;
 using Serilog;
 using Win32Process = Breeze2.Support.Win32Process;
 

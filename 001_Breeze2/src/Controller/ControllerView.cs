@@ -2,10 +2,8 @@ using Breeze2.Controller;
 using Breeze2.Utils;
 using Serilog;
 using CyviVex.ECAPI;
-using CyviVex.ECAPI.Delegates;
 using CyviVex.ECAPI.Enums;
 using Breeze2.Controller.Actions;
-using CyviVex.ECAPI.Models;
 
 namespace Breeze2.Controller {
     /// <summary>

@@ -6,6 +6,7 @@ using System.Windows;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Serilog;
+using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 
 namespace Breeze2.Controller {

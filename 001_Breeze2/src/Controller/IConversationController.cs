@@ -3,7 +3,6 @@ using CyviVex.ECAPI;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Breeze2.Utils;
-using CyviVex.ECAPI.Delegates;
 
 namespace Breeze2.Controller {
     /// <summary>

@@ -1,5 +1,4 @@
 using CyviVex.ECAPI;
-using CyviVex.ECAPI.Delegates;
 using System.Threading.Tasks;
 
 namespace Breeze2.Controller {

@@ -1,4 +1,3 @@
-using CyviVex.ECAPI.Delegates;
 using System.ComponentModel;
 
 namespace Breeze2.Controller {

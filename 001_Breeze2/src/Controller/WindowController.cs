@@ -25,7 +25,7 @@ namespace Breeze2.Controller
     /// properties. It places the window against a screen or a parent controller and re-places it
     /// when the window loads, when screens change and when the DPI changes.
     /// </summary>
-    public class WindowController: ViewModel, IWindowController
+    public class WindowController: ViewModel, IWindowController, IWindowViewModel
     {
         #region Properties from SLWindow
 

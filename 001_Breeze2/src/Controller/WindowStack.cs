@@ -6,12 +6,8 @@ using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Support;
 using Breeze2.Utils;
-using Breeze2.ViewModel;
-using Breeze2.ViewModel.Main;
 using Breeze2.ViewModels;
 using Breeze2.ViewModels.Chat;
-using Breeze2.ViewModels.Main;
-using Breeze2.ViewModels.Settings;
 using Serilog;
 using CyviVex.Common;
 

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using CyviVex.ECAPI;
 
-using Breeze2.Logging;
 
 namespace Breeze2.Controller.ECAPI
 {

@@ -111,7 +111,7 @@ namespace Breeze2.Controller.ECAPI
         /// reportedEnjoyment is null when the prompt did not ask about enjoyment, and is sent
         /// unchanged.
         /// </summary>
-        public async Task DismissBannerPrompt(ECAPIAppBanner prompt, bool success, bool? reportedEnjoyment = null)
+        public async Task DismissBannerPrompt(ECAPIAppBanner prompt, bool success = false, bool? reportedEnjoyment = null)
         {
             var req = new DismissAppPromptRequest
             {

@@ -20,7 +20,7 @@ namespace Breeze2.Controller.ECAPI {
         /// <summary>
         /// reportedEnjoyment stays null unless the prompt asked whether the user enjoys the app.
         /// </summary>
-        Task DismissBannerPrompt(ECAPIAppBanner prompt, bool success, bool? reportedEnjoyment = null);
+        Task DismissBannerPrompt(ECAPIAppBanner prompt, bool success = false, bool? reportedEnjoyment = null);
         Task AppPromptShown(ECAPIAppBanner prompt);
         Task ReviewPromptEnjoying(bool clickedYes);
     }

@@ -111,7 +111,7 @@ namespace Breeze2.Controller.ECAPI {
         /// <summary>
         /// partId is nullable. Leaving it null lowers the hand without naming a participant.
         /// </summary>
-        Task LowerHand(string callId, long? partId);
+        Task LowerHand(string callId, long? partId = null);
         Task<ConferenceInviteOptions> ConferenceInviteOptions(string callId);
         /// <summary>
         /// quality is the user's rating of the call, as an int.

@@ -17,7 +17,7 @@ namespace Breeze2.Controller.ECAPI {
         /// <summary>
         /// Each flag is optional. A null flag is passed on as null rather than as true or false.
         /// </summary>
-        Task AdjustAudioEffects(bool? rx_denoise = null, bool? tx_denoise = null, bool? tx_agc = null, bool? rx_agc = null, bool? hw_agc = null, bool? aec = null);
+        Task AdjustAudioEffects(bool? rxDenoise = null, bool? txDenoise = null, bool? txAgc = null, bool? rxAgc = null, bool? hwAgc = null, bool? aec = null);
         Task AdjustMicMutedThreshold(float threshold);
         Task SetConfigServer(string url, bool verify);
         Task ClearConfigServer();

@@ -167,7 +167,7 @@ namespace Breeze2.ViewModels.Chat
             }
         }
 
-        public AvatarViewModel(string targetId, AvatarController controller)
+        public AvatarViewModel(string targetId, AvatarController controller = null)
         {
             TargetId = targetId;
             _avatarController = controller;

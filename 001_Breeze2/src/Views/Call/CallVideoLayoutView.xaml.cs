@@ -74,7 +74,7 @@ namespace Breeze2.Views.Call
     private void VideoLobby_MouseDoubleClick(object sender, MouseButtonEventArgs e)
     {
       // Handled keeps the double-click from reaching outer elements.
-      RaiseEvent(new CallUIEventArgs(CallUIEvents.FullscreenToggle));
+      RaiseEvent(new CallUIEventArgs(CallUIEvents.FullscreenToggle, true));
       e.Handled = true;
     }
   }
