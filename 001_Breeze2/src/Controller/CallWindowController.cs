@@ -1,4 +1,5 @@
 using CyviVex;
+using Breeze2.Controller.Actions;
 using Breeze2.Support;
 using Breeze2.Utils;
 using Breeze2.ViewModels;
@@ -208,7 +209,7 @@ namespace Breeze2.Controller
         {
             // An incoming call has no Call window yet, so its dialog is owned by the app's main
             // window. Any other call type assumes the Call window is open, or the lookup throws.
-            var parent = (Application.Current as App)!.Controller.MainWindow;
+            Window parent = (Application.Current as App)!.Controller.MainWindow;
             if (callType != CallType.Incoming)
             {
                 parent = _windows[AppWindowType.Call];

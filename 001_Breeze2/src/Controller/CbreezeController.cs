@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Support;
+using Breeze2.Utils;
 using Newtonsoft.Json.Linq;
 using Serilog;
 using Win32Process = Breeze2.Support.Win32Process;

@@ -115,6 +115,28 @@ namespace Breeze2.Controller {
             return true;
         }
 
+        /// <summary>
+        /// Choosing what to share, and waiting to start a consultation, come before the active
+        /// call. A content-only call is told apart by its lifecycle.
+        /// </summary>
+        private DialState GetState() {
+            if (_selectingContentShare) {
+                return DialState.SelectingContentShare;
+            }
+            if (CreatingChildCall) {
+                return DialState.WaitingForConsultation;
+            }
+
+            var cvm = _callController.ActiveCallViewModel;
+            if (cvm == null) {
+                return DialState.NotInCall;
+            }
+            if (cvm.PreMeetingViewModel.PreMeetingScreen) {
+                return DialState.PreMeeting;
+            }
+            return cvm.LifecycleViewModel is ContentOnlyLifecycleViewModel ? DialState.InContentCall : DialState.InCall;
+        }
+
         public override async Task Post(DialAction action) {
             // DTMF digits go to the current call and skip every other check.
             if (!string.IsNullOrEmpty(action.Digits)) {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using CyviVex.ECAPI;
@@ -281,6 +282,30 @@ namespace Breeze2.Controller.ECAPI
         public async Task ShareScreen()
         {
             await Generic<SharePcRequest>();
+        }
+
+        [DllImport("CyviVex.Adjunct.dll", EntryPoint = "softphone_video_set_screen_share_params", CallingConvention = CallingConvention.Cdecl)]
+        private static extern void SetScreenShareParams(string param);
+
+        /// <summary>
+        /// The capture target goes to the adjunct in the same form as ScreenShareViewModel's,
+        /// then the engine is asked to share.
+        /// </summary>
+        public async Task ShareWindowHandle(string callId, IntPtr handle)
+        {
+            SetScreenShareParams($"window={handle.ToInt64():X}:enhanced_enabled=1");
+            await ShareScreen();
+        }
+
+        public async Task ShareScreenId(string callId, IntPtr id)
+        {
+            SetScreenShareParams($"monitor={id.ToInt64():X}:enhanced_enabled=1");
+            await ShareScreen();
+        }
+
+        public async Task StopContentSharing(string callId)
+        {
+            await ShareScreen();
         }
 
         public async Task StartRecording(string callId)

@@ -77,6 +77,13 @@ namespace Breeze2.Controller.ECAPI {
         Task ChangeMailboxGreeting();
 
         Task ShareScreen();
+        /// <summary>
+        /// Shares one window, or one monitor by its handle, in the call. share_pc turns the
+        /// sharing on and off, so StopContentSharing sends it again while sharing.
+        /// </summary>
+        Task ShareWindowHandle(string callId, System.IntPtr handle);
+        Task ShareScreenId(string callId, System.IntPtr id);
+        Task StopContentSharing(string callId);
         Task StartRecording(string callId);
         Task StopRecording(string callId);
 
