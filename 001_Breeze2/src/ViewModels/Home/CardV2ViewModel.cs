@@ -94,7 +94,7 @@ namespace Breeze2.ViewModels.Home
     /// <summary>
     /// Mirrors the parent's DialAddress under a different name.
     /// </summary>
-    [ProxiedFromParent(parentName: nameof(ConferenceV2ViewModel.DialAddress))]
+    [ProxiedFromParent(alias: nameof(ConferenceV2ViewModel.DialAddress))]
     public string Address
     {
       get => _address;
@@ -119,7 +119,7 @@ namespace Breeze2.ViewModels.Home
         Changed();
       }
     }
-    [ProxiedFromParent(parentName: nameof(ConferenceV2ViewModel.RoomsDisplay))]
+    [ProxiedFromParent(alias: nameof(ConferenceV2ViewModel.RoomsDisplay))]
     public string Rooms
     {
       get => _rooms;
