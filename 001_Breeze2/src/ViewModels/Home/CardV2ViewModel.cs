@@ -7,8 +7,6 @@ using CyviVex.ECAPI.Enums;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.ViewModels.Conference;
-using Breeze2.Resources;
-using Breeze2.ViewModels.Cloud;
 
 namespace Breeze2.ViewModels.Home
 {
@@ -94,7 +92,7 @@ namespace Breeze2.ViewModels.Home
     /// <summary>
     /// Mirrors the parent's DialAddress under a different name.
     /// </summary>
-    [ProxiedFromParent(alias: nameof(ConferenceV2ViewModel.DialAddress))]
+    [ProxiedFromParent(parentName: nameof(ConferenceV2DetailViewModel.DialAddress))]
     public string Address
     {
       get => _address;
@@ -119,7 +117,7 @@ namespace Breeze2.ViewModels.Home
         Changed();
       }
     }
-    [ProxiedFromParent(alias: nameof(ConferenceV2ViewModel.RoomsDisplay))]
+    [ProxiedFromParent(parentName: nameof(ConferenceV2DetailViewModel.RoomsDisplay))]
     public string Rooms
     {
       get => _rooms;
