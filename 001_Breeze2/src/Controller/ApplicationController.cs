@@ -884,7 +884,7 @@ namespace Breeze2.Controller {
         /// chat restore are only retried once a state update has arrived. Otherwise the action goes
         /// on to the default route.
         /// </summary>
-        public async Task Post(SignoutAction action) {
+        public override async Task Post(SignoutAction action) {
             //Second phase of SignoutCommand - this is the downstream callback only after we know the user has
             //definitely signed out (or connection state changes from connected, if that happens first)
             if (action.SignedIn == true) {
