@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using Breeze2.Annotations;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
@@ -10,6 +9,8 @@ using Breeze2.ViewModels.Search;
 using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
+using SearchItem = Breeze2.ViewModels.Search.SearchItem;
+using ConversationSearchItem = Breeze2.ViewModels.Search.ConversationSearchItem;
 
 namespace Breeze2.ViewModels.Creation
 {
@@ -84,8 +85,8 @@ namespace Breeze2.ViewModels.Creation
                 new ProxiedDispatcher(actionReceiver),
                 new EcapiContactInterface(client),
                 ECAPISearchType.Groups,
-                numResultsToRequest: 20,
-                hideSearchString: true)
+                pageSize: 20,
+                allowEmpty: true)
             {
                 SearchReason = SearchReason.JoinGroup
             };
