@@ -20,6 +20,7 @@ namespace CyviVex.Engine
             public readonly List<ImMessage> Messages = new List<ImMessage>();
             public long LastActivity;
             public bool Committed;
+            public bool Super;
             public ImMember Self => Members[0];
             public ImMember Other => Detail.Type == ImConversationType.Duologue ? Members[1] : null;
         }
@@ -180,11 +181,20 @@ namespace CyviVex.Engine
             ChatsChanged();
         }
 
+        /// <summary>
+        /// A subscribed ("super") conversation is one the app has in view.
+        /// </summary>
+        private void Superscribe(string convId, bool super)
+        {
+            ChatById(convId).Super = super;
+            ChatsChanged();
+        }
+
         private void ChatsChanged()
         {
             var im = _state.Im;
             im.SearchSequence = _state.Counter + 1;
-            im.Conversations = _chats.Select(c => new ConversationState { Id = c.Detail.Id, Type = c.Detail.Type, ChangeSeq = c.Detail.ChangeSeq }).ToList();
+            im.Conversations = _chats.Select(c => new ConversationState { Id = c.Detail.Id, Super = c.Super, Type = c.Detail.Type, ChangeSeq = c.Detail.ChangeSeq }).ToList();
             foreach (var kv in im.Searches)
             {
                 kv.Value.SearchSequence = im.SearchSequence;
@@ -573,8 +583,8 @@ namespace CyviVex.Engine
                 SetSelfFlag(r.ConvId, ImMemberFlags.Unread, false);
             });
             Do<ImSetTypingRequest>(r => { });
-            Do<ImSubscribeRequest>(r => ChatById(r.ConvId));
-            Do<ImUnsubscribeRequest>(r => ChatById(r.ConvId));
+            Do<ImSubscribeRequest>(r => Superscribe(r.ConvId, true));
+            Do<ImUnsubscribeRequest>(r => Superscribe(r.ConvId, false));
 
             // Messages
             Do<ImSendRequest>(r =>
