@@ -77,6 +77,13 @@ namespace Breeze2.Controller.ECAPI {
         Task ChangeMailboxGreeting();
 
         Task ShareScreen();
+        /// <summary>
+        /// Shares one window, or one monitor by its handle, in the call. share_pc turns the
+        /// sharing on and off, so StopContentSharing sends it again while sharing.
+        /// </summary>
+        Task ShareWindowHandle(string callId, System.IntPtr handle);
+        Task ShareScreenId(string callId, System.IntPtr id);
+        Task StopContentSharing(string callId);
         Task StartRecording(string callId);
         Task StopRecording(string callId);
 
@@ -111,7 +118,7 @@ namespace Breeze2.Controller.ECAPI {
         /// <summary>
         /// partId is nullable. Leaving it null lowers the hand without naming a participant.
         /// </summary>
-        Task LowerHand(string callId, long? partId);
+        Task LowerHand(string callId, long? partId = null);
         Task<ConferenceInviteOptions> ConferenceInviteOptions(string callId);
         /// <summary>
         /// quality is the user's rating of the call, as an int.
