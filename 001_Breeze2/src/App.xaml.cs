@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Breeze2.Controller;
 using Breeze2.Support;
+using CyviVex.Controls.L10n;
 using CyviVex.Remoting;
 using Serilog;
 using static CyviVex.Remoting.SignallingNamedPipes;
@@ -57,11 +58,6 @@ namespace Breeze2
         }
 
         /// <summary>
-        /// Marks privacy-sensitive text (paths, links, exceptions) in the log.
-        /// </summary>
-        public static string Sanitise(object msg) => global::CyviVex.Controls.L10n.L10n.Sanitise(msg);
-
-        /// <summary>
         /// Tells the launcher that started this instance that the start worked.
         /// </summary>
         public static Task SignalLauncher()
@@ -94,7 +90,7 @@ namespace Breeze2
             LiteMode = _options.LiteMode;
             StartLogging();
             SignallingNamedPipes.LogHandler = Log.Debug;
-            Log.Information("Starting CyviVex" + (LiteMode ? " in lite mode" : "") + " from " + Sanitise(AppDomain.CurrentDomain.BaseDirectory));
+            Log.Information("Starting CyviVex" + (LiteMode ? " in lite mode" : "") + " from " + L10n.Sanitise(AppDomain.CurrentDomain.BaseDirectory));
 
             var openExisting = new OpenExistingArgs
             {
@@ -146,7 +142,7 @@ namespace Breeze2
             }
             catch (Exception e)
             {
-                Log.Warning("Bootloader maintenance failed: " + Sanitise(e));
+                Log.Warning("Bootloader maintenance failed: " + L10n.Sanitise(e));
             }
         }
 

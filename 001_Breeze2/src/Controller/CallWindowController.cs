@@ -16,6 +16,7 @@ using System.Windows;
 using Breeze2.ViewModels.Login;
 using Breeze2.Views;
 using Breeze2.Views.Call;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Controller
 {
@@ -443,7 +444,7 @@ namespace Breeze2.Controller
             // Builds log suffixes only. The URI is sanitised before it is logged.
             var bootloaderId = string.IsNullOrEmpty(args.BootloaderIdentifier) ? "" : (" from bootloader " + args.BootloaderIdentifier);
             var whatSoWhat = args.Launcher ? " from launcher" : "";
-            Log.Information("Got call signal" + bootloaderId + whatSoWhat + ", uri = " + App.Sanitise(args.CallUri));
+            Log.Information("Got call signal" + bootloaderId + whatSoWhat + ", uri = " + L10n.Sanitise(args.CallUri));
 
             var app = Application.Current as App;
             var controller = app!.Controller;

@@ -12,6 +12,7 @@ using Breeze2.Utils;
 using Newtonsoft.Json.Linq;
 using Serilog;
 using Win32Process = Breeze2.Support.Win32Process;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Controller {
     internal class CbreezeController : IDisposable {
@@ -96,7 +97,7 @@ namespace Breeze2.Controller {
                 // The URI is caller-supplied and may contain quotes or backslashes, so it gets
                 // full escaping instead of plain Quote.
                 cmdlineArgs.AddRange(new [] { "--dial-uri", QuoteArgument(uri) });
-                logLine.Add("--dial-uri " + App.Sanitise(uri));
+                logLine.Add("--dial-uri " + L10n.Sanitise(uri));
             }
 
             if (!string.IsNullOrEmpty(options.DebugLevels)) {

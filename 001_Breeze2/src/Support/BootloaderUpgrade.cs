@@ -7,6 +7,7 @@ using System.Management;
 using System.Security;
 using System.Text;
 using System.Windows;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Support
 {
@@ -118,7 +119,7 @@ namespace Breeze2.Support
                 }
                 catch (FormatException)
                 {
-                    Log.Warning("Failed to delete bootloader log file at " + App.Sanitise(path) + ": Could not parse date");
+                    Log.Warning("Failed to delete bootloader log file at " + L10n.Sanitise(path) + ": Could not parse date");
                     continue;
                 }
 
@@ -133,7 +134,7 @@ namespace Breeze2.Support
                 }
                 catch (Exception e)
                 {
-                    Log.Warning("Failed to delete old bootloader log file at " + App.Sanitise(path) + ": " + e.Message);
+                    Log.Warning("Failed to delete old bootloader log file at " + L10n.Sanitise(path) + ": " + e.Message);
                 }
             }
         }
@@ -160,7 +161,7 @@ namespace Breeze2.Support
             }
             catch (Exception e)
             {
-                Log.Warning("Failed to kill parent in bootloader upgrade: " + App.Sanitise(e));
+                Log.Warning("Failed to kill parent in bootloader upgrade: " + L10n.Sanitise(e));
             }
 
             // Fall back to guessing by executable path. Look for running copies of CyviVex.exe in a
@@ -175,7 +176,7 @@ namespace Breeze2.Support
                     {
                         continue;
                     }
-                    Log.Debug("Found bootloader (path " + App.Sanitise(moduleName) + "). Killing");
+                    Log.Debug("Found bootloader (path " + L10n.Sanitise(moduleName) + "). Killing");
                     proc.Kill();
                     us = true;
                 }
@@ -183,7 +184,7 @@ namespace Breeze2.Support
             }
             catch (Exception e)
             {
-                Log.Debug("Failed to kill parent in bootloader upgrade: " + App.Sanitise(e));
+                Log.Debug("Failed to kill parent in bootloader upgrade: " + L10n.Sanitise(e));
             }
 
             return us;

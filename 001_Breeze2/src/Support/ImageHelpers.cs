@@ -7,6 +7,7 @@ using MetadataExtractor;
 using Breeze2.Utils;
 using CyviVex.Controls;
 using Exceptions = Breeze2.Utils.Exceptions;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Support
 {
@@ -31,7 +32,7 @@ namespace Breeze2.Support
             }
             catch (Exception e) when (e is ImageProcessingException || e is IOException || e is NotSupportedException)
             {
-                Exceptions.PrintException(e, "Failed to read EXIF metadata for " + App.Sanitise(path));
+                Exceptions.PrintException(e, "Failed to read EXIF metadata for " + L10n.Sanitise(path));
                 return ExifOrientation.Default;
             }
         }

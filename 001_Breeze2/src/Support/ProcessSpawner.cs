@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Serilog;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Support
 {
@@ -22,7 +23,7 @@ namespace Breeze2.Support
         /// </summary>
         public static async Task<bool> OpenLink(string reason, string url, bool dismissFocus = false, bool allowAnyScheme = true)
         {
-            Log.Information($"Opening {reason} link {App.Sanitise(url)}");
+            Log.Information($"Opening {reason} link {L10n.Sanitise(url)}");
             if (dismissFocus)
             {
                 Keyboard.ClearFocus();
@@ -60,7 +61,7 @@ namespace Breeze2.Support
         /// </summary>
         public static Task<int> OpenAttachment(string path)
         {
-            Log.Information($"Opening attachment {App.Sanitise(path)}");
+            Log.Information($"Opening attachment {L10n.Sanitise(path)}");
             return Start(path);
         }
 
@@ -77,12 +78,12 @@ namespace Breeze2.Support
                 }
                 catch (Win32Exception e)
                 {
-                    Log.Warning($"Could not open {App.Sanitise(target)}: {e.Message}");
+                    Log.Warning($"Could not open {L10n.Sanitise(target)}: {e.Message}");
                     return e.NativeErrorCode == ERROR_NO_ASSOCIATION ? 2 : 1;
                 }
                 catch (Exception e) when (e is InvalidOperationException || e is System.IO.FileNotFoundException)
                 {
-                    Log.Warning($"Could not open {App.Sanitise(target)}: {e.Message}");
+                    Log.Warning($"Could not open {L10n.Sanitise(target)}: {e.Message}");
                     return 1;
                 }
             });

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Text;
 using System.Windows;
 using Serilog;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Support
 {
@@ -83,7 +84,7 @@ namespace Breeze2.Support
             var target = Path.Combine(BaseDir, "CyviVex.exe");
             if (!File.Exists(target))
             {
-                Log.Debug($"Not writing {App.Sanitise(path)}: no {App.Sanitise(target)}");
+                Log.Debug($"Not writing {L10n.Sanitise(path)}: no {L10n.Sanitise(target)}");
                 return;
             }
 
@@ -98,7 +99,7 @@ namespace Breeze2.Support
             }
             catch (Exception e) when (e is COMException || e is UnauthorizedAccessException || e is IOException)
             {
-                Log.Warning($"Could not write {App.Sanitise(path)}: {e.Message}");
+                Log.Warning($"Could not write {L10n.Sanitise(path)}: {e.Message}");
             }
             finally
             {

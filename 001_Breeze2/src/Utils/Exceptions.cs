@@ -1,5 +1,6 @@
 using System;
 using Serilog;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Utils
 {
@@ -11,7 +12,7 @@ namespace Breeze2.Utils
         /// </summary>
         public static void PrintException(this Exception e, string message)
         {
-            Log.Error(message + ": " + App.Sanitise(e));
+            Log.Error(message + ": " + L10n.Sanitise(e));
         }
     }
 }

@@ -8,6 +8,7 @@ using CyviVex.ECAPI;
 using Newtonsoft.Json;
 
 using Serilog;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Controller.ECAPI
 {
@@ -117,7 +118,7 @@ namespace Breeze2.Controller.ECAPI
                         Error = new Error()
                         {
                             Code = -1,
-                            Message = "Failed to deserialize: " + App.Sanitise(ex)
+                            Message = "Failed to deserialize: " + L10n.Sanitise(ex)
                         }
                     };
                 }
@@ -226,7 +227,7 @@ namespace Breeze2.Controller.ECAPI
                 // serialization.
                 if (!string.IsNullOrEmpty(logAs))
                 {
-                    var content = sanitise ? App.Sanitise(logAs) : logAs;
+                    var content = sanitise ? L10n.Sanitise(logAs) : logAs;
                     Log.Debug($"{shortToken:l} {word:l} {content:l}");
                     return;
                 }
@@ -234,7 +235,7 @@ namespace Breeze2.Controller.ECAPI
                 var logDifferently = req as ILogDifferently;
                 if (logDifferently != null)
                 {
-                    var content = sanitise ? App.Sanitise(logDifferently.LogString) : logDifferently.LogString;
+                    var content = sanitise ? L10n.Sanitise(logDifferently.LogString) : logDifferently.LogString;
                     Log.Debug($"{shortToken:l} {word:l} {content:l}");
                     return;
                 }
@@ -242,7 +243,7 @@ namespace Breeze2.Controller.ECAPI
                 try
                 {
                     var serialized = JsonConvert.SerializeObject(req, serializerSettings, _selectiveSerializerSettings);
-                    var content = sanitise ? App.Sanitise(serialized) : serialized;
+                    var content = sanitise ? L10n.Sanitise(serialized) : serialized;
                     Log.Debug($"{shortToken:l} {word:l} {content:l}");
                 }
                 catch (InvalidCastException)
@@ -272,7 +273,7 @@ namespace Breeze2.Controller.ECAPI
                 // The actual step that failed was deserializing the response; only the response
                 // text is sanitised.
                 Log.Warning($"{shortToken:l} Failed to serialize request: {ex}");
-                Log.Warning($"{shortToken:l} Response was: {App.Sanitise(response)}");
+                Log.Warning($"{shortToken:l} Response was: {L10n.Sanitise(response)}");
                 return null;
             }
         }

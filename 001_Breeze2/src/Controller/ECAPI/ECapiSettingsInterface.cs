@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.Controller.ECAPI
 {

@@ -21,6 +21,7 @@ using CyviVex.ECAPI.Enums;
 using WeakEvent;
 using Rect = System.Windows.Rect;
 using Size = System.Windows.Size;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.ViewModels.Account {
     /// <summary>
@@ -714,7 +715,7 @@ namespace Breeze2.ViewModels.Account {
             BitmapSource preview = null;
             if (path != null) {
                 if (!File.Exists(path)) {
-                    Log.Warning($"Virtual background {App.Sanitise(path)} not found - forgetting it");
+                    Log.Warning($"Virtual background {L10n.Sanitise(path)} not found - forgetting it");
                     // This recursive set to null clears the preview and records the state, so the
                     // method can return right away.
                     BackgroundPath = null;

@@ -21,6 +21,7 @@ using CyviVex.Common;
 using CyviVex.ECAPI.Enums;
 using Screen = System.Windows.Forms.Screen;
 using Application = System.Windows.Application;
+using CyviVex.Controls.L10n;
 
 namespace Breeze2.ViewModels.Call
 {
@@ -573,7 +574,7 @@ namespace Breeze2.ViewModels.Call
             }
             catch (COMException ex)
             {
-                Exceptions.PrintException(ex, $"Failed to create screenshare icon for {App.Sanitise(processName)}");
+                Exceptions.PrintException(ex, $"Failed to create screenshare icon for {L10n.Sanitise(processName)}");
                 return null;
             }
         }

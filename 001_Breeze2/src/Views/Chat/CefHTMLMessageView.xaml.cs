@@ -258,7 +258,7 @@ namespace Breeze2.Views.Chat
             }
             else
             {
-                Log.Warning($"{LogPrefix}: failed to load {App.Sanitise(e.FailedUrl)} ({e.ErrorCode}): {e.ErrorText}");
+                Log.Warning($"{LogPrefix}: failed to load {L10n.Sanitise(e.FailedUrl)} ({e.ErrorCode}): {e.ErrorText}");
 
                 // Any failure other than an abort retries by reloading after 5 seconds. This
                 // repeats for every further failure, with no limit.
