@@ -10,7 +10,7 @@ namespace Breeze2.ViewModels.Notifications
   /// <summary>
   /// Minimal toast model for the Windows 7 in-app toast view.
   /// </summary>
-  class CompatToastViewModel
+  public class CompatToastViewModel
   {
     public String Heading { get; set; }
     public String Body { get; set; }
@@ -21,6 +21,7 @@ namespace Breeze2.ViewModels.Notifications
   public class CompatNotificationWrapper : IToastWrapper
   {
     private readonly ObservableCollection<CompatToastViewModel> _toasts = new ObservableCollection<CompatToastViewModel>();
+    public ObservableCollection<CompatToastViewModel> Toasts => _toasts;
 
     public void Create(Bread bread)
     {
