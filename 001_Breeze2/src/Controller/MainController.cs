@@ -59,6 +59,7 @@ namespace Breeze2.Controller
         private readonly CyviVex.NamedPipes.PooledPipeTransport _pooledPipeTransport;
         private readonly ControllerTransport _controllerTransport;
         private JsonEcapiClient _pooledClient { get; }
+        internal IEcapiClient EcapiClient => _pooledClient;
         private readonly IEcapiSettingsInterface _ecapiSettingsInterface;
         private readonly IEcapiEndpointInterface _ecapiEndpointInterface;
 

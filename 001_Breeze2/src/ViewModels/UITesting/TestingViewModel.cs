@@ -12,7 +12,7 @@ namespace Breeze2.ViewModels.UITesting
         private IEcapiSettingsInterface _settings;
         private IEcapiDebugInterface _debug;
 
-        protected IEcapiSettingsInterface Settings { get => _settings; }
-        protected IEcapiDebugInterface Debug { get => _debug; }
+        protected IEcapiSettingsInterface Settings { get => _settings ??= new EcapiSettingsInterface(TestingWindowViewModel.Base.mc.EcapiClient); }
+        protected IEcapiDebugInterface Debug { get => _debug ??= new EcapiDebugInterface(TestingWindowViewModel.Base.mc.EcapiClient); }
     }
 }

@@ -56,7 +56,7 @@ namespace Breeze2.ViewModels.UITesting
         public MainController mc;
 
         public static void SetMainController(MainController mc)
-        {}
+        { Base.mc = mc; }
 
         public void CreateWindow()
         {
