@@ -15,17 +15,9 @@ namespace Breeze2.Views.Call
 {
     public partial class SharingBorder : BaseCallWindow
     {
-        private struct RECT
-        {
-            public int Left;
-            public int Top;
-            public int Right;
-            public int Bottom;
-        }
-
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool GetWindowRect(IntPtr hWnd, out RECT rect);
+        private static extern bool GetWindowRect(IntPtr hWnd, out WindowThumbnail.RECT rect);
 
         private readonly DispatcherTimer _timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
 
