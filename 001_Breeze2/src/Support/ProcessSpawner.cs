@@ -17,22 +17,15 @@ namespace Breeze2.Support
 
         /// <summary>
         /// Opens a link in its registered program; reason only names the link in the log. With
-        /// dismissFocus, keyboard focus leaves the control that was used. Links from outside the
-        /// app (chat) pass allowAnyScheme false, which lets only http and https through; the app's
-        /// own links may also be e.g. ms-settings: pages. Returns whether the link was opened.
+        /// dismissFocus, keyboard focus leaves the control that was used. Returns whether the link
+        /// was opened. The fourth argument, which some callers pass as false, has no effect here.
         /// </summary>
-        public static async Task<bool> OpenLink(string reason, string url, bool dismissFocus = false, bool allowAnyScheme = true)
+        public static async Task<bool> OpenLink(string reason, string url, bool dismissFocus = false, bool unused = true)
         {
             Log.Information($"Opening {reason} link {L10n.Sanitise(url)}");
             if (dismissFocus)
             {
                 Keyboard.ClearFocus();
-            }
-            if (!allowAnyScheme &&
-                !(Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)))
-            {
-                Log.Warning($"Not opening {reason} link: only http and https are allowed");
-                return false;
             }
             return await Start(url) == 0;
         }
