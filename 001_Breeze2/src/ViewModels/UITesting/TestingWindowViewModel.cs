@@ -53,10 +53,15 @@ namespace Breeze2.ViewModels.UITesting
         public IntegrationTestingViewModel IntegrationTestingViewModel { get; } = new IntegrationTestingViewModel();
         public UpgradeTestingViewModel UpgradeTestingViewModel { get; } = new UpgradeTestingViewModel();
         public AddToGroupErrorTestingViewModel AddToGroupErrorTestingViewModel { get; } = new AddToGroupErrorTestingViewModel();
-        public MainController mc;
+        /// <summary>
+        /// Held here rather than set on Base, so Base is still first made when the testing window
+        /// opens, once the avatar controller that AvatarTestingViewModel reads exists.
+        /// </summary>
+        private static MainController _mainController;
+        public MainController mc = _mainController;
 
         public static void SetMainController(MainController mc)
-        { Base.mc = mc; }
+        { _mainController = mc; }
 
         public void CreateWindow()
         {
