@@ -500,7 +500,14 @@ namespace CyviVex.Engine
             // Account
             Do<AccountSetAvatarRequest>(r => SetAvatar(_state.Account.UserUid, r.Path));
             Do<AccountUnsetAvatarRequest>(r => SetAvatar(_state.Account.UserUid, null));
-            On<SetHomeBackgroundRequest>(r => Store(r.Path, "backgrounds"));
+            // The copy is also the Home background the app reads back at its next start.
+            On<SetHomeBackgroundRequest>(r =>
+            {
+                var copy = Store(r.Path, "backgrounds");
+                _settings[ECAPISettingKey.HomeTabCustomBackground] = copy;
+                SaveSettings();
+                return copy;
+            });
             On<SetVirtualBackgroundImageRequest>(r => Store(r.Path, "virtual-backgrounds"));
             On<ManageAccountRequest>(r => PagesBase + "account");
             On<ManageBillingRequest>(r => PagesBase + "billing");

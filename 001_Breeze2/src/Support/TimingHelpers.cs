@@ -19,7 +19,7 @@ namespace Breeze2.Support
         /// <summary>
         /// Whole seconds since the epoch; a local time is converted to UTC first.
         /// </summary>
-        public static long ToUtcTimestamp(this DateTime dt) => (long)(dt.ToUniversalTime() - Epoch).TotalSeconds;
+        public static long ToUtcTimestamp(this DateTime dt) => (dt.ToUniversalTime() - Epoch).Ticks / TimeSpan.TicksPerSecond;
 
         /// <summary>
         /// The last moment of the day that dt falls on, e.g. 23:59:59.9999999.
