@@ -48,6 +48,8 @@ namespace CyviVex.Tests.App
             Assert.Equal(new DateTimeOffset(day).ToUnixTimeSeconds(), list.Subscription.Start);
             Assert.Equal(new DateTimeOffset(day.AddDays(1)).ToUnixTimeSeconds() - 1, list.Subscription.End);
             Assert.NotNull(await conferences.GetConferenceList(ECAPIConferenceListMode.MeetingsTab));
+            // The engine's calendar is empty: asking for a meeting's details gives null, not a throw.
+            Assert.Null(await conferences.ConferenceListDetail("123456789"));
 
             await new EcapiCallInterface(f.Client).DialConference("123456789", CallType.Default);
             Assert.Equal("123456789", (await f.State()).Calls.Calls.Single().ConferenceId);
