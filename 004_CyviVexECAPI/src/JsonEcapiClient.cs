@@ -21,7 +21,9 @@ namespace CyviVex.ECAPI
             // reuse it.
             Guid tok = token ?? Guid.NewGuid();
             var result = await _transport.RequestAsync<Error>(tok, req, options);
-            return result.Error;
+            // An engine error reply reads as the reply itself; a reply that can't be read is the
+            // transport's error.
+            return result.Error ?? result.Response;
         }
 
         /// <summary>

@@ -226,7 +226,7 @@ namespace CyviVex.Engine
                 text = text.Substring(0, text.Length - "/app".Length);
             }
             var id = text.Contains("/") ? text.Substring(text.LastIndexOf('/') + 1) : new string(text.Where(char.IsDigit).ToArray());
-            return id != "" ? id : throw new EcapiException(EngineError.NoSuchMeeting, $"'{text}' names no meeting");
+            return id != "" ? id : throw new EcapiException(EngineError.NoSuchMeeting, "target_not_found");
         }
 
         private int JoinMeeting(string meetingId, CallType type, bool hangupAll, Chat chat = null, bool organiser = false) =>
