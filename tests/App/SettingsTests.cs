@@ -68,7 +68,7 @@ namespace CyviVex.Tests.App
         public async Task TimedDndRunsUntilItsEndAndFinishEndsIt()
         {
             var notifications = new EcapiNotificationsInterface(f.Client);
-            var end = DateTime.UtcNow.AddMinutes(30);
+            var end = new DateTime(2030, 1, 1, 12, 30, 0, DateTimeKind.Utc);
             await notifications.TimedDND(end);
             var dnd = (await f.State()).Account.DND;
             Assert.True(dnd.Enabled);
