@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using Breeze2.Controller;
+using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
+using Breeze2.ViewModels.Chat;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
+using CyviVex.Controls.L10n;
 using CyviVex.Engine;
 using Newtonsoft.Json.Linq;
 
@@ -21,6 +26,12 @@ namespace CyviVex.Tests.App
         public readonly IEcapiCallInterface Calls;
         public readonly EcapiConferenceInterface Conferences;
         public readonly List<(JObject Request, string Reply)> Exchanges = new List<(JObject, string)>();
+
+        static CallEngine()
+        {
+            // The test host has no entry assembly, from which L10n would take the app's language.
+            L10n.ForcedLocale = L10n.English;
+        }
 
         public CallEngine()
         {
@@ -66,5 +77,65 @@ namespace CyviVex.Tests.App
             await pasta.PastaInviteUsers(new List<string>());
             await pasta.PastaNextPage(ProvisioningPastaPage.Welcome);
         }
+    }
+
+    /// <summary>
+    /// The receiver a view model posts to, standing for the app's controllers above CallController
+    /// (which can't be built under Mono): keeps every action that reaches it and hands dial actions
+    /// on to DialTo. It is also the conversation controller a chat header posts through.
+    /// </summary>
+    public class ActionSink : IConversationController
+    {
+        public readonly List<object> Posted = new List<object>();
+        public IActionReceiver DialTo;
+
+        public T Last<T>() { lock (Posted) return Posted.OfType<T>().LastOrDefault(); }
+
+        private Task Keep(object action)
+        {
+            lock (Posted) Posted.Add(action);
+            return Task.CompletedTask;
+        }
+
+        public async Task Post(DialAction action) { await Keep(action); if (DialTo != null) await DialTo.Post(action); }
+        public Task Post(OpenDuologueAction action) => Keep(action);
+        public Task Post(SelectChatAction action) => Keep(action);
+        public Task Post(RemoveChatAction action) => Keep(action);
+        public Task Post(SelectMeetingAction action) => Keep(action);
+        public Task Post(SignoutAction action) => Keep(action);
+        public Task Post(SendFeedbackAction action) => Keep(action);
+        public Task Post(ManageConferencesAction action) => Keep(action);
+        public Task Post(AnswerAction action) => Keep(action);
+        public Task Post(SwitchViewAction action) => Keep(action);
+        public Task Post(JoinGroupAction action) => Keep(action);
+        public Task Post(DialVVMAction action) => Keep(action);
+        public Task Post(ChangePopupAction action) => Keep(action);
+        public async Task<ISubscriptionGuard> Post(SuperscribeAction action) { await Keep(action); return null; }
+        public Task Post(NewConferenceAction action) => Keep(action);
+        public Task Post(EditConferenceAction action) => Keep(action);
+        public Task Post(ConferenceListAction action) => Keep(action);
+        public Task Post(DisableJSOCRAction action) => Keep(action);
+        public Task Post(ChangeWallpaperAction action) => Keep(action);
+        public Task Post(ShutdownAction action) => Keep(action);
+        public Task Post(OcrAction action) => Keep(action);
+        public Task Post(UpgradePopupIsOpenAction action) => Keep(action);
+        public Task Post(CallAction action) => Keep(action);
+        public Task Post(DebugScreenAction action) => Keep(action);
+        public Task Post(TrayOpenAction action) => Keep(action);
+        public Task Post(ToastAction action) => Keep(action);
+        public Task Post(RefreshShareBorderAction action) => Keep(action);
+        public Task Post(OpenShareBarAction action) => Keep(action);
+        public async Task<DuologueDetailViewModel> Post(CreateDuologueDetailAction action) { await Keep(action); return null; }
+        public Task Post(GlobalSettingsAction action) => Keep(action);
+        public Task Post(AppWindowAction action) => Keep(action);
+        public Task Post(InAppNotificationAction action) => Keep(action);
+        public Task Post(MessageReplyAction action) => Keep(action);
+        public Task Post(ForwardMessageAction action) => Keep(action);
+        public Task Post(RedrawWebviewAction action) => Keep(action);
+        public Task Select(SelectChatAction action, IConversationSubcontroller subcont) => Keep(action);
+        public void RegisterSubcontroller(IConversationSubcontroller subcont) { }
+        public bool ShowDetails { get; set; }
+        public void Dispose() { }
+        public event PropertyChangedEventHandler PropertyChanged { add { } remove { } }
     }
 }

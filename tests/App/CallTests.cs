@@ -1,30 +1,38 @@
 using System.Linq;
 using System.Threading.Tasks;
+using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
+using Breeze2.ViewModels.Chat;
+using CyviVex.Common;
 using CyviVex.ECAPI.Enums;
 using Xunit;
 
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Jobs 27-36: calls in progress. Under Mono no call view model or controller can be built (see
-    /// the notes), so each test takes its job from the call interface the view model calls.
+    /// Jobs 27-36: calls in progress. Under Mono CallController and CallViewModel (so all its child view
+    /// models) can't be built (see the notes), so these tests take their job from the call interface
+    /// the view model calls. Jobs 29 and 33: DialTests.
     /// </summary>
     public class CallTests
     {
         private readonly CallEngine e = new CallEngine();
 
         [Fact]
-        public async Task CallingAContactMemberStartsACallWithThem()
+        public async Task CallButtonInAChatDialsTheOtherMember()
         {
+            // DuologueHeaderViewModel.AudioCallCommand; the DialAction it posts goes on to
+            // CallController, and DialController dials the member (DialTests).
             await e.SignIn();
             var chat = await new EcapiChatInterface(e.Client).NewDuologue(email: "ann@example.com");
-            var id = await e.Calls.DialMember(chat, 1, CallType.AudioOnly);
-            var call = await e.Call(id.ToString());
-            Assert.Equal(ECAPICallState.InCall, call.State);
-            Assert.Equal(CallMode.AudioOnly, call.Mode);
-            Assert.Equal("ann", call.Title);
-            Assert.Equal(chat, call.Conversation.ConversationId);
+            var sink = new ActionSink();
+            var header = new DuologueHeaderViewModel(e.Client, chat, sink);
+            await header.ConsumeState((await e.State()).Im.Conversations.Single(c => c.Id == chat));
+            await ((AsyncCommand)header.AudioCallCommand).ExecuteAsync();
+            var dial = sink.Last<DialAction>();
+            Assert.Equal(chat, dial.ConversationId);
+            Assert.Equal(1, dial.MemberIndex);
+            Assert.Equal(CallType.AudioOnly, dial.Type);
         }
 
         [Fact]
@@ -43,17 +51,6 @@ namespace CyviVex.Tests.App
             Assert.True((await e.Call(third)).Ignored);
             await e.Calls.Reject(third);
             Assert.Equal(ECAPICallEndedReason.Rejected, (await e.Call(third)).EndedReason);
-        }
-
-        [Fact]
-        public async Task ReplacingACallHidesItAndDialsTheNewOne()
-        {
-            // CallController.HangupAll hides every call, then the replayed dial goes out.
-            var old = await e.DialNumber();
-            await e.Calls.Hangup(old, hide: true);
-            var id = await e.Calls.DialNumber(new CyviVex.ECAPI.ECAPINumber { Type = CyviVex.ECAPI.NumberType.Mobile, Number = "+441632960009", DisplayNumber = "x" }, CallType.Default, hangupAll: true);
-            var calls = (await e.State()).Calls.Calls;
-            Assert.Equal(id.ToString(), calls.Single().Id);
         }
 
         [Fact]
@@ -85,16 +82,6 @@ namespace CyviVex.Tests.App
             Assert.Equal(ECAPICallState.OnHold, (await e.Call(id)).State);
             await e.Calls.Resume(id);
             Assert.Equal(ECAPICallState.InCall, (await e.Call(id)).State);
-        }
-
-        [Fact]
-        public async Task KeypadDigitGoesToTheActiveCall()
-        {
-            await e.DialNumber();
-            await e.Calls.DialDigits("5");
-            var (request, reply) = e.Last("keypad");
-            Assert.Equal("5", (string)request["digits"]);
-            Assert.Equal("null", reply);
         }
 
         [Fact]

@@ -1,13 +1,17 @@
 using System.Linq;
 using System.Threading.Tasks;
+using Breeze2.Controller.Actions;
+using Breeze2.ViewModels.Call;
+using CyviVex.Common;
 using CyviVex.ECAPI.Enums;
 using Xunit;
 
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Jobs 38-45: controls of a call or meeting in progress, taken from the call interface the
-    /// call's view models call (see CallTests).
+    /// Jobs 38-45: controls of a call or meeting in progress, taken from the call interface that the
+    /// call's child view models call: those need a CallViewModel, which can't be built under Mono
+    /// (see CallTests).
     /// </summary>
     public class MeetingControlTests
     {
@@ -19,6 +23,21 @@ namespace CyviVex.Tests.App
             var id = await e.MeetNow();
             await e.Calls.ChangeLayout(ConferenceLayoutEVSIP.EqualPanes);
             Assert.Equal(ConferenceLayoutEVSIP.EqualPanes, (await e.Call(id)).Layout);
+        }
+
+        [Fact]
+        public async Task ParticipantRowMutesOrRemovesThemAndRemovingYourselfLeaves()
+        {
+            // ParticipantViewModel posts to its CallViewModel, which hands the action to
+            // ConferenceManagementViewModel.HandleCallAction (the requests: next test).
+            var id = await e.DialNumber();
+            var other = (await e.Calls.ParticipantChanges(id, 0)).Results.Single().Participant;
+            var sink = new ActionSink();
+            await ((AsyncCommand)new ParticipantViewModel(other, sink).MuteCommand).ExecuteAsync(true);
+            await ((AsyncCommand)new ParticipantViewModel(other, sink).KickCommand).ExecuteAsync();
+            await ((AsyncCommand)new ParticipantViewModel((await e.Call(id)).SelfParticipant, sink).KickCommand).ExecuteAsync();
+            var actions = sink.Posted.Cast<CallAction>().Select(a => (a.Type, a.ParticipantId));
+            Assert.Equal(new[] { (CallActionType.Mute, other.Id), (CallActionType.Kick, other.Id), (CallActionType.Leave, 0L) }, actions);
         }
 
         [Fact]
