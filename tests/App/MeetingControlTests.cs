@@ -82,8 +82,9 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ConsultationMergesIntoAConferenceOrCompletesATransfer()
         {
+            // ConsultManagementViewModel.AddNewParticipant in a two-party call, then StartTransfer
+            // and CompleteConsultation of a transfer.
             var id = await e.DialNumber();
-            await e.Calls.AddNewParticipant(id);
             await e.Calls.CreateConference(id);
             Assert.Equal(ECAPICallClassification.Conference, (await e.Call(id)).Classification);
 
