@@ -1,7 +1,8 @@
-// What the tests add to Mono's WindowsBase (see WindowsBaseForMono in CyviVex.Tests.csproj).
-// Members of PropertyChangedEventManager: Mono has no AddHandler/RemoveHandler and its
-// AddListener throws. Here a handler or listener is held strongly and never removed, which is
-// enough for a test's lifetime.
+// What the tests add to Mono's WindowsBase (see WindowsBaseForMono in CyviVex.Tests.csproj). A part
+// headed "into" a class goes at the end of that class (whose Add/RemoveListener go), "types" at the end.
+//@ into System.ComponentModel.PropertyChangedEventManager
+// Mono has no AddHandler/RemoveHandler and its AddListener throws. Here a handler or listener is
+// held strongly and never removed, which is enough for a test's lifetime.
     .class nested private auto ansi sealed beforefieldinit Forward extends [mscorlib]System.Object
     {
       .field public class [mscorlib]System.EventHandler`1<class [System]System.ComponentModel.PropertyChangedEventArgs> h
@@ -107,9 +108,68 @@
         .maxstack 8
         ret
     }
-// --- types ---
+//@ into System.Windows.Threading.Dispatcher
+// The .NET 4.5 overloads that Mono lacks. With no message loop in the tests, they run the callback
+// at once on the calling thread.
+    .method public hidebysig instance default class System.Windows.Threading.DispatcherOperation`1<!!TResult> InvokeAsync<TResult> (class [mscorlib]System.Func`1<!!TResult> callback) cil managed
+    {
+        .maxstack 8
+        ldarg.0
+        ldarg.1
+        callvirt instance !0 class [mscorlib]System.Func`1<!!TResult>::Invoke()
+        newobj instance void class System.Windows.Threading.DispatcherOperation`1<!!TResult>::'.ctor'(class System.Windows.Threading.Dispatcher, !0)
+        ret
+    }
+    .method public hidebysig instance default void Invoke (class [mscorlib]System.Action callback) cil managed
+    {
+        .maxstack 8
+        ldarg.1
+        callvirt instance void [mscorlib]System.Action::Invoke()
+        ret
+    }
+    .method public hidebysig instance default !!TResult Invoke<TResult> (class [mscorlib]System.Func`1<!!TResult> callback) cil managed
+    {
+        .maxstack 8
+        ldarg.1
+        callvirt instance !0 class [mscorlib]System.Func`1<!!TResult>::Invoke()
+        ret
+    }
+//@ types
 // Types of WindowsBase that PresentationCore's reference assembly names in its classes' fields, so
 // that those classes (Visual and all controls) load: placeholders with no members.
 .class public auto ansi beforefieldinit System.Windows.'UncommonField`1'<T> extends [mscorlib]System.Object { }
 .class public auto ansi beforefieldinit System.Windows.EffectiveValueEntry extends [mscorlib]System.Object { }
 .class public auto ansi beforefieldinit System.Windows.ISealable extends [mscorlib]System.Object { }
+// The result of Dispatcher.InvokeAsync<TResult>, already completed.
+.class public auto ansi beforefieldinit System.Windows.Threading.'DispatcherOperation`1'<TResult> extends System.Windows.Threading.DispatcherOperation
+{
+    .field private class [mscorlib]System.Threading.Tasks.Task`1<!TResult> task
+    .method assembly hidebysig specialname rtspecialname instance default void '.ctor' (class System.Windows.Threading.Dispatcher dis, !TResult result) cil managed
+    {
+        .maxstack 8
+        ldarg.0
+        ldarg.1
+        ldc.i4.s 9
+        call instance void System.Windows.Threading.DispatcherOperation::'.ctor'(class System.Windows.Threading.Dispatcher, valuetype System.Windows.Threading.DispatcherPriority)
+        ldarg.0
+        ldarg.2
+        call class [mscorlib]System.Threading.Tasks.Task`1<!!0> [mscorlib]System.Threading.Tasks.Task::FromResult<!TResult>(!!0)
+        stfld class [mscorlib]System.Threading.Tasks.Task`1<!0> class System.Windows.Threading.'DispatcherOperation`1'<!TResult>::task
+        ret
+    }
+    .method public hidebysig specialname instance default class [mscorlib]System.Threading.Tasks.Task`1<!TResult> get_Task () cil managed
+    {
+        .maxstack 8
+        ldarg.0
+        ldfld class [mscorlib]System.Threading.Tasks.Task`1<!0> class System.Windows.Threading.'DispatcherOperation`1'<!TResult>::task
+        ret
+    }
+    .method public hidebysig instance default valuetype [mscorlib]System.Runtime.CompilerServices.TaskAwaiter`1<!TResult> GetAwaiter () cil managed
+    {
+        .maxstack 8
+        ldarg.0
+        ldfld class [mscorlib]System.Threading.Tasks.Task`1<!0> class System.Windows.Threading.'DispatcherOperation`1'<!TResult>::task
+        callvirt instance valuetype [mscorlib]System.Runtime.CompilerServices.TaskAwaiter`1<!0> class [mscorlib]System.Threading.Tasks.Task`1<!TResult>::GetAwaiter()
+        ret
+    }
+}
