@@ -292,6 +292,7 @@ namespace CyviVex.Engine
             d.Other = chat.Other;
             d.MemberFlags = chat.Self.Flags;
             d.PermittedActions = Permitted(chat);
+            d.CanForwardTo = (d.PermittedActions & ImPermittedActions.SendMessage) != 0;
             d.Messages = new ImDetailMessages { Start = 0, Count = chat.Messages.Count };
             return d;
         }
