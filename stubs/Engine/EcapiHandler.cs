@@ -111,6 +111,11 @@ namespace CyviVex.Engine
                 return ErrorReply((int)EngineError.BadRequest, e.Message);
             }
             var action = (string)req["action"] ?? "";
+            // A search the app has not typed into yet comes without its text: it searches for all.
+            if (action.StartsWith("search_") && req["search"] == null)
+            {
+                req["search"] = "";
+            }
             if (action == new StateRequest().Action)
             {
                 return await StateReply(req.ToObject<StateRequest>());

@@ -36,6 +36,13 @@ namespace CyviVex.Tests.App
         public readonly ChatListViewModel Recents;
         public readonly List<object> Posted = new List<object>();
 
+        /// <summary>
+        /// Whether the conversations and the list follow the state and chats get selected. Tests
+        /// with groups turn it off: a group's view models can't be built under Mono (its member
+        /// list is a WPF CollectionViewSource).
+        /// </summary>
+        public bool ShowChats = true;
+
         static ChatWorld()
         {
             // The test host has no entry assembly for L10n to take the locale from.
@@ -91,13 +98,15 @@ namespace CyviVex.Tests.App
         }
 
         /// <summary>
-        /// The engine's user id for a teammate's address.
+        /// A teammate as the engine's directory finds them.
         /// </summary>
-        public async Task<string> Uid(string email)
+        public async Task<CyviVex.ECAPI.ContactSearchItem> Person(string email)
         {
             var found = await Client.Request<SearchResults>(new DirectorySearchRequest { Search = email, Count = 5 });
-            return found.Response.Results.OfType<ContactSearchItem>().Single().UserUid;
+            return found.Response.Results.OfType<CyviVex.ECAPI.ContactSearchItem>().Single();
         }
+
+        public async Task<string> Uid(string email) => (await Person(email)).UserUid;
 
         /// <summary>
         /// A duologue with the teammate, created in the engine directly.
@@ -127,7 +136,11 @@ namespace CyviVex.Tests.App
         public async Task Sync()
         {
             var im = (await F.State()).Im;
-            await Task.WhenAll(Superscription.ConsumeState(im), Conversations.ConsumeState(im), Recents.ConsumeState(im));
+            await Superscription.ConsumeState(im);
+            if (ShowChats)
+            {
+                await Task.WhenAll(Conversations.ConsumeState(im), Recents.ConsumeState(im));
+            }
         }
 
         public T Last<T>() => Posted.OfType<T>().LastOrDefault();
@@ -172,7 +185,10 @@ namespace CyviVex.Tests.App
         public new async Task Post(SelectChatAction action)
         {
             Posted.Add(action);
-            await Conversations.Select(action, Recents);
+            if (ShowChats)
+            {
+                await Conversations.Select(action, Recents);
+            }
         }
 
         public new async Task Post(OpenDuologueAction action)
