@@ -3,10 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
+using Breeze2.ViewModels.Account;
+using Breeze2.ViewModels.Call;
 using Breeze2.ViewModels.Chat;
+using CyviVex.Common;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 using CyviVex.Controls.L10n;
@@ -17,7 +21,8 @@ namespace CyviVex.Tests.App
 {
     /// <summary>
     /// The app's engine client joined to the engine stand-in, as EngineFixture does, keeping each
-    /// request and its reply, with the app's call, conference and sign-in interfaces over it.
+    /// request and its reply, with the app's call, conference and sign-in interfaces over it, and the
+    /// app's CallController.
     /// </summary>
     public class CallEngine : IEcapiRawTransport
     {
@@ -26,11 +31,16 @@ namespace CyviVex.Tests.App
         public readonly IEcapiCallInterface Calls;
         public readonly EcapiConferenceInterface Conferences;
         public readonly List<(JObject Request, string Reply)> Exchanges = new List<(JObject, string)>();
+        /// <summary>What CallController hands on, standing for MainController (which opens a window).</summary>
+        public readonly ActionSink Above = new ActionSink();
+        private CallController _controller;
 
         static CallEngine()
         {
             // The test host has no entry assembly, from which L10n would take the app's language.
             L10n.ForcedLocale = L10n.English;
+            // As the app's start-up does.
+            L10n.SetResourceManagerFromType(typeof(CallController).Assembly.GetType("Breeze2.Strings.CyviVex"));
         }
 
         public CallEngine()
@@ -52,6 +62,17 @@ namespace CyviVex.Tests.App
         {
             lock (Exchanges) return Exchanges.Last(e => (string)e.Request["action"] == action);
         }
+
+        public CallController Controller => _controller ??= new CallController(Client, Above, new AVSettingsViewModel(Client));
+
+        /// <summary>
+        /// A call's view model, built as CallController builds it. CallController can't take calls
+        /// from the state under Mono (IncomingCallViewModel's handler reaches Application.Current),
+        /// so the view model has its call id but no state.
+        /// </summary>
+        public async Task<CallViewModel> View(string id) => new CallViewModel(await Call(id), Client, Controller);
+
+        public static Task Press(ICommand command, object arg = null) => ((AsyncCommand)command).ExecuteAsync(arg);
 
         public async Task<State> State() => (await Client.Request<State>(new StateRequest())).Response;
 
@@ -81,8 +102,9 @@ namespace CyviVex.Tests.App
 
     /// <summary>
     /// The receiver a view model posts to, standing for the app's controllers above CallController
-    /// (which can't be built under Mono): keeps every action that reaches it and hands dial actions
-    /// on to DialTo. It is also the conversation controller a chat header posts through.
+    /// (MainController and ApplicationController can't be built under Mono): keeps every action
+    /// that reaches it and hands dial actions on to DialTo, as MainController hands them to
+    /// CallController. It is also the conversation controller a chat header posts through.
     /// </summary>
     public class ActionSink : IConversationController
     {

@@ -1,18 +1,17 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
+using Breeze2.ViewModels.Call;
 using Breeze2.ViewModels.Chat;
-using CyviVex.Common;
 using CyviVex.ECAPI.Enums;
 using Xunit;
 
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Jobs 27-36: calls in progress. Under Mono CallController and CallViewModel (so all its child view
-    /// models) can't be built (see the notes), so these tests take their job from the call interface
-    /// the view model calls. Jobs 29 and 33: DialTests.
+    /// Jobs 27-36: calls in progress, from the call's view model (built as CallController builds it,
+    /// see CallEngine.View) where its command runs without the state CallController can't hand it
+    /// under Mono; the rest from the call interface the view model calls. Jobs 29 and 33: DialTests.
     /// </summary>
     public class CallTests
     {
@@ -21,45 +20,46 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task CallButtonInAChatDialsTheOtherMember()
         {
-            // DuologueHeaderViewModel.AudioCallCommand; the DialAction it posts goes on to
-            // CallController, and DialController dials the member (DialTests).
+            // The header's DialAction goes up (the sink stands for the conversation, application
+            // and main controllers) to CallController, DialController and the engine.
             await e.SignIn();
             var chat = await new EcapiChatInterface(e.Client).NewDuologue(email: "ann@example.com");
-            var sink = new ActionSink();
-            var header = new DuologueHeaderViewModel(e.Client, chat, sink);
+            var header = new DuologueHeaderViewModel(e.Client, chat, new ActionSink { DialTo = e.Controller });
             await header.ConsumeState((await e.State()).Im.Conversations.Single(c => c.Id == chat));
-            await ((AsyncCommand)header.AudioCallCommand).ExecuteAsync();
-            var dial = sink.Last<DialAction>();
-            Assert.Equal(chat, dial.ConversationId);
-            Assert.Equal(1, dial.MemberIndex);
-            Assert.Equal(CallType.AudioOnly, dial.Type);
+            await CallEngine.Press(header.AudioCallCommand);
+            var call = (await e.State()).Calls.Calls.Single();
+            Assert.Equal("ann", call.Title);
+            Assert.Equal(chat, call.Conversation.ConversationId);
+            Assert.Equal(CallType.AudioOnly, call.Type);
         }
 
         [Fact]
-        public async Task AnsweringEndsTheOtherCallsAndRejectOrIgnoreActOnTheirCall()
+        public async Task IncomingCallScreenIgnoresAnswersOrRejects()
         {
-            // The stand-in has no incoming calls: dialled calls take their place.
+            // The stand-in has no incoming calls: held dialled calls take their place. CallController
+            // holds no call view models here, so answering takes its one-call branch.
             var first = await e.DialNumber();
-            var second = await e.DialNumber("+441632960002");
-            await e.Calls.Hold(second);
-            await e.Calls.HangupAndAnswer(second);
-            Assert.Equal(ECAPICallState.InCall, (await e.Call(second)).State);
-            Assert.Equal(ECAPICallState.Ended, (await e.Call(first)).State);
+            await e.Calls.Hold(first);
+            var incoming = (await e.View(first)).IncomingCallViewModel;
+            await CallEngine.Press(incoming.IgnoreCommand);
+            Assert.True((await e.Call(first)).Ignored);
+            await CallEngine.Press(incoming.AnswerCommand);
+            Assert.Equal(ECAPICallState.InCall, (await e.Call(first)).State);
 
-            var third = await e.DialNumber("+441632960003");
-            await e.Calls.Ignore(third);
-            Assert.True((await e.Call(third)).Ignored);
-            await e.Calls.Reject(third);
-            Assert.Equal(ECAPICallEndedReason.Rejected, (await e.Call(third)).EndedReason);
+            var second = await e.DialNumber("+441632960003");
+            await CallEngine.Press((await e.View(second)).IncomingCallViewModel.RejectCommand);
+            Assert.Equal(ECAPICallEndedReason.Rejected, (await e.Call(second)).EndedReason);
         }
 
         [Fact]
         public async Task MuteTurnsTheMicrophoneOffAndOn()
         {
             var id = await e.DialNumber();
-            await e.Calls.ToggleAudioMute(true);
+            await CallEngine.Press((await e.View(id)).ToggleAudioMuteCommand);
             Assert.True((await e.State()).Audio.Mute);
             Assert.True((await e.Call(id)).SelfParticipant.AudioMuted);
+            // The button asks for the opposite of the mute the state shows it, which CallController
+            // can't hand it here: the unmute it then sends.
             await e.Calls.ToggleAudioMute(false);
             Assert.False((await e.State()).Audio.Mute);
         }
@@ -67,10 +67,10 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task CameraButtonTogglesTheCamera()
         {
-            await e.DialNumber();
-            await e.Calls.ToggleVideoMute();
+            var call = await e.View(await e.DialNumber());
+            await CallEngine.Press(call.ToggleVideoMuteCommand);
             Assert.True((await e.State()).Video.Mute);
-            await e.Calls.ToggleVideoMute();
+            await CallEngine.Press(call.ToggleVideoMuteCommand);
             Assert.False((await e.State()).Video.Mute);
         }
 
@@ -78,9 +78,10 @@ namespace CyviVex.Tests.App
         public async Task HoldAndResumeTheCall()
         {
             var id = await e.DialNumber();
-            await e.Calls.Hold(id);
+            var call = await e.View(id);
+            await CallEngine.Press(call.HoldCommand);
             Assert.Equal(ECAPICallState.OnHold, (await e.Call(id)).State);
-            await e.Calls.Resume(id);
+            await CallEngine.Press(call.ResumeCommand);
             Assert.Equal(ECAPICallState.InCall, (await e.Call(id)).State);
         }
 
@@ -88,11 +89,13 @@ namespace CyviVex.Tests.App
         public async Task HangupThenRatingClearsTheCallAndEndMeetingEndsIt()
         {
             var id = await e.DialNumber();
-            await e.Calls.Hangup(id);
+            await CallEngine.Press((await e.View(id)).HangupCommand);
             Assert.Equal(ECAPICallState.Ended, (await e.Call(id)).State);
+            // NormalLifecycleViewModel.SendQualityFeedbackCommand (an internal class).
             await e.Calls.QualityFeedback(id, 4);
             Assert.Null(await e.Call(id));
 
+            // ConferenceManagementViewModel.EndConference reads the meeting from the state.
             var meeting = await e.MeetNow();
             await e.Calls.EndConference(meeting);
             Assert.Equal(ECAPICallEndedReason.MeetingEnded, (await e.Call(meeting)).EndedReason);
@@ -101,10 +104,10 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ShareStartsAndStopsContentSharing()
         {
-            // ShareWindowHandle/ShareScreenId first set the native share target (Windows only),
-            // then ask for the share as ShareScreen does.
+            // CallViewModel.ToggleScreenshare's calls (it reads whether sharing is possible from the
+            // state): the screen goes to the native adjunct, then the engine shares.
             var id = await e.DialNumber();
-            await e.Calls.ShareScreen();
+            await e.Calls.ShareScreenId(id, new System.IntPtr(1));
             Assert.Equal(ECAPIPCShareStatus.Local, (await e.State()).Video.PcShareStatus);
             await e.Calls.StopContentSharing(id);
             Assert.Equal(ECAPIPCShareStatus.None, (await e.State()).Video.PcShareStatus);
@@ -113,10 +116,12 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ContentOnlyCallWaitsToShareAndCancelHidesIt()
         {
+            // DialController dials a content-only call once the user has picked what to share in
+            // the share dialog (a WPF window): the dial it then sends.
             var id = await e.DialNumber(type: CallType.ContentOnly);
             Assert.Equal(ECAPICallState.WaitingToShare, (await e.Call(id)).State);
-            // ContentOnlyLifecycleViewModel.CancelShareCommand
-            await e.Calls.Hangup(id, true);
+            var lifecycle = (ContentOnlyLifecycleViewModel)(await e.View(id)).LifecycleViewModel;
+            await CallEngine.Press(lifecycle.CancelShareCommand);
             Assert.Null(await e.Call(id));
         }
     }

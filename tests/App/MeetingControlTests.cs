@@ -1,17 +1,15 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Breeze2.Controller.Actions;
 using Breeze2.ViewModels.Call;
-using CyviVex.Common;
 using CyviVex.ECAPI.Enums;
 using Xunit;
 
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Jobs 38-45: controls of a call or meeting in progress, taken from the call interface that the
-    /// call's child view models call: those need a CallViewModel, which can't be built under Mono
-    /// (see CallTests).
+    /// Jobs 38-45: controls of a call or meeting in progress, from the call's child view models
+    /// where their commands run without the call's state (which CallController can't hand them under
+    /// Mono, see CallEngine.View); the rest from the call interface those view models call.
     /// </summary>
     public class MeetingControlTests
     {
@@ -26,30 +24,27 @@ namespace CyviVex.Tests.App
         }
 
         [Fact]
-        public async Task ParticipantRowMutesOrRemovesThemAndRemovingYourselfLeaves()
+        public async Task ParticipantRowMutesThemAndRemovingYourselfLeaves()
         {
-            // ParticipantViewModel posts to its CallViewModel, which hands the action to
-            // ConferenceManagementViewModel.HandleCallAction (the requests: next test).
+            // A row posts its CallAction to the CallViewModel, which hands it to
+            // ConferenceManagementViewModel.HandleCallAction.
             var id = await e.DialNumber();
+            var call = await e.View(id);
             var other = (await e.Calls.ParticipantChanges(id, 0)).Results.Single().Participant;
-            var sink = new ActionSink();
-            await ((AsyncCommand)new ParticipantViewModel(other, sink).MuteCommand).ExecuteAsync(true);
-            await ((AsyncCommand)new ParticipantViewModel(other, sink).KickCommand).ExecuteAsync();
-            await ((AsyncCommand)new ParticipantViewModel((await e.Call(id)).SelfParticipant, sink).KickCommand).ExecuteAsync();
-            var actions = sink.Posted.Cast<CallAction>().Select(a => (a.Type, a.ParticipantId));
-            Assert.Equal(new[] { (CallActionType.Mute, other.Id), (CallActionType.Kick, other.Id), (CallActionType.Leave, 0L) }, actions);
+            await CallEngine.Press(new ParticipantViewModel(other, call).MuteCommand, true);
+            Assert.True((await e.Calls.ParticipantChanges(id, 0)).Results.Single().Participant.RemoteMuted);
+            await CallEngine.Press(new ParticipantViewModel((await e.Call(id)).SelfParticipant, call).KickCommand);
+            Assert.Equal(ECAPICallState.Ended, (await e.Call(id)).State);
         }
 
         [Fact]
-        public async Task HostMutesAndRemovesAParticipantAndLocksAndMutesAll()
+        public async Task HostRemovesAParticipantAndLocksAndMutesAll()
         {
+            // ConferenceManagementViewModel.KickParticipant, ToggleConferenceLock and MuteAll check
+            // the participants and the meeting in the state first.
             var id = await e.DialNumber();
-            await e.Calls.MuteParticipant(id, 1);
-            var changes = await e.Calls.ParticipantChanges(id, 0);
-            Assert.True(changes.Results.Single().Participant.RemoteMuted);
             await e.Calls.KickParticipant(id, 1);
-            changes = await e.Calls.ParticipantChanges(id, 0);
-            Assert.True(changes.Results.Single().Removed);
+            Assert.True((await e.Calls.ParticipantChanges(id, 0)).Results.Single().Removed);
 
             var meeting = await e.MeetNow();
             await e.Calls.LockConference(meeting, true);
@@ -108,8 +103,10 @@ namespace CyviVex.Tests.App
         public async Task PhoneAudioModeAndDialInNumbers()
         {
             var id = await e.MeetNow();
-            Assert.NotNull(await e.Calls.ConferenceDialInfo(id));
-            await e.Calls.SetPhoneAudioMode(id, true);
+            var phone = (await e.View(id)).PhoneAudioViewModel;
+            await phone.GetDialInfo();
+            Assert.NotNull(phone.PSTNNumbers);
+            await CallEngine.Press(phone.ChangeAudioModeCommand, true);
             Assert.True((await e.Call(id)).PhoneAudioMode);
         }
 
@@ -119,10 +116,14 @@ namespace CyviVex.Tests.App
             await e.Calls.DialLookupMeeting("https://example.com/meet/4242");
             var id = (await e.State()).Calls.Active;
             Assert.Equal(ECAPICallState.PreMeeting, (await e.Call(id)).State);
-            await e.Calls.PreMeetingJoin(id, false, "Guest Gail", "gail@example.com");
+            var pre = (await e.View(id)).PreMeetingViewModel;
+            pre.MomDisplayName = "Guest Gail";
+            pre.MomEmail = "gail@example.com";
+            await CallEngine.Press(pre.JoinCommand);
             var call = await e.Call(id);
             Assert.Equal(ECAPICallState.InCall, call.State);
             Assert.Equal("Guest Gail", call.SelfParticipant.Name);
+            Assert.Equal("gail@example.com", call.PromptedEmail);
         }
     }
 }
