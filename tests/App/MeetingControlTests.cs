@@ -58,8 +58,10 @@ namespace CyviVex.Tests.App
         public async Task RaiseThenLowerMyHand()
         {
             var id = await e.MeetNow();
-            await e.Calls.RaiseHand(id);
+            await (await e.View(id)).ConferenceManagementViewModel.ToggleHandRaised();
             Assert.Equal(1, (await e.Call(id)).ParticipantRaisedHandCount);
+            // ToggleHandRaised takes its direction from the hand the state shows, which
+            // CallController can't hand it here: the lowering it then sends.
             await e.Calls.LowerHand(id);
             Assert.Equal(0, (await e.Call(id)).ParticipantRaisedHandCount);
         }
