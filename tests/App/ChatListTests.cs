@@ -37,6 +37,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ArchivingTheSelectedChatSelectsTheNextAndArchivingItInTheArchiveBringsItBack()
         {
+            await UiThread.Enter();
             var (w, top, next) = await TwoChats();
 
             await Run(w.Recents.ArchiveCommand);
@@ -52,6 +53,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ArchivingTheSelectedChatOfAHiddenListLeavesNothingSelected()
         {
+            await UiThread.Enter();
             var (w, top, _) = await TwoChats();
             w.Recents.Visible = false;
 
@@ -63,6 +65,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task MarkUnreadMarksTheSelectedChatAndUnmarksAMarkedOne()
         {
+            await UiThread.Enter();
             var (w, bob, _) = await TwoChats();
 
             await Run(w.Recents.MarkUnreadCommand);
@@ -76,6 +79,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task AListThatEmptiesLeavesNothingSelectedAndSelectsTheTopWhenItFillsAgain()
         {
+            await UiThread.Enter();
             var (w, bob, ann) = await TwoChats();
 
             await w.Chat.SetArchived(ann, true);

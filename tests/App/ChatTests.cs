@@ -25,6 +25,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task SelectingAChatInTheListSubscribesAndRemembersIt()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
             var ann = await w.Duologue("ann@example.com");
             await w.Duologue("bob@example.com");
@@ -40,6 +41,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ChoosingAContactInTheNewChatPopupOpensAChatWithThem()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var popup = new NewDuologueViewModel(w.Client, w);
             var found = await w.Client.Request<SearchResults>(new IMableContactSearchRequest { Search = "ann", Count = 5 });
@@ -54,6 +56,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ReplyingToAMessageSendsTheNewOneInReplyToIt()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             await w.Chat.SendMessage(id, "first");
@@ -74,6 +77,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task SendingAFilePutsItInTheChat()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             var path = await w.Chat.ReservePath("txt");
@@ -88,6 +92,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ForwardingAMessageCopiesItIntoTheChosenChat()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
             var ann = await w.Duologue("ann@example.com");
             var bob = await w.Duologue("bob@example.com");
@@ -110,6 +115,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task DownloadingAnAttachmentAsksTheEngineForIt()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             var path = await w.Chat.ReservePath("txt");
@@ -126,6 +132,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task FavouritingAChatFromItsDetailsPutsItInFavourites()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             await w.Sync();
@@ -139,6 +146,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task BlockingAContactFromTheirDetailsBlocksTheChat()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             var confirm = new BlockUserViewModel(w);
@@ -156,6 +164,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task CallingFromContactDetailsDialsTheOtherMember()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             await w.Sync();

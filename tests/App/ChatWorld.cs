@@ -163,6 +163,15 @@ namespace CyviVex.Tests.App
         public Task Until(Func<bool> condition) => Until(() => Task.FromResult(condition()));
 
         /// <summary>
+        /// The task's result, failing rather than hanging when it takes over five seconds.
+        /// </summary>
+        public static async Task<T> Soon<T>(Task<T> task)
+        {
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(5000)));
+            return await task;
+        }
+
+        /// <summary>
         /// The conversations listed by a canned search in the engine.
         /// </summary>
         public async Task<List<CyviVex.ECAPI.ConversationSearchItem>> Listed(ImCannedSearchType type) =>
@@ -224,5 +233,39 @@ namespace CyviVex.Tests.App
             Posted.Add(action);
             return Task.CompletedTask;
         }
+    }
+}
+
+namespace CyviVex.Tests.App
+{
+    /// <summary>
+    /// One thread that runs whatever is posted to it, in order, as the app's UI thread does. A
+    /// test that starts with <c>await UiThread.Enter()</c> runs on it from then on, and so do the
+    /// app's continuations, which then never run side by side.
+    /// </summary>
+    public sealed class UiThread : System.Threading.SynchronizationContext, System.Runtime.CompilerServices.INotifyCompletion
+    {
+        private readonly System.Collections.Concurrent.BlockingCollection<Action> _queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+
+        private UiThread()
+        {
+            new System.Threading.Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var work in _queue.GetConsumingEnumerable())
+                {
+                    work();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public static UiThread Enter() => new UiThread();
+
+        public override void Post(System.Threading.SendOrPostCallback d, object state) => _queue.Add(() => d(state));
+
+        public UiThread GetAwaiter() => this;
+        public bool IsCompleted => false;
+        public void OnCompleted(Action continuation) => _queue.Add(continuation);
+        public void GetResult() { }
     }
 }

@@ -45,6 +45,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task CreatingAGroupCommitsItWithItsTitle()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             w.ShowChats = false;
             var id = await w.Chat.NewGroup();
@@ -61,6 +62,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task JoiningAPublicGroupFromTheSearchJoinsAndOpensIt()
         {
+            await UiThread.Enter();
             var (w, id) = await LeftPublicGroup();
             var popup = new JoinGroupViewModel(w.Client, w);
             await popup.SearchViewModel.Prod();
@@ -75,6 +77,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task EditingAGroupSavesItsNewTitle()
         {
+            await UiThread.Enter();
             var (w, id) = await WithGroup("ann@example.com");
 
             await w.Chat.EditGroup(id, "Renamed", null);
@@ -85,6 +88,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task AddingSomeoneFoundInTheGroupSearchMakesThemAMember()
         {
+            await UiThread.Enter();
             var (w, id) = await WithGroup("ann@example.com");
             var search = new SearchViewModel(new AddMemberDispatcher(id, w, w.Chat), new Breeze2.Controller.ECAPI.EcapiContactInterface(w.Client), ECAPISearchType.IMableContacts, 5) { ConvId = id };
 
@@ -98,6 +102,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task RemovingAMemberTakesThemOutOfTheGroup()
         {
+            await UiThread.Enter();
             var (w, id) = await WithGroup("ann@example.com", "bob@example.com");
             var ann = new MemberViewModel(id, (await w.Chat.Members(id)).Single(m => m.Name == "ann"), w.Client, w);
 
@@ -109,6 +114,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task LeavingAGroupFromItsDetailsLeavesIt()
         {
+            await UiThread.Enter();
             var (w, id) = await WithGroup("ann@example.com");
             var confirm = new LeaveGroupViewModel(w.Client, w);
 
@@ -122,6 +128,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task RejoiningAPublicGroupFromTheClosedChatJoinsItAgain()
         {
+            await UiThread.Enter();
             var (w, id) = await LeftPublicGroup();
             var closed = new ChatDisabledViewModel(w.Client, w, id, new MemberCache(id, w.Chat));
             await closed.ConsumeState((await w.F.State()).Im.Conversations.Single(c => c.Id == id));

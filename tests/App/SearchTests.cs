@@ -22,6 +22,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ChoosingAPersonFoundInTheTopBoxOpensAChatWithThem()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
             var search = new OmniViewModel(new EcapiContactInterface(w.Client), w, SearchReason.MainOmnisearch).SearchViewModel;
 
@@ -37,6 +38,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task CopyingTheInviteLinkTellsTheUserAndClosesThePopup()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn();
             var invite = new InvitationViewModel(w.Client, w) { LoadedFrom = "account" };
             await invite.ConsumeState((await w.F.State()).Account);

@@ -17,6 +17,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task TheFirstHolderSubscribesAndTheLastUnsubscribes()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             w.ShowChats = false;
             var id = await w.Duologue("ann@example.com");
@@ -37,6 +38,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task AGuardIsSubscribedOnceTheStateShowsItAndNotWhenRefusedOrFailingItsTest()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             w.ShowChats = false;
             var id = await w.Duologue("ann@example.com");
@@ -48,9 +50,9 @@ namespace CyviVex.Tests.App
             Assert.False(plain.Subscribed.IsCompleted);
             await w.Sync();
 
-            Assert.True(await plain.Subscribed);
-            Assert.False(await forwardable.Subscribed);
-            Assert.False(await gone.Subscribed);
+            Assert.True(await ChatWorld.Soon(plain.Subscribed));
+            Assert.False(await ChatWorld.Soon(forwardable.Subscribed));
+            Assert.False(await ChatWorld.Soon(gone.Subscribed));
         }
     }
 }
