@@ -154,6 +154,10 @@ namespace CyviVex.Tests.App
             var until = DateTime.UtcNow.AddSeconds(5);
             while (!await condition())
             {
+                if ((System.Threading.SynchronizationContext.Current as UiThread)?.Error is Exception e)
+                {
+                    throw new Exception("The app failed", e);
+                }
                 Assert.True(DateTime.UtcNow < until, "timed out");
                 await Task.Delay(20);
                 await Sync();
@@ -254,10 +258,21 @@ namespace CyviVex.Tests.App
                 SetSynchronizationContext(this);
                 foreach (var work in _queue.GetConsumingEnumerable())
                 {
-                    work();
+                    try
+                    {
+                        work();
+                    }
+                    catch (Exception e)
+                    {
+                        // What would reach the app's unhandled-exception handler (an async void
+                        // method's exception) fails the test in Until.
+                        Error = Error ?? e;
+                    }
                 }
             }) { IsBackground = true }.Start();
         }
+
+        public Exception Error { get; private set; }
 
         public static UiThread Enter() => new UiThread();
 
