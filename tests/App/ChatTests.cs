@@ -5,6 +5,7 @@ using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.ViewModels.Chat;
+using Breeze2.ViewModels.Chat.HTML;
 using Breeze2.ViewModels.Creation;
 using CyviVex.Common;
 using CyviVex.ECAPI;
@@ -29,13 +30,18 @@ namespace CyviVex.Tests.App
             var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
             var ann = await w.Duologue("ann@example.com");
             await w.Duologue("bob@example.com");
+            await w.Chat.SendMessage(ann, "hello Ann");
             await w.Sync();
+            var page = new CefHTMLShim(w.Transport, w.Conversations.CefHTMLMessageViewModel, null, null);
+            var read = new PageCallback();
 
             await Run(w.Recents.SelectedCommand, w.Recents.Items.Single(i => i.Id == ann));
+            page.Request($"{{\"action\":\"im_messages\",\"convid\":\"{ann}\",\"count\":10}}", read, new PageCallback());
 
             Assert.Equal(ann, w.Recents.ActiveChatId);
             Assert.Equal(ann, await new EcapiSettingsInterface(w.Client).GetSetting<string>(ECAPISettingKey.SelectedConv));
             Assert.Contains((await w.F.State()).Im.Conversations, c => c.Id == ann && c.Super);
+            Assert.Contains("hello Ann", (string)await ChatWorld.Soon(read.Result.Task));
         }
 
         [Fact]
@@ -64,7 +70,7 @@ namespace CyviVex.Tests.App
             var first = (await w.Messages(id)).Last();
             var compose = w.Recents.ActiveChatViewModel.ActionViewModel;
 
-            await w.Conversations.Post(new MessageReplyAction { ConvId = id, Message = first });
+            await w.Conversations.CefHTMLMessageViewModel.Post(new MessageReplyAction { ConvId = id, Message = first });
             compose.Message = " second ";
             await compose.CountCodePoints();
             await Run(compose.SendMessageCommand);

@@ -243,6 +243,22 @@ namespace CyviVex.Tests.App
 namespace CyviVex.Tests.App
 {
     /// <summary>
+    /// The chat page's side of a call into the app: what the app resolves it with.
+    /// </summary>
+    public class PageCallback : CefSharp.IJavascriptCallback
+    {
+        public readonly TaskCompletionSource<object> Result = new TaskCompletionSource<object>();
+        public bool CanExecute => true;
+        public bool IsDisposed => false;
+
+        public Task ExecuteAsync(params object[] parms)
+        {
+            Result.TrySetResult(parms.FirstOrDefault());
+            return Task.CompletedTask;
+        }
+    }
+
+    /// <summary>
     /// One thread that runs whatever is posted to it, in order, as the app's UI thread does. A
     /// test that starts with <c>await UiThread.Enter()</c> runs on it from then on, and so do the
     /// app's continuations, which then never run side by side.
