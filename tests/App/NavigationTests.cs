@@ -1,13 +1,18 @@
+using System;
 using System.Reflection;
 using System.Threading.Tasks;
 using Breeze2;
 using Breeze2.Controller;
+using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Support;
+using Breeze2.ViewModels.Toolbar;
 using CyviVex.Common;
 using CyviVex.ECAPI.Enums;
+using CyviVex.NamedPipes;
 using CyviVex.Notifications;
 using Xunit;
+using static Breeze2.Controller.ControllerView;
 
 namespace CyviVex.Tests.App
 {
@@ -16,24 +21,56 @@ namespace CyviVex.Tests.App
     /// </summary>
     public class NavigationTests
     {
+        private readonly AppFixture e = new AppFixture();
+
+        private Task Set(ECAPISettingKey key, object value) => new EcapiSettingsInterface(e.Client).SetSetting(key, value);
+
+        private Task LastForeground(double daysAgo) =>
+            Set(ECAPISettingKey.LastForegroundTime, (int)DateTimeOffset.UtcNow.AddDays(-daysAgo).ToUnixTimeSeconds());
+
+        /// <summary>
+        /// The view a new start's CurrentTabController switches to on the first state, if any.
+        /// </summary>
+        private async Task<ControllerView?> Start()
+        {
+            var sink = new ActionSink();
+            await new CurrentTabController(e.Client, sink).ConsumeState(await e.State());
+            return sink.Last<SwitchViewAction>()?.View;
+        }
+
         [Fact]
         public async Task SwitchedTabIsRememberedForTheNextStart()
         {
-            // What CurrentTabController.SetLastOpenTab stores on a switch and GetInitialTab reads
-            // back on the next start (the controller is a view model, not buildable under Mono).
-            var f = new EngineFixture();
-            var settings = new EcapiSettingsInterface(f.Client);
-            await settings.SetSetting(ECAPISettingKey.LastOpenTab, ControllerViewUtils.ToEcapiUITab(ControllerView.Meetings));
+            await AppFixture.Run(new SidebarViewModel(e.Client, e.Sink).MeetingsButtonVM.SelectViewCommand);
+            // ApplicationController (not buildable here) takes the switch and stores the view
+            // through its CurrentTabController.
+            await new CurrentTabController(e.Client, e.Sink).SetLastOpenTab(e.Posted<SwitchViewAction>().View);
+            await LastForeground(1);
 
-            var tab = await settings.GetSetting<long?>(ECAPISettingKey.LastOpenTab);
-            Assert.Equal(ControllerView.Meetings, ControllerViewUtils.FromEcapiUITab((ECAPIUITab)tab.Value));
+            Assert.Equal(Meetings, await Start());
+        }
+
+        [Fact]
+        public async Task AStartAfterThreeDaysAwayOrWithNoTabStoredGoesHome()
+        {
+            await Set(ECAPISettingKey.LastOpenTab, ControllerViewUtils.ToEcapiUITab(Meetings));
+            await LastForeground(3.1);
+            Assert.Equal(Home, await Start());
+            // A time in the future is taken as wrong, not as a long absence.
+            await LastForeground(-1);
+            Assert.Equal(Meetings, await Start());
+
+            await new EcapiSettingsInterface(e.Client).UnsetSetting(ECAPISettingKey.LastOpenTab);
+            await LastForeground(0);
+            Assert.Equal(Home, await Start());
+            Assert.Equal(ECAPIUITab.Today, (ECAPIUITab)await new EcapiSettingsInterface(e.Client).GetSetting<long?>(ECAPISettingKey.LastOpenTab));
         }
 
         [Fact]
         public async Task ClickOnADesktopNotificationRunsItsCommandOnce()
         {
-            // The helper's click reaches ToastCallback through HandleFlow and MessageCallback, which
-            // Mono can't compile (no Dispatcher.Invoke(Action)); the click is handed to it directly.
+            // The helper's pipe (HandleFlow) needs Windows' message-mode pipes: its messages are
+            // handed to MessageCallback, which HandleFlow calls for each.
             var uwp = new UwpController(new UnhandledActionReceiver(), "tests", new CommandLineOptions());
             var opened = 0;
             var bread = new Bread
@@ -46,9 +83,10 @@ namespace CyviVex.Tests.App
 
             var click = Bread.FromJson(bread.ToJson());
             click.Action = NotificationAction.Activated;
-            var toastCallback = typeof(UwpController).GetMethod("ToastCallback", BindingFlags.NonPublic | BindingFlags.Instance);
-            await (Task)toastCallback.Invoke(uwp, new object[] { click.ToJson() });
-            await (Task)toastCallback.Invoke(uwp, new object[] { click.ToJson() });
+            var message = typeof(UwpController).GetMethod("MessageCallback", BindingFlags.NonPublic | BindingFlags.Instance);
+            var instruction = new Instruction { Action = InstructionAction.Toast, Argument = click.ToJson() };
+            message.Invoke(uwp, new object[] { instruction });
+            message.Invoke(uwp, new object[] { instruction });
             await sent;
 
             Assert.Equal(1, opened);

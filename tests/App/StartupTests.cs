@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Breeze2.Controller;
+using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Support;
 using Breeze2.Utils;
+using Breeze2.ViewModels.Login;
 using Mono.Options;
 using Xunit;
 using static Breeze2.Utils.CallUri.CallUriIntendedAction;
@@ -66,10 +68,13 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task QuitAsksTheEngineToShutDown()
         {
-            // MainController.Post(ShutdownAction) can't be built under Mono; this is the request it sends.
-            var f = new EngineFixture();
-            await new EcapiDeviceInterface(f.Client).Shutdown();
-            Assert.True(f.Engine.ShutdownRequested.IsCompleted);
+            var e = new AppFixture();
+            await AppFixture.Run(new PastaViewModel(e.Client, e.Sink).ExitCommand);
+            Assert.Null(e.Posted<ShutdownAction>().ExitCode);
+
+            // What MainController.Post(ShutdownAction) (a WPF window, not buildable here) sends.
+            await new EcapiDeviceInterface(e.Client).Shutdown();
+            Assert.True(e.Engine.ShutdownRequested.IsCompleted);
         }
     }
 }
