@@ -1,28 +1,50 @@
 using System.Linq;
 using System.Threading.Tasks;
-using Breeze2.Controller.ECAPI;
+using Breeze2.Controller;
+using Breeze2.Controller.Actions;
+using Breeze2.ViewModels.Conference;
 using Xunit;
 
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Job 3. JoinConferenceViewModel and DialController are view models (not buildable under
-    /// Mono), so the test takes the two calls that DialCommand and DialController make.
+    /// Job 3, from the join-meeting popup (JoinConferenceViewModel.DialCommand).
     /// </summary>
     public class MeetingJoinTests
     {
+        private readonly AppFixture e = new AppFixture();
+        private readonly JoinConferenceViewModel popup;
+
+        public MeetingJoinTests() => popup = new JoinConferenceViewModel(e.Client, e.Sink) { MeetingDN = "123 456 789" };
+
         [Fact]
         public async Task JoinMeetingByIdLooksItUpThenDialsWithoutAnAccount()
         {
-            var f = new EngineFixture();
-            var calls = new EcapiCallInterface(f.Client);
+            await AppFixture.Run(popup.DialCommand);
+            Assert.False(e.Posted<ChangePopupAction>().Visible);
+            await e.Dial(e.Posted<DialAction>());
 
-            var lookup = await calls.LookupMeeting("123 456 789");
-            Assert.Null(lookup.Error);
-            await calls.DialLookupMeeting(lookup.Response);
-
-            var call = Assert.Single((await f.State()).Calls.Calls);
+            var call = Assert.Single((await e.State()).Calls.Calls);
             Assert.Equal("123456789", call.ConferenceId);
+        }
+
+        [Fact]
+        public async Task AnUnknownMeetingKeepsThePopupAndABrokenProxySkipsTheLookup()
+        {
+            popup.MeetingDN = "no such meeting";
+            await AppFixture.Run(popup.DialCommand);
+            Assert.True(popup.InvalidMeetingDN);
+            Assert.Empty(e.Sink.Posted);
+
+            // Signed in behind a proxy that doesn't work, the typed number is dialled as it is.
+            await e.SignIn();
+            var state = await e.State();
+            state.Setup.Proxy.Status.BrokenProxyConfigured = true;
+            await popup.ConsumeState(state);
+            popup.MeetingDN = "987654321";
+            await AppFixture.Run(popup.DialCommand);
+            Assert.Equal("987654321", e.Posted<DialAction>().ConferenceDN);
+            Assert.DoesNotContain(e.Exchanges, x => (string)x.Request["target"] == "987654321");
         }
     }
 }

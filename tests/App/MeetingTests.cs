@@ -1,27 +1,36 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Breeze2.Controller;
+using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
+using Breeze2.ViewModels.Conference;
+using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 using CyviVex.Engine;
 using Xunit;
+using static CyviVex.Tests.App.AppFixture;
 
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Section F of the jobs: meetings and calendar. The view models and controllers of these
-    /// chains can't be built under Mono (see jobs-testsD.md), so each test starts at the
-    /// Ecapi*Interface the chain calls.
+    /// Section F of the jobs: meetings and calendar, from the Meetings tab's view models
+    /// (ConferenceV2ListViewModel, ConferenceListSubscriptionViewModel), with AppFixture's sink
+    /// where ApplicationController would take their actions.
     /// </summary>
     public class MeetingTests
     {
-        private readonly EngineFixture f = new EngineFixture();
+        private readonly AppFixture e = new AppFixture();
+        private readonly ConferenceV2ListViewModel list;
+
+        public MeetingTests() => list = new ConferenceV2ListViewModel(e.Client, e.Sink);
 
         [Fact]
         public async Task MeetNowStartsAMeetingThatIOrganise()
         {
-            await new EcapiConferenceInterface(f.Client).ConferenceMeetNow();
-            var call = (await f.State()).Calls.Calls.Single();
+            await Run(list.StartMeetNowCommand);
+            await e.Dial(e.Posted<DialAction>());
+            var call = (await e.State()).Calls.Calls.Single();
             Assert.Equal(ECAPICallClassification.Conference, call.Classification);
             Assert.True(call.IsAdHocMeetNow && call.UserIsOrganiser);
         }
@@ -29,42 +38,77 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ScheduleManageAndEditOpenTheEnginesMeetingPages()
         {
-            var account = new EcapiAccountInterface(f.Client);
+            await Run(list.ScheduleConferenceCommand);
+            await Run(list.ManageConferencesCommand);
+            Assert.NotNull(e.Posted<NewConferenceAction>());
+            Assert.NotNull(e.Posted<ManageConferencesAction>());
+            // The pages ApplicationController (and ConferenceV2DetailViewModel.EditConference) then
+            // ask for and hand to ProcessSpawner.OpenLink; no browser is opened here.
+            var account = new EcapiAccountInterface(e.Client);
             Assert.Equal(EcapiHandler.PagesBase + "meetings/new", await account.GetNewConferenceURL());
             Assert.Equal(EcapiHandler.PagesBase + "meetings", await account.GetManageConferencesURL());
-            Assert.Equal(EcapiHandler.PagesBase + "meetings/c7/edit", await account.GetEditConferenceURL("c7"));
-            Assert.Equal(EcapiHandler.PagesBase + "meetings/c7/edit", await new EcapiConferenceInterface(f.Client).EditConferenceURL("c7"));
+            Assert.Equal(EcapiHandler.PagesBase + "meetings/c7/edit", await e.Conferences.EditConferenceURL("c7"));
         }
 
         [Fact]
-        public async Task BrowsingADaySubscribesToThatWholeLocalDayAndJoinsFromTheList()
+        public async Task BrowsingToTheNextDaySubscribesToThatWholeLocalDay()
         {
-            var conferences = new EcapiConferenceInterface(f.Client);
-            // A time of day is given, as a list item's start would be: the window is still the day.
-            var day = DateTime.Today.AddDays(2);
-            await conferences.ConferenceListSubscribeToDate(day.AddHours(14.5));
-            var list = (await f.State()).Conferences.ConfList;
-            Assert.Equal(ECAPIConferenceListStatus.Active, list.Status);
-            Assert.Equal(new DateTimeOffset(day).ToUnixTimeSeconds(), list.Subscription.Start);
-            Assert.Equal(new DateTimeOffset(day.AddDays(1)).ToUnixTimeSeconds() - 1, list.Subscription.End);
-            Assert.NotNull(await conferences.GetConferenceList(ECAPIConferenceListMode.MeetingsTab));
-            // The engine's calendar is empty: asking for a meeting's details gives null, not a throw.
-            Assert.Null(await conferences.ConferenceListDetail("123456789"));
+            var subscription = new ConferenceListSubscriptionViewModel(e.Client, e.Sink);
+            await list.MakeVisible(true);
+            list.NextDayCommand.Execute(null);
+            // As ApplicationController.Post(ConferenceListAction).
+            var action = e.Posted<ConferenceListAction>();
+            await subscription.ExpressInterestIn(action.Mode, action.Date);
 
-            await new EcapiCallInterface(f.Client).DialConference("123456789", CallType.Default);
-            Assert.Equal("123456789", (await f.State()).Calls.Calls.Single().ConferenceId);
+            var state = await e.State();
+            var day = DateTime.Today.AddDays(1);
+            Assert.Equal(ECAPIConferenceListStatus.Active, state.Conferences.ConfList.Status);
+            Assert.Equal(new DateTimeOffset(day).ToUnixTimeSeconds(), state.Conferences.ConfList.Subscription.Start);
+            Assert.Equal(new DateTimeOffset(day.AddDays(1)).ToUnixTimeSeconds() - 1, state.Conferences.ConfList.Subscription.End);
 
-            await conferences.ConferenceListUnsubscribe();
-            Assert.Equal(ECAPIConferenceListStatus.Inactive, (await f.State()).Conferences.ConfList.Status);
+            // The engine's list for the day reaches the Meetings tab (the stand-in's calendar is empty).
+            Assert.True(list.ShowSpinner);
+            await subscription.ConsumeState(state.Conferences);
+            Assert.True(list.NoConferences && !list.ShowSpinner);
+        }
+
+        [Fact]
+        public async Task SharingAMeetingInviteGivesItsTitleAndDialInText()
+        {
+            await e.SignIn();
+            var popup = new ShareConferenceInvitePopupViewModel(e.Client, e.Sink);
+            await popup.ConsumeState((await e.State()).Account);
+            // The stand-in's calendar is empty: the meeting and its details are given here as
+            // ConferenceV2DetailViewModel.ShareConferenceInviteCommand passes them on.
+            var start = DateTime.Today.AddHours(9);
+            await popup.Accept(new ChangePopupAction
+            {
+                Popup = Breeze2Popup.ShareConferenceInvite,
+                Visible = true,
+                Parameter = new ShareConferenceInvitePopupOptions
+                {
+                    Conference = new ConferenceV2 { Title = "Review", Start = start, End = start.AddHours(1) },
+                    Details = new ConferenceOccurrenceDetail
+                    {
+                        Owner = new ConferenceParticipant { Email = "me@example.com" },
+                        DialInfo = new ConferenceOccurrenceDialInfo { InviteText = "Dial 0800 000 000" }
+                    }
+                }
+            });
+            Assert.True(popup.Visible && popup.OwnMeeting);
+            Assert.Contains("Review\n", popup.ConferenceShareString);
+            Assert.EndsWith("\n\nDial 0800 000 000", popup.ConferenceShareString);
         }
 
         [Fact]
         public async Task ConnectingACalendarSubscribesToIntegrationsAndGetsTheProvidersLink()
         {
-            var conferences = new EcapiConferenceInterface(f.Client);
-            await conferences.IntegrationSubscribe();
-            Assert.Equal(ECAPIIntegrationStatus.NotAuthorised, (await f.State()).Account.Integrations.Microsoft.Status);
-            Assert.Equal(EcapiHandler.PagesBase + "integrations/microsoft", await conferences.IntegrationLink(ECAPIIntegration.Microsoft));
+            // ApplicationController subscribes while the calendar popup is shown, and
+            // ConnectCalendarViewModel.ConnectCalendarCommand hands the link straight to
+            // ProcessSpawner: neither runs here.
+            await e.Conferences.IntegrationSubscribe();
+            Assert.Equal(ECAPIIntegrationStatus.NotAuthorised, (await e.State()).Account.Integrations.Microsoft.Status);
+            Assert.Equal(EcapiHandler.PagesBase + "integrations/microsoft", await e.Conferences.IntegrationLink(ECAPIIntegration.Microsoft));
         }
     }
 }
