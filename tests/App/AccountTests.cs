@@ -2,47 +2,34 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
+using Breeze2.ViewModels.Account;
+using Breeze2.ViewModels.Login;
+using Breeze2.ViewModels.Toolbar;
 using CyviVex.ECAPI.Enums;
 using CyviVex.Engine;
 using Xunit;
+using static CyviVex.Tests.App.AppFixture;
 
 namespace CyviVex.Tests.App
 {
-    internal static class Accounts
-    {
-        /// <summary>
-        /// Signs a new user up through the sign-in pages, as the sign-in view model's commands do.
-        /// </summary>
-        public static async Task SignIn(EngineFixture f)
-        {
-            var endpoint = new EcapiEndpointInterface(f.Client);
-            await endpoint.PastaEmail("me@example.com");
-            await endpoint.PastaActivate("123456");
-            foreach (var page in new[] { ProvisioningPastaPage.UserDetail, ProvisioningPastaPage.OrgDetail, ProvisioningPastaPage.Invites, ProvisioningPastaPage.Welcome })
-            {
-                await endpoint.PastaNextPage(page);
-            }
-            Assert.Equal(ProvisioningPastaPage.Done, (await f.State()).Provisioning.Pasta.Page);
-        }
-    }
-
     /// <summary>
     /// Section G of the jobs, the account: profile picture, voicemail, account and billing pages,
-    /// app update and feedback. Each test starts at the Ecapi*Interface the chain calls (the view
-    /// models and MainController can't be built under Mono, see jobs-testsD.md).
+    /// app update and feedback. The update and feedback start at their view models, the others at
+    /// the Ecapi*Interface their view model calls (see jobs-testsD.md for why).
     /// </summary>
     public class AccountTests
     {
-        private readonly EngineFixture f = new EngineFixture();
+        private readonly AppFixture e = new AppFixture();
 
         [Fact]
         public async Task ProfilePictureIsUploadedAndRemoved()
         {
-            await Accounts.SignIn(f);
-            var me = (await f.State()).Account.UserUid;
-            var account = new EcapiAccountInterface(f.Client);
-            var chat = new EcapiChatInterface(f.Client);
+            await e.SignIn();
+            var me = (await e.State()).Account.UserUid;
+            var account = new EcapiAccountInterface(e.Client);
+            var chat = new EcapiChatInterface(e.Client);
             // SetAvatar takes WindowsBase's Int32Rect, which the tests don't reference: an empty crop.
             var setAvatar = typeof(EcapiAccountInterface).GetMethod("SetAvatar");
             await (Task)setAvatar.Invoke(account, new[] { Path.GetTempFileName(), Activator.CreateInstance(setAvatar.GetParameters()[1].ParameterType) });
@@ -54,10 +41,9 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task VoicemailGreetingAndDialVoicemailCallTheMailbox()
         {
-            var calls = new EcapiCallInterface(f.Client);
-            await calls.ChangeMailboxGreeting();
-            Assert.NotNull(await calls.DialVVM());
-            var titles = (await f.State()).Calls.Calls.Select(c => c.Title).ToList();
+            await e.Calls.ChangeMailboxGreeting();
+            Assert.NotNull(await e.Calls.DialVVM());
+            var titles = (await e.State()).Calls.Calls.Select(c => c.Title).ToList();
             Assert.Contains("Voicemail greeting", titles);
             Assert.Contains("Voicemail", titles);
         }
@@ -65,23 +51,71 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task AccountAndBillingLinksComeFromTheEngine()
         {
-            var account = new EcapiAccountInterface(f.Client);
+            var account = new EcapiAccountInterface(e.Client);
             Assert.Equal(EcapiHandler.PagesBase + "account", await account.GetManageAccountURL());
             Assert.Equal(EcapiHandler.PagesBase + "billing", await account.GetManageBillingURL());
             Assert.Equal(EcapiHandler.PagesBase + "billing/upgrade", await account.GetUpgradeBillingURL());
         }
 
         [Fact]
-        public async Task UpdatingTheAppAsksTheEngineToShutDown()
+        public async Task UpgradeOffersTheBillingPageElseAMailToTheManagerElseThePricingPage()
         {
-            await new EcapiDeviceInterface(f.Client).Shutdown();
-            Assert.Same(f.Engine.ShutdownRequested, await Task.WhenAny(f.Engine.ShutdownRequested, Task.Delay(5000)));
+            await e.SignIn();
+            var quota = new QuotaViewModel(e.Client, e.Sink);
+            var offer = quota.UpgradeOfferViewModel;
+            var account = (await e.State()).Account;
+            await quota.ConsumeState(account);
+            // The engine's account is unpaid, and billing can upgrade it.
+            Assert.True(offer.OfferUpgrade);
+            Assert.Equal(("upgradeNow_button", true), (offer.UpgradeButtonL10nKey, offer.DisplayLearnMoreButton));
+
+            // Set here, the plan still unpaid: billing can't upgrade it, but the manager can be mailed.
+            account.Counter++;
+            account.Plan.CanUpgradeBilling = false;
+            account.Plan.Host.HasManagementEmail = true;
+            account.Plan.Host.ManagementEmail = "boss@example.com";
+            await quota.ConsumeState(account);
+            Assert.Equal(("upgradeNowRequest_button", true), (offer.UpgradeButtonL10nKey, offer.DisplayLearnMoreButton));
+
+            // Neither: the upgrade button is the pricing page, so no second link.
+            account.Counter++;
+            account.Plan.Host.HasManagementEmail = false;
+            await quota.ConsumeState(account);
+            Assert.Equal(("upgradeNow_button", false), (offer.UpgradeButtonL10nKey, offer.DisplayLearnMoreButton));
+        }
+
+        [Fact]
+        public async Task UpdatingTheAppRestartsOnlyWhenANewVersionIsReady()
+        {
+            await e.SignIn();
+            var upgrade = new UpgradeViewModel(e.Client, e.Sink);
+            var state = await e.State();
+            await upgrade.ConsumeState(state);
+            await Run(upgrade.ShutdownCommand);
+            Assert.False(e.Posted<UpgradePopupIsOpenAction>().IsOpen);
+            Assert.Null(e.Posted<ShutdownAction>());
+
+            // Set here: the stand-in never downloads a new version.
+            state.Setup.Counter++;
+            state.Setup.Upgrade = ECAPIUpgrade.Available;
+            await upgrade.ConsumeState(state);
+            Assert.True(e.Posted<UpgradePopupIsOpenAction>().IsOpen);
+            await Run(upgrade.ShutdownCommand);
+            Assert.Equal(42, e.Posted<ShutdownAction>().ExitCode);
+
+            // What MainController.Post(ShutdownAction) (a WPF window, not buildable here) sends.
+            await new EcapiDeviceInterface(e.Client).Shutdown();
+            Assert.Same(e.Engine.ShutdownRequested, await Task.WhenAny(e.Engine.ShutdownRequested, Task.Delay(5000)));
         }
 
         [Fact]
         public async Task FeedbackUploadsTheLogsAndGetsACode()
         {
-            Assert.NotEqual("", await new EcapiDebugInterface(f.Client).SendFeedback());
+            await Run(new PastaViewModel(e.Client, e.Sink).SendFeedbackCommand);
+            Assert.NotNull(e.Posted<SendFeedbackAction>());
+            // MainController.Post(SendFeedbackAction) uploads the logs, then mails the code through
+            // ProcessSpawner: the upload.
+            Assert.NotEqual("", await new EcapiDebugInterface(e.Client).SendFeedback());
         }
     }
 }

@@ -8,34 +8,41 @@ using Breeze2.ViewModels.Toolbar;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 using Xunit;
+using static CyviVex.Tests.App.AppFixture;
 
 namespace CyviVex.Tests.App
 {
     /// <summary>
     /// Section G of the jobs, the settings: devices, virtual background, proxy, do-not-disturb,
-    /// backgrounds and the speed test. Each test starts at the Ecapi*Interface the chain calls (the
-    /// view models can't be built under Mono, see jobs-testsD.md).
+    /// backgrounds and the speed test. Devices, do-not-disturb and the speed test start at their
+    /// view models; the others at the Ecapi*Interface their view model calls (see
+    /// jobs-testsD.md for why).
     /// </summary>
     public class SettingsTests
     {
-        private readonly EngineFixture f = new EngineFixture();
+        private readonly AppFixture e = new AppFixture();
 
         [Fact]
         public async Task ChoosingASpeakerAndMicLevelReachTheEngine()
         {
-            await new EcapiCallInterface(f.Client).SelectSpeaker("communications-out");
-            await new EcapiDeviceInterface(f.Client).SetMicGain(40);
-            var state = await f.State();
+            var av = new AVSettingsViewModel(e.Client);
+            await av.ConsumeState(await e.State());
+            await Run(av.Speakers.Devices.Single(d => d.Id == "communications-out").SelectCommand);
+            await Run(av.SetMicGainCommand, 40.0);
+
+            var state = await e.State();
             Assert.Equal("communications-out", state.DeviceSelection.Speakers.Devices[state.DeviceSelection.Speakers.Current].Id);
             Assert.Equal(40, state.Audio.MicGain);
+            await av.ConsumeState(state);
+            Assert.Equal(("communications-out", 40), (av.Speakers.Selected.Id, av.MicGain));
         }
 
         [Fact]
         public async Task VirtualBackgroundImageIsCopiedToTheStoreAndRemembered()
         {
             var picture = Path.GetTempFileName();
-            var device = new EcapiDeviceInterface(f.Client);
-            var settings = new EcapiSettingsInterface(f.Client);
+            var device = new EcapiDeviceInterface(e.Client);
+            var settings = new EcapiSettingsInterface(e.Client);
             var stored = await device.VirtualBackgroundCopyToStore(picture);
             Assert.True(File.Exists(stored) && stored != picture);
             await settings.SetSetting(ECAPISettingKey.VirtualBackgroundConfig,
@@ -46,7 +53,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task VirtualBackgroundAnalyticsNeedAContextUnlessDisabledAndAModeWhenEnabled()
         {
-            var device = new EcapiDeviceInterface(f.Client);
+            var device = new EcapiDeviceInterface(e.Client);
             await device.VirtualBackgroundAnalytics(VirtualBackgroundStatus.Disabled);
             await device.VirtualBackgroundAnalytics(VirtualBackgroundStatus.Allowed, VirtualBackgroundContext.Startup);
             await Assert.ThrowsAsync<ArgumentException>(() => device.VirtualBackgroundAnalytics(VirtualBackgroundStatus.Allowed));
@@ -57,8 +64,10 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task SavingAManualProxyWithBasicAuthSetsTheEnginesProxy()
         {
-            await new EcapiSettingsInterface(f.Client).SetProxy(true, "localhost", 3128, ProxyViewModel.CbreezeCredentials, ProxyAuthType.Basic);
-            var proxy = (await f.State()).Setup.Proxy.Settings;
+            // ProxyViewModel.SaveCommand's request. Its ProxySettingsViewModel (the form and its
+            // checks) is built when the WPF window loads and reads the native keystore: not here.
+            await new EcapiSettingsInterface(e.Client).SetProxy(true, "localhost", 3128, ProxyViewModel.CbreezeCredentials, ProxyAuthType.Basic);
+            var proxy = (await e.State()).Setup.Proxy.Settings;
             Assert.True(proxy.Enabled);
             Assert.Equal(("localhost", 3128, ProxyAuthType.Basic, ProxyViewModel.CbreezeCredentials),
                 (proxy.Url, proxy.Port, proxy.AuthType, proxy.CredentialsId));
@@ -67,23 +76,35 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task TimedDndRunsUntilItsEndAndFinishEndsIt()
         {
-            var notifications = new EcapiNotificationsInterface(f.Client);
-            var end = new DateTime(2030, 1, 1, 12, 30, 0, DateTimeKind.Utc);
-            await notifications.TimedDND(end);
-            var dnd = (await f.State()).Account.DND;
-            Assert.True(dnd.Enabled);
-            Assert.Equal(new DateTimeOffset(end).ToUnixTimeSeconds(), dnd.EndTime);
-            await notifications.FinishDND();
-            Assert.False((await f.State()).Account.DND.Enabled);
+            await e.SignIn();
+            var dnd = new DNDViewModel(e.Client, e.Sink);
+            await Run(dnd.SetDNDCommand, 30L);
+            var state = await e.State();
+            Assert.True(state.Account.DND.Enabled);
+            Assert.InRange(state.Account.DND.EndTime.Value - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 29 * 60, 31 * 60);
+            await dnd.ConsumeState(state);
+            Assert.True(dnd.ShowPlacard);
+
+            await Run(dnd.FinishDNDCommand);
+            await dnd.ConsumeState(await e.State());
+            Assert.False(dnd.Enabled || dnd.ShowPlacard);
+        }
+
+        [Fact]
+        public void DndEndShowsAsTodayTomorrowAWeekdayOrADate()
+        {
+            var dnd = new DNDViewModel(e.Client, e.Sink);
+            var keys = new[] { 0.5, 1.5, 3, 9 }.Select(days => DNDViewModel.RenderDNDEndTime(dnd, DateTime.Today.AddDays(days)));
+            Assert.Equal(new[] { "presence_dnd_until_today", "presence_dnd_until_tomorrow", "presence_dnd_until_day", "presence_dnd_until_date" }, keys);
         }
 
         [Fact]
         public async Task DndPlacardShowsOnlyWhenDndIsSupportedOnAndOnline()
         {
-            await Accounts.SignIn(f);
-            Assert.False(DNDViewModel.ShouldShowPlacard(await f.State()));
-            await new EcapiNotificationsInterface(f.Client).TimedDND(DateTime.UtcNow.AddHours(1));
-            var state = await f.State();
+            await e.SignIn();
+            Assert.False(DNDViewModel.ShouldShowPlacard(await e.State()));
+            await new EcapiNotificationsInterface(e.Client).TimedDND(DateTime.UtcNow.AddHours(1));
+            var state = await e.State();
             Assert.True(DNDViewModel.ShouldShowPlacard(state));
             state.Setup.EvsipConnected = false;
             Assert.False(DNDViewModel.ShouldShowPlacard(state));
@@ -97,12 +118,12 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ChatWallpaperAndHomeBackgroundAreKeptAndTheHomeBackgroundCanBeRemoved()
         {
-            var settings = new EcapiSettingsInterface(f.Client);
+            var settings = new EcapiSettingsInterface(e.Client);
             await settings.SetSetting(ECAPISettingKey.ChatWallpaper, 3);
             Assert.Equal(3, await settings.GetSetting<int?>(ECAPISettingKey.ChatWallpaper));
 
             // HomeBackgroundViewModel shows the returned copy, and at its next start what the setting holds.
-            var stored = await new EcapiAccountInterface(f.Client).SetHomeBackground(Path.GetTempFileName());
+            var stored = await new EcapiAccountInterface(e.Client).SetHomeBackground(Path.GetTempFileName());
             Assert.True(File.Exists(stored));
             Assert.Equal(stored, await settings.GetSetting<string>(ECAPISettingKey.HomeTabCustomBackground));
             await settings.UnsetSetting(ECAPISettingKey.HomeTabCustomBackground);
@@ -112,10 +133,12 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task SpeedTestStartsTheEnginesBandwidthTest()
         {
-            await new EcapiAccountInterface(f.Client).RunBandwidthTest();
-            var network = (await f.State()).Options.Network;
-            Assert.True(network.TestRunning);
-            Assert.Equal(MediaAvailability.Measuring, network.MediaAvailability);
+            var speed = new SpeedTestViewModel(e.Client, e.Sink);
+            await Run(speed.RunTestCommand);
+            var state = await e.State();
+            Assert.Equal((true, MediaAvailability.Measuring), (state.Options.Network.TestRunning, state.Options.Network.MediaAvailability));
+            await speed.ConsumeState(state);
+            Assert.True(speed.TestRunning && speed.ShowSpinner);
         }
     }
 }
