@@ -18,7 +18,6 @@ namespace CyviVex.Tests.App
     /// <summary>
     /// Jobs 9 to 17: chat.
     /// </summary>
-    [Collection("Popups")]
     public class ChatTests
     {
         private static Task Run(System.Windows.Input.ICommand command, object arg = null) => ((AsyncCommand)command).ExecuteAsync(arg);

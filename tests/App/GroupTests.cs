@@ -14,7 +14,6 @@ namespace CyviVex.Tests.App
     /// <summary>
     /// Jobs 18 to 24: groups.
     /// </summary>
-    [Collection("Popups")]
     public class GroupTests
     {
         private static Task Run(System.Windows.Input.ICommand command, object arg = null) => ((AsyncCommand)command).ExecuteAsync(arg);

@@ -16,7 +16,6 @@ namespace CyviVex.Tests.App
     /// <summary>
     /// Jobs 25 and 26: search and invite.
     /// </summary>
-    [Collection("Popups")]
     public class SearchTests
     {
         [Fact]
