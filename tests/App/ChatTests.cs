@@ -5,6 +5,7 @@ using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.ViewModels.Chat;
+using Breeze2.ViewModels.Chat.HTML;
 using Breeze2.ViewModels.Creation;
 using CyviVex.Common;
 using CyviVex.ECAPI;
@@ -17,7 +18,6 @@ namespace CyviVex.Tests.App
     /// <summary>
     /// Jobs 9 to 17: chat.
     /// </summary>
-    [Collection("Popups")]
     public class ChatTests
     {
         private static Task Run(System.Windows.Input.ICommand command, object arg = null) => ((AsyncCommand)command).ExecuteAsync(arg);
@@ -25,21 +25,28 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task SelectingAChatInTheListSubscribesAndRemembersIt()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
             var ann = await w.Duologue("ann@example.com");
             await w.Duologue("bob@example.com");
+            await w.Chat.SendMessage(ann, "hello Ann");
             await w.Sync();
+            var page = new CefHTMLShim(w.Transport, w.Conversations.CefHTMLMessageViewModel, null, null);
+            var read = new PageCallback();
 
             await Run(w.Recents.SelectedCommand, w.Recents.Items.Single(i => i.Id == ann));
+            page.Request($"{{\"action\":\"im_messages\",\"convid\":\"{ann}\",\"count\":10}}", read, new PageCallback());
 
             Assert.Equal(ann, w.Recents.ActiveChatId);
             Assert.Equal(ann, await new EcapiSettingsInterface(w.Client).GetSetting<string>(ECAPISettingKey.SelectedConv));
             Assert.Contains((await w.F.State()).Im.Conversations, c => c.Id == ann && c.Super);
+            Assert.Contains("hello Ann", (string)await ChatWorld.Soon(read.Result.Task));
         }
 
         [Fact]
         public async Task ChoosingAContactInTheNewChatPopupOpensAChatWithThem()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var popup = new NewDuologueViewModel(w.Client, w);
             var found = await w.Client.Request<SearchResults>(new IMableContactSearchRequest { Search = "ann", Count = 5 });
@@ -54,6 +61,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ReplyingToAMessageSendsTheNewOneInReplyToIt()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             await w.Chat.SendMessage(id, "first");
@@ -61,7 +69,7 @@ namespace CyviVex.Tests.App
             var first = (await w.Messages(id)).Last();
             var compose = w.Recents.ActiveChatViewModel.ActionViewModel;
 
-            await w.Conversations.Post(new MessageReplyAction { ConvId = id, Message = first });
+            await w.Conversations.CefHTMLMessageViewModel.Post(new MessageReplyAction { ConvId = id, Message = first });
             compose.Message = " second ";
             await compose.CountCodePoints();
             await Run(compose.SendMessageCommand);
@@ -74,6 +82,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task SendingAFilePutsItInTheChat()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             var path = await w.Chat.ReservePath("txt");
@@ -88,6 +97,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ForwardingAMessageCopiesItIntoTheChosenChat()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
             var ann = await w.Duologue("ann@example.com");
             var bob = await w.Duologue("bob@example.com");
@@ -110,6 +120,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task DownloadingAnAttachmentAsksTheEngineForIt()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             var path = await w.Chat.ReservePath("txt");
@@ -126,6 +137,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task FavouritingAChatFromItsDetailsPutsItInFavourites()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             await w.Sync();
@@ -139,6 +151,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task BlockingAContactFromTheirDetailsBlocksTheChat()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             var confirm = new BlockUserViewModel(w);
@@ -156,6 +169,7 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task CallingFromContactDetailsDialsTheOtherMember()
         {
+            await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             await w.Sync();

@@ -154,6 +154,10 @@ namespace CyviVex.Tests.App
             var until = DateTime.UtcNow.AddSeconds(5);
             while (!await condition())
             {
+                if ((System.Threading.SynchronizationContext.Current as UiThread)?.Error is Exception e)
+                {
+                    throw new Exception("The app failed", e);
+                }
                 Assert.True(DateTime.UtcNow < until, "timed out");
                 await Task.Delay(20);
                 await Sync();
@@ -161,6 +165,15 @@ namespace CyviVex.Tests.App
         }
 
         public Task Until(Func<bool> condition) => Until(() => Task.FromResult(condition()));
+
+        /// <summary>
+        /// The task's result, failing rather than hanging when it takes over five seconds.
+        /// </summary>
+        public static async Task<T> Soon<T>(Task<T> task)
+        {
+            Assert.Same(task, await Task.WhenAny(task, Task.Delay(5000)));
+            return await task;
+        }
 
         /// <summary>
         /// The conversations listed by a canned search in the engine.
@@ -224,5 +237,66 @@ namespace CyviVex.Tests.App
             Posted.Add(action);
             return Task.CompletedTask;
         }
+    }
+}
+
+namespace CyviVex.Tests.App
+{
+    /// <summary>
+    /// The chat page's side of a call into the app: what the app resolves it with.
+    /// </summary>
+    public class PageCallback : CefSharp.IJavascriptCallback
+    {
+        public readonly TaskCompletionSource<object> Result = new TaskCompletionSource<object>();
+        public bool CanExecute => true;
+        public bool IsDisposed => false;
+
+        public Task ExecuteAsync(params object[] parms)
+        {
+            Result.TrySetResult(parms.FirstOrDefault());
+            return Task.CompletedTask;
+        }
+    }
+
+    /// <summary>
+    /// One thread that runs whatever is posted to it, in order, as the app's UI thread does. A
+    /// test that starts with <c>await UiThread.Enter()</c> runs on it from then on, and so do the
+    /// app's continuations, which then never run side by side.
+    /// </summary>
+    public sealed class UiThread : System.Threading.SynchronizationContext, System.Runtime.CompilerServices.INotifyCompletion
+    {
+        private readonly System.Collections.Concurrent.BlockingCollection<Action> _queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+
+        private UiThread()
+        {
+            new System.Threading.Thread(() =>
+            {
+                SetSynchronizationContext(this);
+                foreach (var work in _queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        work();
+                    }
+                    catch (Exception e)
+                    {
+                        // What would reach the app's unhandled-exception handler (an async void
+                        // method's exception) fails the test in Until.
+                        Error = Error ?? e;
+                    }
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public Exception Error { get; private set; }
+
+        public static UiThread Enter() => new UiThread();
+
+        public override void Post(System.Threading.SendOrPostCallback d, object state) => _queue.Add(() => d(state));
+
+        public UiThread GetAwaiter() => this;
+        public bool IsCompleted => false;
+        public void OnCompleted(Action continuation) => _queue.Add(continuation);
+        public void GetResult() { }
     }
 }
