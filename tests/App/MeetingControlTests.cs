@@ -58,10 +58,8 @@ namespace CyviVex.Tests.App
         public async Task RaiseThenLowerMyHand()
         {
             var id = await e.MeetNow();
-            await (await e.View(id)).ConferenceManagementViewModel.ToggleHandRaised();
+            await e.Calls.RaiseHand(id);
             Assert.Equal(1, (await e.Call(id)).ParticipantRaisedHandCount);
-            // ToggleHandRaised takes its direction from the hand the state shows, which
-            // CallController can't hand it here: the lowering it then sends.
             await e.Calls.LowerHand(id);
             Assert.Equal(0, (await e.Call(id)).ParticipantRaisedHandCount);
         }
