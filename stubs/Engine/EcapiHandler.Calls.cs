@@ -368,11 +368,11 @@ namespace CyviVex.Engine
                 record.Call.PhoneAudioMode = r.PhoneAudioMode;
                 CallChanged(record);
             });
+            // No licence server stands behind this engine: a licence is never recouped.
             Do<RecoupHostLicenceRequest>(r =>
             {
-                var record = CallById(r.CallId);
-                record.Call.LobbyState = ECAPICallLobby.CallLobbyNone;
-                CallChanged(record);
+                CallById(r.CallId);
+                throw new EcapiException(EngineError.Failed, "No licence can be recouped");
             });
 
             // Media and sharing
