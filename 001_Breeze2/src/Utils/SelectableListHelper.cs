@@ -14,7 +14,7 @@ namespace Breeze2.Utils
         public static bool MoveSelection<T>(bool downwards, bool mayCreateSelection, IList<T> items, ref T selected)
             where T : class
         {
-            if (items == null || items.Count == 0)
+            if (items.Count == 0)
             {
                 return false;
             }
