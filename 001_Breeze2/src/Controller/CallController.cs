@@ -573,7 +573,7 @@ namespace Breeze2.Controller
 				var ringing = calls.Where(c => c.State == ECAPICallState.Ringing);
 				UpdateIncomingCallViewModels(ringing.ToList());
 
-				// Only one consult pairing is tracked. The first call marked PARENT or CONSULT
+				// Only one consult pairing is tracked. The first call marked as either consultation
 				// becomes the half call, and the screen shows its parent.
 				var consultCall = calls.FirstOrDefault(c => c.Classification == ECAPICallClassification.ConsultationConference || c.Classification == ECAPICallClassification.ConsultationTransfer);
 				_halfCallViewModel = GetCallViewModel(consultCall);

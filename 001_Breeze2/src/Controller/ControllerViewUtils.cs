@@ -16,13 +16,13 @@ namespace Breeze2.Controller
             {
                 case ECAPIUITab.Account: return ControllerView.Account;
                 case ECAPIUITab.Calls: return ControllerView.RecentCalls;
-                // UI_TAB_DIALLING maps to Recents, while call history maps to RecentCalls; keep
+                // Chats maps to Recents, while call history maps to RecentCalls; keep
                 // both switches paired when editing.
                 case ECAPIUITab.Chats: return ControllerView.Recents;
                 case ECAPIUITab.Favourites: return ControllerView.Favorites;
                 case ECAPIUITab.Meetings: return ControllerView.Meetings;
-                // Any tab not listed, including UI_TAB_INFO, lands on Home, so the mapping is not
-                // symmetric: Home becomes UI_TAB_INFO and comes back as Home.
+                // Any tab not listed, including Today, lands on Home, so the mapping is not
+                // symmetric: Home becomes Today and comes back as Home.
                 default: return ControllerView.Home;
             }
         }
@@ -36,7 +36,7 @@ namespace Breeze2.Controller
                 case ControllerView.Recents: return ECAPIUITab.Chats;
                 case ControllerView.Favorites: return ECAPIUITab.Favourites;
                 case ControllerView.Meetings: return ECAPIUITab.Meetings;
-                // Home and any unlisted screen become UI_TAB_INFO.
+                // Home and any unlisted screen become Today.
                 default: return ECAPIUITab.Today;
             }
         }

@@ -430,7 +430,7 @@ namespace Breeze2.Controller
                     this.WindowController.RunsInBackground = true;
 
                     // The startup shortcut is created only on the update where Finished first
-                    // becomes true, and only if the page was not NONE before that, so a state that
+                    // becomes true, and only if the page was not Starting before that, so a state that
                     // starts out finished does not create one.
                     if (!oldFinished && oldPage != ProvisioningPastaPage.Starting &&
                         !Shortcuts.StartupShortcutExists)

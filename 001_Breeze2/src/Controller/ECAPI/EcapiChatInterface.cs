@@ -461,7 +461,7 @@ namespace Breeze2.Controller.ECAPI {
             });
             response.Error?.Log();
 
-            // A missing response body is reported as OtherError, so the caller always gets a code.
+            // A missing response body is reported as Generic, so the caller always gets a code.
             return response.Response?.Code ?? ECAPIAddToGroupError.Generic;
         }
 

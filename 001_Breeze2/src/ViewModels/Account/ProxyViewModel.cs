@@ -172,7 +172,7 @@ namespace Breeze2.ViewModels.Account
             if (status != null)
             {
                 // When the proxy rejects every offered method, NTLM is suggested ahead of Basic if
-                // both are supported; Automatic means no specific change can be suggested.
+                // both are supported; None means no specific change can be suggested.
                 if (status.Result == ECAPIProxyStatus.NoSupportedAuthType)
                 {
                     PrivateAuthTypeRequired = status.NtlmAuthSupported ? ProxyAuthType.Ntlm :
@@ -199,7 +199,7 @@ namespace Breeze2.ViewModels.Account
                 {
                     PrivateProxyError = status.Result;
                     // The error is shown only if it is still set a second later; a following state
-                    // update reporting NoError or Authenticated clears it first, so brief errors
+                    // update reporting Pending or Working clears it first, so brief errors
                     // never raise HaveError.
                     await Task.Delay(1000);
                     if (PrivateProxyError != null)
@@ -298,7 +298,7 @@ namespace Breeze2.ViewModels.Account
         }
 
         /// <summary>
-        /// Any required type other than NTLM, including Automatic, is described with the Basic
+        /// Any required type other than NTLM, including None, is described with the Basic
         /// wording.
         /// </summary>
         public void OnPrivateAuthTypeRequiredChanged()
@@ -462,7 +462,7 @@ namespace Breeze2.ViewModels.Account
         }
 
         /// <summary>
-        /// Credentials are not needed when the effective auth type is Automatic, which includes
+        /// Credentials are not needed when the effective auth type is None, which includes
         /// NoProxy mode, or when default credentials are chosen.
         /// </summary>
         private bool CredentialsAcceptable
@@ -555,7 +555,7 @@ namespace Breeze2.ViewModels.Account
 
         public ProxyAuthType AuthType
         {
-            // In NoProxy mode the effective type is always Automatic, while the chosen type is
+            // In NoProxy mode the effective type is always None, while the chosen type is
             // kept for when a proxy is enabled again.
             get { return Mode == ProxyMode.NoProxy ? ProxyAuthType.None : PrivateAuthType; }
         }
@@ -871,7 +871,7 @@ namespace Breeze2.ViewModels.Account
         }
 
         /// <summary>
-        /// Get the credentials name corresponding to an auth type. Automatic auth returns a null
+        /// Get the credentials name corresponding to an auth type. None auth returns a null
         /// credentials name; NTLM with default creds returns an empty one.
         /// </summary>
         private static string Creds(ProxyAuthType type, bool defaultCreds = true)

@@ -137,7 +137,7 @@ namespace Breeze2.ViewModels.Account {
         }
 
         /// <summary>
-        /// Unknown, NotAssessed and Probing count as running even when no test was started
+        /// Unknown, MeasuringWaiting and Measuring count as running even when no test was started
         /// explicitly, so the spinner also shows before the first result arrives.
         /// </summary>
         public bool TestRunning => TestExplicitlyRunning
@@ -161,7 +161,7 @@ namespace Breeze2.ViewModels.Account {
         }
 
         /// <summary>
-        /// Values without a case, such as None, Unknown or Probing, give a single space so the
+        /// Values without a case, such as Unknown or Measuring, give a single space so the
         /// bound text keeps its line height instead of collapsing.
         /// </summary>
         public string MediaSummaryKey {

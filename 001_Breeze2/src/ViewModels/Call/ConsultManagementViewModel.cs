@@ -202,7 +202,7 @@ namespace Breeze2.ViewModels.Call
             // merged.
             TwiddleFrameSourceStreams(false);
 
-            // Consultation completes a transfer and ConsultationConf merges into the conference;
+            // ConsultationTransfer completes a transfer and ConsultationConference merges into the conference;
             // any other classification restores media and sends nothing.
             if (ChildCallViewModel.Classification == ECAPICallClassification.ConsultationTransfer)
             {

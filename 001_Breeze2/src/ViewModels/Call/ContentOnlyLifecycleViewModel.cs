@@ -76,7 +76,7 @@ namespace Breeze2.ViewModels.Call
             {
                 if (state == value) return;
                 // The previous value is captured before assignment so OnStateChanged can detect
-                // the edges into and out of MEDIA_WAITING_TO_SHARE.
+                // the edges into and out of WaitingToShare.
                 object before = state;
                 state = value;
                 OnStateChanged(before, state);
@@ -103,7 +103,7 @@ namespace Breeze2.ViewModels.Call
         public string WaitingToShareTitle => L10niseDirectly("share_shareScreen_title");
         
         /// <summary>
-        /// Returns a localisation key, not display text. HOST_OVERAGE and HOST_OVERAGE_ORG_SHARING
+        /// Returns a localisation key, not display text. Both host-overage states
         /// share one key.
         /// </summary>
         public string WaitingToShareReasonKey

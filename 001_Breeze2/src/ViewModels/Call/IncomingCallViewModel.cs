@@ -96,8 +96,8 @@ namespace Breeze2.ViewModels.Call
 
         public ECAPI.Enums.RedirectReason RedirectReason => this.Call?.RedirectReason ?? ECAPI.Enums.RedirectReason.None;
         /// <summary>
-        /// A null Call compares null against NotRedirected and counts as redirected, unlike
-        /// RedirectReason, which falls back to NotRedirected.
+        /// A null Call compares null against None and counts as redirected, unlike
+        /// RedirectReason, which falls back to None.
         /// </summary>
         public bool CallIsRedirected => this.Call?.RedirectReason != ECAPI.Enums.RedirectReason.None;
         public bool CallRedirectIsHuntGroup => this.Call?.RedirectReason == ECAPI.Enums.RedirectReason.HuntGroup;

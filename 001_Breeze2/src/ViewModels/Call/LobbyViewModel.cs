@@ -87,7 +87,7 @@ namespace Breeze2.ViewModels.Call
                                      || LobbyState == ECAPICallLobby.CallLobbyRecoupingHostLicence;
 
         /// <summary>
-        /// The button is disabled in HOST_OVERAGE_ORG_SHARING, presumably because a licence recoup
+        /// The button is disabled in CallLobbyRecoupingHostLicence, presumably because a licence recoup
         /// is already in progress.
         /// </summary>
         public bool EnableEndOthers => LobbyState != ECAPICallLobby.CallLobbyRecoupingHostLicence;

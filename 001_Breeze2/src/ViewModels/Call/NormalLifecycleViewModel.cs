@@ -184,7 +184,7 @@ namespace Breeze2.ViewModels.Call
                 if (win is BaseCallWindow callWin)
                     windowType = callWin is CallFloatingWindow ? AppWindowType.CallFloating : AppWindowType.Call;
 
-                // INSTANT_HANGUP skips the prompt and runs the parent's hangup. Any other policy
+                // CallHangupPolicyHangup skips the prompt and runs the parent's hangup. Any other policy
                 // toggles the prompt instead.
                 if (HangupPolicy == ECAPICallHangupPolicy.CallHangupPolicyHangup)
                 {
@@ -251,7 +251,7 @@ namespace Breeze2.ViewModels.Call
                 {
                     Log.Debug($"{AppWindowType.Call} window closed, but waiting to see if we need to request feedback before actually closing it");
                     // The state is set before the hangup runs so that HandleEndedCallState can
-                    // tell a close-initiated hangup when CALL_ENDED arrives.
+                    // tell a close-initiated hangup when Ended arrives.
                     HangupCallState = HangupCallState.WaitingToSeeIfWeWantFeedback;
                     _parent.HangupCommand.Execute(null);
                     return true;
@@ -266,7 +266,7 @@ namespace Breeze2.ViewModels.Call
             var window = BreezeWindowController.GetWindow(AppWindowType.Call);
             if (State == ECAPICallState.Ended)
             {
-                // A close-initiated hangup that reaches CALL_ENDED closes the window and becomes
+                // A close-initiated hangup that reaches Ended closes the window and becomes
                 // Closed. Any other ending leaves the window for the user and allows an immediate
                 // hangup.
                 if ( HangupCallState == HangupCallState.WaitingToSeeIfWeWantFeedback )

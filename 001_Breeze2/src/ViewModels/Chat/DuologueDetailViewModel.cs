@@ -203,7 +203,7 @@ namespace Breeze2.ViewModels.Chat
         }
 
         /// <summary>
-        /// Exact comparison: a DisabledReason holding USER_BLOCKED together with other flags reads
+        /// Exact comparison: a DisabledReason holding YouBlockedThem together with other flags reads
         /// as not blocked here, while the header view tests it with HasFlag.
         /// </summary>
         public bool IsBlocked => Details != null &&
