@@ -19,22 +19,13 @@ namespace Breeze2.ViewModels.Call
 
         public enum GetWindowCmd : uint
         {
-            GW_HWNDFIRST = 0,
-            GW_HWNDLAST = 1,
-            GW_HWNDNEXT = 2,
-            GW_HWNDPREV = 3,
-            GW_OWNER = 4,
-            GW_CHILD = 5,
-            GW_ENABLEDPOPUP = 6
+            GW_OWNER = 4
         }
 
         [Flags]
         public enum SendMessageTimeoutFlags : uint
         {
-            SMTO_NORMAL = 0x0,
-            SMTO_BLOCK = 0x1,
-            SMTO_ABORTIFHUNG = 0x2,
-            SMTO_NOTIMEOUTIFNOTHUNG = 0x8
+            SMTO_ABORTIFHUNG = 0x2
         }
 
         public delegate bool EnumWindowsProc(IntPtr hwnd, IntPtr lParam);
