@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Breeze2;
@@ -33,12 +32,9 @@ namespace CyviVex.Tests.App
         public T Posted<T>() => Sink.Last<T>();
 
         /// <summary>
-        /// DialController.Dial, which DialController.Post calls when not in a call (Post first asks
-        /// CallController for the active call, and CallController needs the native adjunct).
+        /// A dial action as MainController hands it on: to the CallController.
         /// </summary>
-        public Task Dial(DialAction action) =>
-            (Task)typeof(DialController).GetMethod("Dial", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(new DialController(Client, null), new object[] { action });
+        public Task Dial(DialAction action) => Controller.Post(action);
 
         /// <summary>
         /// Waits, at most five seconds, for the condition.
