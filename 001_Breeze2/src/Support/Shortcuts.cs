@@ -76,18 +76,11 @@ namespace Breeze2.Support
         }
 
         /// <summary>
-        /// Writes the shortcut afresh; nothing is written when there is no bootloader to point it
-        /// at, and a failure is only logged.
+        /// Writes the shortcut afresh, pointing at the bootloader; a failure is only logged.
         /// </summary>
         private static void Write(string path, int showCmd)
         {
             var target = Path.Combine(BaseDir, "CyviVex.exe");
-            if (!File.Exists(target))
-            {
-                Log.Debug($"Not writing {L10n.Sanitise(path)}: no {L10n.Sanitise(target)}");
-                return;
-            }
-
             var link = (IShellLinkW)new ShellLink();
             try
             {
