@@ -35,12 +35,6 @@ namespace CefSharp.Wpf
 
     public class ChromiumWebBrowser : Control, IWebBrowser, IDisposable
     {
-        public ChromiumWebBrowser()
-        {
-            // The app fills and opens this menu through its menu handler.
-            ContextMenu = new ContextMenu();
-        }
-
         public string Address { get; set; }
 
         public bool IsBrowserInitialized => false;

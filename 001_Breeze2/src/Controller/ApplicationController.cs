@@ -861,7 +861,7 @@ namespace Breeze2.Controller {
         public ICommand BackFromHiddenChatsCommand {
             get {
                 return new AsyncCommand(async _ => {
-                    await ConversationController.Post(new SwitchViewAction());
+                    await ConversationController.Post(new SwitchViewAction { View = ControllerView.Home });
                 });
             }
         }
