@@ -70,8 +70,11 @@ namespace CyviVex.Tests.App
         public async Task ClickOnADesktopNotificationRunsItsCommandOnce()
         {
             // The helper's pipe (HandleFlow) needs Windows' message-mode pipes: its messages are
-            // handed to MessageCallback, which HandleFlow calls for each.
-            var uwp = new UwpController(new UnhandledActionReceiver(), "tests", new CommandLineOptions());
+            // handed to MessageCallback, which HandleFlow calls for each. A click on a toast of an
+            // earlier run starts the app with its summary.
+            var options = new CommandLineOptions();
+            options.Parse(new[] { "--startup-toast=" + new Bread { ConversationId = "c0" }.AppStartupSummary });
+            var uwp = new UwpController(e.Sink, "tests", options);
             var opened = 0;
             var bread = new Bread
             {
@@ -90,6 +93,13 @@ namespace CyviVex.Tests.App
             await sent;
 
             Assert.Equal(1, opened);
+
+            // What MainController does on each state once the app shows (a WPF window, not
+            // buildable here).
+            await uwp.OpenStartupToast();
+            await uwp.OpenStartupToast();
+            Assert.Equal(("c0", ControllerView.Recents), (e.Posted<SelectChatAction>().ConversationId, e.Posted<SelectChatAction>().View));
+            Assert.Single(e.Sink.Posted);
         }
     }
 }

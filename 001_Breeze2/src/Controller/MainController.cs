@@ -469,6 +469,13 @@ namespace Breeze2.Controller
                 await _controllerTransport.StopCaching();
             }
 
+            // The toast whose click started the app opens once the app shows, after the tab and
+            // chat that the application controller restores on this state.
+            if (ShowApp && AppController != null)
+            {
+                await _uwpController.OpenStartupToast();
+            }
+
             // Assigned after the consumers and before the window logic below, which reads
             // LaunchStatus to decide whether to foreground the window when a call ends.
             LaunchStatus = state.Provisioning.Pasta.LaunchStatus;

@@ -22,7 +22,8 @@ namespace Breeze2.Controller
 {
 	/// <summary>
 	/// Owns the toast helper process and its pipe. When toasts are not in the Windows 10 format
-	/// every field stays unset and the public methods must not touch the pipe.
+	/// every field but the action receiver and the startup toast stays unset and the public methods
+	/// must not touch the pipe.
 	/// </summary>
 	public class UwpController : IFlowHandler, IDisposable
 	{
@@ -40,6 +41,12 @@ namespace Breeze2.Controller
 		private readonly TaskCompletionSource<bool> _haveStartedMessage = new TaskCompletionSource<bool>();
 		private readonly IActionReceiver _actionReceiver;
 
+		/// <summary>
+		/// The toast whose click started the app (--startup-toast), as its AppStartupSummary gives
+		/// it; null once opened.
+		/// </summary>
+		private string _startupToast;
+
 		private System.Diagnostics.Process _process;
 		private JobObject _jobObject;
 		private bool _closing;
@@ -53,12 +60,12 @@ namespace Breeze2.Controller
 
 		public UwpController(IActionReceiver actionReceiver, string suffix, Options opts)
 		{
+			_actionReceiver = actionReceiver;
+			_startupToast = opts.StartupToast;
 			if (_disabled)
 			{
 				return;
 			}
-
-			_actionReceiver = actionReceiver;
 
 			_server = new FlowServer(new Logger(Log.Debug), PipePrefix.UWPFlow, suffix, 8);
 			_server.RegisterAndRun(Flows.Toast, new AsyncFlowHandlerWrapper(this));
@@ -168,6 +175,35 @@ namespace Breeze2.Controller
 				Action = InstructionAction.CompletedAction,
 				Argument = incoming.ToJson()
 			});
+		}
+
+		/// <summary>
+		/// Opens what the toast that started the app names, as a click on a live toast of the renderer
+		/// does: its chat, the meetings of today for a meeting, the recent calls for a missed call.
+		/// That toast was shown by an earlier run, so none of its callbacks is registered here. Runs
+		/// once; the main controller calls it once the app shows.
+		/// </summary>
+		public async Task OpenStartupToast()
+		{
+			var toast = string.IsNullOrEmpty(_startupToast) ? null : Bread.FromJson(_startupToast);
+			_startupToast = null;
+			if (toast == null)
+			{
+				return;
+			}
+			Log.Information("Opening the toast that started the app");
+			if (toast.ConversationIdValid)
+			{
+				await _actionReceiver.Post(new SelectChatAction { ConversationId = toast.ConversationId, View = ControllerView.Recents });
+			}
+			else if (toast.MeetingIdValid)
+			{
+				await _actionReceiver.Post(new SwitchViewAction { View = ControllerView.Home });
+			}
+			else if (toast.CallParticipantUidValid)
+			{
+				await _actionReceiver.Post(new SwitchViewAction { View = ControllerView.RecentCalls });
+			}
 		}
 
 		private void SetupUwp(string suffix, Options opts)

@@ -155,6 +155,11 @@ namespace Breeze2.ViewModels.Account
             await call.ChangeMailboxGreeting();
         });
 
+        public ICommand DialVoicemailCommand => new AsyncCommand(async _ =>
+        {
+            await Post(new DialVVMAction());
+        });
+
         public ICommand ShowHighResCommand => new AsyncCommand(async _ =>
         {
             var changePopup = new ChangePopupAction
