@@ -19,6 +19,15 @@ namespace Breeze2.ViewModels.Call
         private readonly IEcapiCallInterface _ecapiCallInterface;
 
         [ProxiedFromParent]
+        [NotifyPropertyChangedFor(nameof(CanMuteAll))]
+        [NotifyPropertyChangedFor(nameof(CanUnmuteAll))]
+        [NotifyPropertyChangedFor(nameof(CallIsLocked))]
+        [NotifyPropertyChangedFor(nameof(EnableLayoutButton))]
+        [NotifyPropertyChangedFor(nameof(ShowLockConference))]
+        [NotifyPropertyChangedFor(nameof(ShowConferenceControls))]
+        [NotifyPropertyChangedFor(nameof(Layout))]
+        [NotifyPropertyChangedFor(nameof(RaisedHandSeq))]
+        [NotifyPropertyChangedFor(nameof(HandRaised))]
         public Call Call { get; private set; }
 
         [ProxiedFromParent]
@@ -28,9 +37,16 @@ namespace Breeze2.ViewModels.Call
         public bool CallIsConference { get; private set; }
 
         [ProxiedFromParent]
+        [NotifyPropertyChangedFor(nameof(CanMakePresenters))]
         public long NumberOfParticipants { get; private set; }
 
         [ProxiedFromParent]
+        [NotifyPropertyChangedFor(nameof(CanKickParticipants))]
+        [NotifyPropertyChangedFor(nameof(AllowedToMakePresenters))]
+        [NotifyPropertyChangedFor(nameof(CanMakePresenters))]
+        [NotifyPropertyChangedFor(nameof(CanMuteParticipants))]
+        [NotifyPropertyChangedFor(nameof(CanRaiseAndLowerHand))]
+        [NotifyPropertyChangedFor(nameof(CanLowerOtherHands))]
         public ECAPIEnums.CallPermittedActions PermittedActions { get; private set; }
 
         [ProxiedFromParent]

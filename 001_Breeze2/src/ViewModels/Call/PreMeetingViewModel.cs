@@ -182,6 +182,9 @@ namespace Breeze2.ViewModels.Call
         }
 
         [ProxiedFromParent]
+        public bool NoMicrophones { get; private set; }
+
+        [ProxiedFromParent]
         public System.Windows.Input.ICommand ToggleAudioMuteCommand
         {
             get { return _ToggleAudioMuteCommand; }

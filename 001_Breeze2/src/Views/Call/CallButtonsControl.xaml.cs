@@ -53,6 +53,22 @@ namespace Breeze2.Views.Call
         }
 
         /// <summary>
+        /// Bound to the device error that AVSettingsViewModel shows over the AV settings button;
+        /// each change opens or closes the warning popup there.
+        /// </summary>
+        public static readonly DependencyProperty DeviceSelectionWarningProperty = DependencyProperty.Register(
+            "DeviceSelectionWarning",
+            typeof(bool),
+            typeof(CallButtonsControl),
+            new FrameworkPropertyMetadata(false, (d, e) => ((CallButtonsControl)d).DeviceWarningPopup.IsOpen = (bool)e.NewValue));
+
+        public bool DeviceSelectionWarning
+        {
+            get { return (bool)GetValue(DeviceSelectionWarningProperty); }
+            set { SetValue(DeviceSelectionWarningProperty, value); }
+        }
+
+        /// <summary>
         /// Attached, nullable flag placed on the toolbar buttons; the layout pass shows a button
         /// only when this is exactly true, so both null and false hide it.
         /// </summary>

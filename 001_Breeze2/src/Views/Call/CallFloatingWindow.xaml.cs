@@ -28,6 +28,25 @@ namespace Breeze2.Views.Call
         public CallFloatingWindow()
         {
             InitializeComponent();
+            AddHandler(CallWindow.CallUIRoutedEvent, new CallUIEventHandler(CallFloatingWindow_CallUIEvent));
+        }
+
+        /// <summary>
+        /// The bottom buttons stay up while one of their tooltips or popups is open. Every other
+        /// event raised in this window, such as the phone-mode "use computer audio" button's, goes
+        /// on to the main call window, which handles it.
+        /// </summary>
+        private async void CallFloatingWindow_CallUIEvent(DependencyObject d, CallUIEventArgs e)
+        {
+            if (!(FloatingVideoView.DataContext is CallViewModel vm)) return;
+            e.Handled = true;
+
+            if (e.Event != CallUIEvents.ToolTipVisible)
+                vm.CallController.ForwardCallUIEvent(new CallUIEventArgs(e.Event, e.Open, e.Parameter));
+            else if (e.Open)
+                _cts?.Cancel();
+            else
+                await HideBottomButtons();
         }
 
         public static readonly DependencyProperty ShowBottomButtonsProperty =

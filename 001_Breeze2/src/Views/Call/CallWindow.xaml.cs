@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
+using Breeze2.ViewModels.Account;
 using Breeze2.ViewModels.Call;
 using Breeze2.ViewModels.Search;
 using CyviVex.Common;
@@ -137,7 +138,7 @@ namespace Breeze2.Views.Call
                     await cvm.ToggleRecording(e.Open);
                     break;
                 case CallUIEvents.DeviceSelectionButton:
-                    await cvm.CallController.Post(new AppWindowAction { Window = AppWindowType.AVSettings, RelativeTo = AppWindowType.Call, Show = true });
+                    await cvm.CallController.Post(new AppWindowAction { Window = AppWindowType.AVSettings, RelativeTo = AppWindowType.Call, Parameter = AVSettingsTab.AVSettings, Show = true });
                     break;
                 case CallUIEvents.FullscreenButton:
                 case CallUIEvents.FullscreenToggle:
