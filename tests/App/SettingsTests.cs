@@ -96,6 +96,7 @@ namespace CyviVex.Tests.App
             var dnd = new DNDViewModel(e.Client, e.Sink);
             var keys = new[] { 0.5, 1.5, 3, 9 }.Select(days => DNDViewModel.RenderDNDEndTime(dnd, DateTime.Today.AddDays(days)));
             Assert.Equal(new[] { "presence_dnd_until_today", "presence_dnd_until_tomorrow", "presence_dnd_until_day", "presence_dnd_until_date" }, keys);
+            Assert.Equal($"Do Not Disturb until {DateTime.Today.AddDays(9):d} at {DateTime.Today.AddDays(9):t}", dnd.L10nise("presence_dnd_until_date"));
         }
 
         [Fact]
