@@ -221,8 +221,9 @@ namespace Breeze2.Views.Call
 
         /// <summary>
         /// Keys pressed in the call screen (KeyBindingSource.CallRoot): holding space talks while
-        /// muted (push to talk), and with the keypad open the digits, * and # are sent as tones.
-        /// Keys typed into a text box are left alone.
+        /// muted (push to talk), Ctrl+Shift+M, O and B toggle the microphone, camera and background,
+        /// and with the keypad open the digits, * and # are sent as tones. Keys typed into a text box
+        /// are left alone.
         /// </summary>
         protected override void PreviewKeyDown(object sender, KeyEventArgs e, KeyBindingSource src)
         {
@@ -234,6 +235,21 @@ namespace Breeze2.Views.Call
                 if (!e.IsRepeat) cvm.TogglePushToTalkCommand.Execute(true);
                 e.Handled = true;
                 return;
+            }
+
+            // The shortcuts that the mute, camera and background tooltips name (kb_*_windows).
+            if (Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Shift))
+            {
+                var command = e.Key == Key.M ? cvm.ToggleAudioMuteCommand
+                    : e.Key == Key.O ? cvm.ToggleVideoMuteCommand
+                    : e.Key == Key.B ? cvm.PreMeetingViewModel.ApplyVirtualBackgroundEffectCommand
+                    : null;
+                if (command != null)
+                {
+                    command.Execute(null);
+                    e.Handled = true;
+                    return;
+                }
             }
 
             var c = DTMFHelper.GetCharFromKey(e.Key);
