@@ -19,6 +19,7 @@ namespace CyviVex.Engine
             ProvisioningPastaPage.Email,
             ProvisioningPastaPage.ActivationCode,
             ProvisioningPastaPage.UserDetail,
+            ProvisioningPastaPage.PhoneNumber,
             ProvisioningPastaPage.OrgDetail,
             ProvisioningPastaPage.Invites,
             ProvisioningPastaPage.Welcome,
@@ -44,7 +45,8 @@ namespace CyviVex.Engine
             {
                 case ProvisioningPastaPage.Email: return ProvisioningStatus.AwaitingEmail;
                 case ProvisioningPastaPage.ActivationCode: return ProvisioningStatus.AwaitingActivationCode;
-                case ProvisioningPastaPage.UserDetail: return ProvisioningStatus.AwaitingUserDetails;
+                case ProvisioningPastaPage.UserDetail:
+                case ProvisioningPastaPage.PhoneNumber: return ProvisioningStatus.AwaitingUserDetails;
                 case ProvisioningPastaPage.OrgDetail: return ProvisioningStatus.AwaitingOrgDetails;
                 default: return ProvisioningStatus.Finished;
             }
@@ -125,12 +127,9 @@ namespace CyviVex.Engine
             });
             Do<PastaSetPhoneNumberRequest>(r =>
             {
-                Pasta.OldPhoneNumber = r.Number;
-                if (_profile != null)
-                {
-                    _profile.Phone = r.Number;
-                }
-                Changed(_state.Provisioning);
+                RequirePage(ProvisioningPastaPage.PhoneNumber);
+                _profile.Phone = Pasta.OldPhoneNumber = r.Number;
+                NextPage();
             });
             Do<PastaNewOrgRequest>(r =>
             {

@@ -94,6 +94,7 @@ namespace CyviVex.Tests.App
             await pasta.PastaEmail(email);
             await pasta.PastaActivate("123456");
             await pasta.PastaNewUser("Me", "Myself");
+            await pasta.PastaSetPhoneNumber("");
             await pasta.PastaNewOrg("Org", null);
             await pasta.PastaInviteUsers(new List<string>());
             await pasta.PastaNextPage(ProvisioningPastaPage.Welcome);

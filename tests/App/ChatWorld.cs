@@ -91,6 +91,7 @@ namespace CyviVex.Tests.App
             await e.PastaEmail("me@example.com");
             await e.PastaActivate("123456");
             await e.PastaNewUser("Me", "Tester");
+            await e.PastaSetPhoneNumber("");
             await e.PastaNewOrg("Testers", null);
             await e.PastaInviteUsers(teammates.ToList());
             await e.PastaNextPage(ProvisioningPastaPage.Welcome);

@@ -52,9 +52,10 @@ namespace CyviVex.Tests.App
             await On(UserDetail);
             pasta.FirstName = "Ada";
             pasta.SecondName = "Lovelace ";
+            await Run(pasta.PastaNewUserCommand);
+            await On(PhoneNumber);
             pasta.PhoneNumber = "+447700900123";
             await Run(pasta.PastaSetPhoneNumberCommand);
-            await Run(pasta.PastaNewUserCommand);
             await On(OrgDetail);
             pasta.OrgName = "Engines";
             await Run(pasta.PastaNewOrgCommand);
