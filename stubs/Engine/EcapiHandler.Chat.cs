@@ -293,6 +293,11 @@ namespace CyviVex.Engine
             d.MemberFlags = chat.Self.Flags;
             d.PermittedActions = Permitted(chat);
             d.CanForwardTo = (d.PermittedActions & ImPermittedActions.SendMessage) != 0;
+            var self = chat.Self;
+            d.DisabledReason = Has(self, ImMemberFlags.BlockedOther) ? ECAPIConversationDisabledReason.YouBlockedThem
+                : Has(self, ImMemberFlags.PendingAcceptance) ? ECAPIConversationDisabledReason.PendingGroupAcceptance
+                : !Has(self, ImMemberFlags.Active) ? ECAPIConversationDisabledReason.Inactive
+                : ECAPIConversationDisabledReason.None;
             d.Messages = new ImDetailMessages { Start = 0, Count = chat.Messages.Count };
             return d;
         }
@@ -639,7 +644,10 @@ namespace CyviVex.Engine
             {
                 var dir = Path.Combine(_storeDir, "attachments");
                 Directory.CreateDirectory(dir);
-                return Path.Combine(dir, Guid.NewGuid().ToString("N") + "." + (r.Extension ?? "").TrimStart('.'));
+                // The path is reserved by creating the file empty: the app writes into it.
+                var path = Path.Combine(dir, Guid.NewGuid().ToString("N") + "." + (r.Extension ?? "").TrimStart('.'));
+                File.Create(path).Dispose();
+                return path;
             });
             Do<ImForwardMessageRequest>(r =>
             {

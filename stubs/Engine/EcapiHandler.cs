@@ -31,7 +31,6 @@ namespace CyviVex.Engine
         WrongPage,
         NoSuchCall,
         NoSuchDevice,
-        NoSuchSetting,
         NoSuchMeeting,
         NotSupported,
         Failed,
@@ -258,6 +257,8 @@ namespace CyviVex.Engine
                 },
                 Endpoint = new EndpointStateSection
                 {
+                    // The app takes the capabilities only once the section's counter moves past 0.
+                    Counter = 1,
                     Capabilities = Enum.GetValues(typeof(ECAPIEndpointCapability)).Cast<ECAPIEndpointCapability>()
                         .ToDictionary(c => c, c => Capabilities.Contains(c)),
                 },
@@ -302,14 +303,19 @@ namespace CyviVex.Engine
             ECAPIEndpointCapability.Im,
             ECAPIEndpointCapability.Attachments,
             ECAPIEndpointCapability.ManageConferences,
+            ECAPIEndpointCapability.AppShareContentIntoMeetings,
             ECAPIEndpointCapability.InMeetingChatV2,
+            ECAPIEndpointCapability.IncludeAudioInContent,
             ECAPIEndpointCapability.VirtualBackgrounds,
             ECAPIEndpointCapability.EnableAppInviteEmailsV2,
             ECAPIEndpointCapability.MessageReplies,
             ECAPIEndpointCapability.MessageForwarding,
+            ECAPIEndpointCapability.AppShowFutureMeetingsV1,
             ECAPIEndpointCapability.AppMarkChatUnreadV1,
+            ECAPIEndpointCapability.EnableConnectCalendarV1,
             ECAPIEndpointCapability.EnableSupportArchivingOfChats,
             ECAPIEndpointCapability.EnableCyvivexUserFeedbackV1,
+            ECAPIEndpointCapability.EnableAppConnectCalendarV2Google,
             ECAPIEndpointCapability.EnableAppMeetingInviteCopy,
             ECAPIEndpointCapability.EnableDisplaySuggestedContactsOnTodayTabV1,
             ECAPIEndpointCapability.EnableBlockIndividualUserImsV1,
@@ -399,9 +405,8 @@ namespace CyviVex.Engine
             Do<ShutdownRequest>(r => _shutdown.TrySetResult(true));
 
             // Settings
-            On<SettingsGetRequest>(r => _settings.TryGetValue(r.Key, out var value)
-                ? value
-                : throw new EcapiException(EngineError.NoSuchSetting, $"Setting {r.Key} is not set"));
+            // A setting never set reads as null: nothing saved.
+            On<SettingsGetRequest>(r => _settings.TryGetValue(r.Key, out var value) ? value : null);
             Do<SettingsSetRequest>(r =>
             {
                 _settings[r.Key] = r.Value == null ? JValue.CreateNull() : JToken.FromObject(r.Value);
@@ -436,7 +441,11 @@ namespace CyviVex.Engine
                 {
                     var settings = proxy.Settings;
                     var client = new TcpClient();
-                    var connect = client.ConnectAsync(r.ProxyUrl, r.Port);
+                    // The app sends the address as a URL (http://host, or http://host:port); the
+                    // port field, when given, names the port.
+                    var connect = Uri.TryCreate(r.ProxyUrl.Contains("://") ? r.ProxyUrl : "http://" + r.ProxyUrl, UriKind.Absolute, out var url)
+                        ? client.ConnectAsync(url.DnsSafeHost, r.Port != 0 ? r.Port : url.Port)
+                        : Task.FromException(new UriFormatException(r.ProxyUrl));
                     Task.WhenAny(connect, Task.Delay(TimeSpan.FromSeconds(5))).ContinueWith(_ =>
                     {
                         lock (_lock)
@@ -497,6 +506,7 @@ namespace CyviVex.Engine
             Do<PCAudioSharingRequest>(r =>
             {
                 _state.Audio.PCAudioSharingEnabled = r.Enabled;
+                _state.Audio.PCAudioSharingState = r.Enabled ? ECAPIPCAudioSharing.PcAudioSharingOn : ECAPIPCAudioSharing.PcAudioSharingOff;
                 Changed(_state.Audio);
             });
             Do<ForceAudioOpenRequest>(r => { });

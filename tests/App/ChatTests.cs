@@ -86,7 +86,8 @@ namespace CyviVex.Tests.App
             var w = await ChatWorld.SignedIn("ann@example.com");
             var id = await w.Duologue("ann@example.com");
             var path = await w.Chat.ReservePath("txt");
-            File.WriteAllText(path, "notes");
+            // As ActionViewModel writes a pasted image: into the reserved file, truncated.
+            using (var file = new StreamWriter(new FileStream(path, FileMode.Truncate))) file.Write("notes");
 
             await w.Chat.SendAttachment(id, "see this", path, "text/plain");
 
@@ -157,6 +158,7 @@ namespace CyviVex.Tests.App
             var confirm = new BlockUserViewModel(w);
             await w.Sync();
             var details = (DuologueDetailViewModel)w.Recents.ActiveChatViewModel.DetailViewModel;
+            Assert.True(details.ShowBlockButton);
 
             await Run(details.BlockCommand);
             Assert.True(confirm.Visible);
@@ -164,6 +166,8 @@ namespace CyviVex.Tests.App
 
             Assert.Equal(id, (await w.Listed(ImCannedSearchType.Blocked)).Single().Id);
             Assert.False(confirm.Visible);
+            await w.Sync();
+            Assert.True(details.IsBlocked);
         }
 
         [Fact]

@@ -131,12 +131,14 @@ namespace CyviVex.Tests.App
         public Task<ConversationDetails> Details(string id) => Chat.ConversationsDetails(id);
 
         /// <summary>
-        /// Hands the engine's state to the superscriptions, the conversations and the list, in the
-        /// order ApplicationController does.
+        /// Hands the engine's state to the capabilities (as MainController does), then to the
+        /// superscriptions, the conversations and the list, in the order ApplicationController does.
         /// </summary>
         public async Task Sync()
         {
-            var im = (await F.State()).Im;
+            var state = await F.State();
+            await Breeze2.Utils.Capabilities.ConsumeState(state);
+            var im = state.Im;
             await Superscription.ConsumeState(im);
             if (ShowChats)
             {

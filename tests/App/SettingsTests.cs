@@ -43,6 +43,7 @@ namespace CyviVex.Tests.App
             var picture = Path.GetTempFileName();
             var device = new EcapiDeviceInterface(e.Client);
             var settings = new EcapiSettingsInterface(e.Client);
+            Assert.Null(await settings.GetSetting<VirtualBackgroundSavedSettings>(ECAPISettingKey.VirtualBackgroundConfig));
             var stored = await device.VirtualBackgroundCopyToStore(picture);
             Assert.True(File.Exists(stored) && stored != picture);
             await settings.SetSetting(ECAPISettingKey.VirtualBackgroundConfig,
@@ -66,11 +67,18 @@ namespace CyviVex.Tests.App
         {
             // ProxyViewModel.SaveCommand's request. Its ProxySettingsViewModel (the form and its
             // checks) is built when the WPF window loads and reads the native keystore: not here.
-            await new EcapiSettingsInterface(e.Client).SetProxy(true, "localhost", 3128, ProxyViewModel.CbreezeCredentials, ProxyAuthType.Basic);
+            // The form sends the address as a URL. A proxy that answers on this machine:
+            var listener = System.Net.Sockets.TcpListener.Create(0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            await new EcapiSettingsInterface(e.Client).SetProxy(true, "http://localhost", port, ProxyViewModel.CbreezeCredentials, ProxyAuthType.Basic);
             var proxy = (await e.State()).Setup.Proxy.Settings;
             Assert.True(proxy.Enabled);
-            Assert.Equal(("localhost", 3128, ProxyAuthType.Basic, ProxyViewModel.CbreezeCredentials),
+            Assert.Equal(("http://localhost", port, ProxyAuthType.Basic, ProxyViewModel.CbreezeCredentials),
                 (proxy.Url, proxy.Port, proxy.AuthType, proxy.CredentialsId));
+            await Until(async () => (await e.State()).Setup.Proxy.Status.Result != ECAPIProxyStatus.Pending);
+            Assert.Equal(ECAPIProxyStatus.Working, (await e.State()).Setup.Proxy.Status.Result);
+            listener.Stop();
         }
 
         [Fact]
