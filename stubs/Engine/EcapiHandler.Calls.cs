@@ -27,6 +27,12 @@ namespace CyviVex.Engine
         private int _nextCallId;
         private long _raisedHands;
 
+        /// <summary>
+        /// The call a consultation was started on (start_transfer, add_new_participant or
+        /// create_conference) and its kind: the next call dialled is that consultation.
+        /// </summary>
+        private (string Parent, ECAPICallClassification Kind)? _consultOn;
+
         private static bool Live(Call call) =>
             call.State != ECAPICallState.Ended && call.State != ECAPICallState.FeedbackRequested && call.State != ECAPICallState.FeedbackDone;
 
@@ -73,7 +79,7 @@ namespace CyviVex.Engine
             record.Call = new Call
             {
                 Id = id.ToString(),
-                State = sharing ? ECAPICallState.WaitingToShare : meeting && self == null ? ECAPICallState.PreMeeting : ECAPICallState.InCall,
+                State = !sharing && meeting && self == null ? ECAPICallState.PreMeeting : ECAPICallState.InCall,
                 Classification = meeting ? ECAPICallClassification.Conference : ECAPICallClassification.Regular,
                 Type = type,
                 Mode = type == CallType.AudioOnly ? CallMode.AudioOnly : sharing ? CallMode.ContentSharer : CallMode.Video,
@@ -100,6 +106,7 @@ namespace CyviVex.Engine
                 HasDialInfo = meeting,
                 CanInviteParticipant = meeting,
                 UserIsOrganiser = organiser,
+                CanMuteAll = organiser,
                 IsAdHocMeetNow = organiser,
                 SupportsChat = chat != null || meeting,
                 Conversation = chat == null ? null : new CallConversation { ConversationId = chat.Detail.Id, Type = chat.Detail.Type },
@@ -125,10 +132,21 @@ namespace CyviVex.Engine
             {
                 AddParticipant(record, title, target?.DisplayNumber ?? "", person);
             }
+            if (_consultOn is { } consult && !hangupAll && _state.Calls.Calls.Any(c => c.Id == consult.Parent && Live(c)))
+            {
+                record.Call.ParentId = consult.Parent;
+                record.Call.Classification = consult.Kind;
+            }
+            _consultOn = null;
             _calls[record.Call.Id] = record;
             _state.Calls.Calls.Insert(0, record.Call);
             _state.Calls.Active = record.Call.Id;
             CallChanged(record);
+            // A content-only call is dialled once the user has picked what to share: it shares.
+            if (sharing)
+            {
+                Share(record.Call, true);
+            }
             Presence();
             return id;
         }
@@ -158,8 +176,20 @@ namespace CyviVex.Engine
             ?? throw new EcapiException(EngineError.NoSuchCall, $"No participant {id} in call {record.Call.Id}");
 
         /// <summary>
+        /// Starts or stops sharing this machine's screen into the call: the engine's share status
+        /// and the call's presentation availability both show it.
+        /// </summary>
+        private void Share(Call call, bool on)
+        {
+            _state.Video.PcShareStatus = on ? ECAPIPCShareStatus.Local : ECAPIPCShareStatus.None;
+            call.PcAvailability = on ? CallFeatureAvailability.Enabled : CallFeatureAvailability.Available;
+            Changed(_state.Video, _state.Calls);
+        }
+
+        /// <summary>
         /// Ends a call; the call stays in the list, ended, until it is rated, hidden or a new call
-        /// starts. A call with a person or number goes into the recent calls.
+        /// starts, save a consultation, which leaves it. A call with a person or number goes into
+        /// the recent calls. A share into the call stops, and a chat's meeting ends with it.
         /// </summary>
         private void EndCall(CallRecord record, ECAPICallEndedReason reason)
         {
@@ -170,6 +200,20 @@ namespace CyviVex.Engine
             }
             call.State = ECAPICallState.Ended;
             call.EndedReason = reason;
+            if (call.PcAvailability == CallFeatureAvailability.Enabled)
+            {
+                Share(call, false);
+            }
+            if (call.ParentId != null)
+            {
+                _state.Calls.Calls.Remove(call);
+            }
+            var chat = _chats.FirstOrDefault(c => c.Detail.Conference != null && c.Detail.Conference.Id == call.ConferenceId);
+            if (chat != null)
+            {
+                chat.Detail.Conference = null;
+                ChatChanged(chat);
+            }
             if (_state.Calls.Active == call.Id)
             {
                 _state.Calls.Active = _state.Calls.Calls.FirstOrDefault(c => Live(c))?.Id;
@@ -310,7 +354,14 @@ namespace CyviVex.Engine
             {
                 var chat = ChatById(r.ConvId);
                 RequireAllowed(chat, ImPermittedActions.MeetNow);
-                JoinMeeting((100000000 + _nextCallId + 1).ToString(), CallType.Default, false, chat, true);
+                var meetingId = (100000000 + _nextCallId + 1).ToString();
+                JoinMeeting(meetingId, CallType.Default, false, chat, true);
+                // The chat's meeting, for its members to join; it has no set end.
+                var now = DateTime.UtcNow;
+                chat.Detail.Conference = new NotificationConference
+                {
+                    Id = meetingId, DN = meetingId, Label = chat.Detail.Title, StartTime = now, EndTime = now, State = ScheduledConfState.Now,
+                };
                 Interstitial(chat, ImMessageType.MeetNow, 0);
             });
 
@@ -381,14 +432,8 @@ namespace CyviVex.Engine
             Do<DialDigitsRequest>(r => ActiveCall());
             Do<SharePcRequest>(r =>
             {
-                var record = ActiveCall();
-                var video = _state.Video;
-                video.PcShareStatus = video.PcShareStatus == ECAPIPCShareStatus.Local ? ECAPIPCShareStatus.None : ECAPIPCShareStatus.Local;
-                if (record.Call.State == ECAPICallState.WaitingToShare)
-                {
-                    record.Call.State = ECAPICallState.InCall;
-                }
-                Changed(video, _state.Calls);
+                var call = ActiveCall().Call;
+                Share(call, call.PcAvailability != CallFeatureAvailability.Enabled);
             });
             Do<ChangeLayoutRequest>(r =>
             {
@@ -418,6 +463,7 @@ namespace CyviVex.Engine
                     participant.RaiseHandSeq = null;
                     record.Call.ParticipantRaisedHandCount--;
                 }
+                record.Call.RaisedHandSeq = record.Call.SelfParticipant.RaiseHandSeq;
                 CallChanged(record, r.PartId != null);
             });
             Do<MuteParticipantRequest>(r => ParticipantChange(r, r.PartId, p => p.AudioMuted = p.RemoteMuted = true));
@@ -449,17 +495,34 @@ namespace CyviVex.Engine
                 };
             });
 
-            // Consultation and transfer: the consulted person joins this call.
-            Do<AddNewParticipantRequest>(r => CallById(r.CallId));
-            Do<StartTransferRequest>(r => CallById(r.CallId));
-            Do<CompleteTransferRequest>(r => EndCall(CallById(r.CallId), ECAPICallEndedReason.Normal));
-            Do<CreateConferenceRequest>(r =>
+            // Consultation and transfer: the next call dialled consults on this one. Completing a
+            // transfer leaves both calls; adding to the conference brings the consulted person in.
+            Do<AddNewParticipantRequest>(r => Consult(r, ECAPICallClassification.ConsultationConference));
+            Do<StartTransferRequest>(r => Consult(r, ECAPICallClassification.ConsultationTransfer));
+            Do<CompleteTransferRequest>(r =>
             {
                 var record = CallById(r.CallId);
+                EndCall(record, ECAPICallEndedReason.Normal);
+                if (record.Call.ParentId != null)
+                {
+                    EndCall(_calls[record.Call.ParentId], ECAPICallEndedReason.Normal);
+                }
+            });
+            Do<CreateConferenceRequest>(r =>
+            {
+                var record = Consult(r, ECAPICallClassification.ConsultationConference);
                 record.Call.Classification = ECAPICallClassification.Conference;
                 CallChanged(record);
             });
-            Do<AddToConferenceRequest>(r => CallById(r.CallId));
+            Do<AddToConferenceRequest>(r =>
+            {
+                var record = CallById(r.CallId);
+                if (record.Call.ParentId != null)
+                {
+                    AddParticipant(_calls[record.Call.ParentId], record.Call.Title, record.Target?.DisplayNumber ?? "", record.Person);
+                    EndCall(record, ECAPICallEndedReason.Normal);
+                }
+            });
 
             // Meeting details and the calendar
             On<ConferenceDialInfoRequest>(r =>
@@ -510,6 +573,13 @@ namespace CyviVex.Engine
                 var address = Address(uri);
                 return address != null ? CallNumber(address, type, hangupAll) : JoinMeeting(MeetingId(uri), type, hangupAll);
             }
+        }
+
+        private CallRecord Consult(CallActionRequest r, ECAPICallClassification kind)
+        {
+            var record = CallById(r.CallId);
+            _consultOn = (record.Call.Id, kind);
+            return record;
         }
 
         private void MuteAll(CallActionRequest r, bool mute)

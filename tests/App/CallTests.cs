@@ -108,21 +108,23 @@ namespace CyviVex.Tests.App
             // state): the screen goes to the native adjunct, then the engine shares.
             var id = await e.DialNumber();
             await e.Calls.ShareScreenId(id, new System.IntPtr(1));
-            Assert.Equal(ECAPIPCShareStatus.Local, (await e.State()).Video.PcShareStatus);
+            Assert.Equal((ECAPIPCShareStatus.Local, CallFeatureAvailability.Enabled), ((await e.State()).Video.PcShareStatus, (await e.Call(id)).PcAvailability));
             await e.Calls.StopContentSharing(id);
-            Assert.Equal(ECAPIPCShareStatus.None, (await e.State()).Video.PcShareStatus);
+            Assert.Equal((ECAPIPCShareStatus.None, CallFeatureAvailability.Available), ((await e.State()).Video.PcShareStatus, (await e.Call(id)).PcAvailability));
         }
 
         [Fact]
-        public async Task ContentOnlyCallWaitsToShareAndCancelHidesIt()
+        public async Task ContentOnlyCallSharesAndCancelHidesIt()
         {
             // DialController dials a content-only call once the user has picked what to share in
             // the share dialog (a WPF window): the dial it then sends.
             var id = await e.DialNumber(type: CallType.ContentOnly);
-            Assert.Equal(ECAPICallState.WaitingToShare, (await e.Call(id)).State);
+            var call = await e.Call(id);
+            Assert.Equal((ECAPICallState.InCall, CallFeatureAvailability.Enabled), (call.State, call.PcAvailability));
             var lifecycle = (ContentOnlyLifecycleViewModel)(await e.View(id)).LifecycleViewModel;
             await CallEngine.Press(lifecycle.CancelShareCommand);
             Assert.Null(await e.Call(id));
+            Assert.Equal(ECAPIPCShareStatus.None, (await e.State()).Video.PcShareStatus);
         }
     }
 }

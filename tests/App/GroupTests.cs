@@ -12,7 +12,7 @@ using Xunit;
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Jobs 18 to 24: groups.
+    /// Jobs 18 to 24: groups, and a group's Meet Now (job 46).
     /// </summary>
     public class GroupTests
     {
@@ -131,11 +131,31 @@ namespace CyviVex.Tests.App
             var (w, id) = await LeftPublicGroup();
             var closed = new ChatDisabledViewModel(w.Client, w, id, new MemberCache(id, w.Chat));
             await closed.ConsumeState((await w.F.State()).Im.Conversations.Single(c => c.Id == id));
-            Assert.True(closed.CanJoin);
+            Assert.True(closed.CanJoin && closed.ChatDisabled);
 
             await Run(closed.RejoinPublicGroupCommand);
 
             Assert.True(IsMember(await w.Details(id)));
+        }
+
+        [Fact]
+        public async Task MeetNowInAGroupShowsItsMeetingInTheHeaderUntilItEnds()
+        {
+            // Job 46 from a group: the header's Meet Now, then the meeting the header offers to join.
+            await UiThread.Enter();
+            var (w, id) = await WithGroup("ann@example.com");
+            var header = new GroupHeaderViewModel(w.Client, id, new MemberCache(id, w.Chat), w.Conversations);
+            async Task Sync() => await header.ConsumeState((await w.F.State()).Im.Conversations.Single(c => c.Id == id));
+
+            await Run(header.StartMeetNowCommand);
+            await Sync();
+            var call = (await w.F.State()).Calls.Calls.Single();
+            Assert.True(header.HaveMeetNow && header.CallCommand.CanExecute(null));
+            Assert.Equal(call.ConferenceId, header.ConfDN);
+
+            await new Breeze2.Controller.ECAPI.EcapiCallInterface(w.Client).Hangup(call.Id, false);
+            await Sync();
+            Assert.False(header.HaveMeetNow);
         }
     }
 }

@@ -51,17 +51,20 @@ namespace CyviVex.Tests.App
             await e.Calls.MuteAll(meeting, true);
             var call = await e.Call(meeting);
             Assert.True(call.ConferenceLocked);
-            Assert.True(call.AllMuted);
+            Assert.True(call.AllMuted && call.CanMuteAll);
         }
 
         [Fact]
         public async Task RaiseThenLowerMyHand()
         {
             var id = await e.MeetNow();
+            // ConferenceManagementViewModel.ToggleHandRaised sends the one the call's sequence asks for.
             await e.Calls.RaiseHand(id);
-            Assert.Equal(1, (await e.Call(id)).ParticipantRaisedHandCount);
+            var call = await e.Call(id);
+            Assert.Equal((1, call.SelfParticipant.RaiseHandSeq), (call.ParticipantRaisedHandCount, call.RaisedHandSeq));
             await e.Calls.LowerHand(id);
-            Assert.Equal(0, (await e.Call(id)).ParticipantRaisedHandCount);
+            call = await e.Call(id);
+            Assert.Equal((0, (long?)null), (call.ParticipantRaisedHandCount, call.RaisedHandSeq));
         }
 
         [Fact]
@@ -77,15 +80,22 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ConsultationMergesIntoAConferenceOrCompletesATransfer()
         {
-            // ConsultManagementViewModel.AddNewParticipant in a two-party call, then StartTransfer
-            // and CompleteConsultation of a transfer.
+            // ConsultManagementViewModel.AddNewParticipant in a two-party call, then the person the
+            // user picks is dialled (DialController, waiting for the consultation), and
+            // CompleteConsultation sends the consultation's id; then the same for a transfer.
             var id = await e.DialNumber();
             await e.Calls.CreateConference(id);
-            Assert.Equal(ECAPICallClassification.Conference, (await e.Call(id)).Classification);
+            var consult = await e.Call(await e.DialNumber("+441632960002"));
+            Assert.Equal((id, ECAPICallClassification.ConsultationConference), (consult.ParentId, consult.Classification));
+            await e.Calls.AddToConference(consult.Id);
+            Assert.Null(await e.Call(consult.Id));
+            Assert.Equal((ECAPICallClassification.Conference, 3L), ((await e.Call(id)).Classification, (await e.Call(id)).ParticipantCount));
 
-            var other = await e.DialNumber("+441632960002");
+            var other = await e.DialNumber("+441632960003");
             await e.Calls.StartTransfer(other);
-            await e.Calls.CompleteTransfer(other);
+            var transfer = await e.Call(await e.DialNumber("+441632960004"));
+            Assert.Equal((other, ECAPICallClassification.ConsultationTransfer), (transfer.ParentId, transfer.Classification));
+            await e.Calls.CompleteTransfer(transfer.Id);
             Assert.Equal(ECAPICallState.Ended, (await e.Call(other)).State);
         }
 
