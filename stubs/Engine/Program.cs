@@ -8,9 +8,11 @@ using System.IO;
 using System.IO.Pipes;
 using System.Linq;
 using System.Threading.Tasks;
+using CyviVex.ECAPI;
 using CyviVex.NamedPipes;
 using CyviVex.Remoting;
 using Mono.Options;
+using Newtonsoft.Json;
 
 namespace CyviVex.Engine
 {
@@ -52,7 +54,9 @@ namespace CyviVex.Engine
             var handler = new EcapiHandler(baseDir, configServer);
             if (dialUri != null)
             {
-                handler.DialUri(dialUri);
+                // Dialled as the app's dial_uri request: a bad link is refused and the engine goes on.
+                var reply = handler.HandleAsync(JsonConvert.SerializeObject(new DialUriRequest { Uri = dialUri })).Result;
+                Console.WriteLine($"--dial-uri {dialUri}\n  -> {reply}");
             }
             var name = Remoting.Remoting.PipePrefixToString(PipePrefix.ECAPI) + suffix;
             Console.WriteLine($"Serving \\\\.\\pipe\\{name}");
