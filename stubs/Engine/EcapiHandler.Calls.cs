@@ -1,7 +1,7 @@
 // Part of the stand-in for the calling engine (CyviVexc.exe): calls and meetings. There is no
 // media and no network behind it: a call is answered as soon as it is dialled (a meeting is
-// joined at once, with only the people the user brings in) and lasts until it is hung up. The
-// meeting calendar is empty, as no calendar service stands behind it.
+// joined at once, with only the people the user brings in) and lasts until it is hung up. Calls
+// that come in and the calendar: EcapiHandler.Others.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -183,7 +183,7 @@ namespace CyviVex.Engine
                     Count = 1,
                     Timestamp = new DateTimeOffset(record.Started).ToUnixTimeSeconds(),
                     Duration = DateTime.UtcNow - record.Started,
-                    Outcome = RecentCallOutcome.OutgoingAnswered,
+                    Outcome = Outcome(call),
                     MediaStatus = call.Type == CallType.AudioOnly ? RecentCallMediaStatus.AudioOnly : RecentCallMediaStatus.Video,
                     Number = record.Target,
                     DisplayName = call.Title,
@@ -228,9 +228,6 @@ namespace CyviVex.Engine
             var id = text.Contains("/") ? text.Substring(text.LastIndexOf('/') + 1) : new string(text.Where(char.IsDigit).ToArray());
             return id != "" ? id : throw new EcapiException(EngineError.NoSuchMeeting, "target_not_found");
         }
-
-        private int JoinMeeting(string meetingId, CallType type, bool hangupAll, Chat chat = null, bool organiser = false) =>
-            StartCall(chat?.Detail.Title ?? "Meeting " + meetingId, type, hangupAll, chat: chat, meetingId: meetingId, organiser: organiser);
 
         private int CallPerson(ImMember person, CallType type, bool hangupAll, Chat chat = null) =>
             StartCall(person.Name, type, hangupAll, person.Numbers.First(), person,
@@ -334,10 +331,10 @@ namespace CyviVex.Engine
                 {
                     EndCall(other, ECAPICallEndedReason.LocalDisconnect);
                 }
-                SetCallState(r.ToAnswer, ECAPICallState.InCall);
+                Answer(r.ToAnswer);
             });
-            Do<AnswerRequest>(r => SetCallState(r.CallId, ECAPICallState.InCall));
-            Do<RejectRequest>(r => EndCall(CallById(r.CallId), ECAPICallEndedReason.Rejected));
+            Do<AnswerRequest>(r => Answer(r.CallId));
+            Do<RejectRequest>(r => Reject(CallById(r.CallId)));
             Do<IgnoreRequest>(r =>
             {
                 var record = CallById(r.CallId);
@@ -465,7 +462,7 @@ namespace CyviVex.Engine
             On<ConferenceDialInfoRequest>(r =>
             {
                 CallById(r.CallId);
-                return new ConferenceDialInfo { MeetingPSTNNumbers = new List<PSTNNumber>() };
+                return new ConferenceDialInfo { MeetingPSTNNumbers = DialIn.ToList() };
             });
             Do<ConferenceEnsureDialInfoRequest>(r => CallById(r.CallId));
             On<ConferenceInviteOptionsRequest>(r =>
@@ -478,7 +475,7 @@ namespace CyviVex.Engine
                     EmailLink = "mailto:?subject=" + Uri.EscapeDataString(call.Title) + "&body=" + Uri.EscapeDataString(link),
                 };
             });
-            On<ConferenceListRequest>(r => new ConferenceListResponse { Conferences = new List<ConferenceV2>() });
+            On<ConferenceListRequest>(r => new ConferenceListResponse { Conferences = Calendar() });
             Do<ConferenceListSubscribe>(r =>
             {
                 var list = _state.Conferences.ConfList;
@@ -493,10 +490,14 @@ namespace CyviVex.Engine
                 _state.Conferences.ConfList.Subscription = null;
                 Changed(_state.Conferences);
             });
-            On<ConferenceListDetails>(r => throw new EcapiException(EngineError.NoSuchMeeting, $"No meeting {r.Id} in the calendar"));
-            On<ConferenceDetailOccurrence>(r => throw new EcapiException(EngineError.NoSuchMeeting, $"No meeting {r.ConfId} in the calendar"));
+            On<ConferenceListDetails>(r => MeetingDetails(r.Id));
+            On<ConferenceDetailOccurrence>(r => MeetingDetails(r.ConfId));
             Do<ConferenceDetailUnsubscribeRequest>(r => { });
-            Do<ImSearchClearCalls>(r => { });
+            Do<ImSearchClearCalls>(r =>
+            {
+                _missedCalls = 0;
+                ChatsChanged();
+            });
         }
 
         /// <summary>

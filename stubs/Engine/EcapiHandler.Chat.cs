@@ -200,8 +200,8 @@ namespace CyviVex.Engine
                 kv.Value.SearchSequence = im.SearchSequence;
                 if (kv.Key == ImCannedSearchType.RecentCalls)
                 {
-                    // No call comes in to this engine, so none is missed.
                     kv.Value.TotalEntries = _recentCalls.Count;
+                    kv.Value.BadgeCount = _missedCalls;
                 }
                 else
                 {
@@ -718,8 +718,9 @@ namespace CyviVex.Engine
             });
             On<NotificationsRequest>(r => new NotificationsUpdate
             {
-                Values = new List<Notification>(),
+                Values = Notifications(r),
                 UnreadIm = _chats.Count(Unread),
+                MissedCalls = _missedCalls,
             });
 
             // Pictures

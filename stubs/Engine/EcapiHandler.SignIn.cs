@@ -243,6 +243,7 @@ namespace CyviVex.Engine
             _recentCalls.Clear();
             _calls.Clear();
             _state.Calls.Calls.Clear();
+            ForgetOthers();
             _state.Account = new AccountStateSection { DND = new DNDStateSection { Supported = true }, AppPrompt = ECAPIAppBanner.None };
             _state.Setup.EvsipConnected = false;
             Changed(_state.Calls, _state.Setup);

@@ -1,7 +1,8 @@
 // Stand-in for the calling engine CyviVexc.exe (see EcapiHandler): its command line and its ECAPI
 // pipe. The app starts it with the arguments CbreezeController passes; started by hand (for the
 // app's --attach) without arguments, it takes them from the cbreeze-args.txt the app wrote beside
-// it, or uses the app's default pipe suffix, the Windows session's number.
+// it, or uses the app's default pipe suffix, the Windows session's number. What others do (a call
+// or a message to the user, a meeting in the calendar) it reads on its standard input.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -60,6 +61,7 @@ namespace CyviVex.Engine
             {
                 Task.Run(() => Serve(name, handler, debug != null));
             }
+            Task.Run(() => handler.Listen(Console.In));
             return Exit.Task.Result;
         }
 

@@ -36,19 +36,24 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task IncomingCallScreenIgnoresAnswersOrRejects()
         {
-            // The stand-in has no incoming calls: held dialled calls take their place. CallController
-            // holds no call view models here, so answering takes its one-call branch.
-            var first = await e.DialNumber();
-            await e.Calls.Hold(first);
+            // The stand-in rings the app as a caller would; CallController puts a ringing call on
+            // the incoming-call screen. It holds no call view models here, so answering takes its
+            // one-call branch.
+            await e.SignIn();
+            var first = e.Engine.Ring("ann@example.com").ToString();
+            Assert.Equal(ECAPICallState.Ringing, (await e.Call(first)).State);
+            Assert.Equal("ann", (await e.Calls.ParticipantChanges(first, 0)).Results.Single().Participant.Name);
             var incoming = (await e.View(first)).IncomingCallViewModel;
             await CallEngine.Press(incoming.IgnoreCommand);
             Assert.True((await e.Call(first)).Ignored);
             await CallEngine.Press(incoming.AnswerCommand);
             Assert.Equal(ECAPICallState.InCall, (await e.Call(first)).State);
 
-            var second = await e.DialNumber("+441632960003");
+            // A second call rings while the first goes on; declined, it leaves the list unanswered.
+            var second = e.Engine.Ring("+441632960003").ToString();
             await CallEngine.Press((await e.View(second)).IncomingCallViewModel.RejectCommand);
-            Assert.Equal(ECAPICallEndedReason.Rejected, (await e.Call(second)).EndedReason);
+            Assert.Null(await e.Call(second));
+            Assert.Equal(ECAPICallState.InCall, (await e.Call(first)).State);
         }
 
         [Fact]

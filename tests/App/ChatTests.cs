@@ -27,10 +27,11 @@ namespace CyviVex.Tests.App
         {
             await UiThread.Enter();
             var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
-            var ann = await w.Duologue("ann@example.com");
+            // Ann writes first: the stand-in makes the chat with her, her message unread.
+            var ann = w.F.Engine.Message("ann@example.com", "hello from Ann");
             await w.Duologue("bob@example.com");
-            await w.Chat.SendMessage(ann, "hello Ann");
             await w.Sync();
+            Assert.Equal(1, w.Recents.Items.Single(i => i.Id == ann).UnreadCount);
             var page = new CefHTMLShim(w.Transport, w.Conversations.CefHTMLMessageViewModel, null, null);
             var read = new PageCallback();
 
@@ -40,7 +41,7 @@ namespace CyviVex.Tests.App
             Assert.Equal(ann, w.Recents.ActiveChatId);
             Assert.Equal(ann, await new EcapiSettingsInterface(w.Client).GetSetting<string>(ECAPISettingKey.SelectedConv));
             Assert.Contains((await w.F.State()).Im.Conversations, c => c.Id == ann && c.Super);
-            Assert.Contains("hello Ann", (string)await ChatWorld.Soon(read.Result.Task));
+            Assert.Contains("hello from Ann", (string)await ChatWorld.Soon(read.Result.Task));
         }
 
         [Fact]

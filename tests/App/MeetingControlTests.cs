@@ -105,7 +105,8 @@ namespace CyviVex.Tests.App
             var id = await e.MeetNow();
             var phone = (await e.View(id)).PhoneAudioViewModel;
             await phone.GetDialInfo();
-            Assert.NotNull(phone.PSTNNumbers);
+            Assert.Contains(phone.PSTNNumbers, c => c.Code == "GB" && c.Numbers.Single().String == "+44 20 7946 0123");
+            Assert.All(phone.PSTNNumbers, c => Assert.Single(c.Numbers));
             await CallEngine.Press(phone.ChangeAudioModeCommand, true);
             Assert.True((await e.Call(id)).PhoneAudioMode);
         }
@@ -115,7 +116,10 @@ namespace CyviVex.Tests.App
         {
             await e.Calls.DialLookupMeeting("https://example.com/meet/4242");
             var id = (await e.State()).Calls.Active;
-            Assert.Equal(ECAPICallState.PreMeeting, (await e.Call(id)).State);
+            var guest = await e.Call(id);
+            Assert.Equal(ECAPICallState.PreMeeting, guest.State);
+            // What the pre-meeting screen shows its name (IsMomCall) and e-mail fields by.
+            Assert.True(guest.IsMomCall && guest.PromptForEmail);
             var pre = (await e.View(id)).PreMeetingViewModel;
             pre.MomDisplayName = "Guest Gail";
             pre.MomEmail = "gail@example.com";

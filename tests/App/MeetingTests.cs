@@ -53,8 +53,20 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task BrowsingToTheNextDaySubscribesToThatWholeLocalDay()
         {
+            // The calendar server tells the stand-in of two meetings of the user's.
+            await e.SignIn();
+            e.Engine.Schedule(DateTime.Now, "Stand-up");
+            e.Engine.Schedule(DateTime.Today.AddDays(1).AddHours(9), "Review");
             var subscription = new ConferenceListSubscriptionViewModel(e.Client, e.Sink);
             await list.MakeVisible(true);
+            // Today's list, as ApplicationController asks for it when the tab opens; a meeting on
+            // it is joined from the list.
+            await subscription.ExpressInterestIn(ECAPIConferenceListMode.MeetingsTab);
+            await subscription.ConsumeState((await e.State()).Conferences);
+            await Run(list.Items.Single().JoinCommand);
+            await e.Dial(e.Posted<DialAction>());
+            Assert.Equal("Stand-up", (await e.State()).Calls.Calls.Single().Title);
+
             list.NextDayCommand.Execute(null);
             // As ApplicationController.Post(ConferenceListAction).
             var action = e.Posted<ConferenceListAction>();
@@ -66,10 +78,10 @@ namespace CyviVex.Tests.App
             Assert.Equal(new DateTimeOffset(day).ToUnixTimeSeconds(), state.Conferences.ConfList.Subscription.Start);
             Assert.Equal(new DateTimeOffset(day.AddDays(1)).ToUnixTimeSeconds() - 1, state.Conferences.ConfList.Subscription.End);
 
-            // The engine's list for the day reaches the Meetings tab (the stand-in's calendar is empty).
+            // The engine's list for the day reaches the Meetings tab.
             Assert.True(list.ShowSpinner);
             await subscription.ConsumeState(state.Conferences);
-            Assert.True(list.NoConferences && !list.ShowSpinner);
+            Assert.Equal("Review", list.Items.Single().Name);
         }
 
         [Fact]
@@ -78,26 +90,20 @@ namespace CyviVex.Tests.App
             await e.SignIn();
             var popup = new ShareConferenceInvitePopupViewModel(e.Client, e.Sink);
             await popup.ConsumeState((await e.State()).Account);
-            // The stand-in's calendar is empty: the meeting and its details are given here as
-            // ConferenceV2DetailViewModel.ShareConferenceInviteCommand passes them on.
-            var start = DateTime.Today.AddHours(9);
-            await popup.Accept(new ChangePopupAction
-            {
-                Popup = Breeze2Popup.ShareConferenceInvite,
-                Visible = true,
-                Parameter = new ShareConferenceInvitePopupOptions
-                {
-                    Conference = new ConferenceV2 { Title = "Review", Start = start, End = start.AddHours(1) },
-                    Details = new ConferenceOccurrenceDetail
-                    {
-                        Owner = new ConferenceParticipant { Email = "me@example.com" },
-                        DialInfo = new ConferenceOccurrenceDialInfo { InviteText = "Dial 0800 000 000" }
-                    }
-                }
-            });
+            // A Meet Now is in today's list, which selects it and loads its details.
+            var title = (await e.Call(await e.MeetNow())).Title;
+            var subscription = new ConferenceListSubscriptionViewModel(e.Client, e.Sink);
+            await list.MakeVisible(true);
+            await subscription.ExpressInterestIn(ECAPIConferenceListMode.MeetingsTab);
+            await subscription.ConsumeState((await e.State()).Conferences);
+            await Until(() => Task.FromResult(list.SelectedConferenceDetailViewModel?.Details != null));
+
+            await Run(list.SelectedConferenceDetailViewModel.ShareConferenceInviteCommand);
+            await popup.Accept(e.Posted<ChangePopupAction>());
             Assert.True(popup.Visible && popup.OwnMeeting);
-            Assert.Contains("Review\n", popup.ConferenceShareString);
-            Assert.EndsWith("\n\nDial 0800 000 000", popup.ConferenceShareString);
+            Assert.Contains(title + "\n", popup.ConferenceShareString);
+            Assert.Contains("\n\nJoin the meeting: " + EcapiHandler.PagesBase + "join/", popup.ConferenceShareString);
+            Assert.Contains("GB +44 20 7946 0123", popup.ConferenceShareString);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Breeze2;
@@ -6,6 +7,7 @@ using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.Support;
+using Breeze2.ViewModels.Notifications;
 using Breeze2.ViewModels.Toolbar;
 using CyviVex.Common;
 using CyviVex.ECAPI.Enums;
@@ -69,18 +71,28 @@ namespace CyviVex.Tests.App
         [Fact]
         public async Task ClickOnADesktopNotificationRunsItsCommandOnce()
         {
-            // The helper's pipe (HandleFlow) needs Windows' message-mode pipes: its messages are
-            // handed to MessageCallback, which HandleFlow calls for each.
-            var uwp = new UwpController(new UnhandledActionReceiver(), "tests", new CommandLineOptions());
+            // A message from Ann comes in; the renderer that NotificationsViewModel hands it to makes
+            // the toast (Filter, which it asks first, reads the WPF App) and, in Windows 10's toast
+            // format, posts it for MainController to send through UwpController.SendToast. That
+            // format is set for the renderer alone: in it UwpController would start the helper.
+            await e.SignIn();
+            var chat = e.Engine.Message("ann@example.com", "Hello");
+            var format = typeof(ToastRack).GetField("_format", BindingFlags.NonPublic | BindingFlags.Static);
+            var machine = format.GetValue(null);
+            format.SetValue(null, ToastFormat.Windows10);
+            var renderer = new ToastNotificationRenderer(e.Sink, new EcapiSettingsInterface(e.Client));
+            format.SetValue(null, machine);
+            renderer.RenderMessage((await new EcapiNotificationsInterface(e.Client).Notifications(null)).Values.Single());
+            var bread = e.Posted<ToastAction>().Bread;
+            Assert.Equal(("ann", "Hello", chat), (bread.Heading, bread.Body, bread.ConversationId));
+            // Its own command opens the chat through the WPF dispatcher, which can't run here.
             var opened = 0;
-            var bread = new Bread
-            {
-                Group = Groups.Messages,
-                ConversationId = "c1",
-                Activated = new AsyncCommand(_ => { opened++; return Task.CompletedTask; })
-            };
+            bread.Activated = new AsyncCommand(_ => { opened++; return Task.CompletedTask; });
+            var uwp = new UwpController(new UnhandledActionReceiver(), "tests", new CommandLineOptions());
             var sent = uwp.SendToast(bread);
 
+            // The helper's pipe (HandleFlow) needs Windows' message-mode pipes: its messages are
+            // handed to MessageCallback, which HandleFlow calls for each.
             var click = Bread.FromJson(bread.ToJson());
             click.Action = NotificationAction.Activated;
             var message = typeof(UwpController).GetMethod("MessageCallback", BindingFlags.NonPublic | BindingFlags.Instance);
