@@ -2,10 +2,12 @@
  * Stand-in for CyviVex.Adjunct.dll, the native video adjunct that the app loads into its own
  * process: in the real one, camera capture, video encode and decode, the images pool that the
  * video views draw from, virtual backgrounds, smart layouts, microphone levels and a credential
- * keystore. It can't be had, so this one does what the adjunct does on a machine with no camera
- * and no call: no stream has a frame, there are no audio levels and no layouts, the settings it
- * is given are kept, and the keystore keeps what is written to it in a file under the base
- * directory. Each export has the signature and calling convention of the app's DllImport of it.
+ * keystore. It can't be had, so this one stands for one camera (the engine stand-in lists it) with
+ * no picture and no call: the camera's frames reach the virtual background, which reports itself
+ * capable and keeps the mode, blur and image it is set to, but no stream hands out a frame, there
+ * are no audio levels and no layouts, the other settings it is given are kept, and the keystore
+ * keeps what is written to it in a file under the base directory. Each export has the signature
+ * and calling convention of the app's DllImport of it.
  * Built with mingw-w64 by Adjunct.csproj.
  */
 #include <windows.h>
@@ -149,7 +151,7 @@ EXPORT int __stdcall softphone_video_set_fixed_mode_params(const char *value)
     return 0;
 }
 
-/* Prints the modes of each camera; there is none. */
+/* Prints the modes of each camera; the one camera has no modes to print. */
 EXPORT void __stdcall softphone_video_print_camera_modes(void)
 {
 }
@@ -164,12 +166,12 @@ EXPORT void __cdecl sml_set_signal_renderer_callback(SignalRendererCallback call
     signal_renderer_callback = callback;
 }
 
-/* Set up at once, and with no camera there is no frame that an effect could be applied to. */
+/* Set up at once, and capable once the camera's first frame has been through it: at once too. */
 EXPORT void __cdecl virtual_background_get_status(VirtualBackgroundStatus *status)
 {
     status->initialised = 1;
-    status->processed_first_frame = 0;
-    status->not_capable = 1;
+    status->processed_first_frame = 1;
+    status->not_capable = 0;
 }
 
 EXPORT int __cdecl virtual_background_disable(void)

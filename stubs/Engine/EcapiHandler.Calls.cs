@@ -52,6 +52,7 @@ namespace CyviVex.Engine
             {
                 record.Call.ParticipantsChangeSeq++;
                 record.Call.ParticipantCount = 1 + record.Others.Count;
+                record.Call.CanUnmuteAll = record.Call.UserIsOrganiser && record.Others.Any(p => p.AudioMuted);
             }
             Changed(_state.Calls);
         }
@@ -189,7 +190,8 @@ namespace CyviVex.Engine
         /// <summary>
         /// Ends a call; the call stays in the list, ended, until it is rated, hidden or a new call
         /// starts, save a consultation, which leaves it. A call with a person or number goes into
-        /// the recent calls. A share into the call stops, and a chat's meeting ends with it.
+        /// the recent calls. A share into the call stops, and a chat's meeting ends with it. A
+        /// meeting-only call can be rejoined from the sign-in pages.
         /// </summary>
         private void EndCall(CallRecord record, ECAPICallEndedReason reason)
         {
@@ -207,6 +209,12 @@ namespace CyviVex.Engine
             if (call.ParentId != null)
             {
                 _state.Calls.Calls.Remove(call);
+            }
+            if (call.IsMomCall)
+            {
+                _momMeeting = call.ConferenceId;
+                Pasta.CanRejoinMom = true;
+                Changed(_state.Provisioning);
             }
             var chat = _chats.FirstOrDefault(c => c.Detail.Conference != null && c.Detail.Conference.Id == call.ConferenceId);
             if (chat != null)
@@ -340,7 +348,7 @@ namespace CyviVex.Engine
                 var chat = ChatById(r.ConvId);
                 var member = chat.Members.ElementAtOrDefault(r.MemberIndex)
                              ?? throw new EcapiException(ImResponseErrorCode.UserNotMemberOfConversation, $"No member {r.MemberIndex} in {r.ConvId}");
-                return CallPerson(member, r.Type, r.HangupAll, chat.Detail.Type == ImConversationType.Duologue ? chat : null);
+                return CallPerson(PersonByUid(member.UserUid), r.Type, r.HangupAll, chat.Detail.Type == ImConversationType.Duologue ? chat : null);
             });
             On<DialVVMRequest>(r => StartCall("Voicemail", CallType.AudioOnly, false));
             Do<ChangeMailboxGreetingRequest>(r => StartCall("Voicemail greeting", CallType.AudioOnly, false));

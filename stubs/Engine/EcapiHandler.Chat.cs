@@ -74,6 +74,12 @@ namespace CyviVex.Engine
             _people.FirstOrDefault(p => p.UserUid == uid)
             ?? throw new EcapiException(ImResponseErrorCode.UserNotFound, $"No user {uid}");
 
+        /// <summary>
+        /// A person's numbers as the app shows them beside the e-mail address: without it.
+        /// </summary>
+        private static List<ECAPINumber> NumbersBesideEmail(ImMember person) =>
+            person.Numbers.Where(n => n.Number != person.Email).ToList();
+
         private static ImMember AsMember(ImMember person, int index, ImMemberFlags flags) => new ImMember
         {
             Index = index,
@@ -81,7 +87,7 @@ namespace CyviVex.Engine
             UserUid = person.UserUid,
             Email = person.Email,
             DisplayAddress = person.DisplayAddress,
-            Numbers = person.Numbers,
+            Numbers = NumbersBesideEmail(person),
             Avatar = person.Avatar,
             Presence = person.Presence,
             Flags = flags,

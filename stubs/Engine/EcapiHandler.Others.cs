@@ -44,6 +44,11 @@ namespace CyviVex.Engine
         private int _missedCalls;
 
         /// <summary>
+        /// The meetings whose start has been told of as soon to come.
+        /// </summary>
+        private readonly HashSet<string> _toldSoon = new HashSet<string>();
+
+        /// <summary>
         /// Reads what others do, a line at a time, until the input ends:
         /// <c>ring ADDRESS</c>, <c>message ADDRESS TEXT</c> and <c>meeting YYYY-MM-DD HH:MM TITLE</c>.
         /// </summary>
@@ -281,6 +286,12 @@ namespace CyviVex.Engine
 
         private static long Seconds(DateTime time) => new DateTimeOffset(time).ToUnixTimeSeconds();
 
+        private static ScheduledConfState StateAt(ConferenceV2 c, DateTime now) =>
+            now > c.End ? ScheduledConfState.Ended
+            : now >= c.Start ? ScheduledConfState.Now
+            : now >= c.Start.AddMinutes(-15) ? ScheduledConfState.Soon
+            : ScheduledConfState.Normal;
+
         /// <summary>
         /// The held meetings of the subscribed days, each in its state by the clock.
         /// </summary>
@@ -292,12 +303,46 @@ namespace CyviVex.Engine
                 .Where(c => days != null && Seconds(c.End) > days.Start && Seconds(c.Start) <= days.End).ToList();
             foreach (var c in listed)
             {
-                c.State = now > c.End ? ScheduledConfState.Ended
-                    : now >= c.Start ? ScheduledConfState.Now
-                    : now >= c.Start.AddMinutes(-15) ? ScheduledConfState.Soon
-                    : ScheduledConfState.Normal;
+                c.State = StateAt(c, now);
             }
             return listed;
+        }
+
+        /// <summary>
+        /// Puts the held meetings of today, each in its state by the clock, into the state's list,
+        /// moving the section on when the list changes, and tells once, with a notification, of
+        /// each that is about to start. Run, with the lock held, whenever the state is read.
+        /// </summary>
+        private void ListTodaysMeetings()
+        {
+            var now = DateTime.Now;
+            var today = _meetings.Select(m => m.Conference).Where(c => c.End > now.Date && c.Start < now.Date.AddDays(1))
+                .Select(c => new Conference
+                {
+                    Id = c.Id,
+                    State = StateAt(c, now),
+                    Name = c.Title,
+                    Start = Seconds(c.Start),
+                    End = Seconds(c.End),
+                    Visible = true,
+                    MeetingDN = c.MeetingDN,
+                    DNFormatted = c.FormattedDN,
+                    CanEdit = c.CanEdit,
+                    DetailChangeSequence = c.ModificationSequence ?? 1,
+                }).ToList();
+            foreach (var c in _meetings.Select(m => m.Conference).Where(c => StateAt(c, now) == ScheduledConfState.Soon && _toldSoon.Add(c.Id)))
+            {
+                Notify(new Notification
+                {
+                    Type = ECAPINotificationType.Conference,
+                    Conference = new NotificationConference { Id = c.Id, Label = c.Title, StartTime = c.Start, EndTime = c.End, State = ScheduledConfState.Soon, DN = c.MeetingDN },
+                });
+            }
+            if (!today.Select(c => (c.Id, c.State)).SequenceEqual(_state.Conferences.Conferences.Select(c => (c.Id, c.State))))
+            {
+                _state.Conferences.Conferences = today;
+                Changed(_state.Conferences);
+            }
         }
 
         private ConferenceOccurrenceDetail MeetingDetails(string id)
@@ -349,6 +394,7 @@ namespace CyviVex.Engine
             _incoming.Clear();
             _notifications.Clear();
             _meetings.Clear();
+            _toldSoon.Clear();
             _missedCalls = 0;
             _state.Conferences.ConfList.ChangeSequence++;
             Changed(_state.Conferences);

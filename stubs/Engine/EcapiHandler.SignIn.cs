@@ -37,6 +37,17 @@ namespace CyviVex.Engine
         private readonly Dictionary<string, Profile> _profiles = new Dictionary<string, Profile>(StringComparer.OrdinalIgnoreCase);
         private Profile _profile;
 
+        /// <summary>
+        /// The meeting of the last meeting-only call, until someone signs in.
+        /// </summary>
+        private string _momMeeting;
+
+        /// <summary>
+        /// The sign-up experiment's test and its arms: one sign-up picture each, Resources/signup/3-0
+        /// to 3-2 in the app.
+        /// </summary>
+        private const int SignUpTest = 3, SignUpVariants = 3;
+
         private PastaState Pasta => _state.Provisioning.Pasta;
 
         private static ProvisioningStatus StatusOf(ProvisioningPastaPage page)
@@ -95,8 +106,12 @@ namespace CyviVex.Engine
                 NextPage();
             });
             Do<PastaResendEmailRequest>(r => RequirePage(ProvisioningPastaPage.ActivationCode));
-            // No sign-up experiment runs here, so no test arm is handed out.
-            Do<PastaABSignUpTestRequest>(r => { });
+            // The app asks once it starts; this engine keeps the arm it hands out.
+            Do<PastaABSignUpTestRequest>(r =>
+            {
+                Pasta.ABTest = Pasta.ABTest ?? new ABSignUpTest { Test = SignUpTest, Variant = new Random().Next(SignUpVariants) };
+                Changed(_state.Provisioning);
+            });
             Do<PastaActivateRequest>(r =>
             {
                 RequirePage(ProvisioningPastaPage.ActivationCode);
@@ -178,7 +193,8 @@ namespace CyviVex.Engine
                 Pasta.LaunchStatus = ProvisioningLaunchStatus.None;
                 Changed(_state.Provisioning);
             });
-            Do<PastaRejoinMomRequest>(r => throw new EcapiException(EngineError.WrongPage, "There is no meeting-only session to rejoin"));
+            Do<PastaRejoinMomRequest>(r => JoinMeeting(_momMeeting ?? throw new EcapiException(EngineError.WrongPage, "There is no meeting-only session to rejoin"),
+                                                       CallType.Default, true));
             Do<PastaQuiesceRequest>(r =>
             {
                 _state.Provisioning.Status = ProvisioningStatus.Quiesced;
@@ -208,7 +224,7 @@ namespace CyviVex.Engine
             account.UserUid = self.UserUid;
             account.DisplayName = name;
             account.Avatar = self.Avatar;
-            account.Numbers = self.Numbers;
+            account.Numbers = NumbersBesideEmail(self);
             account.CanManageConferences = true;
             account.CanRecordVoicemailGreeting = true;
             account.UserActive = PhoneStatus.Normal;
@@ -224,8 +240,10 @@ namespace CyviVex.Engine
                 Storage = new StorageDetails { User = new StorageQuota() },
             };
             account.Links = new QuotaLinks { Plans = PagesBase + "billing/plans", Upgrade = PagesBase + "billing/upgrade" };
+            _momMeeting = null;
+            Pasta.CanRejoinMom = false;
             _state.Setup.EvsipConnected = true;
-            Changed(_state.Setup);
+            Changed(_state.Setup, _state.Provisioning);
             Presence();
         }
 

@@ -2,13 +2,17 @@
 // had. It keeps one engine state in 004's own classes and answers the app's ECAPI requests by
 // changing it: sign-in, chats, calls, devices, settings and the account. It has no network, media
 // or cloud behind it: billing and sign-in are not rebuilt (the account is unpaid and every
-// sign-in is accepted), and links to account and billing pages point at this machine.
+// sign-in is accepted), and links to account and billing pages point at this machine. Its one
+// camera is the video adjunct stand-in's (stubs/Adjunct), and its speed test times a transfer over
+// a connection on this machine.
 // This file: the request dispatch, the state and its long poll, and the setup, account, device,
 // settings and debug requests.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
@@ -66,12 +70,18 @@ namespace CyviVex.Engine
         private readonly string _settingsFile;
         private readonly string _defaultConfigServer;
         private TaskCompletionSource<bool> _changed = Signal();
-        private readonly TaskCompletionSource<bool> _shutdown = Signal();
+        private readonly TaskCompletionSource<int> _shutdown = new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         /// <summary>
-        /// Completes once "shutdown" has been answered.
+        /// The exit code a crash on request ends the engine with.
         /// </summary>
-        public Task ShutdownRequested => _shutdown.Task;
+        public const int CrashExitCode = 1;
+
+        /// <summary>
+        /// Completes, with the engine's exit code, once "shutdown" (0) or a crash on request has
+        /// been answered.
+        /// </summary>
+        public Task<int> ShutdownRequested => _shutdown.Task;
 
         /// <summary>
         /// How long a "state" request waits for a change before it is answered with the state as
@@ -144,6 +154,7 @@ namespace CyviVex.Engine
             Task changed;
             lock (_lock)
             {
+                ListTodaysMeetings();
                 if (req.Counter == null || _state.Counter > req.Counter)
                 {
                     return Wire.Serialize(_state);
@@ -153,6 +164,7 @@ namespace CyviVex.Engine
             await Task.WhenAny(changed, Task.Delay(StateWait));
             lock (_lock)
             {
+                ListTodaysMeetings();
                 return Wire.Serialize(_state);
             }
         }
@@ -266,7 +278,8 @@ namespace CyviVex.Engine
                 {
                     Microphones = new DeviceSection { Devices = AudioDevices(true) },
                     Speakers = new DeviceSection { Devices = AudioDevices(false) },
-                    Cameras = new DeviceSection { Current = -1, Devices = new List<Device>() },
+                    // The video adjunct stand-in's camera.
+                    Cameras = new DeviceSection { Current = 0, Devices = new List<Device> { new Device { Id = "camera-0", Name = "Camera" } } },
                 },
                 Conferences = new ConferencesStateSection
                 {
@@ -320,6 +333,25 @@ namespace CyviVex.Engine
             ECAPIEndpointCapability.EnableDisplaySuggestedContactsOnTodayTabV1,
             ECAPIEndpointCapability.EnableBlockIndividualUserImsV1,
             ECAPIEndpointCapability.EnableBroadcastingSettingsForChatGroupsV1,
+            ECAPIEndpointCapability.EnableCrossOrgInvitesV1,
+        };
+
+        /// <summary>
+        /// The fastest speed the speed test shows (bits per second); above it, it shows "more than".
+        /// </summary>
+        private const long SpeedShownUpTo = 60000000;
+
+        /// <summary>
+        /// What a link carries below each speed (bits per second, the slower way of the two).
+        /// </summary>
+        private static readonly (long Below, MediaAvailability Availability)[] SpeedClasses =
+        {
+            (256000, MediaAvailability.AudioOnly),
+            (512000, MediaAvailability.VideoPoorNoPcSharing),
+            (1000000, MediaAvailability.VideoMedium),
+            (2000000, MediaAvailability.VideoGood),
+            (4000000, MediaAvailability.VideoExcellent),
+            (long.MaxValue, MediaAvailability.VideoAndContentExcellent),
         };
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
@@ -402,7 +434,7 @@ namespace CyviVex.Engine
 
         private void AddSetupActions()
         {
-            Do<ShutdownRequest>(r => _shutdown.TrySetResult(true));
+            Do<ShutdownRequest>(r => _shutdown.TrySetResult(0));
 
             // Settings
             // A setting never set reads as null: nothing saved.
@@ -587,12 +619,22 @@ namespace CyviVex.Engine
                 network.TestRunning = true;
                 network.MediaAvailability = MediaAvailability.Measuring;
                 Changed(_state.Options);
-                // There is no media server to measure against, so the test ends without a result.
-                Later(TimeSpan.FromSeconds(2), () =>
+                MeasureBandwidth().ContinueWith(measured =>
                 {
-                    network.TestRunning = false;
-                    network.MediaAvailability = MediaAvailability.Failed;
-                    Changed(_state.Options);
+                    lock (_lock)
+                    {
+                        network.TestRunning = false;
+                        network.MediaAvailability = MediaAvailability.Failed;
+                        if (measured.Status == TaskStatus.RanToCompletion)
+                        {
+                            var (send, receive) = measured.Result;
+                            network.SendBandwidth = send;
+                            network.ReceiveBandwidth = receive;
+                            network.SendBandwidthMaxDisplay = network.ReceiveBandwidthMaxDisplay = SpeedShownUpTo;
+                            network.MediaAvailability = SpeedClasses.First(c => Math.Min(send, receive) < c.Below).Availability;
+                        }
+                        Changed(_state.Options);
+                    }
                 });
             });
             On<SendFeedbackRequest>(r =>
@@ -653,7 +695,60 @@ namespace CyviVex.Engine
                     Changed(_state.Setup);
                 });
             });
-            On<CrashCrashCrashDebugRequest>(r => throw new EcapiException(EngineError.NotSupported, "This engine does not crash on request"));
+            // The engine ends once the reply is written, as a crash would end it.
+            Do<CrashCrashCrashDebugRequest>(r => _shutdown.TrySetResult(CrashExitCode));
+        }
+
+        /// <summary>
+        /// Times a transfer each way over a TCP connection on this machine, as there is no media
+        /// server to measure against, and gives the bits per second of each: sent, then received.
+        /// </summary>
+        private static async Task<(long Send, long Receive)> MeasureBandwidth()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                using (var client = new TcpClient())
+                {
+                    var accept = listener.AcceptTcpClientAsync();
+                    await client.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                    using (var server = await accept)
+                    {
+                        var send = await Transfer(client.GetStream(), server.GetStream());
+                        return (send, await Transfer(server.GetStream(), client.GetStream()));
+                    }
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        private static async Task<long> Transfer(Stream from, Stream to)
+        {
+            const int size = 8 << 20, block = 64 << 10;
+            var clock = Stopwatch.StartNew();
+            var receiving = Task.Run(async () =>
+            {
+                var buffer = new byte[block];
+                int count;
+                for (var left = size; left > 0; left -= count)
+                {
+                    if ((count = await to.ReadAsync(buffer, 0, block)) == 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
+                }
+            });
+            var data = new byte[block];
+            for (var sent = 0; sent < size; sent += block)
+            {
+                await from.WriteAsync(data, 0, block);
+            }
+            await receiving;
+            return (long)(size * 8L / clock.Elapsed.TotalSeconds);
         }
 
         private void Presence()

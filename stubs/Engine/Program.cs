@@ -93,7 +93,7 @@ namespace CyviVex.Engine
                             await pipe.WriteAsync(bytes, 0, bytes.Length);
                             if (handler.ShutdownRequested.IsCompleted)
                             {
-                                Exit.TrySetResult(0);
+                                Exit.TrySetResult(handler.ShutdownRequested.Result);
                             }
                         }
                     }

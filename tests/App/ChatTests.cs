@@ -179,6 +179,7 @@ namespace CyviVex.Tests.App
             var id = await w.Duologue("ann@example.com");
             await w.Sync();
             var details = (DuologueDetailViewModel)w.Recents.ActiveChatViewModel.DetailViewModel;
+            Assert.Equal(new[] { "ann@example.com" }, details.ContactInfoCollection.Select(c => c.Number.DisplayNumber));
 
             await details.CallCommand.ExecuteAsync(details.AudioDialAction);
 

@@ -27,12 +27,19 @@ namespace CyviVex.Tests.App
         public async Task ParticipantRowMutesThemAndRemovingYourselfLeaves()
         {
             // A row posts its CallAction to the CallViewModel, which hands it to
-            // ConferenceManagementViewModel.HandleCallAction.
-            var id = await e.DialNumber();
+            // ConferenceManagementViewModel.HandleCallAction. The host brings someone into the
+            // meeting (ConsultManagementViewModel.AddNewParticipant, then the person dialled).
+            var id = await e.MeetNow();
+            await e.Calls.AddNewParticipant(id);
+            await e.Calls.AddToConference(await e.DialNumber());
             var call = await e.View(id);
             var other = (await e.Calls.ParticipantChanges(id, 0)).Results.Single().Participant;
             await CallEngine.Press(new ParticipantViewModel(other, call).MuteCommand, true);
             Assert.True((await e.Calls.ParticipantChanges(id, 0)).Results.Single().Participant.RemoteMuted);
+            // What the Unmute all entry (ConferenceManagementViewModel.CanUnmuteAll) is enabled by.
+            Assert.True((await e.Call(id)).CanUnmuteAll);
+            await CallEngine.Press(new ParticipantViewModel(other, call).MuteCommand, false);
+            Assert.False((await e.Call(id)).CanUnmuteAll);
             await CallEngine.Press(new ParticipantViewModel((await e.Call(id)).SelfParticipant, call).KickCommand);
             Assert.Equal(ECAPICallState.Ended, (await e.Call(id)).State);
         }

@@ -1,7 +1,11 @@
+using System.Collections;
 using System.Linq;
+using System.Resources;
 using System.Threading.Tasks;
 using Breeze2.Controller;
 using Breeze2.Controller.Actions;
+using Breeze2.Controller.ECAPI;
+using Breeze2.ViewModels.Login;
 using Breeze2.ViewModels.Conference;
 using Xunit;
 
@@ -26,6 +30,21 @@ namespace CyviVex.Tests.App
 
             var call = Assert.Single((await e.State()).Calls.Calls);
             Assert.Equal("123456789", call.ConferenceId);
+
+            // Once it ends, the e-mail page offers to rejoin it, in the sign-up layout of an English
+            // system with the picture of the engine's arm of the sign-up test (which PastaViewModel's
+            // constructor has the dispatcher ask for).
+            await e.Calls.Hangup(call.Id);
+            var pasta = new PastaViewModel(e.Client, e.Sink);
+            await new EcapiEndpointInterface(e.Client).PastaABSignUpTest();
+            await pasta.ConsumeState(await e.State());
+            Assert.True(pasta.CanRejoinMom && pasta.ShowABSignupPage);
+            var images = new ResourceReader(typeof(PastaViewModel).Assembly.GetManifestResourceStream("CyviVex.g.resources"))
+                .Cast<DictionaryEntry>().Select(r => "/" + r.Key);
+            Assert.Contains(pasta.ImageSourceABLogin.ToLowerInvariant(), images);
+            await AppFixture.Run(pasta.PastaRejoinMom);
+            var again = Assert.Single((await e.State()).Calls.Calls);
+            Assert.Equal(("123456789", true), (again.ConferenceId, again.IsMomCall));
         }
 
         [Fact]

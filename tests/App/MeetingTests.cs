@@ -5,6 +5,7 @@ using Breeze2.Controller;
 using Breeze2.Controller.Actions;
 using Breeze2.Controller.ECAPI;
 using Breeze2.ViewModels.Conference;
+using Breeze2.ViewModels.Toolbar;
 using CyviVex.ECAPI;
 using CyviVex.ECAPI.Enums;
 using CyviVex.Engine;
@@ -66,6 +67,14 @@ namespace CyviVex.Tests.App
             await Run(list.Items.Single().JoinCommand);
             await e.Dial(e.Posted<DialAction>());
             Assert.Equal("Stand-up", (await e.State()).Calls.Calls.Single().Title);
+            // The sidebar's Today badge counts it, as on now; one about to start is told of.
+            var sidebar = new SidebarViewModel(e.Client, e.Sink);
+            await sidebar.ConsumeState(await e.State());
+            Assert.Equal(1, sidebar.TodayButtonVM.BadgeCount);
+            var soon = e.Engine.Schedule(DateTime.Now.AddMinutes(10), "Retro");
+            await e.State();
+            var told = (await new EcapiNotificationsInterface(e.Client).Notifications(null)).Values.Single(n => n.Type == ECAPINotificationType.Conference);
+            Assert.Equal((soon, "Retro", ScheduledConfState.Soon), (told.Conference.Id, told.Conference.Label, told.Conference.State));
 
             list.NextDayCommand.Execute(null);
             // As ApplicationController.Post(ConferenceListAction).

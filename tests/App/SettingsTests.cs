@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Breeze2.Controller.ECAPI;
 using Breeze2.ViewModels.Account;
@@ -14,9 +15,9 @@ namespace CyviVex.Tests.App
 {
     /// <summary>
     /// Section G of the jobs, the settings: devices, virtual background, proxy, do-not-disturb,
-    /// backgrounds and the speed test. Devices, do-not-disturb and the speed test start at their
-    /// view models; the others at the Ecapi*Interface their view model calls (see
-    /// jobs-testsD.md for why).
+    /// backgrounds and the speed test. Devices, the virtual background, do-not-disturb and the
+    /// speed test start at their view models; the others at the Ecapi*Interface their view model
+    /// calls (see jobs-testsD.md for why).
     /// </summary>
     public class SettingsTests
     {
@@ -37,18 +38,40 @@ namespace CyviVex.Tests.App
             Assert.Equal(("communications-out", 40), (av.Speakers.Selected.Id, av.MicGain));
         }
 
+        /// <summary>
+        /// Runs a tick of one of the view model's timers: Mono's dispatcher runs no timers.
+        /// </summary>
+        private static void Tick(object viewModel, string handler) =>
+            viewModel.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(viewModel, new object[] { null, EventArgs.Empty });
+
         [Fact]
-        public async Task VirtualBackgroundImageIsCopiedToTheStoreAndRemembered()
+        public async Task VirtualBackgroundImageIsRestoredThenBlurredRememberedAndTurnedOff()
         {
-            var picture = Path.GetTempFileName();
-            var device = new EcapiDeviceInterface(e.Client);
+            await UiThread.Enter();
+            // An image chosen in an earlier run (SetBackgroundCommand's file dialog can't open here)
+            // was copied into the store and remembered.
             var settings = new EcapiSettingsInterface(e.Client);
-            Assert.Null(await settings.GetSetting<VirtualBackgroundSavedSettings>(ECAPISettingKey.VirtualBackgroundConfig));
-            var stored = await device.VirtualBackgroundCopyToStore(picture);
-            Assert.True(File.Exists(stored) && stored != picture);
+            var stored = await new EcapiDeviceInterface(e.Client).VirtualBackgroundCopyToStore(Path.GetTempFileName());
+            Assert.True(File.Exists(stored));
             await settings.SetSetting(ECAPISettingKey.VirtualBackgroundConfig,
                 new VirtualBackgroundSavedSettings { Mode = VirtualBackgroundMode.Image, Path = stored, RememberSettings = true });
+
+            // MainController readies the adjunct, whose status the view model then polls. (Each
+            // change of mode ends in analytics that read the WPF App's call controller: not here.)
+            var vb = new VirtualBackgroundViewModel(e.Client);
+            Assert.False(vb.SetBlurCommand.CanExecute(null));
+            vb.AdjunctReady = true;
+            Tick(vb, "PollStatus");
+            await Until(() => Task.FromResult(vb.HaveFetchedKVStoreSettings));
+            Assert.True(vb.Running);
+            Assert.Equal((VirtualBackgroundMode.Image, stored), (vb.Mode, vb.BackgroundPath));
+
+            vb.SetBlurCommand.Execute(null);
+            Tick(vb, "SaveTimerTick");
+            await Until(async () => (await settings.GetSetting<VirtualBackgroundSavedSettings>(ECAPISettingKey.VirtualBackgroundConfig)).Mode == VirtualBackgroundMode.Blur);
             Assert.Equal(stored, (await settings.GetSetting<VirtualBackgroundSavedSettings>(ECAPISettingKey.VirtualBackgroundConfig)).Path);
+            vb.DisableCommand.Execute(null);
+            Assert.False(vb.Running);
         }
 
         [Fact]
@@ -140,14 +163,25 @@ namespace CyviVex.Tests.App
         }
 
         [Fact]
-        public async Task SpeedTestStartsTheEnginesBandwidthTest()
+        public async Task SpeedTestStartsTheEnginesBandwidthTestAndShowsWhatItMeasured()
         {
+            await e.SignIn();
             var speed = new SpeedTestViewModel(e.Client, e.Sink);
             await Run(speed.RunTestCommand);
             var state = await e.State();
             Assert.Equal((true, MediaAvailability.Measuring), (state.Options.Network.TestRunning, state.Options.Network.MediaAvailability));
             await speed.ConsumeState(state);
             Assert.True(speed.TestRunning && speed.ShowSpinner);
+
+            await Until(async () => !(await e.State()).Options.Network.TestRunning);
+            state = await e.State();
+            var network = state.Options.Network;
+            Assert.True(network.SendBandwidth > 0 && network.ReceiveBandwidth > 0);
+            Assert.NotEqual(MediaAvailability.Failed, network.MediaAvailability);
+            await speed.ConsumeState(state);
+            Assert.True(speed.ShowSpeeds);
+            Assert.NotEqual(" ", speed.MediaSummaryKey);
+            Assert.Equal(("speedtest_Mbits", "speedtest_Mbits"), (speed.SendUnitKey, speed.ReceiveUnitKey));
         }
     }
 }
