@@ -1,7 +1,11 @@
 // Part of the stand-in for the calling engine (CyviVexc.exe): chat. There is no chat service
 // behind it: conversations, their members and messages live in this engine, so what is sent,
 // created or changed here is what the app reads back. The people one can chat with are the ones
-// met in this engine: teammates invited at sign-up and people added by address or number.
+// met in this engine: teammates invited at sign-up and people added by address or number. A person
+// is from another organisation when they were not invited at sign-up and their e-mail domain (which
+// stands for their organisation's name) is not the account's. An address that a 1:1 chat is opened
+// with and that nobody met has is a person without an account: that chat can only invite them,
+// until they ring or write (on standard input).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +31,7 @@ namespace CyviVex.Engine
 
         private readonly List<Chat> _chats = new List<Chat>();
         private readonly List<ImMember> _people = new List<ImMember>();
+        private readonly HashSet<string> _withoutAccount = new HashSet<string>();
         private readonly Dictionary<string, string> _avatars = new Dictionary<string, string>();
         private static readonly SearchesWriter SearchNames = new SearchesWriter();
         private ImMember _self;
@@ -46,12 +51,14 @@ namespace CyviVex.Engine
         /// </summary>
         private ImMember Person(ECAPINumber address, string name = null)
         {
-            var person = _people.FirstOrDefault(p => p.Numbers.Any(n => string.Equals(n.Number, address.Number, StringComparison.OrdinalIgnoreCase)));
+            var person = Met(address);
             if (person == null)
             {
                 var uid = "user-" + ++_nextId;
                 var email = address.Type == NumberType.Email ? address.Number : null;
                 name = string.IsNullOrEmpty(name) ? (email?.Split('@')[0] ?? address.DisplayNumber ?? address.Number) : name;
+                var otherOrg = email != null && _profile != null && !_profile.Invited.Contains(email)
+                               && !string.Equals(Domain(email), Domain(_state.Provisioning.Username), StringComparison.OrdinalIgnoreCase);
                 person = new ImMember
                 {
                     Name = name,
@@ -62,6 +69,8 @@ namespace CyviVex.Engine
                     Avatar = Avatar(ContactEntityType.User, uid, name),
                     Flags = ImMemberFlags.Active | ImMemberFlags.Enabled,
                     Presence = ECAPIImPresence.Unknown,
+                    FromAnotherOrg = otherOrg,
+                    OrgName = otherOrg ? Domain(email) : null,
                 };
                 _people.Add(person);
                 _state.SuggestedContacts.ChangeSeq++;
@@ -69,6 +78,13 @@ namespace CyviVex.Engine
             }
             return person;
         }
+
+        private ImMember Met(ECAPINumber address) =>
+            _people.FirstOrDefault(p => p.Numbers.Any(n => string.Equals(n.Number, address.Number, StringComparison.OrdinalIgnoreCase)));
+
+        private static string Domain(string email) => email.Substring(email.IndexOf('@') + 1);
+
+        private bool WithoutAccount(ImMember person) => person != null && _withoutAccount.Contains(person.UserUid);
 
         private ImMember PersonByUid(string uid) =>
             _people.FirstOrDefault(p => p.UserUid == uid)
@@ -90,6 +106,8 @@ namespace CyviVex.Engine
             Numbers = NumbersBesideEmail(person),
             Avatar = person.Avatar,
             Presence = person.Presence,
+            FromAnotherOrg = person.FromAnotherOrg,
+            OrgName = person.OrgName,
             Flags = flags,
         };
 
@@ -246,23 +264,25 @@ namespace CyviVex.Engine
             }
         }
 
-        private static ImPermittedActions Permitted(Chat chat)
+        private ImPermittedActions Permitted(Chat chat)
         {
             var self = chat.Self;
             var member = Has(self, ImMemberFlags.Active);
             var admin = member && Has(self, ImMemberFlags.Admin);
             var blocked = Has(self, ImMemberFlags.BlockedOther);
+            var inviteable = WithoutAccount(chat.Other);
             var p = ImPermittedActions.Subscribe | ImPermittedActions.Unsubscribe | ImPermittedActions.MuteConversation
                     | ImPermittedActions.UnmuteConversation | ImPermittedActions.Archive | ImPermittedActions.Unarchive
                     | ImPermittedActions.MarkAsUnread | ImPermittedActions.MarkAsRead | ImPermittedActions.AttachmentDownload;
-            if (member && !blocked && (admin || !Has(chat, ImConversationFlags.AdminOnlyBroadcast)))
+            if (member && !blocked && !inviteable && (admin || !Has(chat, ImConversationFlags.AdminOnlyBroadcast)))
             {
                 p |= ImPermittedActions.SendMessage | ImPermittedActions.SendAttachmentMessage | ImPermittedActions.AttachmentUpload
                      | ImPermittedActions.AttachmentUploadReservation | ImPermittedActions.AttachmentAbort | ImPermittedActions.MeetNow;
             }
             if (chat.Detail.Type == ImConversationType.Duologue)
             {
-                return p | (blocked ? ImPermittedActions.UnblockConversation : ImPermittedActions.BlockConversation | ImPermittedActions.Invite);
+                return p | (blocked ? ImPermittedActions.UnblockConversation : ImPermittedActions.BlockConversation)
+                         | (inviteable ? ImPermittedActions.Invite : 0);
             }
             if (member)
             {
@@ -303,6 +323,7 @@ namespace CyviVex.Engine
             d.DisabledReason = Has(self, ImMemberFlags.BlockedOther) ? ECAPIConversationDisabledReason.YouBlockedThem
                 : Has(self, ImMemberFlags.PendingAcceptance) ? ECAPIConversationDisabledReason.PendingGroupAcceptance
                 : !Has(self, ImMemberFlags.Active) ? ECAPIConversationDisabledReason.Inactive
+                : WithoutAccount(chat.Other) ? ECAPIConversationDisabledReason.Inviteable
                 : ECAPIConversationDisabledReason.None;
             d.Messages = new ImDetailMessages { Start = 0, Count = chat.Messages.Count };
             return d;
@@ -325,8 +346,10 @@ namespace CyviVex.Engine
                 MemberFlags = chat.Self.Flags,
                 LastActivity = chat.LastActivity,
                 Avatar = chat.Detail.Avatar,
-                UserUid = chat.Other?.UserUid,
+                UserUid = WithoutAccount(chat.Other) ? null : chat.Other?.UserUid,
                 EmailAddress = chat.Other?.Email,
+                FromAnotherOrg = chat.Other?.FromAnotherOrg == true,
+                OrgName = chat.Other?.OrgName,
                 ImPresence = chat.Other?.Presence ?? ECAPIImPresence.Unknown,
                 ActiveMemberCount = chat.Members.Count(m => Has(m, ImMemberFlags.Active)),
                 IsMember = Has(chat.Self, ImMemberFlags.Active),
@@ -384,7 +407,9 @@ namespace CyviVex.Engine
         /// <summary>
         /// One page of a directory search over the people met, the conversations and, when the
         /// text is an address and dialHint is given, that address itself: to call it, or (as
-        /// DialhintDuologue) to chat with it.
+        /// DialhintDuologue) to chat with it. People without an account are in no directory; the
+        /// DialhintDuologue search lists them, and people of another organisation one has chatted
+        /// with, through the 1:1 chat with them.
         /// </summary>
         private SearchResults Search(GenericSearchRequest r, bool people, bool chats, bool groupsOnly, ContactEntityType? dialHint, string convId = null)
         {
@@ -396,13 +421,22 @@ namespace CyviVex.Engine
                         && (groupsOnly ? c.Detail.Type == ImConversationType.Group && (Has(c, ImConversationFlags.Public) || Has(c.Self, ImMemberFlags.Active)) : !Has(c.Self, ImMemberFlags.BlockedOther)))
                     .Select(c => (Func<int, SearchItem>)(i => ChatItem(c, i))));
             }
-            if (people)
+            var crossOrgHint = dialHint == ContactEntityType.DialhintDuologue;
+            foreach (var p in _people.Where(p => people && p != _self && (Match(p.Name) || Match(p.Email))))
             {
-                found.AddRange(_people.Where(p => p != _self && (Match(p.Name) || Match(p.Email)))
-                    .Select(p => (Func<int, SearchItem>)(i => PersonItem(p, i, convId))));
+                var chat = _chats.FirstOrDefault(c => c.Other?.UserUid == p.UserUid);
+                if (crossOrgHint && chat != null && (p.FromAnotherOrg || WithoutAccount(p)))
+                {
+                    found.Add(i => ChatItem(chat, i));
+                }
+                else if (!WithoutAccount(p))
+                {
+                    found.Add(i => PersonItem(p, i, convId));
+                }
             }
             var typed = dialHint != null ? Address(r.Search) : null;
-            if (typed != null && !_people.Any(p => p.Numbers.Any(n => string.Equals(n.Number, typed.Number, StringComparison.OrdinalIgnoreCase))))
+            var owner = typed == null ? null : Met(typed);
+            if (typed != null && (owner == null || WithoutAccount(owner) && !crossOrgHint))
             {
                 var hint = dialHint != ContactEntityType.DialhintDuologue && typed.Type != NumberType.Email ? ContactEntityType.DialhintPstn : dialHint.Value;
                 found.Add(i => new DialstringSearchItem
@@ -476,8 +510,15 @@ namespace CyviVex.Engine
         {
             On<ImCreateGroupRequest>(r => NewChat(ImConversationType.Group, "").Detail.Id);
             On<ImCreateDuologueRequest>(r => Duologue(PersonByUid(r.UserUid), r.StartHidden).Detail.Id);
-            On<ImCreateDuologueByAddressRequest>(r => Duologue(Person(r.Number ?? Address(r.Email)
-                ?? throw new EcapiException(ImResponseErrorCode.UserNotFound, "No address given")), false).Detail.Id);
+            On<ImCreateDuologueByAddressRequest>(r =>
+            {
+                var address = r.Number ?? Address(r.Email) ?? throw new EcapiException(ImResponseErrorCode.UserNotFound, "No address given");
+                if (Met(address) == null)
+                {
+                    _withoutAccount.Add(Person(address).UserUid);
+                }
+                return Duologue(Person(address), false).Detail.Id;
+            });
             Do<ImUnhideConversationRequest>(r => SetChatFlag(r.ConvId, ImConversationFlags.Hidden, false));
             Do<ImCommitRequest>(r =>
             {
@@ -582,7 +623,11 @@ namespace CyviVex.Engine
             Do<ImUnmakeBroadcastRequest>(r => SetChatFlag(r.ConvId, ImConversationFlags.AdminOnlyBroadcast, false, ImMessageType.RemovingAdminOnlyBroadcast));
             Do<ImAddFavourite>(r => SetChatFlag(r.ConvId, ImConversationFlags.Favourite, true));
             Do<ImRemoveFavourite>(r => SetChatFlag(r.ConvId, ImConversationFlags.Favourite, false));
-            Do<ImDuologueInviteRequest>(r => SetChatFlag(r.ConvId, ImConversationFlags.SentInvite, true));
+            Do<ImDuologueInviteRequest>(r =>
+            {
+                RequireAllowed(ChatById(r.ConvId), ImPermittedActions.Invite);
+                SetChatFlag(r.ConvId, ImConversationFlags.SentInvite, true);
+            });
             Do<ImArchiveConversationRequest>(r => SetSelfFlag(r.ConvId, ImMemberFlags.Archived, true));
             Do<ImUnarchiveConversationRequest>(r => SetSelfFlag(r.ConvId, ImMemberFlags.Archived, false));
             Do<ImBlockConversationRequest>(r => SetSelfFlag(r.ConvId, ImMemberFlags.BlockedOther, true));

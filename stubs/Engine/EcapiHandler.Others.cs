@@ -44,9 +44,9 @@ namespace CyviVex.Engine
         private int _missedCalls;
 
         /// <summary>
-        /// The meetings whose start has been told of as soon to come.
+        /// The meetings told of, with the state (Soon, then Now) told last.
         /// </summary>
-        private readonly HashSet<string> _toldSoon = new HashSet<string>();
+        private readonly Dictionary<string, ScheduledConfState> _told = new Dictionary<string, ScheduledConfState>();
 
         /// <summary>
         /// Reads what others do, a line at a time, until the input ends:
@@ -87,7 +87,13 @@ namespace CyviVex.Engine
         private ImMember Caller(string address)
         {
             _ = SignedInUser;
-            return Person(Address(address) ?? throw new EcapiException(EngineError.BadRequest, $"'{address}' is no address"));
+            var person = Person(Address(address) ?? throw new EcapiException(EngineError.BadRequest, $"'{address}' is no address"));
+            // Someone without an account who rings or writes has one now.
+            if (_withoutAccount.Remove(person.UserUid))
+            {
+                ChatChanged(_chats.First(c => c.Other?.UserUid == person.UserUid));
+            }
+            return person;
         }
 
         /// <summary>
@@ -311,7 +317,8 @@ namespace CyviVex.Engine
         /// <summary>
         /// Puts the held meetings of today, each in its state by the clock, into the state's list,
         /// moving the section on when the list changes, and tells once, with a notification, of
-        /// each that is about to start. Run, with the lock held, whenever the state is read.
+        /// each that is about to start, and once more when it starts. Run, with the lock held,
+        /// whenever the state is read.
         /// </summary>
         private void ListTodaysMeetings()
         {
@@ -330,13 +337,19 @@ namespace CyviVex.Engine
                     CanEdit = c.CanEdit,
                     DetailChangeSequence = c.ModificationSequence ?? 1,
                 }).ToList();
-            foreach (var c in _meetings.Select(m => m.Conference).Where(c => StateAt(c, now) == ScheduledConfState.Soon && _toldSoon.Add(c.Id)))
+            foreach (var c in _meetings.Select(m => m.Conference))
             {
-                Notify(new Notification
+                var state = StateAt(c, now);
+                _told.TryGetValue(c.Id, out var told);
+                if (state == ScheduledConfState.Soon && told == ScheduledConfState.Null || state == ScheduledConfState.Now && told == ScheduledConfState.Soon)
                 {
-                    Type = ECAPINotificationType.Conference,
-                    Conference = new NotificationConference { Id = c.Id, Label = c.Title, StartTime = c.Start, EndTime = c.End, State = ScheduledConfState.Soon, DN = c.MeetingDN },
-                });
+                    _told[c.Id] = state;
+                    Notify(new Notification
+                    {
+                        Type = ECAPINotificationType.Conference,
+                        Conference = new NotificationConference { Id = c.Id, Label = c.Title, StartTime = c.Start, EndTime = c.End, State = state, DN = c.MeetingDN },
+                    });
+                }
             }
             if (!today.Select(c => (c.Id, c.State)).SequenceEqual(_state.Conferences.Conferences.Select(c => (c.Id, c.State))))
             {
@@ -394,7 +407,7 @@ namespace CyviVex.Engine
             _incoming.Clear();
             _notifications.Clear();
             _meetings.Clear();
-            _toldSoon.Clear();
+            _told.Clear();
             _missedCalls = 0;
             _state.Conferences.ConfList.ChangeSequence++;
             Changed(_state.Conferences);

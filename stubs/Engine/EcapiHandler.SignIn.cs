@@ -29,6 +29,7 @@ namespace CyviVex.Engine
         private class Profile
         {
             public string FirstName = "", SecondName = "", Phone, Org = "";
+            public readonly HashSet<string> Invited = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary>
@@ -162,6 +163,7 @@ namespace CyviVex.Engine
                 RequirePage(ProvisioningPastaPage.Invites);
                 foreach (var email in r.Emails ?? new string[0])
                 {
+                    _profile.Invited.Add(email);
                     Person(new ECAPINumber { Type = NumberType.Email, Number = email, DisplayNumber = email });
                 }
                 NextPage();
@@ -219,6 +221,10 @@ namespace CyviVex.Engine
             var name = (_profile.FirstName + " " + _profile.SecondName).Trim();
             var self = Person(new ECAPINumber { Type = NumberType.Email, Number = email, DisplayNumber = email }, name);
             _self = self;
+            if (Address(_profile.Phone) is ECAPINumber phone && Met(phone) == null)
+            {
+                self.Numbers.Add(phone);
+            }
             var account = _state.Account;
             account.Username = email;
             account.UserUid = self.UserUid;
@@ -257,6 +263,7 @@ namespace CyviVex.Engine
             _self = null;
             _chats.Clear();
             _people.Clear();
+            _withoutAccount.Clear();
             _recentCalls.Clear();
             _calls.Clear();
             _state.Calls.Calls.Clear();

@@ -334,6 +334,7 @@ namespace CyviVex.Engine
             ECAPIEndpointCapability.EnableBlockIndividualUserImsV1,
             ECAPIEndpointCapability.EnableBroadcastingSettingsForChatGroupsV1,
             ECAPIEndpointCapability.EnableCrossOrgInvitesV1,
+            ECAPIEndpointCapability.EnableCrossOrgGroupsV1,
         };
 
         /// <summary>

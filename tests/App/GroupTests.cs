@@ -12,18 +12,19 @@ using Xunit;
 namespace CyviVex.Tests.App
 {
     /// <summary>
-    /// Jobs 18 to 24: groups, and a group's Meet Now (job 46).
+    /// Jobs 18 to 24: groups, a chat's invite (job 24) and a group's Meet Now (job 46).
     /// </summary>
     public class GroupTests
     {
         private static Task Run(System.Windows.Input.ICommand command, object arg = null) => ((AsyncCommand)command).ExecuteAsync(arg);
 
         /// <summary>
-        /// Me, Ann and Bob in the engine, and a group "Team" with the members given.
+        /// Me, Ann and Bob in the engine, and a group "Team" with the members given. Bob, invited at
+        /// sign-up, is a teammate though his domain is not mine.
         /// </summary>
         private static async Task<(ChatWorld, string)> WithGroup(params string[] members)
         {
-            var w = await ChatWorld.SignedIn("ann@example.com", "bob@example.com");
+            var w = await ChatWorld.SignedIn("ann@example.com", "bob@partner.example");
             w.ShowChats = false;
             return (w, await w.Group("Team", members));
         }
@@ -84,25 +85,76 @@ namespace CyviVex.Tests.App
             Assert.Equal(("Renamed", ""), ((await w.Details(id)).Title, (await w.Details(id)).Description));
         }
 
+        /// <summary>
+        /// The group's add search as GroupDetailViewModel wires it (its type follows the cross-org
+        /// groups capability), and the popups its dispatcher opens.
+        /// </summary>
+        private static async Task<(SearchViewModel, AddXOrgGroupMemberViewModel, InviteXOrgGroupMemberViewModel)> AddSearch(ChatWorld w, string id)
+        {
+            await w.Sync();
+            var crossOrg = Breeze2.Utils.Capabilities.ExtendedCapabilities.Get(ECAPIEndpointCapability.EnableCrossOrgGroupsV1);
+            var search = new SearchViewModel(new AddMemberDispatcher(id, w, w.Chat), new Breeze2.Controller.ECAPI.EcapiContactInterface(w.Client),
+                crossOrg ? ECAPISearchType.IMableContactsAndCrossOrgHint : ECAPISearchType.IMableContacts, 5) { ConvId = id, SearchReason = SearchReason.AddToGroup };
+            return (search, new AddXOrgGroupMemberViewModel(w.Client, w), new InviteXOrgGroupMemberViewModel(w.Client, w));
+        }
+
+        private static async Task Choose(ChatWorld w, SearchViewModel search, string text)
+        {
+            search.SearchString = text;
+            await w.Until(() => search.Results.Count == 1);
+            search.ItemSelected.Execute(search.Results[0]);
+        }
+
+        private static async Task<bool> Active(ChatWorld w, string id, string email) =>
+            (await w.Chat.Members(id)).Any(m => m.Email == email && m.Flags.HasFlag(ImMemberFlags.Active));
+
         [Fact]
-        public async Task AddingSomeoneFoundInTheGroupSearchMakesThemAMember()
+        public async Task GroupSearchAddsATeammateAtOnceAndSomeoneFromAnotherOrganisationThroughItsPopup()
         {
             await UiThread.Enter();
             var (w, id) = await WithGroup("ann@example.com");
-            var search = new SearchViewModel(new AddMemberDispatcher(id, w, w.Chat), new Breeze2.Controller.ECAPI.EcapiContactInterface(w.Client), ECAPISearchType.IMableContacts, 5) { ConvId = id };
+            w.F.Engine.Message("bob@partner.example", "hello");
+            w.F.Engine.Message("carl@elsewhere.example", "hello");
+            var (search, external, _) = await AddSearch(w, id);
 
-            search.SearchString = "bob";
-            await w.Until(() => search.Results.Count == 1);
-            search.ItemSelected.Execute(search.Results[0]);
+            await Choose(w, search, "bob");
+            await w.Until(() => Active(w, id, "bob@partner.example"));
 
-            await w.Until(async () => (await w.Chat.Members(id)).Any(m => m.Email == "bob@example.com" && m.Flags.HasFlag(ImMemberFlags.Active)));
+            await Choose(w, search, "carl");
+            await w.Until(() => external.Visible);
+            Assert.Equal(("carl@elsewhere.example", "elsewhere.example"), (external.EmailAddress, external.OrgName));
+            await Run(external.AddToGroupCommand);
+            Assert.True(await Active(w, id, "carl@elsewhere.example"));
+            Assert.False(external.Visible);
+        }
+
+        [Fact]
+        public async Task AnAddressWithNoAccountFoundInTheGroupSearchIsInvitedOnce()
+        {
+            // Typed, it opens the invite popup, whose invite makes a chat with them and invites them;
+            // found again, it is that chat, already invited.
+            await UiThread.Enter();
+            var (w, id) = await WithGroup("ann@example.com");
+            var (search, _, invite) = await AddSearch(w, id);
+
+            await Choose(w, search, "zoe@elsewhere.example");
+            await w.Until(() => invite.Visible);
+            Assert.False(invite.AlreadyInvited);
+            await Run(invite.InviteCommand);
+            var chat = (await w.Listed(ImCannedSearchType.All)).Single(c => c.EmailAddress == "zoe@elsewhere.example");
+            Assert.True(chat.Flags.HasFlag(ImConversationFlags.SentInvite));
+            Assert.False(invite.Visible || await Active(w, id, "zoe@elsewhere.example"));
+
+            await Choose(w, search, "zoe");
+            await w.Until(() => invite.Visible);
+            Assert.True(invite.AlreadyInvited);
         }
 
         [Fact]
         public async Task RemovingAMemberTakesThemOutOfTheGroup()
         {
             await UiThread.Enter();
-            var (w, id) = await WithGroup("ann@example.com", "bob@example.com");
+            var (w, id) = await WithGroup("ann@example.com", "bob@partner.example");
             var ann = new MemberViewModel(id, (await w.Chat.Members(id)).Single(m => m.Name == "ann"), w.Client, w);
 
             await Run(ann.RemoveCommand);
@@ -136,6 +188,30 @@ namespace CyviVex.Tests.App
             await Run(closed.RejoinPublicGroupCommand);
 
             Assert.True(IsMember(await w.Details(id)));
+        }
+
+        [Fact]
+        public async Task InviteBarOfAChatWithAnAddressWithNoAccountInvitesUntilTheyWrite()
+        {
+            // The new-chat popup's dial hint opens the chat; its disabled bar offers the invite.
+            await UiThread.Enter();
+            var w = await ChatWorld.SignedIn("ann@example.com");
+            var popup = new NewDuologueViewModel(w.Client, w);
+            await w.Sync();
+            popup.SearchViewModel.SearchString = "zoe@elsewhere.example";
+            await w.Until(() => popup.SearchViewModel.Results.Count == 1);
+            popup.SearchViewModel.ItemSelected.Execute(popup.SearchViewModel.Results[0]);
+            await w.Until(() => w.Recents.ActiveChatViewModel?.ChatDisabledViewModel.ChatDisabled == true);
+            var bar = w.Recents.ActiveChatViewModel.ChatDisabledViewModel;
+            Assert.Equal((ECAPIConversationDisabledReason.Inviteable, true), (bar.Reason, bar.ShowInviteButton));
+
+            await Run(bar.InviteButtonCommand);
+            await w.Until(() => bar.InviteSent);
+            Assert.False(bar.ShowInviteButton);
+
+            w.F.Engine.Message("zoe@elsewhere.example", "I have an account now");
+            await w.Until(() => !bar.ChatDisabled);
+            Assert.False(bar.NoAccountRegistered);
         }
 
         [Fact]

@@ -71,10 +71,21 @@ namespace CyviVex.Tests.App
             var sidebar = new SidebarViewModel(e.Client, e.Sink);
             await sidebar.ConsumeState(await e.State());
             Assert.Equal(1, sidebar.TodayButtonVM.BadgeCount);
-            var soon = e.Engine.Schedule(DateTime.Now.AddMinutes(10), "Retro");
-            await e.State();
-            var told = (await new EcapiNotificationsInterface(e.Client).Notifications(null)).Values.Single(n => n.Type == ECAPINotificationType.Conference);
+            // It is told of again once it starts.
+            var start = DateTime.Now.AddSeconds(1);
+            var soon = e.Engine.Schedule(start, "Retro");
+            async Task<Notification[]> Told()
+            {
+                await e.State();
+                return (await new EcapiNotificationsInterface(e.Client).Notifications(null)).Values.Where(n => n.Type == ECAPINotificationType.Conference).ToArray();
+            }
+            var told = (await Told()).Single();
             Assert.Equal((soon, "Retro", ScheduledConfState.Soon), (told.Conference.Id, told.Conference.Label, told.Conference.State));
+            while (DateTime.Now < start)
+            {
+                await Task.Delay(50);
+            }
+            Assert.Equal(new[] { (soon, ScheduledConfState.Soon), (soon, ScheduledConfState.Now) }, (await Told()).Select(n => (n.Conference.Id, n.Conference.State)));
 
             list.NextDayCommand.Execute(null);
             // As ApplicationController.Post(ConferenceListAction).

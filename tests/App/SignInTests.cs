@@ -69,6 +69,9 @@ namespace CyviVex.Tests.App
             Assert.Equal(Done, state.Provisioning.Pasta.Page);
             Assert.Equal(("Ada Lovelace", "Engines", "+447700900123"), (state.Account.DisplayName, state.Provisioning.OrgName, state.Provisioning.Pasta.OldPhoneNumber));
             Assert.Equal("charles@example.com", (string)e.Last("pasta_invite").Request["emails"].Single());
+            // The account's numbers, which AccountViewModel lists (it can't be built here: its
+            // wallpaper needs WPF), hold the number given.
+            Assert.Equal("+447700900123", state.Account.Numbers.Single().Number);
         }
 
         [Fact]
