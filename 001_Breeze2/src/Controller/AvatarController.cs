@@ -94,16 +94,26 @@ namespace Breeze2.Controller {
         }
 
         /// <summary>
-        /// Get returns null once Cleanup has cleared Base, and the next line would then throw.
+        /// Results are applied to this controller's own cache, whether or not it is still Base.
         /// </summary>
         private void UpdateCacheItem(AvatarResult result) {
-            var vm = Get(result.Target);
+            var vm = GetOrCreateOwn(result.Target);
             vm.Update(result);
         }
 
         private void ResetCacheItem(string targetId) {
-            var vm = Get(targetId);
+            var vm = GetOrCreateOwn(targetId);
             vm.Update((AvatarResult)null);
+        }
+
+        private AvatarViewModel GetOrCreateOwn(string targetId) {
+            AvatarViewModel vm;
+            if (!_vms.TryGetValue(targetId, out vm)) {
+                vm = new AvatarViewModel(targetId, this);
+                _vms[targetId] = vm;
+            }
+
+            return vm;
         }
 
         public async Task<string> DownloadHighRes(string targetId) {
