@@ -73,9 +73,9 @@ namespace Breeze2.Controller
             set
             {
                 _windowIcon = value;
-                // Assumes the Main window is registered before the icon is set.
-                var wc = GetWindow(AppWindowType.Main)!;
-                wc.Icon = _windowIcon;
+                // If the Main window isn't registered yet, CreateWindow applies the icon later.
+                var wc = GetWindow(AppWindowType.Main);
+                if (wc != null) wc.Icon = _windowIcon;
             }
         }
 
