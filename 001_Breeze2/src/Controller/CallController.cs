@@ -726,6 +726,12 @@ namespace Breeze2.Controller
 			_incomingCallViewModels.Clear();
 			_superscriptionGuard?.Dispose();
 			_superscriptionGuard = null;
+			_contactInfoGuard?.Dispose();
+			_contactInfoGuard = null;
+			_ocrTimer?.Stop();
+			_ocrTimer?.Dispose();
+			_ocrTimer = null;
+			Breeze2.Utils.Capabilities.CapabilitiesChanged -= Capabilities_CapabilitiesChanged;
 			foreach (var c in _callViewModels.Values) {
 				c.Dispose ();
 			}
