@@ -308,10 +308,10 @@ namespace Breeze2.Controller
             var andThenSomething = " (for call " + window.CallId + ")";
             Log.Information($"Closing {type} window{andThenSomething}");
 
-            // Close raises Closing and Closed. Removal follows the Close call, so during those
-            // handlers the window is still in _windows.
-            window.Close();
+            // Close raises Closing and Closed. Removal precedes the Close call, so during those
+            // handlers the window is no longer in _windows.
             _windows.Remove(type);
+            window.Close();
             BreezeWindowController.DestroyWindow(type);
         }
 
@@ -359,8 +359,8 @@ namespace Breeze2.Controller
             var wType = (sw.DataContext as WindowDataContextEncapsulator)?.Type ?? AppWindowType.Unknown;
             // The second notification stacks below the first: its top is the first's height plus a
             // 10 DIP gap plus the 10 DIP margin. A 120 DIP first notification puts it at 140 DIP.
-            // This assumes the first notification window is open.
-            var additionalSpacing = wType == AppWindowType.SecondCallNotification ? _windows[AppWindowType.CallNotification].Height + 10 : 0;
+            // Without the first notification window open, no extra spacing is added.
+            var additionalSpacing = wType == AppWindowType.SecondCallNotification && _windows.TryGetValue(AppWindowType.CallNotification, out var firstNotification) ? firstNotification.Height + 10 : 0;
             // Top is set in absolute pixels at the window's own DPI, while Right stays in DIPs.
             var absoluteTop = DpiHelper.DipsToPixel(sw.WpfDPI, additionalSpacing + 10);
             var pos = new WindowPosition
@@ -395,7 +395,7 @@ namespace Breeze2.Controller
             // Runs only when the closed window still belongs to the active call. A close made
             // through CloseWindow has already removed it, so CloseAllCallsWindows won't close it a
             // second time.
-            if (mainWindow && window.CallId == encapsulator.GetCallViewModel()?.CallId)
+            if (mainWindow && _windows.TryGetValue(AppWindowType.Call, out var registered) && registered == window && window.CallId == encapsulator.GetCallViewModel()?.CallId)
             {
                 Log.Information($"{AppWindowType.Call} window: closed (but not programmatically). Call had id {encapsulator.GetCallViewModel()?.CallId}");
                 CloseAllCallsWindows(window.CallId);
@@ -465,13 +465,14 @@ namespace Breeze2.Controller
                 _callWindowCreatedTCS = new TaskCompletionSource<bool>();
             }
 
+            var callWindowCreated = _callWindowCreatedTCS;
             await _callController.Post(new DialAction { Uri = CallUri.Strip(args.CallUri) });
             if (focusCallWindow)
             {
                 // The wait lasts until the Call window is next activated, with no timeout. If it
                 // is never activated, this never completes.
-                await _callWindowCreatedTCS.Task;
-                _callWindowCreatedTCS = null;
+                await callWindowCreated.Task;
+                if (_callWindowCreatedTCS == callWindowCreated) _callWindowCreatedTCS = null;
             }
         }
 
