@@ -78,7 +78,7 @@ namespace Breeze2.Controller {
             }
 
             if (options.NonDefaultBaseDir) {
-                cmdlineArgs.AddRange(new [] { "--base-dir", Quote(options.BaseDir) });
+                cmdlineArgs.AddRange(new [] { "--base-dir", QuoteArgument(options.BaseDir) });
                 logLine.Add("--base-dir \"" + options.BaseDir + "\"");
             }
 
@@ -165,6 +165,9 @@ namespace Breeze2.Controller {
             if (!_jobObject.AddProcess(ecapiProcess.hProcess)) {
                 Log.Error($"Failed to add CyviVexc.exe to job, err: {Marshal.GetLastWin32Error():X}");
             }
+
+            Win32Process.CloseHandle(ecapiProcess.hThread);
+            Win32Process.CloseHandle(ecapiProcess.hProcess);
         }
 
         /// <summary>

@@ -47,6 +47,9 @@ namespace Breeze2.Support
             IntPtr environment, string currentDirectory, ref StartupInfo startupInfo,
             out ProcessInformation processInformation);
 
+        [DllImport("kernel32.dll", SetLastError = true)]
+        public static extern bool CloseHandle(IntPtr hObject);
+
         /// <summary>
         /// CreateProcess with startupInfo's size filled in. On failure it returns false and
         /// Marshal.GetLastWin32Error tells why. The caller owns the returned handles.
