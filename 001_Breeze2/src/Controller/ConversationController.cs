@@ -152,7 +152,8 @@ namespace Breeze2.Controller
         public void OnMainWindowChatViewModelChanged()
         {
             var id = MainWindowChatViewModel?.Id ?? string.Empty;
-            CefHTMLMessageViewModel.ConversationIdMain = id;
+            if (CefHTMLMessageViewModel != null)
+                CefHTMLMessageViewModel.ConversationIdMain = id;
         }
 
         private ChatViewModel _callWindowChatViewModel;
@@ -312,7 +313,8 @@ namespace Breeze2.Controller
             // has consumed the new state.
             if (state.Counter <= Counter)
                 return;
-            await CefHTMLMessageViewModel.ConsumeState(state);
+            if (CefHTMLMessageViewModel != null)
+                await CefHTMLMessageViewModel.ConsumeState(state);
 
             // We have to wait until the chat view model has been created here before triggering its consume state,
             // as it needs to already be defined in order to be kept in sync with environment settings changes.
@@ -359,10 +361,12 @@ namespace Breeze2.Controller
                 if (type != null &&
                     (vm.Type == null || vm.Type.Value != type.Value))
                 {
-                    // The replaced view model is not disposed here; the dictionary simply drops
-                    // its reference to it.
+                    // The replaced view model is disposed once the dictionary drops its
+                    // reference to it.
+                    var replaced = vm;
                     vm = new ChatViewModel(Client, this, conversationId, type);
                     _chatViewModels[conversationId] = vm;
+                    replaced.Dispose();
                 }
             }
 
