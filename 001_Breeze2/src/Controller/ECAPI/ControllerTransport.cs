@@ -183,10 +183,15 @@ namespace Breeze2.Controller.ECAPI
             {
                 result = await DoRequestAndDeserialize<T>(token, serializedWithToken, options);
             }
+            catch (Exception ex)
+            {
+                resolver.TrySetException(ex);
+                throw;
+            }
             finally
             {
-                // Removed even when the request throws; in that case the resolver is never
-                // completed and later duplicates waiting on it never resume.
+                // Removed even when the request throws; in that case the resolver is faulted
+                // and later duplicates waiting on it see the same exception.
                 _outstanding.Remove(resolver.Task);
             }
             var toStore = new EcapiResponse<object>
@@ -210,7 +215,14 @@ namespace Breeze2.Controller.ECAPI
             // New requests bypass the cache first; the dictionary is cleared only after in-flight
             // cached requests finish, so none are left waiting on a missing entry.
             _caching = false;
-            await Task.WhenAll(_outstanding.ToList());
+            try
+            {
+                await Task.WhenAll(_outstanding.ToList());
+            }
+            catch (Exception)
+            {
+                // A failed request has already thrown to its caller and to any duplicates.
+            }
             _resolvers.Clear();
         }
 
