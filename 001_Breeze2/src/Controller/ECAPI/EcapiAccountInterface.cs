@@ -21,7 +21,7 @@ namespace Breeze2.Controller.ECAPI
         
         public async Task SetAvatar(string path, Int32Rect crop)
         {
-            await _ecapiClient.Request(new AccountSetAvatarRequest
+            var res = await _ecapiClient.Request(new AccountSetAvatarRequest
             {
                 Path = path,
                 Crop = new AvatarCrop
@@ -32,6 +32,7 @@ namespace Breeze2.Controller.ECAPI
                     H = crop.Height
                 }
             });
+            res?.Log();
         }
 
         public async Task UnsetAvatar()
