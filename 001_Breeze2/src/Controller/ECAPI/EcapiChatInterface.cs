@@ -626,7 +626,7 @@ namespace Breeze2.Controller.ECAPI {
         /// </summary>
         public async Task DownloadAttachment(string convId, long? index) {
             if (string.IsNullOrEmpty(convId) || index == null) {
-                Log.Warning($"Cannot download attachment: ${convId ?? "null"}:{index?.ToString() ?? "null"}");
+                Log.Warning($"Cannot download attachment: {convId ?? "null"}:{index?.ToString() ?? "null"}");
                 return;
             }
 
