@@ -55,6 +55,54 @@ namespace Breeze2.Controller
         [DllImport("CyviVex.Adjunct.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "softphone_video_disable_processing")]
         static extern void AdjunctDisableProcessing(bool disable);
 
+        [StructLayout(LayoutKind.Sequential)]
+        private struct STARTUPINFO
+        {
+            public int cb;
+            public IntPtr lpReserved;
+            public IntPtr lpDesktop;
+            public IntPtr lpTitle;
+            public int dwX;
+            public int dwY;
+            public int dwXSize;
+            public int dwYSize;
+            public int dwXCountChars;
+            public int dwYCountChars;
+            public int dwFillAttribute;
+            public int dwFlags;
+            public short wShowWindow;
+            public short cbReserved2;
+            public IntPtr lpReserved2;
+            public IntPtr hStdInput;
+            public IntPtr hStdOutput;
+            public IntPtr hStdError;
+        }
+
+        [DllImport("kernel32.dll", EntryPoint = "GetStartupInfoW")]
+        static extern void GetStartupInfo(ref STARTUPINFO info);
+
+        private static ProcessWindowStyle GetStartupWindowStyle()
+        {
+            var info = new STARTUPINFO { cb = Marshal.SizeOf(typeof(STARTUPINFO)) };
+            GetStartupInfo(ref info);
+            // STARTF_USESHOWWINDOW
+            if ((info.dwFlags & 0x1) == 0)
+            {
+                return ProcessWindowStyle.Normal;
+            }
+            switch (info.wShowWindow)
+            {
+                case 3: // SW_SHOWMAXIMIZED
+                    return ProcessWindowStyle.Maximized;
+                case 2: // SW_SHOWMINIMIZED
+                case 6: // SW_MINIMIZE
+                case 7: // SW_SHOWMINNOACTIVE
+                    return ProcessWindowStyle.Minimized;
+                default:
+                    return ProcessWindowStyle.Normal;
+            }
+        }
+
         private readonly StateReceiverAsync _stateReceiver;
         private readonly CyviVex.NamedPipes.PooledPipeTransport _pooledPipeTransport;
         private readonly ControllerTransport _controllerTransport;
@@ -118,7 +166,7 @@ namespace Breeze2.Controller
             {
                 // Without options, the window style the process was started with picks the initial
                 // state. Maximized also maximises the window.
-                switch (Process.GetCurrentProcess().StartInfo.WindowStyle)
+                switch (GetStartupWindowStyle())
                 {
                     case ProcessWindowStyle.Maximized:
                         _initialAppWindowState = AppWindowState.Foreground;
@@ -730,6 +778,8 @@ namespace Breeze2.Controller
                 return;
             }
             _uploadingLogs = true;
+            try
+            {
 
             // The upload uses its own transport and client over the shared pipe pool, apart from
             // _pooledClient.
@@ -755,7 +805,11 @@ namespace Breeze2.Controller
             // The code returned by the upload is put into the feedback mail subject.
             string code = await debug.SendFeedback();
             await FormSendFeedback(action.Username, action.Version, code);
-            _uploadingLogs = false;
+            }
+            finally
+            {
+                _uploadingLogs = false;
+            }
         }
 
         // Actions
