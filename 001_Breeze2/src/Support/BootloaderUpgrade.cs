@@ -170,6 +170,7 @@ namespace Breeze2.Support
             try
             {
                 foreach (Process proc in Process.GetProcesses())
+                using (proc)
                 {
                     string moduleName = GetMainModuleFileName(proc);
                     if (!moduleName.EndsWith(@"CyviVex\CyviVex\CyviVex.exe"))
@@ -224,14 +225,15 @@ namespace Breeze2.Support
         {
             int myId = Process.GetCurrentProcess().Id;
             string query = string.Format("SELECT ParentProcessId FROM Win32_Process WHERE ProcessId = {0}", myId);
-            ManagementObjectSearcher search = new ManagementObjectSearcher("root\\CIMV2", query);
-            ManagementObjectCollection results = search.Get();
-
-            var enumerator = results.GetEnumerator();
-            enumerator.MoveNext();
-            ManagementBaseObject current = enumerator.Current;
-            var parentId = (uint)current["ParentProcessId"];
-            return Process.GetProcessById((int)parentId);
+            using (ManagementObjectSearcher search = new ManagementObjectSearcher("root\\CIMV2", query))
+            using (ManagementObjectCollection results = search.Get())
+            using (var enumerator = results.GetEnumerator())
+            {
+                enumerator.MoveNext();
+                ManagementBaseObject current = enumerator.Current;
+                var parentId = (uint)current["ParentProcessId"];
+                return Process.GetProcessById((int)parentId);
+            }
         }
     }
 }
