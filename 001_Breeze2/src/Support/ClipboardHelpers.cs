@@ -108,12 +108,13 @@ namespace Breeze2.Support
                 var formsDataObj = System.Windows.Forms.Clipboard.GetDataObject();
                 if (formsDataObj.GetDataPresent(System.Windows.Forms.DataFormats.Bitmap))
                 {
-                    var bitmap = (System.Drawing.Bitmap)formsDataObj.GetData(System.Windows.Forms.DataFormats.Bitmap);
-
-                    if (bitmap != null)
+                    using (var bitmap = (System.Drawing.Bitmap)formsDataObj.GetData(System.Windows.Forms.DataFormats.Bitmap))
                     {
-                        await vm.CreateAttachment(bitmap);
-                        return true;
+                        if (bitmap != null)
+                        {
+                            await vm.CreateAttachment(bitmap);
+                            return true;
+                        }
                     }
                 }
 
