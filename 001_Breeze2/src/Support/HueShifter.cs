@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 namespace Breeze2.Support
 {
@@ -48,10 +50,18 @@ namespace Breeze2.Support
             // on.
             Bitmap bitmap = icon.ToBitmap();
             ApplyHueShift(bitmap, hue);
-            Icon newIcon = Icon.FromHandle(bitmap.GetHicon());
+            IntPtr hIcon = bitmap.GetHicon();
+            bitmap.Dispose();
+            Icon tempIcon = Icon.FromHandle(hIcon);
+            Icon newIcon = (Icon)tempIcon.Clone();
+            tempIcon.Dispose();
+            DestroyIcon(hIcon);
             icon.Dispose();
             return newIcon;
         }
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr handle);
 
         private class RGB
         {
