@@ -132,25 +132,33 @@ namespace Breeze2.Utils
 
         private static void RegisterKeyBindingProperty_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            KeyBindingSource src = (KeyBindingSource)e.NewValue;
             if (d is FrameworkElement fe)
             {
-                fe.PreviewKeyDown += (s, a) =>
-                {
-                    Window w = Window.GetWindow(fe);
-                    if (w is SLWindow w2)
-                    {
-                        w2.PreviewKeyDown(s, a, src);
-                    }
-                };
-                fe.PreviewKeyUp += (s, a) =>
-                {
-                    Window w = Window.GetWindow(fe);
-                    if (w is SLWindow w2)
-                    {
-                        w2.PreviewKeyUp(s, a, src);
-                    }
-                };
+                fe.PreviewKeyDown -= RegisteredKeyBinding_PreviewKeyDown;
+                fe.PreviewKeyUp -= RegisteredKeyBinding_PreviewKeyUp;
+                if (e.NewValue == null) return;
+                fe.PreviewKeyDown += RegisteredKeyBinding_PreviewKeyDown;
+                fe.PreviewKeyUp += RegisteredKeyBinding_PreviewKeyUp;
+            }
+        }
+
+        private static void RegisteredKeyBinding_PreviewKeyDown(object s, KeyEventArgs a)
+        {
+            DependencyObject fe = (DependencyObject)s;
+            Window w = Window.GetWindow(fe);
+            if (w is SLWindow w2)
+            {
+                w2.PreviewKeyDown(s, a, GetRegisterKeyBinding(fe));
+            }
+        }
+
+        private static void RegisteredKeyBinding_PreviewKeyUp(object s, KeyEventArgs a)
+        {
+            DependencyObject fe = (DependencyObject)s;
+            Window w = Window.GetWindow(fe);
+            if (w is SLWindow w2)
+            {
+                w2.PreviewKeyUp(s, a, GetRegisterKeyBinding(fe));
             }
         }
 
