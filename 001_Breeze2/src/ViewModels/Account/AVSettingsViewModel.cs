@@ -254,9 +254,15 @@ namespace Breeze2.ViewModels.Account
         {
             PlayingTestTone = true;
             
-            await _ecapiDeviceInterface.PlayShortTestTone();
-            // The null check covers a command that finishes after Dispose has cleared the timer.
-            _testToneTimer?.Start();
+            try
+            {
+                await _ecapiDeviceInterface.PlayShortTestTone();
+            }
+            finally
+            {
+                // The null check covers a command that finishes after Dispose has cleared the timer.
+                _testToneTimer?.Start();
+            }
         });
 
         /// <summary>
@@ -362,6 +368,9 @@ namespace Breeze2.ViewModels.Account
         {
             // Repeated calls from Closed and Dispose do nothing after the first one.
             if (_window == null) return;
+
+            _window.Loaded -= WindowLoaded;
+            _window.Closed -= WindowClosed;
             
             // Stops capture and releases the reference in the reverse order of WindowLoaded.
             softphone_video_stop_video_capture();
@@ -370,9 +379,6 @@ namespace Breeze2.ViewModels.Account
             
             BreezeWindowController.DestroyWindow(AppWindowType.AVSettings);
             _windowController = null;
-
-            _window.Loaded -= WindowLoaded;
-            _window.Closed -= WindowClosed;
 
             _window = null;
         }
