@@ -255,7 +255,7 @@ namespace Breeze2.ViewModels.Account
                 HavePlanInfo = state.Plan != null;
                 HaveOrgInfo = state.Org != null;
                 HaveLinks = state.Links != null;
-                HaveStorageInfo = state.Plan?.Storage != null;
+                HaveStorageInfo = state.Plan?.Storage != null && (state.Plan.Storage.User != null || state.Plan.Storage.Org != null);
 
                 CanManageBilling = state.Plan?.CanManageBilling ?? false;
                 IsHost = state.Plan?.IsHost ?? false;
@@ -296,8 +296,8 @@ namespace Breeze2.ViewModels.Account
                     // present.
                     StoragePlanIsUser = state.Plan.Storage.User != null;
 
-                    // If neither user nor organisation storage is set, storageInfo is null and the
-                    // next line throws.
+                    // HaveStorageInfo requires user or organisation storage, so storageInfo is
+                    // never null here.
                     var storageInfo = StoragePlanIsUser ? state.Plan.Storage.User : state.Plan.Storage.Org;
 
                     // A total of zero means unlimited, so the total shows the unlimited text while
