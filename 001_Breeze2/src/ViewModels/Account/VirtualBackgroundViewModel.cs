@@ -426,7 +426,7 @@ namespace Breeze2.ViewModels.Account {
                 VirtualBackgroundSetBlur(Blur);
                 break;
             case VirtualBackgroundMode.Image:
-                VirtualBackgroundSetBackgroundPath(BackgroundPath);
+                if (BackgroundPath != null) VirtualBackgroundSetBackgroundPath(BackgroundPath);
                 break;
             }
             // This is raised even when the mode changes while status stays the same, since the
