@@ -443,7 +443,7 @@ namespace Breeze2.ViewModels.Call
         /// <summary>
         /// A conference ID of "0", or none at all, marks an ad-hoc conference.
         /// </summary>
-        public bool CallIsAdHocConference => this.CallIsConference && (this.ConferenceId ?? "0") == "0";
+        public bool CallIsAdHocConference => this.CallIsConference && (string.IsNullOrEmpty(this.ConferenceId) || this.ConferenceId == "0");
         public bool CallIsSpotlight => this.Classification == ECAPICallClassification.ConferenceTownHall;
         public CallConfState ConferenceState => Call?.ConferenceState ?? CallConfState.None;
 
@@ -1398,6 +1398,7 @@ namespace Breeze2.ViewModels.Call
             if (disposing)
             {
                 _dt.Stop();
+                Utils.Capabilities.CapabilitiesChanged -= Capabilities_CapabilitiesChanged;
                 CallNotificationsViewModel.Dispose();
             }
         }
