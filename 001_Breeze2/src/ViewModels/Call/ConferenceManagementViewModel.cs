@@ -143,7 +143,7 @@ namespace Breeze2.ViewModels.Call
             {
                 // The local participant's own raised hand is taken off the total, so 3 raised
                 // hands including mine gives 2. A zero sequence means my hand is down.
-                var num = NumberOfRaisedHands - (Call.SelfParticipant.RaiseHandSeq == 0 ? 0 : 1);
+                var num = NumberOfRaisedHands - ((Call.SelfParticipant.RaiseHandSeq ?? 0) == 0 ? 0 : 1);
                 SetL10nValues("call_handRaised_plural_text", num);
                 return num;
             }
@@ -332,9 +332,9 @@ namespace Breeze2.ViewModels.Call
             if (!handsRaisedParts.SequenceEqual(newHands))
             {
                 // The notification only opens for a hand raised later than any previously seen, so
-                // lowering a hand changes the set without reopening it. Max throws on an empty
-                // participant list.
-                var maxRaisedHandSequence = Participants.Max(p => p.RaiseHandSeq ?? 0);
+                // lowering a hand changes the set without reopening it. An empty participant list
+                // gives zero.
+                var maxRaisedHandSequence = Participants.Select(p => p.RaiseHandSeq ?? 0).DefaultIfEmpty().Max();
                 if (maxRaisedHandSequence > oldMaxRaisedHandSeq)
                 {
                     _parent.CallNotificationsViewModel.OpenOrCloseRaiseHand(Participants.Where(p => p.HandRaised).ToList());
