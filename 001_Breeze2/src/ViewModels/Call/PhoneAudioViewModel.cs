@@ -117,12 +117,23 @@ namespace Breeze2.ViewModels.Call
         public void OnCallChanged()
         {
             // HasDialInfo is set to true before the fetch is queued, which makes the fetch happen
-            // at most once. It is never reset.
+            // once at a time. It is reset if the fetch fails, so a later call update retries.
             if (Call?.HasDialInfo == true && HasDialInfo == false)
             {
                 HasDialInfo = true;
                 // need to do the following on the main thread
-                Application.Current.Dispatcher.InvokeAsync(async () => await GetDialInfo());
+                Application.Current.Dispatcher.InvokeAsync(async () =>
+                {
+                    try
+                    {
+                        await GetDialInfo();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ex, "Failed to load conference dial info");
+                        HasDialInfo = false;
+                    }
+                });
             }
         }
 
