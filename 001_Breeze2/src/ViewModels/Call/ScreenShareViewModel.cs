@@ -206,12 +206,13 @@ namespace Breeze2.ViewModels.Call
 
             WindowViewModel vm = null;
             
-            // A window already listed is refreshed in place and marked as seen, keeping its
-            // command and AutomationId.
+            // A window already listed that is still visible and titled is refreshed in place and
+            // marked as seen, keeping its command and AutomationId.
+            var stillShown = ScreenshareWin32.IsWindowVisible(hwnd) && !string.IsNullOrEmpty(name);
             Application.Current.Dispatcher.Invoke(() =>
             {
                 vm = Windows.FirstOrDefault((win) => win.Handle == hwnd);
-                if (vm != null)
+                if (vm != null && stillShown)
                 {
                     vm.Title = name;
                     vm.Icon = GetIcon(hwnd, name);
