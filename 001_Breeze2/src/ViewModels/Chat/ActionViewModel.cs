@@ -165,12 +165,17 @@ namespace Breeze2.ViewModels.Chat
         }
 
 
+        private int _countGeneration;
+
         public async Task CountCodePoints()
         {
+            var generation = ++_countGeneration;
             CalculatingMessageCodePoints = true;
             // Counted off the UI thread; the flag blocks sending until the result for the current
             // text is in.
-            CodePointsOverLength = await Task.Run(() => CountCodePointsInternal());
+            var overLength = await Task.Run(() => CountCodePointsInternal());
+            if (generation != _countGeneration) return;
+            CodePointsOverLength = overLength;
             CalculatingMessageCodePoints = false;
         }
 
@@ -415,6 +420,7 @@ namespace Breeze2.ViewModels.Chat
                     Message = string.Empty;
                     await _ecapiChatInterface.UnsetTyping();
                     var reply = MessageReply?.Index;
+                    var replyViewModel = MessageReply;
                     MessageReply = null;
                     var path = AttachmentViewModel?.Path;
                     var mimeType = AttachmentViewModel?.MimeType;
@@ -449,6 +455,8 @@ namespace Breeze2.ViewModels.Chat
                         var hasAttachment = path != null ? " (w/ attachment)" : "";
                         var hasReply = reply.HasValue ? " (w/ reply)" : "";
                         Log.Warning("Failed to send message" + hasAttachment + hasReply + ": " + e.Message);
+                        if (string.IsNullOrEmpty(Message)) Message = text;
+                        if (MessageReply == null) MessageReply = replyViewModel;
                     }
                 }, a => (!CalculatingMessageCodePoints && MessageLengthSendable) &&
                    (AttachmentViewModel != null
