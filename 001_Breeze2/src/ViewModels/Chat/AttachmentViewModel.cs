@@ -160,6 +160,11 @@ namespace Breeze2.ViewModels.Chat
                 Log.Information("Invalid path from which to prepare attachment icon (network mount?)");
                 Icon = null;
             }
+            catch(FileNotFoundException)
+            {
+                Log.Information("Attachment file not found; no icon available");
+                Icon = null;
+            }
         }
 
         public string Path { get; }
