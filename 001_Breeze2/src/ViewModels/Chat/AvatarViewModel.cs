@@ -152,17 +152,23 @@ namespace Breeze2.ViewModels.Chat
                     }
                     // Otherwise make our own, so that if anyone else sees, they wait for this to run its course
                     _ensureHighResTCS = new TaskCompletionSource<bool>();
-                    var path = await _avatarController.DownloadHighRes(TargetId);
-                    // The download can finish after Dispose, so the path is dropped to avoid
-                    // bringing back state that Dispose cleared.
-                    if (!_disposed)
+                    try
                     {
-                        HighResPath = path;
+                        var path = await _avatarController.DownloadHighRes(TargetId);
+                        // The download can finish after Dispose, so the path is dropped to avoid
+                        // bringing back state that Dispose cleared.
+                        if (!_disposed)
+                        {
+                            HighResPath = path;
+                        }
                     }
-                    // The source is completed before being cleared so that waiting callers resume
-                    // and the next request can start a new download.
-                    _ensureHighResTCS.SetResult(true);
-                    _ensureHighResTCS = null;
+                    finally
+                    {
+                        // The source is completed before being cleared so that waiting callers resume
+                        // and the next request can start a new download.
+                        _ensureHighResTCS.SetResult(true);
+                        _ensureHighResTCS = null;
+                    }
                 });
             }
         }
