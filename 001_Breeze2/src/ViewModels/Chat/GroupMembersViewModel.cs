@@ -23,8 +23,9 @@ namespace Breeze2.ViewModels.Chat {
 			ExternalMembers.SortDescriptions.Add(new SortDescription(nameof(MemberViewModel.IsAdmin), ListSortDirection.Descending));
 			ExternalMembers.SortDescriptions.Add(new SortDescription(nameof(MemberViewModel.Name), ListSortDirection.Ascending));
 			ExternalMembers.Source = members;
-			// The counts update only on view changes, so they stay 0 until the first change event.
+			// The counts are computed once here and then updated on view changes.
 			ExternalMembers.View.CollectionChanged += ExternalMembersChanged;
+			NumberExternalMembers = ExternalMembers.View.Count();
 			
 			InternalMembers = new CollectionViewSource {
 				IsLiveFilteringRequested = true, 
@@ -35,6 +36,7 @@ namespace Breeze2.ViewModels.Chat {
 			InternalMembers.SortDescriptions.Add(new SortDescription(nameof(MemberViewModel.Name), ListSortDirection.Ascending));
 			InternalMembers.Source = members;
 			InternalMembers.View.CollectionChanged += InternalMembersChanged;
+			NumberInternalMembers = InternalMembers.View.Count();
 		}
 
 		private void FilterInternal(object sender, FilterEventArgs args)
