@@ -60,6 +60,11 @@ namespace CefSharp
         public static ResourceHandler FromStream(Stream stream, string mimeType, bool autoDisposeStream) =>
             new ResourceHandler(stream, mimeType, autoDisposeStream);
 
+        /// <summary>
+        /// The MIME type of a file extension such as ".css".
+        /// </summary>
+        public static string GetMimeType(string extension) => MimeMapping.GetMimeMapping(extension);
+
         public void Dispose()
         {
             if (AutoDisposeStream)

@@ -212,7 +212,7 @@ namespace Breeze2.ViewModels.Chat.HTML
         private void RestartBrowser(IWebBrowser browser)
         {
             var view = _views.Where(v => v.Browser == browser).FirstOrDefault();
-            if (view == null)
+            if (view == null || view.Browser.IsDisposed)
             {
                 return;
             }
@@ -248,7 +248,7 @@ namespace Breeze2.ViewModels.Chat.HTML
                 return;
             }
 
-            var view = _views.Where(v => v.Browser.JavascriptObjectRepository == jor).FirstOrDefault();
+            var view = _views.Where(v => !v.Browser.IsDisposed && v.Browser.JavascriptObjectRepository == jor).FirstOrDefault();
             view?.Dispatcher.Invoke(new Action(() =>
             {
                 view.StartupEvent(CefStartupRequirement.ShimBound, value: true);
@@ -538,7 +538,7 @@ namespace Breeze2.ViewModels.Chat.HTML
                     Log.Debug($"{Hashing.AlgorithmName} of {name} is {hash}");
                 }
 
-                return ResourceHandler.FromStream(stream.Stream, "text/html", autoDisposeStream: false);
+                return ResourceHandler.FromStream(stream.Stream, ResourceHandler.GetMimeType(System.IO.Path.GetExtension(name)), autoDisposeStream: true);
             }
             throw new ArgumentException($"Couldn't find resource '{name}'");
         }
