@@ -189,7 +189,7 @@ namespace Breeze2.ViewModels.Chat.HTML
         private async Task DoReplyToMessage(string convId, ImMessage msg)
         {
             // Posting and focusing happen on the UI thread, because focus must be set there.
-            await View.Dispatcher.InvokeAsync<Task>(async () =>
+            await await View.Dispatcher.InvokeAsync<Task>(async () =>
             {
                 await _actionReceiver.Post(new MessageReplyAction() { ConvId = convId, Message = msg });
                 View.ActionView?.MessagePromptBox?.Focus();
@@ -279,15 +279,15 @@ namespace Breeze2.ViewModels.Chat.HTML
                         }
                         else
                         {
-                            args.Add(creator.Name);
+                            args.Add(creator?.Name ?? string.Empty);
                             args.Add(title);
 
                             // Over six others switches to the counted form, which also covers the
-                            // case where self is present, since self is not part of count.
+                            // case where self is present, adding one for self since self is not part of count.
                             if (count > 6) // "you, x, y, z, and 3 more" is better than "you, x, y, z"
                             {
                                 renderKey = $"{key}_added_n";
-                                args.Add(count);
+                                args.Add(selfThere ? count + 1 : count);
                             }
                             else if (selfThere)
                             {
@@ -447,7 +447,7 @@ namespace Breeze2.ViewModels.Chat.HTML
             return string.Empty;
         }
 
-        private static readonly Regex _cyviVexMeetingRegex = new Regex("https://meet.cyvivex.com/([0-9]+)/app([?].*)?");
+        private static readonly Regex _cyviVexMeetingRegex = new Regex(@"^https://meet\.cyvivex\.com/([0-9]+)/app([?].*)?");
 
         public async void UrlOpen(string url)
         {
@@ -458,7 +458,7 @@ namespace Breeze2.ViewModels.Chat.HTML
             {
                 Serilog.Log.Information("Clicked chat link was a CyviVex meeting, dialling it directly");
                 // The dial action is posted from the UI thread.
-                await View.Dispatcher.InvokeAsync<Task>(async () =>
+                await await View.Dispatcher.InvokeAsync<Task>(async () =>
                 {
                     await _actionReceiver.Post(new DialAction() { Uri = $"cyvivex://join/{m.Groups[1].Value}" });
                 });
