@@ -113,8 +113,16 @@ namespace Breeze2.ViewModels
 
             void OnParentPropChanged(object s, PropertyChangedEventArgs e)
             {
-                // Only parent names in the map are acted on, and others are ignored.
-                if (props.TryGetValue(e.PropertyName, out ProxyProperty proxied))
+                // A null or empty name re-copies every mapped property; otherwise only parent names
+                // in the map are acted on, and others are ignored.
+                if (string.IsNullOrEmpty(e.PropertyName))
+                {
+                    foreach (var kvp in props.OrderByDescending(p => p.Key))
+                    {
+                        SetProxyValue(kvp.Value.Child, kvp.Value.Parent);
+                    }
+                }
+                else if (props.TryGetValue(e.PropertyName, out ProxyProperty proxied))
                 {
                     SetProxyValue(proxied.Child, proxied.Parent);
                 }
