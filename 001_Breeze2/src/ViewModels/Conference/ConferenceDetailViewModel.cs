@@ -153,8 +153,7 @@ namespace Breeze2.ViewModels.Conference
             set
             {
                 // Comparison is by reference, so refilling the same collection in place does not
-                // raise these notifications; the Clear() in LoadDetails depends on the
-                // collection's own change events instead.
+                // raise these notifications; LoadDetails raises them itself after the Clear().
                 if (Equals(Participants, value)) return;
                 _participants = value;
                 Changed(nameof(Rooms));
@@ -278,10 +277,14 @@ namespace Breeze2.ViewModels.Conference
         public async Task LoadDetails()
         {
             // Only conferences that are not external and have a UID are fetched from the server;
-            // otherwise Details keeps whatever it held before.
+            // otherwise Details is cleared.
             if (!IsExternal && !string.IsNullOrEmpty(Conference?.Uid))
             {
                 Details = await _conferenceEcapi.ConferenceDetailOccurrence(Conference.Id);
+            }
+            else
+            {
+                Details = null;
             }
 
             if (Details == null)
@@ -292,8 +295,12 @@ namespace Breeze2.ViewModels.Conference
                 Title = Conference.Name;
                 Description = null;
                 // The existing collection is cleared in place rather than replaced, so Rooms,
-                // Audience and NoAudience are not re-notified here.
+                // Audience and NoAudience are re-notified explicitly here.
                 Participants.Clear();
+                Changed(nameof(Rooms));
+                Changed(nameof(RoomsDisplay));
+                Changed(nameof(Audience));
+                Changed(nameof(NoAudience));
                 Owner = null;
                 UpdateTimeStrings(Conference.Start, Conference.End);
                 RepetitionString = null;
