@@ -75,8 +75,8 @@ namespace Breeze2.ViewModels.Conference
 
             ConferenceTitle = conference?.Title ?? "";
 
-            // Owner is taken without a null check, so a details object with no Owner throws here.
-            ConferenceOwner = details?.Owner.Email;
+            // A details object with no Owner leaves the owner null.
+            ConferenceOwner = details?.Owner?.Email;
 
             var time = ConferenceTimeFormatter.FormatConferenceAbsoluteStartAndEnd(conference);
             // The invitation is three labelled lines, a blank line and then the dial-in text,
