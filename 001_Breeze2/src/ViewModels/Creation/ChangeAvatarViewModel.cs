@@ -208,8 +208,8 @@ namespace Breeze2.ViewModels.Creation
                     // stored pixel layout before it is used to crop the bitmap.
                     var croppedImageRelativeToUnUprighted = ImageHelpers.RevertRectFromOrientation(
                         cropInfo.Crop,
-                        avatarImage.PixelWidth,
-                        avatarImage.PixelHeight,
+                        (int)Math.Round(avatarImage.PixelWidth / scale),
+                        (int)Math.Round(avatarImage.PixelHeight / scale),
                         ExifOrientation);
                     // Each side is multiplied by scale and truncated to whole pixels. For example,
                     // with scale 0.2, a crop at X 1000 and width 1500 becomes X 200 and width 300.
