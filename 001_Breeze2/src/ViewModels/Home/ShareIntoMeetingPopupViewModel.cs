@@ -105,7 +105,7 @@ namespace Breeze2.ViewModels.Home
                     SelectedCommand = new AsyncCommand(async _ =>
                     {
                         // The popup is hidden before dialling so it does not stay over the call.
-                        await Post(new ChangePopupAction { Visible = false });
+                        await Post(new ChangePopupAction { Popup = Popup, Visible = false });
                         await Post(new DialAction {
                             ConferenceId = c.Id,  
                             Type = CallType.ContentOnly
