@@ -55,8 +55,8 @@ namespace Breeze2.ViewModels.Notifications
 
       if (appController == null)
       {
-        // Returning true means suppress, even though the inline comment wants them shown.
-        return true; // while the app is busy loading, better show them than not
+        // Returning false means show, as the inline comment wants.
+        return false; // while the app is busy loading, better show them than not
       }
 
       WindowController winController = BreezeWindowController.GetWindow(AppWindowType.Main);
