@@ -45,11 +45,12 @@ namespace Breeze2.ViewModels
             window.DataContext = _dataContext;
 
             // Handlers are added on every CreateWindow call, so calling it twice on one view model
-            // makes a close request close every window created from it.
-            _dataContext.CloseEvent += (object sender, EventArgs args) => { window.Close(); };
+            // makes a close request close every open window created from it.
+            EventHandler closeHandler = (object sender, EventArgs args) => { window.Close(); };
+            _dataContext.CloseEvent += closeHandler;
             // Runs for every close path: a close request, Escape, or the window's own close
             // button.
-            window.Closed += (object sender, EventArgs args) => { OnClose(); };  // handles window close buttons
+            window.Closed += (object sender, EventArgs args) => { _dataContext.CloseEvent -= closeHandler; OnClose(); };  // handles window close buttons
             window.KeyDown += (object sender, KeyEventArgs args) =>
             {
                 if (args.Key == Key.Escape) window.Close();
