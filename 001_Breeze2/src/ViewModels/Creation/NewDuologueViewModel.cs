@@ -62,7 +62,7 @@ namespace Breeze2.ViewModels.Creation
             // Directory listing, 50 results, searched with an empty string so the whole directory
             // is listed. No result is picked automatically.
             DirectorySearchViewModel = new SearchViewModel(directorySearchDispatcher, _ecapiContactInterface, ECAPISearchType.IMableContactsDirectory, 50,
-                true) { SearchString = string.Empty, AutomaticallySelectTopResult = false, SearchReason = SearchReason.NewChatDirectory };
+                true) { SearchString = string.Empty, AutomaticallySelectTopResult = false, AutomaticallySelectTopResultWhenSearchStringEmpty = false, SearchReason = SearchReason.NewChatDirectory };
 
             SearchResultsViewModel = new SearchResultsViewModel(SearchViewModel, actionReceiver)
             {

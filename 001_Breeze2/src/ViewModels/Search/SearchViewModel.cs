@@ -439,9 +439,9 @@ namespace Breeze2.ViewModels.Search {
                 }
                 if (Results.Count > 0) {
                     State = SearchState.HasResults;
-                    // The first flag alone is enough to select the top result, whatever the search
-                    // string; the second only counts when the string is non-empty.
-                    if (AutomaticallySelectTopResultWhenSearchStringEmpty ||
+                    // The first flag only counts when the search string is empty; the second only
+                    // counts when the string is non-empty.
+                    if ((AutomaticallySelectTopResultWhenSearchStringEmpty && string.IsNullOrEmpty(SearchString)) ||
                         (AutomaticallySelectTopResult && !string.IsNullOrEmpty(SearchString))) {
                         SelectedItem = Results[0];
                     }
