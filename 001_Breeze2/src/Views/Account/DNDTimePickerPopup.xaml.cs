@@ -72,7 +72,7 @@ namespace Breeze2.Views.Account
         /// Drops seconds and always moves forward to the next half-hour mark, even from an exact
         /// one: 10:07 gives 10:30, and 10:30 gives 11:00.
         /// </summary>
-        private DateTime RoundToHalfHour(DateTime i) => new DateTime( i.Year, i.Month, i.Day, i.Hour, i.Minute, 0).AddMinutes(30 - (i.Minute % 30 == 0 ? 30 : i.Minute % 30));
+        private DateTime RoundToHalfHour(DateTime i) => new DateTime( i.Year, i.Month, i.Day, i.Hour, i.Minute, 0).AddMinutes(30 - (i.Minute % 30));
 
         private void DND_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
