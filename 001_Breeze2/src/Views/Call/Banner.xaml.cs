@@ -109,6 +109,7 @@ namespace Breeze2.Views.Call
 
             if (newValue)
             {
+                _turnDiscreetTime = DateTime.UtcNow.AddSeconds(5);
                 _timer?.Start();
             }
             else
@@ -176,8 +177,11 @@ namespace Breeze2.Views.Call
             {
                 Dispatcher.Invoke(() =>
                 {
-                    this.Discreet = true;
-                    _turnDiscreetTime = null;
+                    if (_turnDiscreetTime.HasValue && DateTime.UtcNow >= _turnDiscreetTime)
+                    {
+                        this.Discreet = true;
+                        _turnDiscreetTime = null;
+                    }
                 });
             }
         }
