@@ -242,7 +242,7 @@ namespace Breeze2.Views.Call
                     ReplaceContent(existingElem, elem);
                     if (elem is IconnedButton existingButtonElem)
                     {
-                        existingButtonElem.Tag = existingButtonElem.Name;
+                        existingButtonElem.Tag = this;
                         // The button is restyled for the popup; TryFindResource yields null when
                         // no "More<Name>Style" exists, which clears any toolbar style left on the
                         // button.
