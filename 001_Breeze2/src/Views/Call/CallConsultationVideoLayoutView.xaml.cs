@@ -105,6 +105,8 @@ namespace Breeze2.Views.Call
             ConsultationVideoMain.HideLastFrame();
             ConsultationSelfView.HideLastFrame();
             ConsultationSelfView.Visibility = Visibility.Collapsed;
+            if (e.NewValue is bool visible && visible)
+                SetStreams();
         }
 
         private VideoView ViewFromPipIndex(int pip)
