@@ -163,12 +163,13 @@ namespace Breeze2.Views.Call
                 return;
             }
 
-            // Leaving the whole row sets every star unfilled with dark text.
+            // Leaving the whole row clears the hover preview and repaints the stars from Quality.
             foreach (var star in _stars)
             {
                 star.FillInStar = false;
                 star.LightText = false;
             }
+            QualityOrEnabledChanged();
         }
     }
 }
