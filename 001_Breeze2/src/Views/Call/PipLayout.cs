@@ -3,7 +3,7 @@
  * drag them to another corner. Corner placement comes from PipsPosition, CanvasSize and the
  * toolbar flag; while dragging, a clamped custom anchor replaces it. Callers use StartMove, then
  * MoveTo, then EndMove. EndMove picks the nearest corner and animates each button there. Each
- * finished storyboard returns the layout to Static and calls the owning ICallLayout's
+ * finished storyboard returns an animating layout to Static and calls the owning ICallLayout's
  * UpdatePositions.
  */
 using System;
@@ -175,7 +175,7 @@ namespace Breeze2.Views.Call
         /// </summary>
         public void FinishAnimation()
         {
-            _state = PipState.Static;
+            if (_state == PipState.Animating) _state = PipState.Static;
             
             // update the positions
             _callLayout.UpdatePositions();
