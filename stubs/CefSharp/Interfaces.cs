@@ -100,6 +100,8 @@ namespace CefSharp
 
         bool IsDisposed { get; }
 
+        bool IsMain { get; }
+
         void ExecuteJavaScriptAsync(string code, string scriptUrl);
 
         void LoadUrl(string url);
@@ -263,6 +265,12 @@ namespace CefSharp
 
     public class FrameLoadStartEventArgs : EventArgs
     {
+        public FrameLoadStartEventArgs(IFrame frame)
+        {
+            Frame = frame;
+        }
+
+        public IFrame Frame { get; }
     }
 
     public class FrameLoadEndEventArgs : EventArgs

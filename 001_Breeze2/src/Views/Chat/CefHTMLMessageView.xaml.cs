@@ -189,10 +189,10 @@ namespace Breeze2.Views.Chat
 
         private void Browser_FrameLoadStart(object sender, FrameLoadStartEventArgs e)
         {
-            // A frame starting to load while every requirement is already met means the page is
+            // The main frame starting to load while every requirement is already met means the page is
             // reloading itself. Clearing the requirements holds commands back until the new page
             // signals again.
-            if (_reqs.Values.All(r => r))
+            if (e.Frame.IsMain && _reqs.Values.All(r => r))
             {
                 ResetStartupEvents();
                 Debug("frame load when the webview is already loaded, webview must be reloading itself. Reset startup events");
@@ -902,9 +902,9 @@ namespace Breeze2.Views.Chat
             }
 
             Point p = Browser.TransformToAncestor(_window).Transform(new Point(0, 0));
-            // These values are interpolated with the current culture. In cultures that use a
-            // decimal comma, fractional sizes would produce extra arguments.
-            string param = $"{Browser.ActualWidth}, {Browser.ActualHeight}, {p.X}, {p.Y}";
+            // These values are interpolated with the invariant culture, so fractional sizes always
+            // use a decimal point.
+            string param = FormattableString.Invariant($"{Browser.ActualWidth}, {Browser.ActualHeight}, {p.X}, {p.Y}");
             RunJS($"CyviVex.considerRescroll({param});");
         }
 
