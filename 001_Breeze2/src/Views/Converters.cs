@@ -87,10 +87,10 @@ namespace Breeze2.Views {
 			if (date.Date == today.AddDays(-1)) {
 				return L10n.L10niseDirectly("date_yesterday");
 			}
-			// This compares the full timestamp, not just the date, against midnight seven days
+			// This compares the date, not the full timestamp, against midnight seven days
 			// back. For example, with today Friday, a Monday three days ago gets its weekday name
 			// in the system locale, and future dates also land here.
-			if (date > today.AddDays(-7)) {
+			if (date.Date > today.AddDays(-7)) {
 				return L10n.SystemLocale.DateTimeFormat.GetDayName(date.DayOfWeek);
 			}
 			return date.ToShortDateString();
