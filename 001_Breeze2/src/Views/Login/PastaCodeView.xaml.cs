@@ -5,6 +5,7 @@
  * between the code box and the error acceptance button as the error element is shown and hidden.
  */
 using Breeze2.ViewModels.Login;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -35,6 +36,9 @@ namespace Breeze2.Views.Login
             InitializeComponent();
 
             DataObject.AddPastingHandler(this.CodeBox, new DataObjectPastingEventHandler(PasteHandler));
+            // Typed text is checked as well as keys: Shift+1 types "!" on some layouts, while on
+            // others the digit row needs Shift.
+            this.CodeBox.PreviewTextInput += (s, e) => e.Handled = e.Text.Any(c => c < '0' || c > '9');
         }
 
         private void CodeError_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
