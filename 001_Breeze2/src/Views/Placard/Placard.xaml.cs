@@ -90,9 +90,11 @@ namespace Breeze2.Views.Placard
 			IsHovered = boundsInParentSpace.Contains(mousePos);
 		}
 
+		private Window attachedWindow;
+
 		private void PlacardRoot_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
-			var win = Window.GetWindow(this);
+			var win = (bool)e.NewValue ? Window.GetWindow(this) : attachedWindow;
 			if (win == null)
 			{
 				return;
@@ -102,10 +104,12 @@ namespace Breeze2.Views.Placard
 			if ((bool)e.NewValue == true)
 			{
 				win.MouseMove += Win_MouseMove;
+				attachedWindow = win;
 			}
 			else
 			{
 				win.MouseMove -= Win_MouseMove;
+				attachedWindow = null;
 			}
 		}
 	}
