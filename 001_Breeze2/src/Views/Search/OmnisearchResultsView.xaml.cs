@@ -44,7 +44,7 @@ namespace Breeze2.Views.Search
         /// </summary>
         public static readonly DependencyProperty HeaderedProperty = DependencyProperty.Register("Headered", typeof(bool), typeof(OmnisearchResultsView));
 
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register("SelectedItemProperty", typeof(object), typeof(OmnisearchResultsView), new FrameworkPropertyMetadata(null, SelectedItemChanged));
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register("SelectedItem", typeof(object), typeof(OmnisearchResultsView), new FrameworkPropertyMetadata(null, SelectedItemChanged));
 
         public static readonly DependencyProperty SearchStringProperty = DependencyProperty.Register(
             "SearchString", typeof(string), typeof(OmnisearchResultsView), new FrameworkPropertyMetadata(string.Empty, SearchStringChanged));
