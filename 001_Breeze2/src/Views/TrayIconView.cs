@@ -91,12 +91,14 @@ namespace Breeze2.Views {
 
 		private void UpdateWindowIcon(Icon icon) {
 			// GetHbitmap returns a new GDI handle that the caller owns.
-			var hBitmap = icon.ToBitmap().GetHbitmap();
+			var bitmap = icon.ToBitmap();
+			var hBitmap = bitmap.GetHbitmap();
 			BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero,
 				Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 			// CreateBitmapSourceFromHBitmap has already copied the pixels, so the handle can be
 			// deleted before the source is used.
 			DeleteObject(hBitmap);
+			bitmap.Dispose();
 			BreezeWindowController.WindowIcon = source;
 		}
 
