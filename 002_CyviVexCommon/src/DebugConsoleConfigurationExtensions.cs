@@ -47,6 +47,7 @@ namespace CyviVex.Common
 		{
 			var render = new StringWriter();
 			textFormatter.Format( logEvent, render );
+			System.Diagnostics.Debug.WriteLine( render.ToString() );
 		}
 	}
 }
