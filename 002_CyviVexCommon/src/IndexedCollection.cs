@@ -41,7 +41,7 @@ namespace CyviVex.Common
 			Batch( true );
 			// Indexes are removed in descending order so earlier removals do not shift later ones.
 			// Keys that are not present map to -1 and are dropped.
-			var toRemoveIndexes = newItems.Select( Key ).Concat( toRemove ?? new List<TKey>() ).Select( IndexOfKey ).Where( index => index != -1 ).OrderByDescending( index => index );
+			var toRemoveIndexes = newItems.Select( Key ).Concat( toRemove ?? new List<TKey>() ).Select( IndexOfKey ).Where( index => index != -1 ).Distinct().OrderByDescending( index => index );
 			foreach ( var index in toRemoveIndexes.ToList() )
 				RemoveAt( index );
 			if ( indexer != null )
