@@ -44,7 +44,7 @@ namespace CyviVex.Common
                     if (EqualityComparer<TValue>.Default.Equals(oldValue, value))
                         return;
                     else
-                        eventArgs = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, oldValue, value);
+                        eventArgs = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldValue);
                 }
 
                 _dict[key] = value;
