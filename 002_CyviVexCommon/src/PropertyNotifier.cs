@@ -68,8 +68,9 @@ namespace CyviVex.Common
 			sourceHandlers[source] = handlers;
 
 			// The weak event manager does not keep source alive for this object's sake. A handler
-			// is added on every call; each added handler runs the whole list.
-			PropertyChangedEventManager.AddHandler(source, ProxiedPropertyHasChanged, sourceProperty);
+			// is added on the first call for a source and property; it runs the whole list.
+			if ( existingHandlers == null )
+				PropertyChangedEventManager.AddHandler(source, ProxiedPropertyHasChanged, sourceProperty);
 		}
 
 		private void ProxiedPropertyHasChanged( object sender, PropertyChangedEventArgs args )
@@ -78,7 +79,7 @@ namespace CyviVex.Common
 
 			// Events whose property name was never registered, including null or empty names, are
 			// ignored.
-			if ( !Proxies.TryGetValue( args.PropertyName, out proxiedSource ) )
+			if ( args.PropertyName == null || !Proxies.TryGetValue( args.PropertyName, out proxiedSource ) )
 				return;
 
 			List<ProxyHandler> proxyHandlers;
