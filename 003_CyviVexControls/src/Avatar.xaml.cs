@@ -79,7 +79,7 @@ namespace CyviVex.Controls
 		public static readonly DependencyProperty PresenceProperty =
 			DependencyProperty.Register(
 				"Presence",
-				typeof(ECAPIImPresence),
+				typeof(ECAPIImPresence?),
 				typeof(Avatar),
 				new FrameworkPropertyMetadata
 					{
@@ -294,7 +294,7 @@ namespace CyviVex.Controls
 
 		public ECAPIImPresence? Presence
 		{
-			get { return (ECAPIImPresence)this.GetValue(PresenceProperty); }
+			get { return (ECAPIImPresence?)this.GetValue(PresenceProperty); }
 			set { this.SetValue(PresenceProperty, value); }
 		}
 
@@ -365,9 +365,9 @@ namespace CyviVex.Controls
 				const int Margin = 1;
 				this.EllipseGrid.Margin = new Thickness(0, 0, Margin, Margin);
 				// Example: Size 40 with a 12-unit badge gives 40 - 12 + 1 = 29 for both left and
-				// top. The Height read here is the one in place before UpdatePresence below
-				// resizes the badge.
-				var pos = this.Size - this.AvatarPresence.Height + Margin;
+				// top. The height used here is the one UpdatePresence below gives the badge for
+				// this Size.
+				var pos = this.Size - (this.Size > 48.0 ? 24 : 12) + Margin;
 				this.AvatarPresence.Margin = new Thickness(pos, pos, 0, 0);
 			}
 
