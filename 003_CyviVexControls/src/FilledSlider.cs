@@ -71,8 +71,8 @@ namespace CyviVex.Controls
 
         /// <summary>
         /// Worked example: width 200, Minimum 0, Maximum 10 and Filled 2.5 give 50 px. It is
-        /// recomputed only when Filled changes, so a resize or a Minimum or Maximum change leaves
-        /// the old width. If Maximum equals Minimum, the division is by zero.
+        /// recomputed when Filled, the size, Minimum or Maximum changes. If Maximum equals Minimum,
+        /// the division is by zero.
         /// </summary>
         private static void FilledChanged(
             DependencyObject d,
@@ -82,7 +82,32 @@ namespace CyviVex.Controls
             if (s == null)
                 return;
 
-                s.FilledWidth = (s.ActualWidth * (s.Filled - s.Minimum)) / (s.Maximum - s.Minimum);
+                s.UpdateFilledWidth();
+        }
+
+        private void UpdateFilledWidth()
+        {
+            FilledWidth = (ActualWidth * (Filled - Minimum)) / (Maximum - Minimum);
+        }
+
+        protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
+        {
+            base.OnRenderSizeChanged(sizeInfo);
+            UpdateFilledWidth();
+        }
+
+        protected override void OnMinimumChanged(double oldMinimum, double newMinimum)
+        {
+            base.OnMinimumChanged(oldMinimum, newMinimum);
+            CoerceValue(FilledProperty);
+            UpdateFilledWidth();
+        }
+
+        protected override void OnMaximumChanged(double oldMaximum, double newMaximum)
+        {
+            base.OnMaximumChanged(oldMaximum, newMaximum);
+            CoerceValue(FilledProperty);
+            UpdateFilledWidth();
         }
 
         /// <summary>
