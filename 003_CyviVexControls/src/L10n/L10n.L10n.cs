@@ -126,7 +126,7 @@ namespace CyviVex.Controls.L10n
                 if (_interpolateRegex == null)
                 {
                     // see http://msdn.microsoft.com/en-us/library/0c899ak8
-                    _interpolateRegex = new Regex(@"%(\d)+\$(s|d)");
+                    _interpolateRegex = new Regex(@"%(\d+)\$(s|d)");
                 }
                 return _interpolateRegex;
             }
@@ -140,7 +140,7 @@ namespace CyviVex.Controls.L10n
                 {
                     // Group 1 is the argument number and group 3 is the number of decimals, so
                     // %2$.1f rounds argument 2 to one place.
-                    _floatInterpolateRegex = new Regex(@"%(\d)+\$(\.?(\d+)f)");
+                    _floatInterpolateRegex = new Regex(@"%(\d+)\$(\.?(\d+)f)");
                 }
                 return _floatInterpolateRegex;
             }
@@ -233,7 +233,7 @@ namespace CyviVex.Controls.L10n
             prms.CopyTo(argsArray, 1);
 
             // replace %<n>$s with {<n>}
-            var bracedFormatString = InterpolateRegex.Replace(fmt, "{$1:$2}", prms.Count);
+            var bracedFormatString = InterpolateRegex.Replace(fmt, "{$1:$2}");
 
             // Having reordering args in l10n strings screws up the rounding etc of floats
             // So we handle them like this - i.e. get the l10n string to say exactly how to round it
