@@ -122,7 +122,7 @@ namespace CyviVex.Controls.L10n
         }
         
         
-        private static readonly Regex _urlRegex = new Regex(@"(ht|f)tp(s?)\:\/\/[0-9a-zA-Z]([-.\w]*[0-9a-zA-Z])*(:(0-9)*)*(\/?)([a-zA-Z0-9\-\.\?\,\'\/\\\+&%\$#_=]*)?");
+        private static readonly Regex _urlRegex = new Regex(@"(ht|f)tp(s?)\:\/\/[0-9a-zA-Z]([-.\w]*[0-9a-zA-Z])*(:(0-9)*)*(\/?)((?:[a-zA-Z0-9\-\.\?\,\/\\\+%\$#_=]|&amp;|&apos;)*)?");
         // "Old" regex which can drop External Urls if there are any low valued unicode chars in the string.
         private static readonly Regex _oldRegex = new Regex(@"(((http|https|ftp)\://)?[a-zA-Z0-9\-\.]+\.[a-zA-Z]{2,3}(:[a-zA-Z0-9]*)?/?([a-zA-Z0-9\-\._\?\,\'/\\\+&amp;%\$#\=~])*)");
         // Url's are separated by > so avoid including these characters.
