@@ -23,7 +23,7 @@ namespace CyviVex.Controls
 
         /// <summary>
         /// An off-screen TextBlock used only to measure candidate strings. It is null until
-        /// OnInitialized, so changes that arrive earlier are ignored.
+        /// OnInitialized, so changes that arrive earlier are applied there.
         /// </summary>
         private TextBlock _scratch;
 
@@ -44,8 +44,14 @@ namespace CyviVex.Controls
 
         private void UpdateText(string newText)
         {
-            if (string.IsNullOrEmpty(newText) || _scratch == null)
+            if (_scratch == null)
                 return;
+
+            if (string.IsNullOrEmpty(newText))
+            {
+                Text = string.Empty;
+                return;
+            }
 
             // The font must match this block's own, or the measured widths would not match what is
             // rendered.
@@ -107,6 +113,9 @@ namespace CyviVex.Controls
 
             _scratch = new TextBlock();
             TextTrimming = TextTrimming.None;
+
+            if (!string.IsNullOrEmpty(LeftEllipsisText))
+                UpdateText(LeftEllipsisText);
         }
     }
 }
