@@ -70,9 +70,9 @@ namespace CyviVex.Controls
                         string.Empty,
                         textWithoutChanges.Insert(change.Offset, newText));
 
-                    // Moves the caret by the net length added minus one.
+                    // Moves the caret by the kept length minus the added length.
                     if (change.Offset < updatedCursorIndex)
-                        updatedCursorIndex += newText.Length - 1;
+                        updatedCursorIndex += newText.Length - change.AddedLength;
                 }
                 else if (change.RemovedLength > 0)
                 {
