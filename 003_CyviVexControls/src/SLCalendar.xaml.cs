@@ -235,8 +235,13 @@ namespace CyviVex.Controls
                 case SLMode.Next30Days:
                     AddDatesInPast();
                     // This range starts 31 days after today, so today and the next 30 days stay
-                    // outside it.
-                    bo.Add(new CalendarDateRange { Start = DateTime.Now.Date.AddDays(31) });
+                    // outside it. A selection inside it is moved to the last day left open.
+                    DateTime limit = DateTime.Now.Date.AddDays(31);
+                    if (SelectedDate >= limit)
+                    {
+                        SelectedDate = limit.AddDays(-1);
+                    }
+                    bo.Add(new CalendarDateRange { Start = limit });
                     break;
                 case SLMode.OnlyFuture:
                     AddDatesInPast();
