@@ -85,7 +85,7 @@ namespace CyviVex.Controls
             object value = GetMatchingValue(child);
             // Object.Equals compares boxed values, so a child tagged with the same enum member as
             // MatchOn matches even though the boxes differ.
-            child.Visibility = Equals(MatchOn, value) ? Visibility.Visible : Visibility.Collapsed;
+            child.Visibility = MatchOn != null && Equals(MatchOn, value) ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }
