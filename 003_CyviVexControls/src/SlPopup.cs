@@ -168,6 +168,8 @@ namespace CyviVex.Controls
                 x.Visibility = Visibility.Collapsed;
                 x.IsVisibleChanged -= ContentVisibleChanged;
                 x.SizeChanged -= ContentSizeChanged;
+                if (p.PopupGrid != null)
+                    p.PopupGrid.Children.Remove(x);
 			}
 
 			var y = e.NewValue as FrameworkElement;
@@ -209,6 +211,16 @@ namespace CyviVex.Controls
 			    // CanvasChanged later sets it one above the canvas.
 			    int c2 = c == null ? 1000 : Panel.GetZIndex(c);
                 Panel.SetZIndex(y, c2 + 1);
+
+                if (p.PopupGrid != null)
+                    p.PopupGrid.Children.Add(y);
+                if (c != null)
+                {
+                    c.PreviewMouseUp -= Canvas_PreviewMouseUp;
+                    c.IsVisibleChanged -= p.Canvas_IsVisibleChanged;
+                    c.PreviewMouseUp += Canvas_PreviewMouseUp;
+                    c.IsVisibleChanged += p.Canvas_IsVisibleChanged;
+                }
 			}
 		}
 
@@ -275,12 +287,15 @@ namespace CyviVex.Controls
                     popupWindow.SizeChanged += WindowSizeChanged;
                     popupWindow.DPIChanged += WindowDPIChanged;
 
-                    Unloaded += (d, i) =>
+                    RoutedEventHandler onUnloaded = null;
+                    onUnloaded = (d, i) =>
                     {
+                        Unloaded -= onUnloaded;
                         popupWindow.SizeChanged -= WindowSizeChanged;
                         popupWindow.DPIChanged -= WindowDPIChanged;
                         popupWindow.UnregisterSLPopup(this);
                     };
+                    Unloaded += onUnloaded;
                 }
             };
 
@@ -338,17 +353,17 @@ namespace CyviVex.Controls
             // Without a grid, IsOpenChanged is not raised either.
             if (grid == null)
                 return;
+            if (p.IsOpen)
+            {
+                EnsureCorrectPopupVisible(grid, p);
+                p.Reposition();
+            }
+
             var canvas = p.PopupCanvas;
             if (canvas != null)
             {
                 // If this popup isn't visible then disable the canvas. This allows stuff to still work.
                 canvas.IsHitTestVisible = p.IsOpen && !p.AllowClicksThrough;
-            }
-
-            if (p.IsOpen)
-            {
-                EnsureCorrectPopupVisible(grid, p);
-                p.Reposition();
             }
 
             p.RaiseEvent(new RoutedEventArgs(IsOpenChangedEvent, p));
