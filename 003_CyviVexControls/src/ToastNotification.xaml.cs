@@ -118,6 +118,7 @@ namespace CyviVex.Controls
             if (ClickCommand != null && ClickCommand.CanExecute(null))
             {
                 ClickCommand.Execute(null);
+                hideCts?.Cancel();
                 Expire();
             }
         }
