@@ -82,7 +82,7 @@ namespace CyviVex.Controls
         {
             // The parameter is the fallback used when the value is null, so it must be a bool
             // whenever null can arrive.
-            var val = (bool)parameter;
+            var val = value == null && (bool)parameter;
             if (value != null)
             {
                 val = (bool) value;
