@@ -454,14 +454,14 @@ namespace CyviVex.ECAPI
         /// Number of call target. Iffy for CyviVex clients as far as UI should be concerned and also may not always be present.
         /// </summary>
         [DontLogThis]
-        [JsonProperty("number", Required = Required.Always)]
+        [JsonProperty("number")]
         public string Number { get; set; }
 
         /// <summary>
         /// Label of call target.Iffy for CyviVex clients as far as UI should be concerned and also may not always be present.
         /// </summary>
         [DontLogThis]
-        [JsonProperty("label", Required = Required.Always)]
+        [JsonProperty("label")]
         public string Label { get; set; }
 
         /// <summary>
