@@ -349,10 +349,10 @@ namespace CyviVex.ECAPI
 
         /// <summary>
         /// Logs only codes and flags, leaving out names, the phone number and the email held below.
-        /// UserError is optional, so this throws when it is absent.
+        /// UserError is optional, so the code is left empty when it is absent.
         /// </summary>
         public override string LogString =>
-            $"page: {Page}, code: {UserError.ErrorCode}, state: {State}, mobile: {PhoneNumberRequired}";
+            $"page: {Page}, code: {UserError?.ErrorCode}, state: {State}, mobile: {PhoneNumberRequired}";
 
         /// <summary>
         ///     Last previously used values, for clever Android autofill
