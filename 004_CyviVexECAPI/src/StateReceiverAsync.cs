@@ -132,6 +132,10 @@ namespace CyviVex.ECAPI
             // covers everything.
             _lastCounter = -1;
             _lastState = EmptyState;
+            foreach (ImCannedSearchType s in Enum.GetValues(typeof(ImCannedSearchType)))
+            {
+                _lastState.Im.Searches.Add(s, new ImStateSectionSummary());
+            }
             // The 'true' return signals a failed fetch to the caller.
             return true;
         }
