@@ -23,12 +23,12 @@ namespace CyviVex.ECAPI
         public bool HangupAll { get; set; }
 
         /// <summary>
-        /// Returns false even when other is this same instance, so two requests never compare equal
-        /// and a collection cannot treat one as a duplicate of another.
+        /// Returns true only when other is this same instance, so two distinct requests never compare
+        /// equal and a collection cannot treat one as a duplicate of another.
         /// </summary>
         public override bool Equals(object other)
         {
-            return false;
+            return ReferenceEquals(this, other);
         }
     }
 
