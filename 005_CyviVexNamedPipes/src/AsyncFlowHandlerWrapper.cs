@@ -31,8 +31,12 @@ namespace CyviVex.NamedPipes
                 {
                     Serilog.Log.Warning($"Error whilst handling flow: {e}");
                 }
+                catch (Exception e)
+                {
+                    Serilog.Log.Error($"Unexpected error whilst handling flow: {e}");
+                }
 
-                // Runs after normal completion or a logged pipe error, so the caller learns the
+                // Runs after normal completion or a logged error, so the caller learns the
                 // flow has ended.
                 finishedCb();
             });
