@@ -69,12 +69,17 @@ namespace CyviVex.NamedPipes
                 return "null";
             }
             var msg = new byte[_pipe.InBufferSize];
-            var count = await _pipe.ReadAsync(msg, 0, msg.Length);
-            if (count == 0)
+            var whole = new MemoryStream();
+            do
             {
-                throw new IOException("Broken pipe");
-            }
-            return StringConvert.FromBytes(msg, 0, count);
+                var count = await _pipe.ReadAsync(msg, 0, msg.Length);
+                if (count == 0)
+                {
+                    throw new IOException("Broken pipe");
+                }
+                whole.Write(msg, 0, count);
+            } while (!_pipe.IsMessageComplete);
+            return StringConvert.FromBytes(whole.ToArray(), 0, (int)whole.Length);
         }
 
         public async Task WriteMessage(string msg)
@@ -101,9 +106,15 @@ namespace CyviVex.NamedPipes
             if (_tcs == null)
             {
                 _tcs = new TaskCompletionSource<bool>();
-                // If Dispose cancels the token, this throws an OperationCanceledException, so _tcs
-                // is never completed and the other waiters go on waiting.
-                await _pipe.WaitForConnectionAsync(_connectCTS.Token);
+                // If Dispose cancels the token, this throws an OperationCanceledException, which is
+                // caught so _tcs is still completed for the other waiters.
+                try
+                {
+                    await _pipe.WaitForConnectionAsync(_connectCTS.Token);
+                }
+                catch (OperationCanceledException)
+                {
+                }
                 var cancel = _connectCTS.IsCancellationRequested;
                 _tcs.SetResult(!cancel);
                 return cancel;
