@@ -52,7 +52,27 @@ namespace CyviVex.NamedPipes
                 throw new IOException("Broken Pipe");
             }
 
-            return StringConvert.FromBytes(_responseBuffer, 0, count);
+            if (_pipe.IsMessageComplete)
+            {
+                return StringConvert.FromBytes(_responseBuffer, 0, count);
+            }
+
+            using (var response = new MemoryStream())
+            {
+                response.Write(_responseBuffer, 0, count);
+                do
+                {
+                    count = await _pipe.ReadAsync(_responseBuffer, 0, _responseBuffer.Length);
+                    if (count == 0)
+                    {
+                        throw new IOException("Broken Pipe");
+                    }
+                    response.Write(_responseBuffer, 0, count);
+                } while (!_pipe.IsMessageComplete);
+
+                var bytes = response.ToArray();
+                return StringConvert.FromBytes(bytes, 0, bytes.Length);
+            }
         }
 
         public void Dispose()
