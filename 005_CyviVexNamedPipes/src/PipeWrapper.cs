@@ -25,17 +25,23 @@ namespace CyviVex.NamedPipes
 
         public async Task<string> Read()
         {
-            // A message larger than the pipe's in-buffer is cut off at this read, so the rest
-            // stays in the pipe for the next read.
+            // A message larger than the pipe's in-buffer is read in parts until the message is complete.
             var msg = new byte[_pipe.InBufferSize];
-            var count = await _pipe.ReadAsync(msg, 0, msg.Length);
-            // A zero-byte read means the other end closed, so this is raised as an IOException
-            // rather than returning an empty string.
-            if (count == 0)
+            using (var all = new MemoryStream())
             {
-                throw new IOException("Broken pipe");
+                do
+                {
+                    var count = await _pipe.ReadAsync(msg, 0, msg.Length);
+                    // A zero-byte read means the other end closed, so this is raised as an IOException
+                    // rather than returning an empty string.
+                    if (count == 0)
+                    {
+                        throw new IOException("Broken pipe");
+                    }
+                    all.Write(msg, 0, count);
+                } while (!_pipe.IsMessageComplete);
+                return StringConvert.FromBytes(all.GetBuffer(), 0, (int)all.Length);
             }
-            return StringConvert.FromBytes(msg, 0, count);
         }
 
         /// <summary>
