@@ -63,8 +63,11 @@ namespace CyviVex.NamedPipes
                 pipe.Dispose();
                 // Pipes is a plain List, and it is changed here from whichever request hit the
                 // error.
-                Pipes.Remove(pipe);
-                AddPipe();
+                lock (Pipes)
+                {
+                    Pipes.Remove(pipe);
+                    AddPipe();
+                }
 
                 // Serialising the text escapes it as JSON; trimming the outer quotes lets it go
                 // inside the message string.
@@ -83,9 +86,12 @@ namespace CyviVex.NamedPipes
 
         public void Dispose()
         {
-            foreach (var pipe in Pipes)
+            lock (Pipes)
             {
-               pipe.Dispose();
+                foreach (var pipe in Pipes)
+                {
+                   pipe.Dispose();
+                }
             }
             GC.SuppressFinalize(this);
         }
