@@ -22,9 +22,27 @@ namespace CyviVex.Remoting
             var responseb = new byte[Pipe.InBufferSize];
             Pipe.BeginRead(responseb, 0, responseb.Length, ar =>
                 {
-                    var len = Pipe.EndRead(ar);
+                    int len;
+                    try
+                    {
+                        len = Pipe.EndRead(ar);
+                    }
+                    catch (IOException)
+                    {
+                        len = 0;
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        SignallingNamedPipes.LogHandler("Tried to access a closed or diposed pipe");
+                        return;
+                    }
                     if (len == 0)
-                        throw new IOException("Broken pipe");
+                    {
+                        // null tells the caller that the other end has gone, so it can recycle the pipe.
+                        SignallingNamedPipes.LogHandler("Broken pipe");
+                        cb(null);
+                        return;
+                    }
                     var response = SignallingNamedPipes.StringConvert.FromBytes(responseb, 0, len);
                     cb(response);
                 }, null);
@@ -32,7 +50,20 @@ namespace CyviVex.Remoting
 
         public void ReadJson<T>(Action<T> cb)
         {
-            Read(s => cb(JsonConvert.DeserializeObject<T>(s)));
+            Read(s =>
+            {
+                var value = default(T);
+                try
+                {
+                    if (s != null)
+                        value = JsonConvert.DeserializeObject<T>(s);
+                }
+                catch (JsonException e)
+                {
+                    SignallingNamedPipes.LogHandler($"Unreadable pipe message: {e.Message}");
+                }
+                cb(value);
+            });
         }
 	
         public void Write(string s, Action cb)
@@ -40,7 +71,20 @@ namespace CyviVex.Remoting
             var intstr = SignallingNamedPipes.StringConvert.ToBytes(s);
             Pipe.BeginWrite(intstr, 0, intstr.Length, ar =>
                 {
-                    Pipe.EndWrite(ar);
+                    try
+                    {
+                        Pipe.EndWrite(ar);
+                    }
+                    catch (IOException)
+                    {
+                        // The read that follows finds the pipe broken and hands the caller null.
+                        SignallingNamedPipes.LogHandler("Broken pipe");
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        SignallingNamedPipes.LogHandler("Tried to access a closed or diposed pipe");
+                        return;
+                    }
                     cb();
                 }, null);
         }
