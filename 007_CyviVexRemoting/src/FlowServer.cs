@@ -101,7 +101,7 @@ namespace CyviVex.Remoting
             // Consume the flow report message
             pipeWrapper.ReadJson((InitialFlowMessage msg) =>
             {
-                if (msg.Type != FlowMessageType.Report)
+                if (msg == null || msg.Type != FlowMessageType.Report)
                 {
                     _logger("Incorrect flow negotiation - didn't get report request");
                     pipeWrapper.Disconnect();
@@ -119,7 +119,7 @@ namespace CyviVex.Remoting
             //Read flow type
             pipeWrapper.ReadJson((InitialFlowMessage msg) =>
             {
-                if (msg.Type != FlowMessageType.Start)
+                if (msg == null || msg.Type != FlowMessageType.Start)
                 {
                     _logger("Incorrect flow negotiation - didn't get start request");
                     pipeWrapper.Disconnect();
@@ -127,8 +127,16 @@ namespace CyviVex.Remoting
                     return;
                 }                
 
-                var flowStartMessage = JsonConvert.DeserializeObject<FlowStartMessage>(msg.Message);
-                if (!_handlers.ContainsKey(flowStartMessage.Flow))
+                FlowStartMessage flowStartMessage;
+                try
+                {
+                    flowStartMessage = JsonConvert.DeserializeObject<FlowStartMessage>(msg.Message);
+                }
+                catch (Exception)
+                {
+                    flowStartMessage = null;
+                }
+                if (flowStartMessage == null || !_handlers.ContainsKey(flowStartMessage.Flow))
                 {
                     _logger("Incorrect protocol negotiation - unrecognised flow");
                     pipeWrapper.Disconnect();
@@ -152,7 +160,7 @@ namespace CyviVex.Remoting
         public void Dispose()
         {
             _disposed = true;
-            for (var i = 0; i < _numberOfPipes; i++)
+            for (var i = 0; i < _pipes.Count; i++)
                 _pipes[i].Dispose();
         }
 
