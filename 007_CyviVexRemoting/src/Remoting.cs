@@ -96,10 +96,17 @@ namespace CyviVex.Remoting
                 Log(string.Format("Signalling IPC server at: {0}", url));
                 var channel = new IpcClientChannel(port, null);
                 ChannelServices.RegisterChannel(channel, true);
-                var remote = (IpcSignalHandler)RemotingServices.Connect(typeof(IpcSignalHandler), url);
-                if (args == null)
-                    args = new SignalArgs();
-                remote.Signal(args);
+                try
+                {
+                    var remote = (IpcSignalHandler)RemotingServices.Connect(typeof(IpcSignalHandler), url);
+                    if (args == null)
+                        args = new SignalArgs();
+                    remote.Signal(args);
+                }
+                finally
+                {
+                    ChannelServices.UnregisterChannel(channel);
+                }
             }
             catch (RemotingException e)
             {
