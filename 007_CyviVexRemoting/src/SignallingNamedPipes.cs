@@ -47,8 +47,8 @@ namespace CyviVex.Remoting
         public class Server : IDisposable
         {
             public static int NumberOfPipes = 10;
-            static string _name;
-            static ISignalHandler _handler;
+            string _name;
+            ISignalHandler _handler;
             NamedPipeServerStream[] _pipes;
             private bool _disposed;
 
@@ -102,11 +102,36 @@ namespace CyviVex.Remoting
                         LogHandler($"Named pipe error: {e}");
                     return;
                 }
-                var responseb = new byte[16384];
-                var rlen = pipe.Read(responseb, 0, responseb.Length);
-                if (rlen == 0)
-                    throw new IOException("Broken Pipe: " + _name);
-                var response = StringConvert.FromBytes(responseb, 0, rlen);
+                string response;
+                try
+                {
+                    using (var ms = new MemoryStream())
+                    {
+                        var responseb = new byte[16384];
+                        int rlen;
+                        while ((rlen = pipe.Read(responseb, 0, responseb.Length)) > 0)
+                            ms.Write(responseb, 0, rlen);
+                        if (ms.Length == 0)
+                            throw new IOException("Broken Pipe: " + _name);
+                        response = StringConvert.FromBytes(ms.ToArray(), 0, (int)ms.Length);
+                    }
+                }
+                catch (Exception e)
+                {
+                    if (_disposed)
+                        return;
+                    LogHandler($"Named pipe error: {e}");
+                    try
+                    {
+                        pipe.Disconnect();
+                    }
+                    catch (Exception de)
+                    {
+                        LogHandler($"Named pipe error: {de}");
+                    }
+                    RunPipe(index);
+                    return;
+                }
                 try
                 {
                     var responsev = JObject.Parse(response);
@@ -122,9 +147,9 @@ namespace CyviVex.Remoting
                             break;
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    LogHandler($"Unknown signalling message: " + response);
+                    LogHandler($"Error handling signalling message: {response}: {e}");
                 }
                 pipe.Disconnect();
                 RunPipe(index);
@@ -138,6 +163,8 @@ namespace CyviVex.Remoting
             public void Dispose()
             {
                 _disposed = true;
+                if (_pipes == null)
+                    return;
                 for (var i = 0; i < NumberOfPipes; i++)
                     _pipes[i].Dispose();
             }
