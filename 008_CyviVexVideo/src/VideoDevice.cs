@@ -461,7 +461,7 @@ namespace CyviVex.Video
                 _favouredAdapter = value;
                 // The front buffer is believed available only when the chosen adapter is not
                 // blocked.
-                BelieveFrontBufferAvailability = !Blacklisted(value);
+                BelieveFrontBufferAvailability = value != null && !Blacklisted(value);
             }
         }
 
@@ -478,7 +478,7 @@ namespace CyviVex.Video
 
                 // A null argument marks a rebuild caused by device removal rather than by a caught
                 // exception.
-                Recreate(null);
+                Recreate?.Invoke(null);
                 return true;
             }
             return false;
@@ -637,8 +637,8 @@ namespace CyviVex.Video
         public void Render(IntPtr handle, bool isNewSurface)
         {
             using (var comObject = new ComObject(handle))
+            using (var resource = comObject.QueryInterface<SharpDX.DXGI.Resource>())
             {
-                var resource = comObject.QueryInterface<SharpDX.DXGI.Resource>();
                 // A surface that is not a DXGI resource is skipped without drawing.
                 if (resource == null)
                 {
