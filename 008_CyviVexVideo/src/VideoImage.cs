@@ -174,9 +174,9 @@ namespace CyviVex.Video
             // Releases any earlier device and image first, so this also serves to rebuild after a
             // device failure.
             DeviceDispose();
-            // Clears the grey effect; MakeGrey keeps its value, so the picture stays uncoloured
-            // until MakeGrey changes again.
-            Effect = null;
+            // Reapplies the grey effect from MakeGrey, so the picture stays uncoloured while
+            // MakeGrey is true.
+            Effect = MakeGrey ? _greyEffect : null;
 
             try
             {
@@ -529,13 +529,18 @@ namespace CyviVex.Video
 
             i.Plane = new[] {yp.AddrOfPinnedObject(), up.AddrOfPinnedObject(), vp.AddrOfPinnedObject()};
 
-            UpdateFromImage(i);
-            // Cleared after the upload so that Render does not blank a second time.
-            _dirty = false;
-
-            yp.Free();
-            up.Free();
-            vp.Free();
+            try
+            {
+                UpdateFromImage(i);
+                // Cleared after the upload so that Render does not blank a second time.
+                _dirty = false;
+            }
+            finally
+            {
+                yp.Free();
+                up.Free();
+                vp.Free();
+            }
         }
 
         private VideoDevice.Texture GetTexture(int index, int width, int height)
