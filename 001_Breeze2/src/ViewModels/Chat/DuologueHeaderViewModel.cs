@@ -229,7 +229,7 @@ namespace Breeze2.ViewModels.Chat
                     cachedKey = "presence_lastSeen_yesterday";
                     SetL10nValues(cachedKey, lastActive.ToShortTimeString());
                 }
-                else if (lastActive >= (now - TimeSpan.FromDays(7)))
+                else if (lastActive.Date > (now - TimeSpan.FromDays(7)).Date)
                 {
                     cachedKey = "presence_lastSeen_day";
                     var dayOfWeek = L10n.Locale.DateTimeFormat.GetDayName(lastActive.DayOfWeek);
