@@ -984,10 +984,10 @@ namespace Breeze2.ViewModels.Account
             // destroyed.
             ProxySettingsViewModel = null;
 
-            BreezeWindowController.DestroyWindow(AppWindowType.ProxySettings);
-            _windowController = null;
             _window.Loaded -= WindowLoaded;
             _window.Closed -= WindowClosed;
+            BreezeWindowController.DestroyWindow(AppWindowType.ProxySettings);
+            _windowController = null;
             _window = null;
         }
 
