@@ -1044,7 +1044,7 @@ namespace Breeze2.ViewModels.Call
                         Title : L10niseDirectly(Views.Call.CallEndedReasonToL10nKeyConverter.ReasonToL10nKey(EndedReason));
                     return L10niseDirectly("call_title_meetingEnded_desktop", reason);
                 }
-                else if (this.ConferenceId == "0")
+                else if (CallIsAdHocConference)
                 {
                     return L10niseDirectly("call_title_incall_adhocMeeting", CallTimeFormatted);
                 }

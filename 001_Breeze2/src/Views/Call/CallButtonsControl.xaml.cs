@@ -432,7 +432,7 @@ namespace Breeze2.Views.Call
                 buttons.Add(DialInButton);
                 buttons.Add(KeypadButton);
             }
-            else if(vm.CallIsConference && vm.ConferenceId == "0")
+            else if(vm.CallIsAdHocConference)
             {
                 buttons.Add(ShowParticipantButton);
                 buttons.Add(AddParticipantButton);
