@@ -1190,7 +1190,7 @@ namespace Breeze2.ViewModels.Login
                 // An error is taken only when its counter has advanced. The same error code raised
                 // again with a new counter counts as new, and a snapshot repeating an old error
                 // does not bring it back after the user has cleared it.
-                if (pasta.UserError.Counter > this._errorCounter)
+                if (pasta.UserError != null && pasta.UserError.Counter > this._errorCounter)
                 {
                     PrivateUserError = pasta.UserError.ErrorCode;
                     this._errorCounter = pasta.UserError.Counter;
