@@ -54,10 +54,10 @@ namespace CyviVex.ECAPI
         [JsonProperty("name", Required = Required.Always)]
         public string Name { get; set; }
 
-        [JsonProperty("label", Required = Required.Always)]
+        [JsonProperty("label")]
         public string Label { get; set; }
 
-        [JsonProperty("number", Required = Required.Always)]
+        [JsonProperty("number")]
         public string Number { get; set; }
 
         [JsonProperty("user_uid")]
