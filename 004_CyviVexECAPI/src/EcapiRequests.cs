@@ -528,12 +528,12 @@ namespace CyviVex.ECAPI
         public string Email { get; set; }
 
         /// <summary>
-        /// Always unequal, even to itself, so these requests never match or collapse into one
-        /// another by comparison.
+        /// Equal only to itself, so these requests never match or collapse into one another by
+        /// comparison.
         /// </summary>
         public override bool Equals(object other)
         {
-            return false;
+            return ReferenceEquals(this, other);
         }
     }
 
@@ -707,11 +707,11 @@ namespace CyviVex.ECAPI
         public bool MoveFile { get; set; }
 
         /// <summary>
-        /// Always unequal, so two sends of the same file are never treated as the same request.
+        /// Equal only to itself, so two sends of the same file are never treated as the same request.
         /// </summary>
         public override bool Equals(object other)
         {
-            return false;
+            return ReferenceEquals(this, other);
         }
     }
 
@@ -1100,11 +1100,11 @@ namespace CyviVex.ECAPI
         public AvatarCrop Crop { get; set; }
 
         /// <summary>
-        /// Always unequal, so repeated avatar uploads with the same path and crop are never merged.
+        /// Equal only to itself, so repeated avatar uploads with the same path and crop are never merged.
         /// </summary>
         public override bool Equals(object other)
         {
-            return false;
+            return ReferenceEquals(this, other);
         }
     }
 
