@@ -254,6 +254,9 @@ namespace Breeze2.Controller
 			{
 				Log.Error($"Failed to add CyviVex.UWP.exe to job, err: {Marshal.GetLastWin32Error():X}");
 			}
+
+			Support.Win32Process.CloseHandle(procInfo.hThread);
+			Support.Win32Process.CloseHandle(procInfo.hProcess);
 		}
 
 		/// <summary>
