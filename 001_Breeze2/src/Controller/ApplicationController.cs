@@ -683,6 +683,7 @@ namespace Breeze2.Controller {
                 CyviVex.Video.FrameSource.ClearStreams();
                 _currentTabController.Dispose();
                 Microsoft.Win32.SystemEvents.SessionSwitch -= SessionSwitched;
+                Capabilities.CapabilitiesChanged -= Capabilities_CapabilitiesChanged;
             }
         }
         #endregion
