@@ -37,7 +37,8 @@ namespace Breeze2.Controller.ECAPI
 
         public async Task UnsetAvatar()
         {
-            await _ecapiClient.Request(new AccountUnsetAvatarRequest());
+            var res = await _ecapiClient.Request(new AccountUnsetAvatarRequest());
+            res?.Log();
         }
         
         /// <summary>

@@ -605,7 +605,7 @@ namespace Breeze2.Controller.ECAPI {
         /// Crop is copied field by field from the WPF rectangle into the engine's crop shape.
         /// </summary>
         public async Task ImSetAvatar(string convId, string path, Int32Rect crop) {
-            await _ecapiClient.Request(new ImSetAvatarRequest {
+            var res = await _ecapiClient.Request(new ImSetAvatarRequest {
                 Path = path,
                 Crop = new AvatarCrop {
                     X = crop.X,
@@ -615,10 +615,12 @@ namespace Breeze2.Controller.ECAPI {
                 },
                 ConvId = convId
             });
+            res?.Log();
         }
 
         public async Task ImUnsetAvatar(string convId) {
-            await _ecapiClient.Request(new ImUnsetAvatarRequest {ConvId = convId});
+            var res = await _ecapiClient.Request(new ImUnsetAvatarRequest {ConvId = convId});
+            res?.Log();
         }
 
         /// <summary>
