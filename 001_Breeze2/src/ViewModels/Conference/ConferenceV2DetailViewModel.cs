@@ -287,11 +287,15 @@ namespace Breeze2.ViewModels.Conference
             }
             UpdateTimeStrings();
 
-            // With no details the existing collection is cleared in place; otherwise a new
-            // collection is assigned so the setter raises RoomsDisplay, NoAudience and Audience.
+            // With no details the existing collection is cleared in place and RoomsDisplay,
+            // NoAudience and Audience are raised here; otherwise a new collection is assigned so the
+            // setter raises them.
             if (Details == null)
             {
                 Participants.Clear();
+                Changed(nameof(RoomsDisplay));
+                Changed(nameof(NoAudience));
+                Changed(nameof(Audience));
             }
             else
             {
