@@ -36,6 +36,11 @@ namespace CyviVex.Tests.App
             Assert.True(File.Exists(await chat.ImAvatarDownloadHighRes(me)));
             await account.UnsetAvatar();
             Assert.Null(await chat.ImAvatarDownloadHighRes(me));
+
+            // A download that finds nothing after sign-out has cleaned the avatars up.
+            var avatars = new Breeze2.Controller.AvatarController(e.Client, e.Sink);
+            avatars.Cleanup();
+            await avatars.AvatarNotFound(me);
         }
 
         [Fact]
@@ -55,6 +60,22 @@ namespace CyviVex.Tests.App
             Assert.Equal(EcapiHandler.PagesBase + "account", await account.GetManageAccountURL());
             Assert.Equal(EcapiHandler.PagesBase + "billing", await account.GetManageBillingURL());
             Assert.Equal(EcapiHandler.PagesBase + "billing/upgrade", await account.GetUpgradeBillingURL());
+        }
+
+        [Fact]
+        public async Task StorageShowsOnlyWithAUserOrOrganisationQuota()
+        {
+            await e.SignIn();
+            var quota = new QuotaViewModel(e.Client, e.Sink);
+            var account = (await e.State()).Account;
+            account.Plan.Storage = new CyviVex.ECAPI.StorageDetails { UserUsed = 5 };
+            await quota.ConsumeState(account);
+            Assert.False(quota.HaveStorageInfo);
+
+            account.Counter++;
+            account.Plan.Storage.User = new CyviVex.ECAPI.StorageQuota { Total = 0, Available = 1 };
+            await quota.ConsumeState(account);
+            Assert.True(quota.HaveStorageInfo);
         }
 
         [Fact]

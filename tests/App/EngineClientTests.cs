@@ -80,6 +80,81 @@ namespace CyviVex.Tests.App
         }
 
         [Fact]
+        public async Task StateLoopReadsACallWithoutNumberOrLabelAndRecoversOnceChatsExist()
+        {
+            var e = new CallEngine();
+            await e.SignIn();
+            await new EcapiChatInterface(e.Client).NewDuologue(email: "ann@example.com");
+            var id = await e.DialNumber();
+            var raw = new SpoilingTransport(e.Engine);
+            var loop = new StateReceiverAsync(new JsonEcapiClient(new ControllerTransport(raw)));
+            var listener = new Listener();
+            loop.AddListener(listener);
+
+            // The number and label of a call's participant may be absent.
+            raw.Spoil = reply =>
+            {
+                var j = JObject.Parse(reply);
+                var self = (JObject)j["calls"]["list"][0]["self_participant"];
+                self.Remove("number");
+                self.Remove("label");
+                return j.ToString();
+            };
+            Assert.False(await loop.RunOnce());
+            Assert.Equal(id, listener.States.Last().Calls.Calls.Single().Id);
+
+            // After a failed fetch the next one diffs the chats' searches against an empty state.
+            raw.Spoil = _ => "<html>";
+            Assert.True(await loop.RunOnce());
+            Assert.False(await loop.RunOnce());
+            Assert.False(await loop.RunOnce());
+        }
+
+        /// <summary>
+        /// Holds each request until Fail is given the exception it throws.
+        /// </summary>
+        private class FailingTransport : IEcapiRawTransport
+        {
+            public readonly TaskCompletionSource<bool> Received = new TaskCompletionSource<bool>();
+            public readonly TaskCompletionSource<string> Fail = new TaskCompletionSource<string>();
+            public int Requests;
+
+            public Task<string> RequestAsync(Guid token, string request)
+            {
+                Requests++;
+                Received.TrySetResult(true);
+                return Fail.Task;
+            }
+        }
+
+        [Fact]
+        public async Task CachedRequestsThatFailAllThrowAndTheNextRoundAsksTheEngineAgain()
+        {
+            // What MainController does while it hands a state on: repeated details of one chat
+            // share one engine request.
+            var raw = new FailingTransport();
+            var transport = new ControllerTransport(raw);
+            var chats = new EcapiChatInterface(new JsonEcapiClient(transport));
+            transport.StartCaching();
+            var first = chats.ConversationsDetails("c1");
+            await raw.Received.Task;
+            var second = chats.ConversationsDetails("c1");
+            var stop = transport.StopCaching();
+            raw.Fail.SetException(new System.IO.IOException("Broken Pipe"));
+
+            foreach (var request in new[] { first, second })
+            {
+                Assert.Same(request, await Task.WhenAny(request, Task.Delay(5000)));
+                await Assert.ThrowsAsync<System.IO.IOException>(() => request);
+            }
+            await stop;
+            transport.StartCaching();
+            await Assert.ThrowsAsync<System.IO.IOException>(() => chats.ConversationsDetails("c1"));
+            await transport.StopCaching();
+            Assert.Equal(2, raw.Requests);
+        }
+
+        [Fact]
         public async Task ErrorRepliesReachTypedAndUntypedCallers()
         {
             var f = new EngineFixture();

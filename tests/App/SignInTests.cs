@@ -121,6 +121,13 @@ namespace CyviVex.Tests.App
             Assert.False(pasta.InvalidEmail);
             await pasta.ConsumeState(withError);
             Assert.False(pasta.InvalidEmail);
+
+            // The user error is optional in the state.
+            var withoutError = await e.State();
+            withoutError.Provisioning.Counter++;
+            withoutError.Provisioning.Pasta.UserError = null;
+            await pasta.ConsumeState(withoutError);
+            Assert.False(pasta.InvalidEmail);
         }
 
         [Fact]
