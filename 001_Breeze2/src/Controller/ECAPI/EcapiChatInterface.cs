@@ -605,7 +605,7 @@ namespace Breeze2.Controller.ECAPI {
         /// Crop is copied field by field from the WPF rectangle into the engine's crop shape.
         /// </summary>
         public async Task ImSetAvatar(string convId, string path, Int32Rect crop) {
-            await _ecapiClient.Request(new ImSetAvatarRequest {
+            var res = await _ecapiClient.Request(new ImSetAvatarRequest {
                 Path = path,
                 Crop = new AvatarCrop {
                     X = crop.X,
@@ -615,10 +615,12 @@ namespace Breeze2.Controller.ECAPI {
                 },
                 ConvId = convId
             });
+            res?.Log();
         }
 
         public async Task ImUnsetAvatar(string convId) {
-            await _ecapiClient.Request(new ImUnsetAvatarRequest {ConvId = convId});
+            var res = await _ecapiClient.Request(new ImUnsetAvatarRequest {ConvId = convId});
+            res?.Log();
         }
 
         /// <summary>
@@ -626,7 +628,7 @@ namespace Breeze2.Controller.ECAPI {
         /// </summary>
         public async Task DownloadAttachment(string convId, long? index) {
             if (string.IsNullOrEmpty(convId) || index == null) {
-                Log.Warning($"Cannot download attachment: ${convId ?? "null"}:{index?.ToString() ?? "null"}");
+                Log.Warning($"Cannot download attachment: {convId ?? "null"}:{index?.ToString() ?? "null"}");
                 return;
             }
 
