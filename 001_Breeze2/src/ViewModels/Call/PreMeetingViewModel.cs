@@ -29,8 +29,8 @@ namespace Breeze2.ViewModels.Call
             OldEmailLoading = true;
             CVM = parent;
             _ecapiCallInterface = new EcapiCallInterface(client);
-            // The handler subscribes to a static event and is never removed, so the event keeps
-            // this instance reachable after the screen closes.
+            // The handler is never removed; the static event holds its handlers' targets weakly, so
+            // it does not keep this instance reachable after the screen closes.
             VirtualBackgroundViewModel.StatusChanged += VirtualBackgroundStatusChanged;
         }
 

@@ -28,8 +28,8 @@ namespace Breeze2.ViewModels.Search
 
             SearchResultsViewModel = new SearchResultsViewModel(SearchViewModel, actionReceiver);
 
-            // Subscribes to a static event and never unsubscribes, so this object lives as long as
-            // that source.
+            // The static event holds its handlers' targets weakly, so this subscription does not
+            // keep the view model alive.
             Capabilities.CapabilitiesChanged += Capabilities_CapabilitiesChanged;
         }
 
