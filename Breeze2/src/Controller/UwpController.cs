@@ -36,6 +36,9 @@ namespace Breeze2.Controller
 
 		private readonly FlowServer _server;
 		private PipeWrapper _pipe;
+		/// <summary>
+		/// Toast clicks arrive on the pipe's thread, so every use takes a lock on the register.
+		/// </summary>
 		private readonly Dictionary<string, Bread> _register = new Dictionary<string, Bread>();
 		private readonly TaskCompletionSource<object> _closedTCS = new TaskCompletionSource<object>();
 		private readonly TaskCompletionSource<bool> _haveStartedMessage = new TaskCompletionSource<bool>();
@@ -154,7 +157,12 @@ namespace Breeze2.Controller
 		private async Task ToastCallback(string msg)
 		{
 			var incoming = Bread.FromJson(msg);
-			var found = _register.TryGetValue(incoming.Id, out var bread);
+			bool found;
+			Bread bread;
+			lock (_register)
+			{
+				found = _register.TryGetValue(incoming.Id, out bread);
+			}
 			if (!found)
 			{
 				Log.Information("No bread found for (" + incoming.ShortId + ")");
@@ -168,7 +176,10 @@ namespace Breeze2.Controller
 			}
 			// Removed only after the callback finishes, so a repeated click during it finds the
 			// toast still registered.
-			_register.Remove(bread.Id);
+			lock (_register)
+			{
+				_register.Remove(bread.Id);
+			}
 			Log.Information($"Sending completion of {incoming.Action} cb for ({incoming.ShortId})");
 			await SendInstruction(new Instruction
 			{
@@ -317,7 +328,10 @@ namespace Breeze2.Controller
 		public async Task SendToast(Bread bread)
 		{
 			bread.GenerateId();
-			RegisterAndSquash(bread);
+			lock (_register)
+			{
+				RegisterAndSquash(bread);
+			}
 
 			if (bread.Tag.Length >= 64)
 			{
