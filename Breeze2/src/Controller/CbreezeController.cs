@@ -44,7 +44,7 @@ namespace Breeze2.Controller {
         /// they precede a quote, and one more escapes the quote itself. Example: a\"b becomes
         /// "a\\\"b", and a trailing c:\ becomes "c:\\" so the closing quote survives.
         /// </summary>
-        private static string QuoteArgument(string s) {
+        internal static string QuoteArgument(string s) {
             var sb = new StringBuilder("\"");
             var backslashes = 0;
             foreach (var c in s ?? string.Empty) {

@@ -225,7 +225,7 @@ namespace Breeze2.Controller
 			int pid = System.Diagnostics.Process.GetCurrentProcess().Id;
 			var baseDir = AppDomain.CurrentDomain.BaseDirectory;
 			var exe = System.IO.Path.Combine(baseDir, "CyviVex.UWP.exe");
-            // Only the executable path is quoted; a suffix or base directory containing spaces
+            // The executable path and the base directory are quoted; a suffix containing spaces
             // would split into several arguments.
             var cmd = new List<string>
 			{
@@ -236,7 +236,7 @@ namespace Breeze2.Controller
 			if (opts.NonDefaultBaseDir)
 			{
 				cmd.Add("--base-dir");
-				cmd.Add(opts.BaseDir);
+				cmd.Add(CbreezeController.QuoteArgument(opts.BaseDir));
 			}
 
 			var created = Support.Win32Process.CreateProcess(
