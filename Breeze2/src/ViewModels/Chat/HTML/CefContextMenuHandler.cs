@@ -121,7 +121,7 @@ namespace Breeze2.ViewModels.Chat.HTML
                     // confirm.
                     File.Copy(path, dialog.FileName, true);
                 }
-                catch (Exception e) when (e is UnauthorizedAccessException || e is PathTooLongException || e is DirectoryNotFoundException || e is IOException || e is NotSupportedException)
+                catch (Exception e) when (e is UnauthorizedAccessException || e is PathTooLongException || e is DirectoryNotFoundException || e is IOException || e is NotSupportedException || e is ArgumentException)
                 {
                     Exceptions.PrintException(e, "File copy failed");
                     return;
@@ -216,7 +216,7 @@ namespace Breeze2.ViewModels.Chat.HTML
             }
 
             // This can still be null when the path isn't on the app's scheme. The open, copy and
-            // save commands then receive null.
+            // save commands then receive null, and each of them copies or opens nothing.
             var path = DecodeAttachmentPath(attachmentMess.Path);
             Add(menu, "menu_open", SafeOpenFile(path));
             Add(menu, "menu_copy", CopyFileToClipboard(path));
