@@ -135,6 +135,16 @@ namespace CyviVex.Tests.App
             await e.Conferences.IntegrationSubscribe();
             Assert.Equal(ECAPIIntegrationStatus.NotAuthorised, (await e.State()).Account.Integrations.Microsoft.Status);
             Assert.Equal(EcapiHandler.PagesBase + "integrations/microsoft", await e.Conferences.IntegrationLink(ECAPIIntegration.Microsoft));
+
+            // The dialog's Close hides the dialog, even with a smaller popup open over it.
+            var dialog = new ConnectCalendarViewModel(e.Client, e.Sink);
+            var shareEnded = new Breeze2.ViewModels.Call.ShareEndedPopupViewModel(e.Sink);
+            await PopupController.HandleAction(new ChangePopupAction { Popup = Breeze2Popup.ConnectCalendar, Visible = true });
+            await PopupController.HandleAction(new ChangePopupAction { Popup = Breeze2Popup.ShareEnded, Visible = true });
+            await Run(dialog.CloseDialogCommand);
+            await PopupController.HandleAction(e.Posted<ChangePopupAction>());
+            Assert.Equal((false, true), (dialog.Visible, shareEnded.Visible));
+            PopupController.Reset(AppWindowType.Main);
         }
     }
 }

@@ -174,7 +174,7 @@ namespace Breeze2.ViewModels.Conference
                 return;
             }
             var haveTriedToConnect = HaveTriedToConnect;
-            await _actionReceiver.Post(new ChangePopupAction { Visible = false });
+            await _actionReceiver.Post(new ChangePopupAction { Popup = Popup, Visible = false });
             // Cancelled is reported only when nothing was connected and no connect was attempted,
             // so one dialog session never sends both a provider result and a cancel.
             if (!PrivateMicrosoftIntegration.Connected && !PrivateGoogleIntegration.Connected && !haveTriedToConnect)
