@@ -37,7 +37,7 @@ namespace CyviVex.Controls
                 if (d.GetValue(ToolTipService.ToolTipProperty) is ToolTip oldtoolTip)
                 {
                     NameScope.SetNameScope(oldtoolTip, null);
-                    oldtoolTip.Initialized -= ToolTip_Initialized;
+                    oldtoolTip.Loaded -= ToolTip_Loaded;
                 }
 
                 d.ClearValue(ToolTipService.ToolTipProperty);
@@ -49,17 +49,18 @@ namespace CyviVex.Controls
             {
                 d.SetValue(ToolTipService.ToolTipProperty, newToolTip);
                 NameScope.SetNameScope(newToolTip, new NameScopeHelper(d));
-                newToolTip.Initialized += ToolTip_Initialized;
+                newToolTip.Loaded += ToolTip_Loaded;
             }
         }
 
-        private static void ToolTip_Initialized(object sender, EventArgs e)
+        private static void ToolTip_Loaded(object sender, RoutedEventArgs e)
         {
             if (sender is ToolTip toolTip)
             {
                 // The borrowed name scope is needed only while the tooltip's bindings are first
-                // resolved, so it is removed once initialisation is done.
-                toolTip.Initialized -= ToolTip_Initialized;
+                // resolved, so it is removed once the tooltip has loaded in its popup. A tooltip
+                // made in code is initialised as it joins its popup, before its bindings resolve.
+                toolTip.Loaded -= ToolTip_Loaded;
                 NameScope.SetNameScope(toolTip, null);
             }
         }
